@@ -1,0 +1,10 @@
+namespace PirateKings.CloudAnalytics.EventTypes
+{
+    public class LoginToFacebookEvent : AbstractCloudAnalyticsEvent
+    {
+        public LoginToFacebookEvent()
+            : base("Login_to_Facebook")
+        {
+        }
+    }
+}

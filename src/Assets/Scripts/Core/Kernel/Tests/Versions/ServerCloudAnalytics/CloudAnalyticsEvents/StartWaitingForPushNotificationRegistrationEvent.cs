@@ -1,0 +1,10 @@
+namespace PirateKings.CloudAnalytics.EventTypes
+{
+    public class StartWaitingForPushNotificationRegistrationEvent : AbstractCloudAnalyticsEvent
+    {
+        public StartWaitingForPushNotificationRegistrationEvent()
+            : base("Waiting_push_registration")
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Assets.Scripts.Web_Service.ServerObjects.Requests;
+
+namespace PirateKings.Web_Service.ServerObjects.Requests
+{
+    public class RemovePlayerRequest : BasePlayerRequest
+    {
+        public string PlayerId;
+        public RemovePlayerRequest(string secretKey, string sessionToken, string businessToken, string friendSecretKey) : base(secretKey, sessionToken, businessToken)
+        {
+            this.PlayerId = friendSecretKey;
+        }
+    }
+}

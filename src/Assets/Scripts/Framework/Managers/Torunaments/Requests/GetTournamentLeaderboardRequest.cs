@@ -1,0 +1,17 @@
+using Assets.Scripts.Web_Service.ServerObjects.Requests;
+
+namespace PirateKings.Assets.Scripts.Web_Service.ServerObjects.Requests
+{
+    public class GetTournamentLeaderboardRequest: BasePlayerRequest
+    {
+        public GetTournamentLeaderboardRequest(string secretKey, string sessionToken, string businessToken, string tournamentId)
+            : base(secretKey, sessionToken, businessToken)
+        {
+            TournamentId = tournamentId;
+        }
+        public string TournamentId
+        {
+            get; private set;
+        }
+    }
+}

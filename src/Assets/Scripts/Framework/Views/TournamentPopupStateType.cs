@@ -1,0 +1,11 @@
+namespace PirateKings.Framework.Views
+{
+    public enum TournamentPopupStateType
+    {
+        Unknown,
+        LeaderboardLocked,
+        LeaderboardOpen,
+        ExplanationOpen,
+        ClaimViewOpen
+    }
+}

@@ -1,0 +1,9 @@
+namespace PirateKings.GUI.MainMenu
+{
+    public enum MainMenuSecondPageType
+    {
+        Closed,
+        MyPirateAvatars,
+        Settings
+    }
+}

@@ -1,0 +1,7 @@
+namespace PirateKings.GUI.MainMenu
+{
+    public enum SettingsPageSlideDirectionType {
+        Left,
+        Right
+    }
+}

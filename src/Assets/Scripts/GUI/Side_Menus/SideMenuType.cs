@@ -1,0 +1,9 @@
+namespace PirateKings.GUI.Side_Menus
+{
+    public enum SideMenuType
+    {
+        MainMenu,
+        Quests,
+        All
+    }
+}

@@ -1,0 +1,7 @@
+using PirateKings.Assets.Scripts.GUI.VirtualItemList;
+using PirateKings.Managers.Gifting;
+
+namespace PirateKings.Assets.Scripts.GUI.TopWoodBar.Gifts {
+    public class GiftFriendsList : VirtualItemList<GiftFriend> {
+    }
+}

@@ -1,0 +1,9 @@
+namespace PirateKings.Game.MyPirateAvatar.Controllers
+{
+    public enum PirateCharacterBucketPositionType
+    {
+        Hiden,
+        Wheel,
+        Island
+    }
+}

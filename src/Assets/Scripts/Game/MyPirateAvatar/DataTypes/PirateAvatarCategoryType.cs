@@ -1,0 +1,11 @@
+namespace PirateKings.Game.MyPirateAvatar.DataTypes
+{
+    public enum PirateAvatarCategoryType
+    {
+        Unknown,
+        Common,
+        Rare,
+        Special,
+        Legendary
+    }
+}

@@ -1,0 +1,9 @@
+namespace PirateKings.Game.MyPirateAvatar.DataTypes
+{
+    public enum PirateAvatarLocationType
+    {
+        OutOfScreen,
+        Wheel,
+        Island
+    }
+}

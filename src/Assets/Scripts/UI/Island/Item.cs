@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Item : MonoBehaviour
+{
+    public tk2dSprite Sprite;
+    public tk2dSprite DamagedSprite;
+}

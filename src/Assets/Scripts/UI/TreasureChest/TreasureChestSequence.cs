@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TreasureChestSequence : JellySingleton<TreasureChestSequence, TreasureChestSequence>
+{
+    public USSequencer Sequence { get; private set; }
+
+    public override void Init()
+    {
+        Sequence = GetComponent<USSequencer>();
+    }
+}

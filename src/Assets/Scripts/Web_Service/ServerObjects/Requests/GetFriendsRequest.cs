@@ -1,0 +1,20 @@
+using Assets.Scripts.Web_Service.Internal.Communication.Platform.Asserts;
+using Assets.Scripts.Web_Service.ServerObjects.Requests;
+using JetBrains.Annotations;
+using Newtonsoft.Json;
+using PirateKings.Web_Service.Internal.Communication.Platform.Asserts;
+using UnityEngine;
+
+namespace Assets.Scripts.Web_Service.ServerObjects.Requests
+{
+    public class GetFriendsRequest : BasePlayerRequest
+    {
+        public long EpochTimeStamp;
+
+        public GetFriendsRequest(string secretKey, string sessionToken, string businessToken, long unixTimeStamp) : base(secretKey, sessionToken, businessToken)
+        {
+            
+            EpochTimeStamp = unixTimeStamp;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+public class ApproveFriendResponse : BaseServerResponse
+{
+    public ApproveFriendResponse() { }
+}

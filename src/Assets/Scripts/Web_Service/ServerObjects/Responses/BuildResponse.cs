@@ -1,0 +1,6 @@
+public class BuildResponse : BaseServerResponse
+{
+    public long CashSpent;
+
+    public BuildResponse() { }
+}

@@ -1,0 +1,6 @@
+using Assets.Scripts.Web_Service.ServerObjects.Responses;
+
+public class DeclineFriendResponse : BaseServerResponse
+{
+    public DeclineFriendResponse() { }
+}

@@ -1,0 +1,6 @@
+using Assets.Scripts.Web_Service.ServerObjects.Responses;
+
+public class EnterNameResponse : BaseServerResponse
+{
+    public EnterNameResponse() { }
+}

@@ -1,0 +1,16 @@
+using Assets.Scripts.Web_Service.ServerObjects.Responses;
+using Assets.Scripts.Web_Service.ServerObjects.DataObjects;
+using PirateKings.Game.MyPirateAvatar.Response;
+
+namespace Assets.Scripts.Web_Service.ServerObjects.Responses
+{
+	public class GetAvailablePirateAvatarsListResponse : BaseServerResponse
+	{
+		public UserPirateAvatar[] Avatars;
+		public BuyChestButton BuyChestButton;
+
+		public bool HasAllPirates;
+		public bool CanBuyChest;
+		public long PirateCreditsAmount;
+	}
+}

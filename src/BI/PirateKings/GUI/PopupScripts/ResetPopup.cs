@@ -1,0 +1,18 @@
+using PirateKings.Assets.Scripts.GUI.Side_Menu;
+using UnityEngine;
+
+public class ResetPopup : FadingPopup
+{
+    public UIButton YesButton;
+
+    protected override void SetModals()
+    {
+        MideRel.JellyServiceLocator.InputManager.SetModal(new[] { CloseButton.gameObject, YesButton.gameObject });
+
+    }
+
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+    }
+}

@@ -1,0 +1,10 @@
+namespace PirateKings.CloudAnalytics.EventTypes
+{
+    public class GameLoadedEvent : AbstractCloudAnalyticsEvent
+    {
+        public GameLoadedEvent()
+            : base("Game_loaded")
+        {
+        }
+    }
+}

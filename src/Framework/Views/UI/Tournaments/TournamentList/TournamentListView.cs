@@ -1,0 +1,15 @@
+using MideRel.Extensions;
+using PirateKings.Assets.Scripts.GUI.VirtualItemList;
+using PirateKings.Framework.Utils;
+using PirateKings.Framework.Views.FriendsConnect;
+using PirateKings.Framework.Views.Tournaments;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+
+namespace PirateKings.Framework.Views
+{
+    public class TournamentListView : VirtualItemList<TournamentViewData>
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace MideRel.Logs
+{
+    public static class LoggerUtils
+    {
+	    #region Public Static Methods
+
+	    public static void SafeLog(this IJellyLogger target, string message, LogLevelType logLevel = LogLevelType.Log, params object[] parameters)
+		{
+			if (target == null) { return; }
+
+			target.Log(message, logLevel, parameters);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,26 @@
+using strange.extensions.command.impl;
+using PirateKings.Assets.Scripts.Framework.Signals.Powerups;
+using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
+using PirateKings.Framework.ScriptableObjectTypes;
+using PirateKings.Assets.Scripts.Framework.Services;
+using Assets.Scripts.GUI;
+using Assets.Scripts.Analytics.Managers;
+using PirateKings.Assets.Scripts.Framework.Events;
+using PirateKings.Game.Events;
+using PirateKings.Utils;
+using UnityEngine;
+using P31.Web;
+
+namespace PirateKings.Assets.Scripts.Framework.Commands.Powerups
+{
+    public class FakeBuyPowerupCommand : BuyPowerupCommand
+    {
+        public FakeBuyPowerupCommand(BuyPowerupButtonClickSignalData data) : base(data)
+        { }
+
+        protected override void PurchasePowerup(PowerupBase powerup)
+        {
+            FakePowerupsManagerResponseData.Instance.MakeDebugPurchase(powerup.Type, OnPurchaseEnd);
+        }
+    }
+}

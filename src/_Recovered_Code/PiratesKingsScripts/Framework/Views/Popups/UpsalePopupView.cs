@@ -1,0 +1,98 @@
+using System;
+using MideRel.Extensions;
+using PirateKings.Framework.Views;
+using TMPro;
+using UnityEngine;
+
+namespace PirateKings.Assets.Scripts.Framework.Views.Popups
+{
+    /// <summary>
+    /// The class UpsalePopupView represents the window with a specific PopupScreen.
+    /// </summary>
+    public class UpsalePopupView : BasePopupView
+    {
+        private const string AMOUNT_FORMAT = "+{0:N0}";
+
+        //Popup Actions
+        public event Action PurchaseButtonPressed;
+
+        [SerializeField] private TextMeshProUGUI _messageTextUgui;
+        [SerializeField] private TextMeshProUGUI _priceTextUgui;
+        [SerializeField] private TextMeshProUGUI _priceCurrencyTextUgui;
+        [SerializeField] private TextMeshProUGUI _oldPriceTextUgui;
+
+        [SerializeField] private GameObject _cashContainer;
+        [SerializeField] private TextMeshProUGUI _cashAmountTextUgui;
+        
+        [SerializeField] private GameObject _spinsContainer;
+        [SerializeField] private TextMeshProUGUI _spinsAmountTextUgui;
+
+        
+        public void SetupView(string messageText, string priceStr, string currency, string oldPriceStr,
+            long amount, InAppType inAppType)
+        {
+            SetMessageText(messageText);
+            SetPriceButton(priceStr, currency, oldPriceStr);
+            EnableContainersByType(inAppType);
+            SetAmountByType(amount, inAppType);
+        }
+
+        private void SetMessageText(string messageText)
+        {
+            if (String.IsNullOrEmpty(messageText))
+            {
+                return;
+            }
+
+            _messageTextUgui.text = messageText;
+        }
+
+        private void SetPriceButton(string priceStr, string currency, string oldPriceStr)
+        {
+            _priceTextUgui.text = priceStr;
+            _priceCurrencyTextUgui.text = currency;
+            _oldPriceTextUgui.text = oldPriceStr;
+        }
+        
+        private void EnableContainersByType(InAppType inAppType)
+        {
+            switch (inAppType)
+            {
+                case InAppType.Cash:
+                    _cashContainer.SetActive(true);
+                    _spinsContainer.SetActive(false);
+                    break;
+                case InAppType.Spins:
+                    _cashContainer.SetActive(false);
+                    _spinsContainer.SetActive(true);
+                    break;
+            }
+        }
+
+        private void SetAmountByType(long amount, InAppType inAppType)
+        {
+            var amountStr = string.Format(AMOUNT_FORMAT, amount);
+            switch (inAppType)
+            {
+                case InAppType.Cash:
+                    _cashAmountTextUgui.text = amountStr;
+                    break;
+                case InAppType.Spins:
+                    _spinsAmountTextUgui.text = amountStr;
+                    break;
+            }
+        }
+
+        //View Methods
+
+        public void OnCloseButton()
+        {
+            ReportCloseClicked();
+        }
+
+        public void OnPurchaseButton()
+        {
+            PurchaseButtonPressed.SafeInvoke();
+        }
+    }
+}

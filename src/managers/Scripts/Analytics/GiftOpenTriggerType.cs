@@ -1,0 +1,8 @@
+namespace PirateKings.Managers.Analytics
+{
+    public enum GiftOpenTriggerType
+    {
+        PopUp,
+        NavButtonGift
+    }
+}
