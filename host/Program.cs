@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Host
+{
+	/// <summary>Plays Unity's part: registers the scenes, loads scene 0 and runs frames, reading the player's input
+	/// (tap NAME, key KEYCODE, wait SECONDS, show, quit) from standard input.</summary>
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			Engine.DataPath = Environment.GetEnvironmentVariable("PK_DATA") ?? Path.Combine(Path.GetTempPath(), "PirateKings");
+			if (Enum.TryParse(Environment.GetEnvironmentVariable("PK_PLATFORM"), out RuntimePlatform platform))
+				Engine.Platform = platform;
+			Scenes.Register();
+			Engine.LoadScene(0, false);
+			var commands = new BlockingCollection<string>();
+			new Thread(() =>
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+					commands.Add(line);
+				commands.Add("quit");
+			}) { IsBackground = true }.Start();
+			float waitUntil = 0f;
+			while (!Engine.QuitRequested)
+			{
+				if (Engine.RealTime >= waitUntil && commands.TryTake(out string command))
+					waitUntil = Execute(command.Trim());
+				Engine.Frame();
+				Thread.Sleep(15);
+			}
+			Console.Out.Flush();
+			return 0;
+		}
+
+		private static float Execute(string command)
+		{
+			string[] parts = command.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			string argument = parts.Length > 1 ? parts[1].Trim() : "";
+			switch (parts.FirstOrDefault()?.ToLowerInvariant())
+			{
+				case null:
+					break;
+				case "tap":
+					GameObject target = Scenes.Find(argument);
+					if (target == null)
+						Console.WriteLine("[Host] nothing active is named " + argument);
+					else
+						Pointer.Tap(target);
+					break;
+				case "key":
+					if (Enum.TryParse(argument, true, out KeyCode key))
+						Input.PressKey(key);
+					else
+						Console.WriteLine("[Host] no key " + argument);
+					break;
+				case "wait":
+					float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds);
+					return Engine.RealTime + seconds;
+				case "show":
+					Scenes.Show(Console.Out);
+					break;
+				case "quit":
+					Engine.QuitRequested = true;
+					break;
+				default:
+					Console.WriteLine("[Host] commands: tap NAME | key KEYCODE | wait SECONDS | show | quit");
+					break;
+			}
+			return 0f;
+		}
+	}
+}

@@ -1,0 +1,77 @@
+// Stand-in for the Unity engine: WWW, doing real HTTP with HttpClient; a coroutine waits on it until it is done.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		private static readonly HttpClient Client = new HttpClient();
+		private readonly Task _task;
+		private byte[] _bytes = new byte[0];
+
+		public WWW(string url) : this(url, null, null)
+		{
+		}
+
+		public WWW(string url, byte[] postData) : this(url, postData, null)
+		{
+		}
+
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			this.url = url;
+			var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+			if (postData != null)
+				request.Content = new ByteArrayContent(postData);
+			if (headers != null)
+				foreach (var header in headers)
+					if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value))
+						request.Content?.Headers.TryAddWithoutValidation(header.Key, header.Value);
+			_task = Send(request);
+		}
+
+		private async Task Send(HttpRequestMessage request)
+		{
+			try
+			{
+				HttpResponseMessage response = await Client.SendAsync(request).ConfigureAwait(false);
+				_bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+				foreach (var header in response.Headers)
+					responseHeaders[header.Key.ToUpperInvariant()] = string.Join(",", header.Value);
+				if (!response.IsSuccessStatusCode)
+					error = (int)response.StatusCode + " " + response.ReasonPhrase;
+			}
+			catch (Exception e)
+			{
+				error = e.InnerException?.Message ?? e.Message;
+			}
+		}
+
+		public string url { get; }
+
+		public bool isDone => _task.IsCompleted;
+
+		public string error { get; private set; }
+
+		public byte[] bytes => isDone ? _bytes : new byte[0];
+
+		public string text => isDone ? Encoding.UTF8.GetString(_bytes) : "";
+
+		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
+
+		public override bool keepWaiting => !isDone;
+
+		public void Dispose()
+		{
+		}
+
+		public static string EscapeURL(string s)
+		{
+			return Uri.EscapeDataString(s).Replace("%20", "+");
+		}
+	}
+}
