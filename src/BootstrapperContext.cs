@@ -28,7 +28,7 @@ using PirateKings.Managers.Caching;
 using PirateKings.Managers.IncentiveManager;
 using PirateKings.Managers.Language;
 using PirateKings.Framework;
-using PirateKings.MideRel.Textures;
+using MideRel.Textures;
 using System;
 using strange.extensions.context.api;
 using UnityEngine;

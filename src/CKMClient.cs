@@ -8,6 +8,7 @@ using Assets.Scripts.Web_Service.ServerObjects;
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using Assets.Scripts.Web_Service.ServerObjects.Types;
+using MideRel.Extensions;
 using Newtonsoft.Json;
 using PirateKings.Assets.Scripts.Models.Tournament;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Requests;

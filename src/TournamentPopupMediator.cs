@@ -11,12 +11,11 @@ namespace PirateKings.Framework.Mediators
     using Input;
     using MideRel;
     using MideRel.Extensions;
-    using P31RestKit.ServerObjects.DataObjects;
     using Services;
     using Signals.Popups;
     using Signals.Tournaments;
     using Views;
-    using Web_Service.ServerObjects.DataObjects;
+    using global::Web_Service.ServerObjects.DataObjects;
 
     public class TournamentPopupMediator : BasePopupMediator<TournamentPopupData>
     {

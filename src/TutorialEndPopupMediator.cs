@@ -4,7 +4,6 @@ namespace PirateKings.Framework.Mediators
     using Framework.Signals.Tutorial;
     using Input;
     using Views;
-    using Web_Service.ServerObjects.DataObjects;
 
     public class TutorialEndPopupMediator : BasePopupMediator<EmptyPopupData>
     {

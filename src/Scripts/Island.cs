@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using tk2dRuntime.TileMap;
 using PirateKings.Framework.Services;
 using PirateKings.Game.MyPirateAvatar;
 using PirateKings.Game.MyPirateAvatar.DataTypes;

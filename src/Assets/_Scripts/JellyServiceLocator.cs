@@ -25,8 +25,7 @@ using PirateKings.Game.PirateQuests;
 using PirateKings.Game.VIP.Controller;
 using PirateKings.GUI;
 using PirateKings.Input;
-using PirateKings.MideRel.Facebook;
-using PirateKings.MideRel.Textures;
+using MideRel.Textures;
 using PirateKings.Managers;
 using PirateKings.Managers.AssetDepot;
 using PirateKings.Managers.BundleSystem;
@@ -118,9 +117,9 @@ namespace MideRel
             get { return _boostrapperContext.GetInstance<PirateKings.Game.FastSpin.IFastSpinController>(); }
         }
 
-        public static PirateKings.MideRel.Textures.ITextureUtils TextureUtils
+        public static MideRel.Textures.ITextureUtils TextureUtils
         {
-            get { return _boostrapperContext.GetInstance<PirateKings.MideRel.Textures.ITextureUtils>(); }
+            get { return _boostrapperContext.GetInstance<MideRel.Textures.ITextureUtils>(); }
         }
 
         public static PirateKings.Managers.Caching.IFileCacheManager FileCacheManager
@@ -375,6 +374,11 @@ namespace MideRel
         public static PirateKings.Assets.Scripts.Managers.OtherPlayerIslandManager OtherPlayerIslandManager
         {
             get { return _gameplayStrangeContext.GetInstance<PirateKings.Assets.Scripts.Managers.OtherPlayerIslandManager>(); }
+        }
+
+        public static NewsManager NewsManager
+        {
+            get { return JellySingletonHolder<NewsManager, NewsManager>.Instance; }
         }
 
         public static PirateKings.Managers.Friends.IFriendsManager FriendsManager

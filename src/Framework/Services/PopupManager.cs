@@ -1,7 +1,7 @@
 using System;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Signals.Popups;
-using PirateKings.GUI.Darkbackground.StrangeUguiDarkBackgrounds;
+using static PirateKings.GUI.Darkbackground.StrangeUguiDarkBackgrounds;
 using strange.extensions.mediation.api;
 
 namespace PirateKings.Framework.Services

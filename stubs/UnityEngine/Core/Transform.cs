@@ -52,7 +52,11 @@ namespace UnityEngine
 			set { localRotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 up => rotation * Vector3.up;
+		public Vector3 up
+		{
+			get { return rotation * Vector3.up; }
+			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
+		}
 
 		public Vector3 right => rotation * Vector3.right;
 

@@ -33,6 +33,11 @@ namespace UnityEngine
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
+		public static implicit operator Vector4(Color c)
+		{
+			return new Vector4(c.r, c.g, c.b, c.a);
+		}
+
 		public static bool operator ==(Color a, Color b)
 		{
 			return Math.Abs(a.r - b.r) < 1e-5f && Math.Abs(a.g - b.g) < 1e-5f && Math.Abs(a.b - b.b) < 1e-5f && Math.Abs(a.a - b.a) < 1e-5f;

@@ -38,6 +38,15 @@ namespace UnityEngine
 			return Euler(euler.x, euler.y, euler.z);
 		}
 
+		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+		{
+			Vector3 axis = Vector3.Cross(fromDirection, toDirection);
+			float angle = Vector3.Angle(fromDirection, toDirection);
+			if (axis.magnitude < 1e-6f)
+				axis = Mathf.Abs(fromDirection.x) < 0.9f ? Vector3.Cross(fromDirection, Vector3.right) : Vector3.Cross(fromDirection, Vector3.up);
+			return AngleAxis(angle, axis);
+		}
+
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float sqr = rotation.x * rotation.x + rotation.y * rotation.y + rotation.z * rotation.z + rotation.w * rotation.w;

@@ -164,6 +164,7 @@ namespace UnityEngine.StandIn
 					Call(mb, "Update");
 			RunInvocations();
 			StepCoroutines(false);
+			Animator.UpdateAll();
 			foreach (MonoBehaviour mb in behaviours)
 				if (mb.started && mb.isActiveAndEnabled && !mb.destroyed)
 					Call(mb, "LateUpdate");

@@ -1,16 +1,57 @@
 // Stand-in for the Unity engine's touch input: a tap on a GameObject runs what Unity runs for a touch on it.
+using System.Linq;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
 namespace UnityEngine.StandIn
 {
 	public static class Pointer
 	{
-		/// <summary>Taps the object: OnMouseDown, OnMouseUp and OnMouseUpAsButton on its scripts.</summary>
+		private static GameObject _target;
+		private static int _tapFrame;
+
+		/// <summary>The object the host tapped, while the touch lasts: the frame its button goes down and the next, when it goes up.</summary>
+		public static GameObject Target => _target != null && Time.frameCount <= _tapFrame + 2 ? _target : null;
+
+		/// <summary>Taps the object: OnMouseDown, OnMouseUp and OnMouseUpAsButton on its scripts, then, unless its graphic is
+		/// no raycast target, OnPointerClick on the nearest object up its parents that has click handlers.</summary>
 		public static void Tap(GameObject target)
 		{
 			Input.Tap(target.transform.position);
+			_target = target;
+			_tapFrame = Time.frameCount;
 			foreach (Component c in target.components.ToArray())
 				if (c is MonoBehaviour mb && mb.isActiveAndEnabled)
 					foreach (string message in new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" })
 						Engine.Call(mb, message);
+			Graphic graphic = target.GetComponent<Graphic>();
+			if (graphic != null && !graphic.raycastTarget)
+				return;
+			for (Transform t = target.transform; t != null; t = t.parent)
+			{
+				IPointerClickHandler[] handlers = t.gameObject.GetComponents<IPointerClickHandler>().Where(h => ((Behaviour)h).isActiveAndEnabled).ToArray();
+				if (handlers.Length == 0)
+					continue;
+				var data = new PointerEventData(EventSystem.current) { pointerPress = t.gameObject, position = Input.mousePosition };
+				foreach (IPointerClickHandler handler in handlers)
+				{
+					try
+					{
+						handler.OnPointerClick(data);
+					}
+					catch (System.Exception e)
+					{
+						Debug.LogException(e);
+					}
+				}
+				return;
+			}
+		}
+
+		/// <summary>Types text on the touch keyboard: it goes to the focused input field.</summary>
+		public static void Type(string text)
+		{
+			InputField.focused?.Type(text);
 		}
 	}
 }

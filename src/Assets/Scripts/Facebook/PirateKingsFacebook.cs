@@ -22,7 +22,6 @@ using PirateKings.Framework.Services;
 using PirateKings.Facebook.Responses.DataTypes;
 using UnityEngine;
 using Facebook.Unity;
-using Inject=strange.extensions.injector.api.InjectAttribute;
 
 /// <summary>
 /// Wrapper for the facebook SDK.

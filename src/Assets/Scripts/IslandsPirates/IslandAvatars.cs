@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class IslandAvatars : MideRel.JellySingleton<IslandAvatars,IslandAvatars>
+public class IslandAvatars : JellySingleton<IslandAvatars,IslandAvatars>
 {
 	public PlayerAvatar[] StealAvatars;
 	public PlayerAvatar AttackAvatar;

@@ -1,7 +1,6 @@
 using System;
 using MideRel.Extensions;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace PirateKings.Assets.Scripts.GUI.TopWoodBar.Leaderboard

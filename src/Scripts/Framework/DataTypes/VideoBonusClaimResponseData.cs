@@ -1,5 +1,4 @@
 using PirateKings.GUI.Darkbackground;
-using PirateKings.Web_service.Responses.ClaimResponses;
 
 namespace PirateKings.Framework.DataTypes
 {

@@ -28,8 +28,6 @@ using PirateKings.Assets.Scripts.Framework.Signals.Gameplay.Islands;
 using PirateKings.Assets.Scripts.Framework.Signals.Powerups;
 using PirateKings.Assets.Scripts.Framework.Signals.PremiumStore;
 using PirateKings.Assets.Scripts.Framework.Signals.SpecialWheel;
-using PirateKings.Assets.Scripts.Framework.Signals.Tournaments;
-using PirateKings.Assets.Scripts.Framework.Signals.Tutorial;
 using PirateKings.Assets.Scripts.Framework.Views.Chests;
 using PirateKings.Assets.Scripts.Framework.Views.Leaderboard;
 using PirateKings.Assets.Scripts.Framework.Views.NavButtons;

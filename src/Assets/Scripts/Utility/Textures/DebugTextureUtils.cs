@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-namespace PirateKings.MideRel.Textures
+namespace MideRel.Textures
 {
     public class DebugTextureUtils : ITextureUtils
     {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MideRel.Textures;
-using JsonFx.Json;
 using UnityEngine;
 
 public class AtlasManager : JellySingleton<AtlasManager, AtlasManager>

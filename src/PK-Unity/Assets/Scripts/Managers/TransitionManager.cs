@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using MideRel;
-using JsonFx.Json;
 using PirateKings;
 using RSG;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using MideRel;
 using MideRel.Extensions;
 using MideRel.Services;
-using JsonFx.Json;
-using UnityEngine.Serialization;
 using Object = System.Object;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using PirateKings.Game.KingsDebug;

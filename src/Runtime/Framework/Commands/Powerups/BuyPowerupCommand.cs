@@ -10,7 +10,6 @@ using PirateKings.Game.Events;
 using PirateKings.Input;
 using strange.extensions.command.impl;
 using UnityEngine;
-using P31.Web;
 
 namespace PirateKings.Assets.Scripts.Framework.Commands.Powerups
 {

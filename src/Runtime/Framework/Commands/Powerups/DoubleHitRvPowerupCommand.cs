@@ -6,7 +6,6 @@ using PirateKings.Assets.Scripts.Framework.Services;
 using PirateKings.Assets.Scripts.Framework.Signals.Powerups;
 using PirateKings.Framework.Events.GamePlay;
 using PirateKings.Framework.Signals.IncentiveReward;
-using PirateKings.Framework.Signals.Tracking;
 using PirateKings.Game.Events;
 using PirateKings.Managers.Analytics;
 

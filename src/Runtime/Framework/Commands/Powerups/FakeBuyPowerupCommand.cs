@@ -9,7 +9,6 @@ using PirateKings.Assets.Scripts.Framework.Events;
 using PirateKings.Game.Events;
 using PirateKings.Utils;
 using UnityEngine;
-using P31.Web;
 
 namespace PirateKings.Assets.Scripts.Framework.Commands.Powerups
 {

@@ -14,7 +14,6 @@ using PirateKings.FX;
 using PirateKings.Game.Events;
 using PirateKings.Input;
 using PirateKings.InAppPurchase;
-using P31.Web;
 using strange.extensions.command.impl;
 using System.Collections.Generic;
 using UnityEngine;

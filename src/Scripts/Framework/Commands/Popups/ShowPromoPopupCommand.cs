@@ -17,7 +17,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using P31.Web;
 
 namespace PirateKings.Framework.Commands.Popups
 {

@@ -8,7 +8,6 @@ using PirateKings.Framework.Services;
 using PirateKings.InAppPurchase;
 using RSG;
 using MideRel.ApplicationTime;
-using PirateKings.Assets.Scripts.Framework.Signals.Store;
 using PirateKings.Input;
 using strange.extensions.command.impl;
 using PirateKings.Assets.Scripts.Managers;

@@ -7,6 +7,7 @@ namespace PirateKings.Framework.Views
         private void Awake()
         {
             context = new PreloginContext(this);
+            context.Start();
         }
     }
 }

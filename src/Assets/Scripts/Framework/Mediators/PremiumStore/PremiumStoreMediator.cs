@@ -1,7 +1,6 @@
 using System.Collections;
 using MideRel;
 using MideRel.Extensions;
-using P31BIApi;
 using PirateKings.Assets.Scripts.FE.BattleNetHelpers;
 using PirateKings.Assets.Scripts.Events;
 using PirateKings.Assets.Scripts.Framework.DataTypes;

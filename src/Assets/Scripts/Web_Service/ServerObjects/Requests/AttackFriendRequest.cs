@@ -1,4 +1,3 @@
-using Assets.Scripts.Web_Service.ServerObjects.DataObjects;
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 using UnityEngine;
 

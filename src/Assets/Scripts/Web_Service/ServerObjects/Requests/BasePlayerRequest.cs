@@ -1,7 +1,6 @@
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
-using PirateKings.Web_Service.Internal.Communication.Platform.Asserts;
 
 namespace Assets.Scripts.Web_Service.ServerObjects.Requests
 {

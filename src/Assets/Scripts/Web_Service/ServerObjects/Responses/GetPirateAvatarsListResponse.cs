@@ -1,5 +1,4 @@
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
-using Assets.Scripts.Web_Service.ServerObjects.DataObjects;
 using PirateKings.Game.MyPirateAvatar.Response;
 
 namespace Assets.Scripts.Web_Service.ServerObjects.Responses

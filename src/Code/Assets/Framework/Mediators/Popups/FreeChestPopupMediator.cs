@@ -10,7 +10,6 @@ using PirateKings.Framework.Signals.Popups;
 using PirateKings.GUI.Darkbackground;
 using PirateKings.Input;
 using strange.extensions.mediation.api;
-using PirateKings.Framework.Signals.Abstract;
 
 public class FreeChestPopupMediator : BasePopupMediator<VideoBonusClaimResponseData>
 {

@@ -5,7 +5,6 @@ using PirateKings.GUI;
 using PirateKings.GUI.MainMenu;
 using PirateKings.GUI.Side_Menus;
 using UnityEngine;
-using UnityEngine.Assertions;
 using PirateKings.Input;
 using MideRel;
 using MideRel.Extensions;

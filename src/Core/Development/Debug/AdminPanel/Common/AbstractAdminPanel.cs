@@ -4,7 +4,6 @@ using MideRel.Framework.BaseClasses;
 using MideRel.Utils;
 using UnityEngine;
 using UnityEngine.UI;
-using Debugger = MideRel.Utils.Debugger;
 namespace PirateKings.Debug.AdminPanel.Common
 {
 	public abstract class AbstractAdminPanel : MonoBehaviour

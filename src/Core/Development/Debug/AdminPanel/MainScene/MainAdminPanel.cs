@@ -12,7 +12,6 @@ using PirateKings.Framework.ServiceLocator;
 using PirateKings.Managers.Gifting;
 using UnityEngine;
 using UnityEngine.UI;
-using Debugger = MideRel.Utils.Debugger;
 using PlayerPrefs = UnityEngine.PlayerPrefs;
 
 namespace PirateKings.Debug.AdminPanel.MainScene

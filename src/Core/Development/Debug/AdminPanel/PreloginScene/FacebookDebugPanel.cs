@@ -4,7 +4,6 @@ using MideRel.Facebook;
 using PirateKings.Debug.AdminPanel.Common;
 using UnityEngine;
 using UnityEngine.UI;
-using Debugger = MideRel.Utils.Debugger;
 namespace PirateKings.Debug.AdminPanel.PreloginScene
 {
 	public class FacebookDebugPanel : BasicOpenPanel

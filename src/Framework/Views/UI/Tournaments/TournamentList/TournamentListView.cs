@@ -5,7 +5,6 @@ using PirateKings.Framework.Views.FriendsConnect;
 using PirateKings.Framework.Views.Tournaments;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace PirateKings.Framework.Views
 {

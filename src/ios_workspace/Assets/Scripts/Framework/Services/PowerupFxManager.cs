@@ -15,7 +15,6 @@ using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups.ConcretePowerups;
 using PirateKings.Framework.Behaviours;
 using PirateKings.Assets.Scripts.Framework.AnimBehaviours;
 using PirateKings.Framework.Signals.Gameplay.Wheel;
-using Debugger = PirateKings.Assets.Scripts.Framework.Services.Debugger;
 using Smackware.TWeener;
 using Smackware.Promises;
 using TMPro;

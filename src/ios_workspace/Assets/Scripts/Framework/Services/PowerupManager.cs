@@ -7,7 +7,6 @@ using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups.ConcretePowerups;
 using PirateKings.Assets.Scripts.Framework.Services;
 using PirateKings.Game.Events;
-using Debugger = PirateKings.Assets.Scripts.Framework.Services.Debugger;
 
 namespace PirateKings.Framework.Services
 {

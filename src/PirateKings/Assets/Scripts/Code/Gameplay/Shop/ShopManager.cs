@@ -129,7 +129,7 @@ public class ShopManager : JellySingleton<ShopManager, ShopManager>
         }
     }
 
-    private void AddSpecialOfferBundleItem(ISpecialOfferPremiumPackage specialOfferBundleData)
+    private void AddSpecialOfferBundleItem(SpecialOfferPremiumPackage specialOfferBundleData)
     {
         if (specialOfferBundleData == null || !specialOfferBundleData.IsValid)
             return;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using DG.Tweening;
 using Experiments.PirateKings.Animation;
 using MideRel;
-using P31.Extensions;
 using PirateKings.Assets.Scripts.Framework.Helpers;
 using RSG;
 using TMPro;

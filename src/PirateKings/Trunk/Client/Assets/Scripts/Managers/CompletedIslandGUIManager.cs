@@ -5,8 +5,6 @@ using Assets.Scripts.Web_Service.ServerObjects;
 using MideRel.Mvc;
 using PirateKings.Assets.Scripts.Mvc;
 
-using PirateKings.MideRel;
-using uSequencer;
 
 public class CompletedIslandGUIManager : JellySingleton<CompletedIslandGUIManager, CompletedIslandGUIManager>
 {

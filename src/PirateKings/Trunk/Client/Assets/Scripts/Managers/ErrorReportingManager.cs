@@ -4,7 +4,6 @@ using UnityEngine;
 using Assets.Scripts.Web_Service.ServerObjects;
 using PirateKings.Assets.Scripts.Managers;
 
-using PirateKings.MideRel;
 
 public class ErrorReportingManager
 {

@@ -1,6 +1,5 @@
 using UnityEngine.Analytics;
 
-using Debugger = MideRel.Utils.Debugger;
 
 namespace PirateKings.CloudAnalytics
 {

@@ -1,7 +1,6 @@
 using MideRel.Extensions;
 using UnityEngine;
 using System.Collections;
-using PirateKings.MideRel;
 using PirateKings.Managers.Helpers;
 
 namespace PirateKings.Managers.Caching

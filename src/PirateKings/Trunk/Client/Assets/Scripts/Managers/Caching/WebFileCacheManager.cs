@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using MideRel.Extensions;
 using PirateKings.Managers.Caching;
-using PirateKings.MideRel;
 
 namespace PirateKings.Managers.Caching
 {

@@ -1,6 +1,5 @@
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 using JetBrains.Annotations;
-using PirateKings.Web_Service.Internal.Communication.Platform.Asserts;
 
 namespace PirateKings.Web_Service.ServerObjects.Requests
 {

@@ -1,0 +1,9 @@
+public enum ActionQueueType
+{
+    Attack,
+    AttackedBy,
+    Steal,
+    StolenBy,
+    RvSteal,
+    FriendRequest
+}

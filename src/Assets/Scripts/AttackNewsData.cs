@@ -1,0 +1,5 @@
+public class AttackNewsData
+{
+    public AttackResult Result;
+    public IslandItemType AttackedItem;
+}

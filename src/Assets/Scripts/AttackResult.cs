@@ -1,0 +1,7 @@
+public enum AttackResult
+{
+    Shield,
+    DamagedItem,
+    DestroyedItem,
+    HitCoinStash
+}

@@ -1,0 +1,5 @@
+public class DynamicParameter
+{
+    public string Name;
+    public string Value;
+}

@@ -1,0 +1,6 @@
+public interface IActionPopupManager
+{
+    void Show(BaseActionPopupData data);
+
+    void Hide();
+}

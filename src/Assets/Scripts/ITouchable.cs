@@ -1,0 +1,6 @@
+public interface ITouchable
+{
+    void OnTouch();
+
+    void OnRelease();
+}

@@ -1,0 +1,6 @@
+public class InAppPurchaseResponse : BaseServerResponse
+{
+    public string PremiumItemId;
+    public InAppType PurchaseType;
+    public int RemainingSeconds;
+}

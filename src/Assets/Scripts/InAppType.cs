@@ -1,0 +1,9 @@
+public enum InAppType
+{
+    Cash,
+    Spins,
+    SlotSpins,
+    Powerup,
+    SpecialBundle,
+    SpecialOfferBundle
+}

@@ -1,0 +1,8 @@
+public enum IslandItemType
+{
+    Building,
+    Animals,
+    Ships,
+    Nature,
+    Artifacts
+}

@@ -1,0 +1,6 @@
+public enum NewsType
+{
+    Generic,
+    Attack,
+    Steal
+}

@@ -1,0 +1,4 @@
+public class OpenChestResponse : BaseServerResponse
+{
+    public long WonAmount;
+}

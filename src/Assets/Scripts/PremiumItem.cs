@@ -1,0 +1,12 @@
+public class PremiumItem
+{
+    public string ID;
+    public long Amount;
+    public InAppType Type;
+    public int PriceTier;
+    public int ItemDiscountAmount;
+    public int ItemAmountFree;
+    public float OldItemPrice;
+    public bool IsItemBestValue;
+    public bool IsItemBestSeller;
+}

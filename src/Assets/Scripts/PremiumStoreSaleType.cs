@@ -1,0 +1,7 @@
+public enum PremiumStoreSaleType
+{
+    None,
+    Cash,
+    Spins,
+    CashSpins
+}

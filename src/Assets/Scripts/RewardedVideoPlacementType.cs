@@ -1,0 +1,10 @@
+public enum RewardedVideoPlacementType
+{
+    MainscreenRV,
+    BottleRV,
+    DailyBonusRV,
+    OutOfSpinsRV,
+    StealRV,
+    DoubleHitPowerupRV,
+    FakeRV
+}

@@ -1,0 +1,23 @@
+public class SimplePlayer
+{
+    public enum SimplePlayerType
+    {
+        Me,
+        Friend,
+        Random,
+        Revenge,
+        News
+    }
+
+    public string Name;
+    public string SecretKey;
+    public string PublicId;
+    public string FBID;
+    public byte Avatar;
+    public byte Flag;
+    public int RankPoints;
+    public int IslandLevel;
+    public string PirateAvatar;
+    public int PirateAvatarVer;
+    public SimplePlayerType PlayerType;
+}

@@ -1,0 +1,6 @@
+public class SlotSpinResponse : BaseServerResponse
+{
+    public SlotMachineResultType Result;
+    public long WonAmount;
+    public int FreeSlotSpinsCount;
+}

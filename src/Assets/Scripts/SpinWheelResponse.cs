@@ -1,0 +1,9 @@
+public class SpinWheelResponse : BaseServerResponse
+{
+    public int SlotId;
+    public int Multiplier;
+    public SimplePlayer RandomAttackTarget;
+    public PlayerIsland RandomAttackIsland;
+    public SimplePlayer[] RevengeList;
+    public bool DidReceiveFBBonus;
+}

@@ -1,0 +1,4 @@
+public class StealNewsData
+{
+    public long StolenAmount;
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public class UIButton : MonoBehaviour, ITouchable
+{
+    private const float PRESSED_SCALE = 0.9f;
+
+    private Vector3 _releasedScale = Vector3.one;
+
+    public bool Disabled { get; set; }
+
+    public bool IsPressed { get; private set; }
+
+    protected virtual void Awake()
+    {
+        Initialize();
+    }
+
+    public void Initialize()
+    {
+        _releasedScale = transform.localScale;
+        IsPressed = false;
+    }
+
+    public virtual void OnTouch()
+    {
+        if (Disabled)
+        {
+            return;
+        }
+
+        IsPressed = true;
+        transform.localScale = _releasedScale * PRESSED_SCALE;
+    }
+
+    public virtual void OnRelease()
+    {
+        if (!IsPressed)
+        {
+            return;
+        }
+
+        IsPressed = false;
+        transform.localScale = _releasedScale;
+    }
+}

@@ -1,0 +1,4 @@
+public class UpgradeCompleteIslandResponse : BaseServerResponse
+{
+    public long CurrentBucketCashAmount;
+}

@@ -1,0 +1,5 @@
+public class ViewIslandResponse : BaseServerResponse
+{
+    public PlayerIsland WantedIsland;
+    public int PlayerRankPoints;
+}

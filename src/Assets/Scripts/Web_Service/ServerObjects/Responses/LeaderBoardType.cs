@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Web_Service.ServerObjects.Responses
+{
+    public enum LeaderBoardType
+    {
+        None,
+        Global,
+        Friends
+    }
+}

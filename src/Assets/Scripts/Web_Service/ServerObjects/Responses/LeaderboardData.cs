@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Web_Service.ServerObjects.Responses
+{
+    public class LeaderboardData : BaseServerResponse
+    {
+        public SimplePlayer[] GlobalHighScores;
+        public LeaderboardPosition LeaderboardPosition;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Web_Service.ServerObjects.Responses
+{
+    public class LeaderboardPosition
+    {
+        public int GlobalPosition;
+        public int FriendsPosition;
+    }
+}

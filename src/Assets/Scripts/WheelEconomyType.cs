@@ -1,0 +1,10 @@
+public enum WheelEconomyType
+{
+    Cash,
+    Attack,
+    Steal,
+    Shield,
+    Spins,
+    Golden,
+    CashShield
+}

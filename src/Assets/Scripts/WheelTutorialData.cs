@@ -1,0 +1,4 @@
+public class WheelTutorialData
+{
+    public int WheelTutorialEndSpins;
+}

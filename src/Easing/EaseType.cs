@@ -1,0 +1,39 @@
+namespace Easing
+{
+    public enum EaseType
+    {
+        Linear,
+        linear,
+        Easing,
+        EaseIn,
+        EaseOut,
+        EaseInOut,
+        InQuad,
+        OutQuad,
+        EaseOutQuad,
+        QuadInOut,
+        InOutQuad,
+        EaseInOutQuad,
+        EaseOutCubic,
+        easeOutCubic,
+        EaseInOutCubic,
+        CubicInOut,
+        EaseOutQuart,
+        easeOutQuart,
+        EaseInOutQuart,
+        easeInOutQuart,
+        QuintIn,
+        EaseInOutSine,
+        easeInOutSine,
+        EaseOutBounce,
+        BackIn,
+        OverShootEaseIn,
+        BackOut,
+        OutBack,
+        EaseOutBack,
+        OverShootEaseOut,
+        OutQuadBack,
+        Spring,
+        SPRING
+    }
+}

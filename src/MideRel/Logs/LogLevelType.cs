@@ -1,0 +1,11 @@
+namespace MideRel.Logs
+{
+    public enum LogLevelType
+    {
+        Trace,
+        Log,
+        Warn,
+        Error,
+        Exception
+    }
+}

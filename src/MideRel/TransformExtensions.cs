@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace MideRel
+{
+    public static class TransformExtensions
+    {
+        public static void SetPositionX(this Transform transform, float x)
+        {
+            Vector3 position = transform.localPosition;
+            position.x = x;
+            transform.localPosition = position;
+        }
+
+        public static void SetPositionY(this Transform transform, float y)
+        {
+            Vector3 position = transform.localPosition;
+            position.y = y;
+            transform.localPosition = position;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace PirateKings.AnalyticsSenders
+{
+    public enum AnalyticsSenderType
+    {
+        Jdp,
+        Sqs
+    }
+}

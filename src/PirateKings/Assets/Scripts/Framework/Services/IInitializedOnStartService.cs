@@ -1,0 +1,7 @@
+namespace PirateKings.Assets.Scripts.Framework.Services
+{
+    public interface IInitializedOnStartService
+    {
+        void InitializeOnStart();
+    }
+}

@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace PirateKings.Assets.Scripts.Framework.Signals.Powerups
+{
+    public class GetDoubleHitPowerupSignal : Signal<BuyPowerupButtonClickSignalData> { }
+}

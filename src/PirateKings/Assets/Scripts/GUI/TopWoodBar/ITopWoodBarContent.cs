@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace PirateKings.Assets.Scripts.GUI.TopWoodBar
+{
+    public interface ITopWoodBarContent
+    {
+        Sprite TopWoodBarIcon { get; }
+
+        List<TopWoodBarButtonData> Buttons { get; }
+    }
+}

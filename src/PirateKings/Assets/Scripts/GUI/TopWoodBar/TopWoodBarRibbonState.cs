@@ -1,0 +1,8 @@
+namespace PirateKings.Assets.Scripts.GUI.TopWoodBar
+{
+    public enum TopWoodBarRibbonState
+    {
+        Close,
+        Down
+    }
+}

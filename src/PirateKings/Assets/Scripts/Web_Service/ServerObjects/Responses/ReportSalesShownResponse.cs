@@ -1,0 +1,6 @@
+namespace PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses
+{
+    public class ReportSalesShownResponse : BaseServerResponse
+    {
+    }
+}

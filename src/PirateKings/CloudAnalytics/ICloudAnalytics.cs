@@ -1,0 +1,9 @@
+namespace PirateKings.CloudAnalytics
+{
+    public interface ICloudAnalytics
+    {
+        void Initialize(string baseServerAddress);
+
+        void SendEvent(AbstractCloudAnalyticsEvent eventToLog);
+    }
+}

@@ -1,0 +1,9 @@
+namespace PirateKings.Framework.DataTypes
+{
+    public enum GameCameraType
+    {
+        World,
+        Gui,
+        TkGui
+    }
+}

@@ -1,0 +1,10 @@
+namespace PirateKings.Framework.DataTypes.PirateQuests
+{
+    public enum RewardType
+    {
+        Cash,
+        Spin,
+        DailyCoin,
+        Star
+    }
+}

@@ -1,0 +1,11 @@
+namespace PirateKings.Framework.DataTypes.Store
+{
+    public enum PlayerResourceType
+    {
+        Cash,
+        Spins,
+        Shield,
+        SlotMachineCoin,
+        Star
+    }
+}

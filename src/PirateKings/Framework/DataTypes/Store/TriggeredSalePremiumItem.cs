@@ -1,0 +1,8 @@
+namespace PirateKings.Framework.DataTypes.Store
+{
+    public class TriggeredSalePremiumItem
+    {
+        public InAppType Type;
+        public PremiumItem PremiumItem;
+    }
+}

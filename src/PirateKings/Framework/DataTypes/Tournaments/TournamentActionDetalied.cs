@@ -1,0 +1,11 @@
+namespace PirateKings.Framework.DataTypes.Tournaments
+{
+    public enum TournamentActionDetalied
+    {
+        AttackDamage,
+        AttackShield,
+        StealCash,
+        StealFromCashKing,
+        GoldenWedge
+    }
+}

@@ -1,0 +1,9 @@
+namespace PirateKings.Framework.DataTypes.Tournaments
+{
+    public enum TournamentActionType
+    {
+        Attack,
+        Steal,
+        Golden
+    }
+}

@@ -1,0 +1,10 @@
+namespace PirateKings.Framework.DataTypes.Tournaments
+{
+    public enum TournamentStateType
+    {
+        None,
+        Running,
+        FinishedNotClaimed,
+        FinishedAndClaimed
+    }
+}

@@ -1,0 +1,9 @@
+using PirateKings.Game.MyPirateAvatar.DataTypes;
+
+namespace PirateKings.Framework.Services
+{
+    public interface IPlayerPirateAvatarLocationService
+    {
+        PirateAvatarLocationType CurrentLocation { get; }
+    }
+}

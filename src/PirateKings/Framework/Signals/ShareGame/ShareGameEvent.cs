@@ -1,0 +1,12 @@
+namespace PirateKings.Framework.Signals.ShareGame
+{
+    public enum ShareGameEvent
+    {
+        MainMenuClick,
+        PromoPopupClick,
+        AttackDamage,
+        AttackDestroy,
+        AttackShield,
+        Steal
+    }
+}

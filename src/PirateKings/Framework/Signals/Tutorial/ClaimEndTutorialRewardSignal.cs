@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace PirateKings.Framework.Signals.Tutorial
+{
+    public class ClaimEndTutorialRewardSignal : Signal { }
+}

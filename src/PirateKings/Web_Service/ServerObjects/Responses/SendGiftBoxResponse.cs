@@ -1,0 +1,6 @@
+namespace PirateKings.Web_Service.ServerObjects.Responses
+{
+    public class SendGiftBoxResponse : BaseServerResponse
+    {
+    }
+}

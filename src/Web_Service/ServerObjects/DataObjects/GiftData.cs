@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+
+namespace Web_Service.ServerObjects.DataObjects
+{
+    public class GiftData
+    {
+        public enum SourceType
+        {
+            Player,
+            Tournament
+        }
+
+        public enum GiftStatusType
+        {
+            New,
+            Seen
+        }
+
+        public string GiftId;
+        public GiftPlayer From;
+        public SourceType Source;
+        public GiftStatusType Status;
+        public int ExpiresInSecs;
+        public bool IsClaimed;
+        public List<ValuablesAmountData> Valuables;
+
+        public override string ToString()
+        {
+            return string.Format("GiftId = {0}, From = {1}, Source = {2}, Status = {3}, IsClaimed = {4}", GiftId, From, Source, Status, IsClaimed);
+        }
+    }
+}

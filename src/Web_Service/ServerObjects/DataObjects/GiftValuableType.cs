@@ -1,0 +1,11 @@
+namespace Web_Service.ServerObjects.DataObjects
+{
+    public enum GiftValuableType
+    {
+        Unknown,
+        Cash,
+        Spins,
+        Shield,
+        SlotCoin
+    }
+}

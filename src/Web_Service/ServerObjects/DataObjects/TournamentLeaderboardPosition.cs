@@ -1,0 +1,10 @@
+namespace Web_Service.ServerObjects.DataObjects
+{
+    public class TournamentLeaderboardPosition
+    {
+        public string PlayerId;
+        public string FBID;
+        public string Avatar;
+        public long Score;
+    }
+}

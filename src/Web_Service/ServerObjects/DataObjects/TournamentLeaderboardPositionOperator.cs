@@ -1,0 +1,10 @@
+namespace Web_Service.ServerObjects.DataObjects
+{
+    public enum TournamentLeaderboardPositionOperator
+    {
+        Equal,
+        Between,
+        GreaterThanOrEqual,
+        LesserThanOrEqual
+    }
+}

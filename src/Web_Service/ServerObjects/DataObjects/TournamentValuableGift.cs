@@ -1,0 +1,8 @@
+namespace Web_Service.ServerObjects.DataObjects
+{
+    public class TournamentValuableGift
+    {
+        public GiftValuableType Valuable;
+        public long Amount;
+    }
+}

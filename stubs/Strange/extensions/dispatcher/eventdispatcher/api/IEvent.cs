@@ -1,0 +1,8 @@
+// Replacement for StrangeIoC: the event a listener receives.
+namespace strange.extensions.dispatcher.eventdispatcher.api
+{
+	public interface IEvent
+	{
+		object type { get; }
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for the Unity engine: AnimatorClipInfo, a clip that an animator's current state plays.
+namespace UnityEngine
+{
+	public struct AnimatorClipInfo
+	{
+	}
+}
