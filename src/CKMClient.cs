@@ -2,19 +2,15 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Assets.Scripts.Framework.Localization;
 using Assets.Scripts.Web_Service;
 using Assets.Scripts.Web_Service.ServerObjects;
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
-using Assets.Scripts.Web_Service.ServerObjects.Types;
 using MideRel.Extensions;
 using Newtonsoft.Json;
-using PirateKings.Assets.Scripts.Models.Tournament;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Requests;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Types;
-using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Types.Tournament;
 using PirateKings.Framework.Services;
 using PirateKings.Web_Service.ServerObjects.Requests;
 using PirateKings.Web_Service.ServerObjects.Responses;
@@ -423,7 +419,7 @@ public class CKMClient : IDisposable
         var request = new FriendsListRequest(SecretKey, SessionToken, BusinessToken, friendsIds);
         byte[] rawData = SerializeRequest(request);
 
-        List<Action<FinishIslandResponse>> callbackActions = GenerateCallbacksList(
+        List<Action<FinishIslandResponse>> callbackActions = GenerateCallbacksList<FinishIslandResponse>(
             OnFinishIslandResponseHandler,
             (response) =>
             {

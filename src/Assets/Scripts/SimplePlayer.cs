@@ -12,7 +12,7 @@ public class SimplePlayer
     public string Name;
     public string SecretKey;
     public string PublicId;
-    public string FBID;
+    public long FBID;
     public byte Avatar;
     public byte Flag;
     public int RankPoints;

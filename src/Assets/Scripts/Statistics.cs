@@ -1,7 +1,14 @@
 public class Statistics
 {
-    public int Attacks;
-    public int Defends;
+    public class AttackResults
+    {
+        public int Blocked;
+        public int Damaged;
+        public int Destroyed;
+    }
+
+    public AttackResults Attacks;
+    public AttackResults Defends;
     public int TimesStolen;
     public int TimesStolenFrom;
     public int TimesChestUnlocked;

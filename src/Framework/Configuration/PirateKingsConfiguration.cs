@@ -1,6 +1,4 @@
-using MideRel.Configuration.ConfigurableTypes;
 using MideRel.Configuration.Interfaces;
-using MideRel.Core;
 using PirateKings.Framework.ServiceLocator;
 
 namespace PirateKings.Config

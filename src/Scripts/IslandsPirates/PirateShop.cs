@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Framework.Managers.InAppPurchases;
-using Assets.Scripts.Framework.Managers.InAppPurchases.DataObjects;
 using Assets.Scripts.UI.Panels;
 using Assets.Scripts.UI.Panels.Popups;
 using MideRel;

@@ -8,7 +8,6 @@ using MideRel;
 using MideRel.Extensions;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects;
 using PirateKings.Framework.DataTypes;
-using PirateKingStrings = Assets.Scripts.Web_Service.PirateKingStrings;
 
 namespace PirateKings.Managers.Language
 {

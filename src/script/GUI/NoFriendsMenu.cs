@@ -1,6 +1,5 @@
 using MideRel;
 using MideRel.Extensions;
-using MideRel.Localizations;
 using UnityEngine;
 
 public class NoFriendsMenu : MonoBehaviour

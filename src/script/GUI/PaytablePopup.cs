@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MideRel;
-using MideRel.Ads;
-using MideRel.Constants;
 using MideRel.Utils;
 using PirateKings.Common.PirateFriends;
 using PirateKings.GUI.Darkbackground;

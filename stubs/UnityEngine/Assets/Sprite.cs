@@ -13,6 +13,8 @@ namespace UnityEngine
 
 		public Rect textureRect => rect;
 
+		public Vector2 pivot => _pivot;
+
 		/// <summary>Its box in world units, at Unity's 100 pixels a unit, around its pivot.</summary>
 		public Bounds bounds => new Bounds(new Vector3(rect.width / 2f - _pivot.x, rect.height / 2f - _pivot.y, 0f) / 100f, new Vector3(rect.width, rect.height, 0f) / 100f);
 

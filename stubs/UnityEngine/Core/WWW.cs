@@ -38,6 +38,11 @@ namespace UnityEngine
 		{
 			try
 			{
+				if (request.RequestUri.IsFile)
+				{
+					_bytes = await System.IO.File.ReadAllBytesAsync(request.RequestUri.LocalPath).ConfigureAwait(false);
+					return;
+				}
 				HttpResponseMessage response = await Client.SendAsync(request).ConfigureAwait(false);
 				_bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 				foreach (var header in response.Headers)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Experiments.PirateKings.Animation;
-using JellyKit.Attributes;
 using MideRel;
 using MideRel.Extensions;
 using LorreLix.SimpleLegacyParticleSystem.Scripts;

@@ -1,4 +1,3 @@
-using JellyKit.Attributes;
 using MideRel;
 using strange.extensions.injector.api;
 using UnityEngine;

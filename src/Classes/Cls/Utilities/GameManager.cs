@@ -33,7 +33,6 @@ using PirateKings.Managers.IncentiveManager;
 using PirateKings.Managers.Localization;
 using PirateKings.Managers.Login;
 using PirateKings.Managers.Popup.Popups;
-using PirateKings.Managers.Popup.PopupsDataObjects;
 using PirateKings.Managers.Tutorial;
 using PirateKings.Managers.UserTrackingManagement;
 using PirateKings.Services;

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using I2.Loc;
 using MideRel;
-using MideRel.Localization;
-using MideRel.Timer;
 using Managers.RetentionManager;
 using PirateKings.Framework.Signals.IncentiveReward;
 using PirateKings.GUI.Darkbackground;

@@ -5,6 +5,7 @@ namespace Web_Service.ServerObjects.DataObjects
         public string PlayerId;
         public string FBID;
         public string Avatar;
+        public string PlayerName;
         public long Score;
     }
 }

@@ -3,7 +3,7 @@ namespace Web_Service.ServerObjects.DataObjects
     public class ValuablesAmountData
     {
         public GiftValuableType Valuable;
-        public long Amount;
+        public int Amount;
 
         public override string ToString()
         {

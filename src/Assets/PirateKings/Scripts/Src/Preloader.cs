@@ -15,7 +15,6 @@ using PirateKings.Assets.Scripts.DataTypes;
 using PirateKings.Core.Configuration;
 using PirateKings.Core;
 using PirateKings.Core.Logs;
-using PirateKings.Framework.DataTypes.Gameplay;
 using PirateKings.CloudAnalytics;
 using PirateKings.CloudAnalytics.EventTypes;
 using PirateKings.Framework.Foundation.CoroutineManagement;

@@ -1,6 +1,5 @@
 using System;
 using PirateKings.Dependencies;
-using PirateKings.Framework.Singleton;
 using UnityEngine;
 
 public class SwipeManager : JellySingleton<SwipeManager, SwipeManager>

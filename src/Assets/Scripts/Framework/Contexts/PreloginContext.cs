@@ -8,7 +8,6 @@ using PirateKings.Framework.BinderHelpers;
 using PirateKings.Framework.Commands;
 using PirateKings.Framework.Services;
 using UnityEngine;
-using Service = MideRel.Service;
 
 namespace PirateKings.Framework
 {

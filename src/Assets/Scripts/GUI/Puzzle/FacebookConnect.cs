@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using MideRel;
-using MideRel.Android;
 using MideRel.Facebook;
 using MideRel.Facebook.DataTypes.SdkCallResults;
-using MideRel.InputManagers;
 using MideRel.Utils;
 using UnityEngine;
 using PirateKings.GUI.Darkbackground;

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using MideRel;
 using TransitionManager;
-using MideRel.Utils.JBMonoHelper;
+using static MideRel.Utils.JBMonoHelper;
 
 public class PlayerPirateCharcterBucketRipples : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using MideRel.ShareGame;
-using MideRel.Utilties.RubyWindow;
 
 namespace MideRel.ShareGame
 {

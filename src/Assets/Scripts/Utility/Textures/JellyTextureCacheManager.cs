@@ -6,7 +6,6 @@ using MideRel.Extensions;
 using MideRel.Logs;
 using MideRel.Textures.Composites;
 using MideRel.Utils;
-using MideRel.Utilties.RubyWindow;
 using PirateKings.Managers.Caching;
 using PirateKings.Managers.Web;
 using UnityEngine;

@@ -10,7 +10,6 @@ using MideRel.DownloadableContent;
 using MideRel.DownloadableContent.Data;
 using MideRel.DownloadableContent.Interfaces;
 using MideRel.Extensions;
-using MideRel.Features.GameConfig;
 using MideRel.Utils;
 using UnityEngine;
 

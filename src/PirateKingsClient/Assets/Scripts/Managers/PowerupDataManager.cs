@@ -1,6 +1,5 @@
 using MideRel;
 using MideRel.Extensions;
-using MideRel.Services;
 using Object = System.Object;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using PirateKings.Game.KingsDebug;

@@ -84,7 +84,7 @@ public class PreloginManager
             yield break;
         }
 
-        yield return CoroutineService.StartCoroutine(JsonUtil.LoadJsonData(rawData, data =>
+        yield return CoroutineService.StartCoroutine(JsonUtil.LoadJsonData<PreloginData>(rawData, data =>
         {
             Data = data;
         }));

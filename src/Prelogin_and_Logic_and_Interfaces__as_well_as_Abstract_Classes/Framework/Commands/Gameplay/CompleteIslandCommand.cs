@@ -4,7 +4,7 @@ using Assets.Scripts.Managers;
 using Assets.Scripts.Web_Service;
 using MideRel;
 using System.Collections;
-using MideRel.Utils.JBMonoHelper;
+using static MideRel.Utils.JBMonoHelper;
 using PirateKings.Input;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.GameElements;

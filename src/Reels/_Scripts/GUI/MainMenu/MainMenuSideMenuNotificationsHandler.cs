@@ -222,7 +222,7 @@ namespace PirateKings.GUI.MainMenu
             OnProcessNews(JellySingletonHolder<NewsManager, NewsManager>.Instance.SortedNews, JellySingletonHolder<NewsManager, NewsManager>.Instance.AmountUnread, JellySingletonHolder<NewsManager, NewsManager>.Instance.ReceivedWhilePlaying, JellySingletonHolder<NewsManager, NewsManager>.Instance.TimeSinceLastRead);
         }
 
-        private void OnProcessNews(PirateKings.Framework.DataTypes.News.INewsItem[] newsItems, int amountUnread, bool receivedWhilePlaying, double secondsSinceLastReadNews)
+        private void OnProcessNews(INewsItem[] newsItems, int amountUnread, bool receivedWhilePlaying, double secondsSinceLastReadNews)
         {
             OnNewsAmountChanged(amountUnread + NewsCount);
         }

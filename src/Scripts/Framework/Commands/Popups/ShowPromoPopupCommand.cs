@@ -6,7 +6,6 @@ using Assets.Scripts.Web_Service.ServerObjects;
 using ConcurrencyModule;
 using MideRel.Extensions;
 using PirateKings.Framework.DataTypes;
-using PirateKings.Framework.DataTypes.PlayAtomResponse;
 using PirateKings.Framework.ScriptableObjectTypes;
 using PirateKings.Framework.Services;
 using PirateKings.Framework.Signals.Popups;

@@ -1,5 +1,4 @@
 using Assets.Scripts.GUI.TopNavigationBar;
-using MideRel.GEasyDB;
 using PirateKings.Assets.Scripts.Framework.Services.InAppPurchase;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
 using PirateKings.Assets.Scripts.Game;
@@ -7,7 +6,6 @@ using PirateKings.Framework.DataTypes.Store;
 using PirateKings.Framework.Services;
 using PirateKings.InAppPurchase;
 using RSG;
-using MideRel.ApplicationTime;
 using PirateKings.Input;
 using strange.extensions.command.impl;
 using PirateKings.Assets.Scripts.Managers;

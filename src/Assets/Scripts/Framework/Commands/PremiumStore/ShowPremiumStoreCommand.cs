@@ -1,5 +1,4 @@
 using Assets.Scripts.GUI.TopNavigationBar;
-using MideRel.GEasyDB;
 using PirateKings.Assets.Scripts.Framework.Services.InAppPurchase;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
 using PirateKings.Assets.Scripts.Game;

@@ -1,4 +1,3 @@
-using Base.DataObjects;
 using PirateKings.Framework.DataTypes.Tournaments;
 using PirateKings.Framework.Services;
 using PirateKings.Framework.Signals.Tournaments;

@@ -1,6 +1,4 @@
 using System;
-using Base.DataObjects;
-using MideRel.GEasyDB;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.DataTypes.Tournaments;
 using PirateKings.Framework.Services;

@@ -1,14 +1,12 @@
 using System;
 using System.Collections;
 using Assets.Scripts.GUI.TopNavigationBar;
-using MideRel.GEasyDB;
 using PirateKings.Assets.Scripts.Debug.CrashlyticsCustomLogs;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Services;
 using PirateKings.Game.Events;
 using RSG;
 using strange.extensions.command.impl;
-using Web_Service.ServerObjects.ClientObjects.BundledPackagesObjects;
 
 namespace PirateKings.Assets.Scripts.Framework.Commands.Tutorial
 {

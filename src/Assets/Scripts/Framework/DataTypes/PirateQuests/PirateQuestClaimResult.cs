@@ -4,7 +4,7 @@ namespace PirateKings.Framework.DataTypes.PirateQuests
 {
     public class PirateQuestClaimResult
     {
-        public PirateQuestClaimResult(PirateQuestType questType, bool succes, PirateQuestValuableAmountData valuable)
+        public PirateQuestClaimResult(PirateQuestType questType, bool succes, PirateQuestValuableAmountData valuable = null)
         {
             Type = questType;
             Success = succes;

@@ -11,7 +11,6 @@ using PirateKings.Assets.Scripts.GUI;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
 using PirateKings.Assets.Scripts.Managers;
 using PirateKings.Assets.Scripts.TournamentSystem;
-using PirateKings.Assets.Scripts.Web_Service.Queries;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.DataTypes.Store;

@@ -1,7 +1,6 @@
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using Newtonsoft.Json;
 using UnityEngine;
-using Logger = Assets.Scripts.Loggers;
 
 namespace PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses
 {

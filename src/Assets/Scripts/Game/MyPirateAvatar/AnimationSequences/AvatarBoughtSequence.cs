@@ -93,7 +93,7 @@ namespace PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences
                 _magicChestAnimator.SetTrigger(PEARL_CHEST_APPEAR_TRIGGER_NAME);
             }
 
-            if (_sequenceData.ChestType == ChestType.Common)
+            if (_sequenceData.ChestType == ChestType.Wooden)
             {
                 _magicChestAnimator.SetTrigger(WOODEN_CHEST_APPEAR_TRIGGER_NAME);
             }

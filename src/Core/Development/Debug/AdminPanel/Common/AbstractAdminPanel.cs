@@ -1,6 +1,5 @@
 using MideRel;
 using MideRel.Configuration.Interfaces;
-using MideRel.Framework.BaseClasses;
 using MideRel.Utils;
 using UnityEngine;
 using UnityEngine.UI;

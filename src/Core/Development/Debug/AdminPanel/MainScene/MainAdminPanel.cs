@@ -3,7 +3,6 @@ using Facebook.Unity;
 using MideRel;
 using MideRel.Facebook;
 using MideRel.Facebook.DataTypes.SdkCallResults;
-using MideRel.Managers;
 using MideRel.Utils;
 using PirateKings.Assets.Scripts.Features.Island;
 using PirateKings.Debug.AdminPanel.Common;

@@ -1,6 +1,5 @@
 using PirateKings.Assets.Scripts.GUI.VirtualItemList;
 using PirateKings.Framework.Commands;
-using PirateKings.Framework.DataTypes.Popups;
 using PirateKings.Framework.Managers;
 using PirateKings.Framework.Utils;
 using PirateKings.Framework.Utils.Input;

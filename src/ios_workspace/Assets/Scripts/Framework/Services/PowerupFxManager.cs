@@ -7,7 +7,6 @@ using PirateKings.Assets.Scripts.Framework.Wheel;
 using PirateKings.Assets.Scripts.Game.AnimationBehaviours.Powerups;
 using PirateKings.Assets.Scripts.Game.Gameplay.Economy;
 using PirateKings.Assets.Scripts.Game.Powerups;
-using PirateKings.Framework.DataTypes.Economy;
 using PirateKings.Framework.Services;
 using UnityEngine;
 using MideRel;

@@ -12,7 +12,6 @@ using PirateKings.InAppPurchase;
 using PirateKings.GUI.Darkbackground;
 using PirateKings.Dependencies;
 using PirateKings.Framework.DataTypes.Store;
-using PirateKings.Framework.Singleton;
 using PirateKings.Local;
 using PirateKings.Camera;
 using PirateKings.Initializers;
@@ -276,7 +275,7 @@ public class ShopManager : JellySingleton<ShopManager, ShopManager>
         return null;
     }
 
-    private void ShowOutOfCashTheftPopup(PirateKings.Web_Service.ServerObjects.NewsItem theft)
+    private void ShowOutOfCashTheftPopup(NewsItem theft)
     {
         GUIManager.Instance.ShowOutOfCashTheft(theft);
     }

@@ -1,7 +1,6 @@
 #pragma warning disable 649
 using Assets.Scripts.Managers;
 using Assets.Scripts.Web_Service;
-using MideRel.Systems.WoodenChestFeature.Services.Definitions;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses;
 using PirateKings.Game.Events;
 using PirateKings.Managers.Gifting;

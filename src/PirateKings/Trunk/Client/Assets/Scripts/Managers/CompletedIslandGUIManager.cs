@@ -1,8 +1,6 @@
 using Assets.Scripts.Web_Service;
-using MideRel.Mvc.CellView;
 using UnityEngine;
 using Assets.Scripts.Web_Service.ServerObjects;
-using MideRel.Mvc;
 using PirateKings.Assets.Scripts.Mvc;
 
 

@@ -1,0 +1,4 @@
+public class IslandNames
+{
+    public string[] Names;
+}

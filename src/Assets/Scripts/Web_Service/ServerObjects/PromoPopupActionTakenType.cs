@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Web_Service.ServerObjects
+{
+    public enum PromoPopupActionTakenType
+    {
+        ActionButton,
+        CloseButton,
+        FriendPermissionsGranted
+    }
+}

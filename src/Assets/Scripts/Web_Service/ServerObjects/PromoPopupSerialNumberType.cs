@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Web_Service.ServerObjects
+{
+    public enum PromoPopupSerialNumberType
+    {
+        PopupA,
+        PopupB
+    }
+}

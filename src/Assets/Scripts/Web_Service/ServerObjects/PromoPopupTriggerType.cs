@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Web_Service.ServerObjects
+{
+    public enum PromoPopupTriggerType
+    {
+        Intro
+    }
+}

@@ -1,0 +1,35 @@
+namespace Assets.Scripts.Web_Service.ServerObjects
+{
+    public enum PromotionalPopupType
+    {
+        None,
+        NoButton,
+        ClosePopup,
+        Redirect,
+        InAppPurchase,
+        SpecialBundleSale,
+        AppStore,
+        CashStore,
+        SpinStore,
+        Daily,
+        FacebookConnect,
+        FacebookFriendsPermission,
+        Gifts,
+        Invite,
+        InviteMaties,
+        MyMaties,
+        Island,
+        IslandShop,
+        Like,
+        Offerwall,
+        OpenMap,
+        OpenMyPirates,
+        Powerups,
+        Profile,
+        RebuildIsland,
+        RewardedVideo,
+        Settings,
+        Share,
+        Tournament
+    }
+}

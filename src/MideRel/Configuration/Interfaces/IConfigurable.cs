@@ -1,0 +1,6 @@
+namespace MideRel.Configuration.Interfaces
+{
+    public interface IConfigurable
+    {
+    }
+}

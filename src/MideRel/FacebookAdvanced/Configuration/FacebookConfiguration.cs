@@ -1,0 +1,8 @@
+using MideRel.Configuration.Interfaces;
+
+namespace MideRel.FacebookAdvanced.Configuration
+{
+    public class FacebookConfiguration : IConfigurable
+    {
+    }
+}

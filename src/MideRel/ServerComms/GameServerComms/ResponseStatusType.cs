@@ -1,0 +1,9 @@
+namespace MideRel.ServerComms.GameServerComms
+{
+    public enum ResponseStatusType
+    {
+        Ok,
+        Fail,
+        Timeout
+    }
+}
