@@ -1,6 +1,4 @@
 using PirateKings.Framework;
-using PirateKings.Game.Gameplay;
-using PirateKings.Game.Gameplay.Wheel;
 using PirateKings.Framework.Services;
 using System;
 using MideRel;

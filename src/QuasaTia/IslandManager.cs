@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using MideRel;
-using PirateKings.Contracts.v2_0_7.Island;
 using UnityEngine;
 using Web_Service.ServerObjects.DataObjects;
 using PirateKings.Framework.DataTypes.Tournaments;

@@ -1,6 +1,5 @@
 using System;
 using MideRel;
-using PirateKings.Assets.Scripts.Network.Commands;
 using PirateKings.GUI.Darkbackground;
 using UnityEngine;
 

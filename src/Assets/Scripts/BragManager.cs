@@ -1,5 +1,4 @@
 using MideRel;
-using PirateKings.PirateKingFacebook;
 using System;
 using UnityEngine;
 

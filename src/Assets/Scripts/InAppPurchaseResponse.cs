@@ -3,4 +3,5 @@ public class InAppPurchaseResponse : BaseServerResponse
     public string PremiumItemId;
     public InAppType PurchaseType;
     public int RemainingSeconds;
+    public string Result;
 }

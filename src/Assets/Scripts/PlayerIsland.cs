@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
+[JsonObject]
 public class PlayerIsland : IEnumerable<IslandItem>
 {
     public int Level;

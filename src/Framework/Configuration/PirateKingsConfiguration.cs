@@ -1,5 +1,4 @@
 using MideRel.Configuration.Interfaces;
-using PirateKings.Framework.ServiceLocator;
 
 namespace PirateKings.Config
 {

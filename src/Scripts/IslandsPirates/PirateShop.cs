@@ -1,14 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Framework.Managers.InAppPurchases;
-using Assets.Scripts.UI.Panels;
-using Assets.Scripts.UI.Panels.Popups;
 using MideRel;
 using MideRel.Extensions;
 using MideRel.Logs;
-using PirateKings.Assets.Scripts.Core;
-using PirateKings.Assets.Scripts.Core.CkmProcessors;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Game.Events;
 using UnityEngine;

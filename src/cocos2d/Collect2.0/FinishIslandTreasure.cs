@@ -1,5 +1,4 @@
 using System.Collections;
-using Com.Scheduler;
 using MideRel;
 using PirateKings;
 using PirateKings.Input;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using PirateKings.Managers.Analytics;
-using PirateKings.LoginPreloader;
-using PirateKings.Network.Configurations;
 
 public class WebTracker: UserTrackerBase
 {

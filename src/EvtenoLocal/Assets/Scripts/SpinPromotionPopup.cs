@@ -2,12 +2,9 @@ using System;
 using System.Collections;
 using I2.Loc;
 using MideRel;
-using Managers.RetentionManager;
 using PirateKings.Framework.Signals.IncentiveReward;
 using PirateKings.GUI.Darkbackground;
 using PirateKings.Managers.Analytics;
-using UI.Buttons;
-using UI.Counter.TimeCounter;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,4 @@
-using JBScripts.RewardShelf;
 using MideRel;
-using PirateKings.Common;
 using UnityEngine;
 
 public class FinishIslandPopup : MonoBehaviour

@@ -1,13 +1,10 @@
 #pragma warning disable 649
-using Assets.Scripts.Enums;
 using Firebase.Analytics;
 using MideRel;
 using System;
 using PirateKings.Framework.Services;
-using PirateKings.Game.Combat;
 using RSG;
 using UnityEngine;
-using UsequencerExamples.PirateKings;
 using PirateKings.Assets.Scripts.Managers;
 using PirateKings.Game.Events;
 using PirateKings.Framework.Commands;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Logic.DataAccess;
 using PirateKings.Assets.Scripts.Managers.AssetBundleManagment.DecalsAssetBundlePackages;
 using PirateKings.Framework.Services;
 using UnityEngine;

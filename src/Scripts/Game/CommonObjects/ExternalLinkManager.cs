@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using Assets.Core;
-using PirateKings.Assets.Scripts.Managers.SendGridAPI;
-using Assets.Scripts.Logic.DataAccess;
 using MideRel;
 using MideRel.Logs;
 

@@ -6,7 +6,6 @@ using MideRel.Utils;
 using PirateKings;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Types;
 using PirateKings.InAppPurchase;
-using PirateKings.Net.Client.Data;
 using UnityEngine;
 
 public abstract class IAPManagerBase

@@ -11,7 +11,6 @@ using MideRel.Extensions;
 using MideRel.Logs;
 using PirateKings;
 using PirateKings.Analytics.Processors.AdjustAnalytic;
-using PirateKings.Assets.Scripts.DataTypes;
 using PirateKings.Core.Configuration;
 using PirateKings.Core;
 using PirateKings.Core.Logs;

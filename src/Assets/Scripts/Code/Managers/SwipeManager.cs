@@ -1,5 +1,4 @@
 using System;
-using PirateKings.Dependencies;
 using UnityEngine;
 
 public class SwipeManager : JellySingleton<SwipeManager, SwipeManager>

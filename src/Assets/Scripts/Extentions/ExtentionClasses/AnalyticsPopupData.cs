@@ -1,5 +1,4 @@
 using PirateKings;
-using PirateKings.UI.Messages_Popups;
 
 public class AnalyticsPopupData
 {

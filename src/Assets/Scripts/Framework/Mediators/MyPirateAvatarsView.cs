@@ -1,6 +1,3 @@
-using PirateKings.Assets.Scripts.Application.Architecture;
-using PirateKings.Assets.Scripts.Framework.Views.MyAvatars;
-using PirateKings.Framework.UI.MyAvatars;
 using PirateKings.Game.MyPirateAvatar.VisualBehaviours;
 using PirateKings.Managers;
 using strange.extensions.mediation.impl;

@@ -1,14 +1,11 @@
 using System;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.DataTypes.Tournaments;
-using PirateKings.Framework.GameplayEventBus;
 using PirateKings.Framework.Services;
 using PirateKings.Framework.Signals.Tournaments;
 using PirateKings.Framework.Views;
 using PirateKings.GUI.MainMenu;
 using strange.extensions.mediation.impl;
-using PirateKings.Framework.Services.TournamentServices;
-using PirateKings.Assets.Scripts.Debug.CrashlyticsCustomLogs;
 using RSG;
 
 namespace PirateKings.Framework.Mediators

@@ -1,12 +1,10 @@
 using System;
 using PirateKings.Assets.Scripts.Framework.Commands.Powerups;
-using PirateKings.Assets.Scripts.Framework.DataTypes.Chests;
 using PirateKings.Assets.Scripts.Framework.Mediators.Powerups;
 using PirateKings.Assets.Scripts.Framework.Signals.Powerups;
 using PirateKings.Assets.Scripts.Framework.Views.Powerups;
 using PirateKings.Framework.Signals.Popups;
 using PirateKings.Framework.Views;
-using PirateKings.GUI.Leaderboard;
 using PirateKings.Input;
 using strange.extensions.command.api;
 using strange.extensions.command.impl;

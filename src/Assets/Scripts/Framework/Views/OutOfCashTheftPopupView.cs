@@ -1,5 +1,3 @@
-using PirateKings.Game.AnimationBehaviours;
-using PirateKings.Game.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

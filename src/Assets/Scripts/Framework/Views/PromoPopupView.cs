@@ -1,7 +1,5 @@
 using System;
 using MideRel.Extensions;
-using PirateKings.Game.AnimationBehaviours;
-using PirateKings.Game.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using MideRel;
 using MideRel.Extensions;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Signals.ShareGame;
-using PirateKings.GUI.Visual;
 using UnityEngine;
 using UnityEngine.UI;
 

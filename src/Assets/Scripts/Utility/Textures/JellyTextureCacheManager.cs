@@ -7,7 +7,6 @@ using MideRel.Logs;
 using MideRel.Textures.Composites;
 using MideRel.Utils;
 using PirateKings.Managers.Caching;
-using PirateKings.Managers.Web;
 using UnityEngine;
 
 namespace MideRel.Textures {

@@ -1,4 +1,3 @@
-using PirateKings.Assets.Scripts.GUI.Side_Menu;
 using UnityEngine;
 
 public class ResetPopup : FadingPopup

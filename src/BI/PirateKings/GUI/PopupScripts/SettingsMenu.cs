@@ -1,12 +1,6 @@
 using I2.Loc;
 using MideRel;
 using MideRel.Utils;
-using PirateKings.Assets.Scripts.Audio;
-using PirateKings.Assets.Scripts.GUI.Side_Menu;
-using PirateKings.Assets.Scripts.Network.Commands;
-using PirateKings.Assets.Scripts.Platform.GooglePlayService;
-using PirateKings.GUI.General.Text.LocalizedFont;
-using PirateKings.GUI.SearchMatch.Popups.BuyFromFriend;
 using UnityEngine;
 
 public class SettingsMenu : JellySingleton<SettingsMenu, SettingsMenu>

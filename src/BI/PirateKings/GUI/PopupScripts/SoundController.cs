@@ -1,4 +1,3 @@
-using PirateKings.Assets.Scripts.Audio;
 using UnityEngine;
 
 public class SoundController : MonoBehaviour

@@ -4,16 +4,8 @@ using MideRel;
 using PirateKings;
 using RSG;
 using UnityEngine;
-using PirateKings.Core;
 using PirateKings.Input;
-using PirateKings.Logic.SlotMachine;
-using PirateKings.Logic.Managers;
 using PirateKings.GUI;
-using PirateKings.FTUE;
-using PirateKings.UI;
-using PirateKings.UI.Overlays;
-using PirateKings.Logic.Common;
-using PirateKings.Misc;
 
 public class TransitionManager : JellySingleton<TransitionManager, TransitionManager>
 {

@@ -1,6 +1,5 @@
 using MideRel;
 using PirateKings.Game;
-using PirateKings.Core.SceneManagement;
 using UnityEngine;
 using System;
 using System.Collections;

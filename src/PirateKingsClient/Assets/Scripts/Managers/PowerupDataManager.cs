@@ -2,7 +2,6 @@ using MideRel;
 using MideRel.Extensions;
 using Object = System.Object;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
-using PirateKings.Game.KingsDebug;
 using PirateKings.Game.Events;
 using System;
 

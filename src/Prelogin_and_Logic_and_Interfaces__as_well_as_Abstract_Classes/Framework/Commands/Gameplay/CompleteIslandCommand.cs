@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Enums;
 using Assets.Scripts.Managers;
 using Assets.Scripts.Web_Service;
 using MideRel;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PirateKings.Utilities.SingletonHolder;
 
 namespace PirateKings.GUI.MainMenu
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using PirateKings.Utilities.SingletonHolder;
-using PirateKings.Managers.MyPirates;
 
 namespace PirateKings.GUI.MainMenu
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using PirateKings.Utilities;
-using PirateKings.Utilities.SingletonHolder;
-using PirateKings.Sound;
 
 
 public class MainMenuSoundController : MonoBehaviour

@@ -1,4 +1,3 @@
-using Assets.Scripts.Analytics.Managers;
 using Assets.Scripts.GUI;
 using Assets.Scripts.Utils;
 using MideRel;

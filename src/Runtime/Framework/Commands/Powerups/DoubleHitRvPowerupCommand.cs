@@ -1,10 +1,7 @@
-using Assets.Scripts.ClientKharmaSDK.Managers.Analytics;
-using Assets.Scripts.Managers.IncentiveManager;
 using Assets.Scripts.Utils;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Assets.Scripts.Framework.Services;
 using PirateKings.Assets.Scripts.Framework.Signals.Powerups;
-using PirateKings.Framework.Events.GamePlay;
 using PirateKings.Framework.Signals.IncentiveReward;
 using PirateKings.Game.Events;
 using PirateKings.Managers.Analytics;

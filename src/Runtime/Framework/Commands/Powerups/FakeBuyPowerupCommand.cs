@@ -4,8 +4,6 @@ using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Framework.ScriptableObjectTypes;
 using PirateKings.Assets.Scripts.Framework.Services;
 using Assets.Scripts.GUI;
-using Assets.Scripts.Analytics.Managers;
-using PirateKings.Assets.Scripts.Framework.Events;
 using PirateKings.Game.Events;
 using PirateKings.Utils;
 using UnityEngine;

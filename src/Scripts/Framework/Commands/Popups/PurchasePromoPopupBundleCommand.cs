@@ -1,10 +1,3 @@
-using Assets.Scripts.Analytics;
-using Assets.Scripts.Analytics.Events;
-using Assets.Scripts.Game.Managers;
-using Assets.Scripts.Game.Slots;
-using Assets.Scripts.Game.StoreFx;
-using Assets.Scripts.GUI.Buttons;
-using com.supersoftware.gu_storage;
 using MideRel;
 using MideRel.Extensions;
 using PirateKings.Framework.DataTypes.Store;

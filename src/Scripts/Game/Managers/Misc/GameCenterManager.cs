@@ -1,5 +1,4 @@
 using System;
-using Assets.Core;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using MideRel.Extensions;
 using UnityEngine;

@@ -2,7 +2,6 @@ using MideRel;
 using MideRel.Extensions;
 
 using PirateKings.Framework;
-using PirateKings.Framework.Core;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences;
 using PirateKings.FX;

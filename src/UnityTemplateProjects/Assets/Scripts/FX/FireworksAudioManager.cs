@@ -3,7 +3,6 @@ using MideRel.Extensions;
 using UnityEngine;
 
 using PirateKings.Framework.DataTypes;
-using PirateKings.Framework.Core;
 
 [RequireComponent(typeof(AudioSource))]
 [RequireComponent(typeof(ValueToTween))]

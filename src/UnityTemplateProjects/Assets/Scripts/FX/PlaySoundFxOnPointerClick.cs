@@ -3,7 +3,6 @@ using MideRel.Extensions;
 
 using UnityEngine;
 using PirateKings.Framework.DataTypes;
-using PirateKings.Framework.Core;
 
 namespace PirateKings.FX
 {

@@ -3,8 +3,6 @@ using MideRel;
 using MideRel.Extensions;
 using PirateKings.Framework.Helpers;
 using PirateKings.Framework.Signals.IncentiveReward;
-using PirateKings.Framework.Staregy;
-using PirateKings.GenericStrategy.Rewards;
 using PirateKings.Managers.Analytics;
 using UnityEngine;
 using UnityEngine.UI;

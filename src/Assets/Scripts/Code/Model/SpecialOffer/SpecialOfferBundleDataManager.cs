@@ -5,7 +5,6 @@ using System.Text;
 using MideRel;
 using MideRel.Extensions;
 using PirateKings.Framework.DataTypes.Store;
-using PirateKings.Assets.Scripts.Framework.Interfaces;
 using PirateKings.Framework.Services;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using PirateKings.Assets.Scripts.Framework.Signals.FriendsConnect;
-using Assets.Scripts.GUI.Menus;
 using Assets.Scripts.Web_Service.ServerObjects;
 using MideRel;
 using MideRel.Facebook.DataTypes.SdkCallResults;

@@ -1,5 +1,3 @@
-using Assets.Scripts.GUI.TopNavigationBar;
-using PirateKings.Assets.Scripts.Framework.Services.InAppPurchase;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
 using PirateKings.Assets.Scripts.Game;
 using PirateKings.Framework.DataTypes.Store;

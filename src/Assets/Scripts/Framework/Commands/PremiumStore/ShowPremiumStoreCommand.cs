@@ -1,10 +1,7 @@
-using Assets.Scripts.GUI.TopNavigationBar;
-using PirateKings.Assets.Scripts.Framework.Services.InAppPurchase;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
 using PirateKings.Assets.Scripts.Game;
 using PirateKings.Assets.Scripts.Framework.Signals.PremiumStore;
 using strange.extensions.command.impl;
-using PirateKings.Framework.Timers;
 using PirateKings.Input;
 using PirateKings.Assets.Scripts.Managers;
 using PirateKings.Framework.Helpers;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MideRel;
-using PirateKings.Assets.Scripts.Debug.CrashlyticsCustomLogs;
 using PirateKings.Framework.DataTypes.Tournaments;
 using PirateKings.Framework.Services;
 using PirateKings.Framework.Signals.Tournaments;

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.GUI.TopNavigationBar;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.DataTypes.Tournaments;
 using PirateKings.Framework.Services;

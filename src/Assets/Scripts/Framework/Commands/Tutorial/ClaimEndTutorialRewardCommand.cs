@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using Assets.Scripts.GUI.TopNavigationBar;
-using PirateKings.Assets.Scripts.Debug.CrashlyticsCustomLogs;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Services;
 using PirateKings.Game.Events;

@@ -1,7 +1,5 @@
 using System;
 using MideRel.Extensions;
-using PirateKings.GUI.Sound;
-using PirateKings.Framework.Utility;
 using TMPro;
 using UnityEngine;
 using strange.extensions.mediation.impl;

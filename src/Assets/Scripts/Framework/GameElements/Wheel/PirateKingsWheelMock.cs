@@ -1,7 +1,5 @@
 using System;
 using System.Text;
-using Assets.Scripts.Framework.DataTypesExtentions;
-using meltavan.mocks;
 using PirateKings.Framework.DataTypes;
 using RSG;
 using UnityEngine;

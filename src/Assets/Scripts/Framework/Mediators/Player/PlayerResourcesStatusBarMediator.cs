@@ -1,4 +1,3 @@
-using PirateKings.Assets.Scripts.Debug.CrashlyticsCustomLogs;
 using PirateKings.Framework.Views.Player;
 using PirateKings.Framework.DataTypes.Store;
 using PirateKings.Framework.Mediators;

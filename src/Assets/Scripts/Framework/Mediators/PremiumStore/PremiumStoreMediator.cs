@@ -1,8 +1,6 @@
 using System.Collections;
 using MideRel;
 using MideRel.Extensions;
-using PirateKings.Assets.Scripts.FE.BattleNetHelpers;
-using PirateKings.Assets.Scripts.Events;
 using PirateKings.Assets.Scripts.Framework.DataTypes;
 using PirateKings.Assets.Scripts.Framework.Services;
 using PirateKings.Assets.Scripts.Framework.Signals.PremiumStore;
@@ -10,7 +8,6 @@ using PirateKings.Assets.Scripts.Framework.Views.PremiumStore;
 using PirateKings.Assets.Scripts.GUI;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
 using PirateKings.Assets.Scripts.Managers;
-using PirateKings.Assets.Scripts.TournamentSystem;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.DataTypes.Store;

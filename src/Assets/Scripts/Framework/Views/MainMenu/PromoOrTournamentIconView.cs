@@ -1,4 +1,3 @@
-using PirateKings.Assets.Scripts.Application.Architecture;
 using PirateKings.Assets.Scripts.Framework.Mediators.NavButtons;
 using strange.extensions.mediation.impl;
 using UnityEngine;

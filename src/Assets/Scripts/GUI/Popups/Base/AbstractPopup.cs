@@ -1,7 +1,6 @@
 using System;
 using MideRel;
 using MideRel.Extensions;
-using PirateKings.Game.Audio;
 using UnityEngine;
 
 namespace PirateKings.GUI.Popups.Base

@@ -1,4 +1,3 @@
-using LocalizationSystem;
 using PirateKings.Assets.Scripts.Utils;
 using PirateKings.Game.MyPirateAvatar.DataTypes;
 using UnityEngine;

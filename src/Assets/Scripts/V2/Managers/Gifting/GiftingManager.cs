@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MideRel;
 using MideRel.Extensions;
-using PirateKings.Framework.Extensions;
-using PirateKings.Framework.Logger;
 using PirateKings.Framework.Signals.Gifting;
 using PirateKings.Game.Events;
 using PirateKings.Managers.Friends;

@@ -1,6 +1,4 @@
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
-using JetBrains.Annotations;
-using Newtonsoft.Json;
 
 namespace Assets.Scripts.Web_Service.ServerObjects.Requests
 {

@@ -1,5 +1,4 @@
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
-using Newtonsoft.Json;
 
 namespace Assets.Scripts.Web_Service.ServerObjects.Requests
 {

@@ -1,6 +1,4 @@
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
-using JetBrains.Annotations;
-using Newtonsoft.Json;
 
 public class GetStatisticsResponse : BaseServerResponse
 {

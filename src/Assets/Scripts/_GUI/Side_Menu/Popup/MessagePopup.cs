@@ -4,14 +4,10 @@ using System.Collections;
 using UnityEngine;
 
 using PirateKings.GUI.Side_Menu.MessagePopups;
-using PirateKings.Shell.Signalr;
 
-using rail.pk;
 
-using ServiceLocator;
 
 using MideRel;
-using PopupController;
 
 
 [RequireComponent(typeof(ValueToTween))]

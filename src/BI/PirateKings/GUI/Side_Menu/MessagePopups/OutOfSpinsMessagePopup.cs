@@ -1,9 +1,7 @@
 using System;
-using Assets.Scripts.Network.Commands;
 using MideRel;
 using MideRel.Utils;
 using PirateKings;
-using PirateKings.Assets.Scripts.Debug.CrashlyticsCustomLogs;
 using PirateKings.Framework.Services;
 using PirateKings.GUI.Side_Menu.MessagePopups;
 using UnityEngine;

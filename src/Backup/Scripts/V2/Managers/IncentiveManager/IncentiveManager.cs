@@ -5,7 +5,6 @@ using MideRel.Extensions;
 using MideRel.Logs;
 using MideRel.Utils;
 
-using PirateKings.Framework.Extensions;
 using PirateKings.Framework.Services;
 
 

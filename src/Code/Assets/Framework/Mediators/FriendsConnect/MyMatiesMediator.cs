@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using MideRel.Extensions;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
-using PirateKings.Framework.App;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Services;
 using PirateKings.Framework.Views.FriendsConnect;

@@ -1,8 +1,6 @@
 using MideRel.Extensions;
 using PirateKings.Assets.Scripts.GUI.VirtualItemList;
-using PirateKings.Framework.Utils;
 using PirateKings.Framework.Views.FriendsConnect;
-using PirateKings.Framework.Views.Tournaments;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System;
 using MideRel.Extensions;
-using PirateKings.Game.AnimationBehaviours;
 using UnityEngine;
 using UnityEngine.UI;
 

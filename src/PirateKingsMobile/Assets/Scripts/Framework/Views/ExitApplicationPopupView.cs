@@ -1,6 +1,5 @@
 using System;
 using MideRel.Extensions;
-using PirateKings.Game.AnimationBehaviours;
 using UnityEngine;
 
 namespace PirateKings.Framework.Views

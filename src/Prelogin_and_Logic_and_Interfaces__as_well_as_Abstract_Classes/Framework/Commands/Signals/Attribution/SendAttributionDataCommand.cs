@@ -1,5 +1,4 @@
 using MideRel.Appsflyer;
-using PirateKings.Assets.Scripts.Debug.CrashlyticsCustomLogs;
 using PirateKings.Framework.Services;
 using strange.extensions.command.impl;
 

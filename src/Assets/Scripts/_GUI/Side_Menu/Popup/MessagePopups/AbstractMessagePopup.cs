@@ -3,12 +3,10 @@ namespace PirateKings.GUI.Side_Menu.MessagePopups
   using System;
   using System.Collections;
 
-  using ServiceLocator;
 
   using UnityEngine;
 
   using MideRel;
-  using PopupController;
 
 
   [RequireComponent(typeof(ValueToTween))]

@@ -2,7 +2,6 @@ namespace PirateKings.GUI.Side_Menu.MessagePopups
 {
   using PirateKings.Input;
 
-  using ServiceLocator;
 
   using UnityEngine;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using MideRel.Extensions;
-using PirateKings.Assets.Scripts.Framework.Models.Settings;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar.Leaderboard;
 using PirateKings.Assets.Scripts.Managers;

@@ -1,8 +1,5 @@
 using System;
 using MideRel;
-using PirateKings.Game.Analytics.Abstract;
-using PirateKings.Game.Analytics.Data;
-using PirateKings.Game.PirateAvatar.UI;
 using UnityEngine;
 
 namespace PirateKings.Inky

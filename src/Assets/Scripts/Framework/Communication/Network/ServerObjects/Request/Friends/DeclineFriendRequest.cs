@@ -1,5 +1,4 @@
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
-using JetBrains.Annotations;
 
 namespace PirateKings.Web_Service.ServerObjects.Requests
 {

@@ -1,0 +1,4 @@
+public class OutOfSpinsFunnelComponentDataResponse
+{
+    public string PremiumItemID;
+}

@@ -1,0 +1,6 @@
+public enum WheelAnimationType
+{
+	Spins,
+	Shield,
+	Steal
+}

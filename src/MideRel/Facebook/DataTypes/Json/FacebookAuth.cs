@@ -1,0 +1,6 @@
+namespace MideRel.Facebook.DataTypes.Json
+{
+    public class FacebookAuth
+    {
+    }
+}

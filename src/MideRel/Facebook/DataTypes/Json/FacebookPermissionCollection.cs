@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace MideRel.Facebook.DataTypes.Json
+{
+    public class FacebookPermissionCollection
+    {
+        [JsonProperty(PropertyName = "data")]
+        public FacebookPermission[] Permissions;
+    }
+}

@@ -1,0 +1,6 @@
+namespace MideRel.Facebook.DataTypes.SdkCallResults
+{
+    public class FacebookSdkInitializedResult
+    {
+    }
+}
