@@ -7,6 +7,7 @@ using Assets.Scripts.Web_Service.ServerObjects;
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using MideRel.Extensions;
+using Newtonsoft.Json;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Requests;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Types;

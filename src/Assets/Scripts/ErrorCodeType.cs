@@ -12,5 +12,6 @@ public enum ErrorCodeType
     FBTokenInvalid,
     AttemptToFBConnectOnNewUser,
     Backoff,
-    CommandNotReceived
+    CommandNotReceived,
+    NotEnoughCash
 }

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 namespace PirateKings.Game.MyPirateAvatar.Controllers {
+    using Wheel = global::Wheel;
     public class PirateCharacterClickOpenMyIslandsController : MonoBehaviour, IPointerClickHandler {
 
         private bool _myIslandsTutorialMode;

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace PirateKings.Game.MyPirateAvatar.Controllers
 {
+    using Wheel = global::Wheel;
   [RequireComponent(typeof(PirateCharacterClickOpenMyIslandsController))]
   public class PirateCharacterMyIslandsTutorialController : MonoBehaviour
   {

@@ -231,7 +231,7 @@ public class PirateKingsFacebook
     {
         MideRel.Utils.ArgumentValidator.AssertNotNull(callback, "callback");
 
-        if (CollectionExtensions.IsNullOrEmpty(friendIds))
+        if (MideRel.Extensions.CollectionExtensions.IsNullOrEmpty(friendIds))
         {
             callback(false, string.Empty, null, "cannot send invite request - friends ids are null or empty");
             return;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MideRel;
 using MideRel.Extensions;
 using MideRel.Facebook;
-using MideRel.Facebook.DataTypes.IAP;
 using MideRel.Facebook.DataTypes.SdkCallResults;
 using Newtonsoft.Json.Linq;
 using PirateKings.InAppPurchase;

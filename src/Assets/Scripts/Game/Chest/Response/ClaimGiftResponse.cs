@@ -1,4 +1,5 @@
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses

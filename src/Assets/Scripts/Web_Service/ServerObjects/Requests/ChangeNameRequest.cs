@@ -1,4 +1,5 @@
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Assets.Scripts.Web_Service.ServerObjects.Requests

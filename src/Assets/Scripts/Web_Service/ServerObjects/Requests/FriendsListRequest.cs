@@ -1,5 +1,6 @@
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 
+using Newtonsoft.Json;
 namespace Assets.Scripts.Web_Service.ServerObjects.Requests
 {
     public class FriendsListRequest : BasePlayerRequest

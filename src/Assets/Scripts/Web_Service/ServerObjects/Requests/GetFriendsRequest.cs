@@ -1,4 +1,6 @@
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
+using JetBrains.Annotations;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Assets.Scripts.Web_Service.ServerObjects.Requests

@@ -1,6 +1,7 @@
 using Assets.Scripts.Web_Service;
 using Assets.Scripts.Web_Service.ServerObjects;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
+using JetBrains.Annotations;
 using PirateKings.Web_Service.ServerObjects.Wheel;
 
 public class FinishIslandResponse : BaseServerResponse

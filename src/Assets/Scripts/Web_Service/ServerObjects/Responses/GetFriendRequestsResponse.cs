@@ -1,4 +1,5 @@
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
+using Newtonsoft.Json;
 using PirateKings.Managers.Friends;
 
 namespace PirateKings.Web_Service.ServerObjects.Responses

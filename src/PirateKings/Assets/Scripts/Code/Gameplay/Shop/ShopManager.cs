@@ -236,7 +236,7 @@ public class ShopManager : JellySingleton<ShopManager, ShopManager>
             return false;
         }
 
-        if (response.ErrorCode == ErrorCode.NotEnoughCash)
+        if (response.ErrorCode == ErrorCodeType.NotEnoughCash)
         {
             AudioManager.Instance.PlayFX(AudioManager.SoundFXType.NotEnoughCash, false);
             if (response.PlayerState != null)

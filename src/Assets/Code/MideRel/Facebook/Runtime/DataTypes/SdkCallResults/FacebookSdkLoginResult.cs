@@ -69,7 +69,7 @@ namespace MideRel.Facebook.DataTypes.SdkCallResults
             if (loginResult == null || String.IsNullOrEmpty(loginResult.RawResult))
                 return declinedPermissions;
             var rawResultString = loginResult.RawResult;
-            var jsonResult = (IDictionary<string, Object>)Json.Deserialize(rawResultString);
+            var jsonResult = (IDictionary<string, Object>)global::Facebook.MiniJSON.Json.Deserialize(rawResultString);
             if (jsonResult == null) return declinedPermissions;
 
             Object declinedPermissionsObject;
@@ -107,8 +107,8 @@ namespace MideRel.Facebook.DataTypes.SdkCallResults
 
         private LoginResult BuildLoginResultFromAccessToken(AccessToken accessToken)
         {
-            var jsonResult = (IDictionary<string, Object>)Json.Deserialize(accessToken.ToJson());
-            var syntheticLoginResult = new LoginResult(new ResultContainer(Json.Serialize(jsonResult)));
+            var jsonResult = (IDictionary<string, Object>)global::Facebook.MiniJSON.Json.Deserialize(accessToken.ToJson());
+            var syntheticLoginResult = new LoginResult(new ResultContainer(global::Facebook.MiniJSON.Json.Serialize(jsonResult)));
             return syntheticLoginResult;
         }
     }

@@ -1,5 +1,6 @@
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 
+using JetBrains.Annotations;
 namespace PirateKings.Web_Service.ServerObjects.Requests
 {
     public class DeclineFriendRequest : BasePlayerRequest

@@ -1,5 +1,7 @@
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 
+using JetBrains.Annotations;
+using Newtonsoft.Json;
 namespace Web_Service.ServerObjects.Requests
 {
     public class GetGiftDataRequest : BasePlayerRequest

@@ -1,5 +1,7 @@
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using MideRel.Extensions;
+using JetBrains.Annotations;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MideRel.FacebookConnector.Utils
+{
+    public interface IJellyFacebookSettings
+    {
+        Shader FacebookFriendsShader { get; }
+    }
+}
