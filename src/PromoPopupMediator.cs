@@ -168,9 +168,9 @@ namespace PirateKings.Framework.Mediators
         {
             var request = new InputLockRequest(
                 InputMode.UGuiOnly,
-                identifier: "Exit Popup Lock",
+                "Exit Popup Lock",
                 reason: "Lock input during popup",
-                shouldPauseDungeonGame: false
+                false
                 );
             _inputLock = InputManager.LockInput(request);
         }

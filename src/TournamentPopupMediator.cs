@@ -3,7 +3,6 @@ namespace PirateKings.Framework.Mediators
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Assets.Scripts.Debug.CrashlyticsCustomLogs;
     using Assets.Scripts.Web_Service.ServerObjects.Responses;
     using DataTypes;
     using DataTypes.Tournaments;

@@ -17,5 +17,12 @@ namespace MideRel
             position.y = y;
             transform.localPosition = position;
         }
+
+        public static void SetPositionZ(this Transform transform, float z)
+        {
+            Vector3 position = transform.localPosition;
+            position.z = z;
+            transform.localPosition = position;
+        }
     }
 }

@@ -195,7 +195,7 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
 
 		if (TutorialManager.Instance.CurrentState < TutorialManager.TutorialState.DamageBuildingIntro)
 		{
-			this.PlayerIsland.SinkIsland(skipAnimation: true);
+			this.PlayerIsland.SinkIsland(instant: true);
 			this.PlayerIsland.HideWaves();
 		}
 	}
@@ -280,7 +280,7 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
 
 	public IEnumerator UpdatePlayerIsland(PlayerIsland playerIsland, Action endCallback = null)
 	{
-		yield return StartCoroutine(this.PlayerIsland.SetItems(playerIsland, resetData: null, endCallback: endCallback));
+		yield return StartCoroutine(this.PlayerIsland.SetItems(playerIsland, islandUpdatedCallback: endCallback));
 	}
 
 	public IEnumerator SetPlayerIsland(PlayerIsland playerIsland, bool newIsland, Action endCallback = null)
@@ -394,7 +394,7 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
 
 		for (int i = 0; i < StealIslands.Length; i++)
 		{
-			StealIslands[i].SinkIsland(skipAnimation: true);
+			StealIslands[i].SinkIsland(instant: true);
 			StartCoroutine(StealIslands[i].SetItems(islands[i], OnStealIslandItemsLoaded));
 			yield return null;
 		}
@@ -655,7 +655,7 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
 	{
 		if (_islandShopPrices == null)
 		{
-			Debug.LogError("Island shop prices is null!!");
+			UnityEngine.Debug.LogError("Island shop prices is null!!");
 			return 0;
 		}
 

@@ -570,7 +570,7 @@ public class Island : MonoBehaviour
         Invoke("PlayCoinExplosion", 0.2f);
         
         if (didStealFromCashKing){
-            ConfettiEffect.Instance.PlayEffect(isSpecial: true);
+            ConfettiEffect.Instance.PlayEffect(true);
         }
     }
 

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public abstract class AbstractActionPopup : MonoBehaviour
 {
     [SerializeField]
-    private Text _messageText;
+    protected Text _messageText;
 
     public void Show(string message)
     {

@@ -1,5 +1,6 @@
 public class AttackNewsData
 {
+    public NewsType Type;
     public AttackResult Result;
     public IslandItemType AttackedItem;
 }

@@ -16,6 +16,9 @@ public class ClientABVariables
     public bool bet_wheels_featureflag;
     public int completed_island_unlock_level;
     public float delay_before_enter_name;
+    public bool fast_spin_enabled;
+    public int fast_spin_min_spins;
+    public int fast_spin_min_time_ms;
     public long fb_connect_cash_bonus;
     public int fb_connect_rank_point_bonus;
     public int fb_connect_spin_bonus;

@@ -1,9 +1,10 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
 [JsonObject]
-public class PlayerIsland : IEnumerable<IslandItem>
+public class PlayerIsland : IEnumerable<IslandItem>, IComparable<PlayerIsland>
 {
     public int Level;
     public IslandItem Building;
@@ -46,6 +47,11 @@ public class PlayerIsland : IEnumerable<IslandItem>
                 yield return this[type];
             }
         }
+    }
+
+    public int CompareTo(PlayerIsland other)
+    {
+        return other == null ? 1 : Level.CompareTo(other.Level);
     }
 
     IEnumerator IEnumerable.GetEnumerator()

@@ -9,4 +9,5 @@ public class PremiumItem
     public float OldItemPrice;
     public bool IsItemBestValue;
     public bool IsItemBestSeller;
+    public PirateKings.Assets.Scripts.Web_Service.ServerObjects.Types.TriggeredPremiumStoreSaleType SaleType;
 }

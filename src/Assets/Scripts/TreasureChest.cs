@@ -1,9 +1,6 @@
 using System.Collections;
-using Assets.Scripts.Game.Input;
 using Assets.Scripts.Managers;
-using Assets.Scripts.Modal;
 using MideRel;
-using PirateKings.Framework.UI.Modals;
 using PirateKings.Input;
 using UnityEngine;
 

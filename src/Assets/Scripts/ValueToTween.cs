@@ -1,10 +1,10 @@
-using System;
 using Easing;
-using MideRel.Extensions;
 
-public class ValueToTween : AbstractTween
+public class ValueToTween : JellyTween
 {
-    public Action<float> OnValueChanged;
+    public delegate void ValueToHandler(float value);
+
+    public ValueToHandler OnValueChanged;
 
     private float _from;
     private float _to;
@@ -18,6 +18,9 @@ public class ValueToTween : AbstractTween
 
     protected override void Apply(float easedProgress)
     {
-        OnValueChanged.SafeInvoke(_from + (_to - _from) * easedProgress);
+        if (OnValueChanged != null)
+        {
+            OnValueChanged(_from + (_to - _from) * easedProgress);
+        }
     }
 }

@@ -1,14 +1,21 @@
 using Easing;
 using UnityEngine;
 
-public abstract class VectorTween : AbstractTween
+public abstract class VectorTween : JellyTween
 {
     private Vector3 _from;
     private Vector3 _to;
 
     protected bool IsLocal { get; private set; }
 
+    public Vector3 Target;
+
     protected abstract Vector3 Value { get; set; }
+
+    public void Play()
+    {
+        Play(Target);
+    }
 
     public void Play(Vector3 target)
     {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using MideRel;
 using MideRel.Textures.Composites;
 using PirateKings.Game.MyPirateAvatar.Inventory;
 using UnityEngine.EventSystems;

@@ -56,12 +56,12 @@ public class PlayerAvatarNew : MonoBehaviour
 		{
 			GetProfilePicFromFacebook();
 		}
-		else if (callResult == PirateAvatarsInventoryCallResultType.Success)
+		else if (callResult == PirateAvatarsInventoryCallResultType.Ok)
 		{
 			_profileImg.sprite = visualData.PirateFaceSprite;
 		}
 
-		if (callResult == PirateAvatarsInventoryCallResultType.Success)
+		if (callResult == PirateAvatarsInventoryCallResultType.Ok)
 		{
 			_flagImg.sprite = Sprite.Create(visualData.PirateFlagTexture,
 				new Rect(0, 0, visualData.PirateFlagTexture.width, visualData.PirateFlagTexture.height),

@@ -11,5 +11,10 @@ namespace MideRel.Appsflyer
         public string RawConversionData { get; private set; }
 
         public string Error { get; private set; }
+
+        public bool IsError
+        {
+            get { return !string.IsNullOrEmpty(Error); }
+        }
     }
 }

@@ -48,7 +48,7 @@ namespace MideRel.DownloadableContent
         }
 
         public int GetBundlePackage<T>(BundleDownloadParams downloadParams, Action<T> callback, bool shouldRenewCache, bool useCache)
-            where T : AbstractBundlePackage, new()
+            where T : AbstractBundlePackage
         {
             int requestId = ++_lastRequestId;
             _progressByRequestId[requestId] = 0f;
@@ -78,9 +78,10 @@ namespace MideRel.DownloadableContent
         }
 
         private IEnumerator DownloadPackage<T>(int requestId, BundleDownloadParams downloadParams, Action<T> callback, bool shouldRenewCache, bool useCache)
-            where T : AbstractBundlePackage, new()
+            where T : AbstractBundlePackage
         {
-            var package = new T();
+            var package = Activator.CreateInstance<T>();
+            package.OriginalRequestId = requestId;
             string cacheKey = CacheKey(downloadParams);
             byte[] bundleBytes;
             if (shouldRenewCache || !useCache || !_cachedBundles.TryGetValue(cacheKey, out bundleBytes))

@@ -185,7 +185,7 @@ namespace PirateKings.Game.MyPirateAvatar.Controllers {
             }
 
             avatar.GetCharacterPrefabRef((callResult, enemyCharacterPrefabRef) => {
-                if (callResult != PirateAvatarsInventoryCallResultType.OK) {
+                if (callResult != PirateAvatarsInventoryCallResultType.Ok) {
                     HideAndDestroyInvalidAvatar();
                     return;
                 }

@@ -54,7 +54,7 @@ namespace PirateKings.Game.MyPirateAvatar.Controllers {
 
                 PreloadCurrentPlayerAvatarIconsAssets(currentAvatar, (iconsLoaded) => {
 
-                    if (PirateAvatarsInventoryCallResultType.OK == iconsLoaded) {
+                    if (PirateAvatarsInventoryCallResultType.Ok == iconsLoaded) {
                         SetCurrentPlayerAvatar(result, userPirateAvatarId, endCallback, false, false); //we dont want to send check same avatar on a server side.
                     } else {
                         userPirateAvatarId = JellyServiceLocator.PirateAvatarsInventory.DefaultPirateAvatarId;

@@ -3,13 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using MideRel;
 using MideRel.Utils;
-using PirateKings.Common.PirateFriends;
 using PirateKings.GUI.Darkbackground;
-using PirateKings.GUI.TopRightPanel;
 using PirateKings.Web_Service.ServerObjects.Requests;
 using PirateKings.Web_Service.ServerObjects.Responses;
 using UnityEngine;
-using PirateKings.Assets.Scripts.Darkbackground;
 using PirateKings.Input;
 using TMPro;
 
@@ -232,7 +229,7 @@ public class PaytablePopup : FadingPopup
         IsOpen = true;
         if (_disableInput)
         {
-            _inputLock = JellyServiceLocator.InputManager.LockInput(new InputLockRequest(InputMode.None, name, "Show popup", false));
+            bdl = JellyServiceLocator.InputManager.LockInput(new InputLockRequest(InputMode.None, name, "Show popup", false));
         }
 
         if (AffectsGUIBackground)

@@ -56,6 +56,11 @@ namespace UnityEngine
 			Play(stateName, -1, 0f);
 		}
 
+		public void Play(string stateName, int layer)
+		{
+			Play(stateName, layer, 0f);
+		}
+
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			_nextState = stateName;

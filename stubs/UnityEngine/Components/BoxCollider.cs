@@ -6,6 +6,8 @@ namespace UnityEngine
 		[field: SerializeField]
 		public Vector3 size { get; set; } = Vector3.one;
 
-		public override Bounds bounds => new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale));
+		public Vector3 center { get; set; }
+
+		public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale));
 	}
 }

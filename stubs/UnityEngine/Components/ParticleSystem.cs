@@ -73,7 +73,12 @@ namespace UnityEngine
 
 		public void Clear()
 		{
-			foreach (ParticleSystem system in Systems(true))
+			Clear(true);
+		}
+
+		public void Clear(bool withChildren)
+		{
+			foreach (ParticleSystem system in Systems(withChildren))
 				system.particleCount = 0;
 		}
 

@@ -19,6 +19,11 @@ namespace UnityEngine
 			return _keysDown.Contains(key);
 		}
 
+		public static bool GetKeyDown(string name)
+		{
+			return System.Enum.TryParse(name, true, out KeyCode key) && GetKeyDown(key);
+		}
+
 		public static bool GetKeyUp(KeyCode key)
 		{
 			return _keysUp.Contains(key);

@@ -11,6 +11,17 @@ namespace UnityEngine
 
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
+		public Vector2 offsetMin
+		{
+			get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
+			set
+			{
+				Vector2 offset = value - offsetMin;
+				sizeDelta -= offset;
+				anchoredPosition += Vector2.Scale(offset, Vector2.one - pivot);
+			}
+		}
+
 		public Vector2 anchoredPosition
 		{
 			get { return new Vector2(localPosition.x, localPosition.y); }

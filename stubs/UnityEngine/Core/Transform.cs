@@ -60,7 +60,11 @@ namespace UnityEngine
 
 		public Vector3 right => rotation * Vector3.right;
 
-		public Vector3 forward => rotation * Vector3.forward;
+		public Vector3 forward
+		{
+			get { return rotation * Vector3.forward; }
+			set { rotation = Quaternion.FromToRotation(Vector3.forward, value); }
+		}
 
 		public Vector3 TransformPoint(Vector3 point)
 		{

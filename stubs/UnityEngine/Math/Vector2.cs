@@ -17,6 +17,8 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
+		public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
+
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
 		public Vector2 normalized

@@ -424,7 +424,7 @@ namespace PirateKings.Game.MyPirateAvatar.Controllers
           var avatarToBeenSet = Inventory[avatarId];
           avatarToBeenSet.GetCharacterPrefabRef((callResult, characterPrefabRef) =>
           {
-            if (callResult != PirateAvatarsInventoryCallResultType.Success || characterPrefabRef == null)
+            if (callResult != PirateAvatarsInventoryCallResultType.Ok || characterPrefabRef == null)
             {
               IsAvatarReady = true;
             }

@@ -3,7 +3,6 @@ using System.Collections;
 using Experiments.PirateKings.Animation;
 using MideRel;
 using MideRel.Extensions;
-using LorreLix.SimpleLegacyParticleSystem.Scripts;
 using PirateKings.Framework.Services;
 using PirateKings.Game.AutoSpin;
 using PirateKings.Game.FastSpin;

@@ -16,7 +16,6 @@ using MideRel.Textures.Composites;
 using MideRel.Utils;
 using PirateKings;
 using PirateKings.CloudAnalytics.EventTypes;
-using PirateKings.Assets.Scripts.Debug.CrashlyticsCustomLogs;
 using PirateKings.Framework.Helpers;
 using PirateKings.Framework.Services;
 using PirateKings.Facebook.Responses.DataTypes;

@@ -101,7 +101,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Attack
             IslandManager.Instance.AttackIsland.Type = Island.IslandType.AttackIsland;
 
             OtherPlayerIslandManager.DidReachIslandView = OtherPlayerIslandManager.ViewIslandLoaded = false;
-            CoroutineService.StartCoroutine(OtherPlayerIslandManager.ChangeIslandState());
+            CoroutineService.StartCoroutine(OtherPlayerIslandManager.ChangeIslandState(false));
 
             IslandManager.Instance.AttackIsland.Shield.HideShield();
 

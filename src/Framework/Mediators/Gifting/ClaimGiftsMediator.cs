@@ -4,6 +4,7 @@ using UnityEngine;
 using MideRel.Extensions;
 using strange.extensions.mediation.impl;
 using PirateKings.Framework.DataTypes.Store;
+using GiftStatus = Web_Service.ServerObjects.DataObjects.GiftData.GiftStatusType;
 
 using Web_Service.ServerObjects.DataObjects;
 

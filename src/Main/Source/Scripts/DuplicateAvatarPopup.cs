@@ -33,7 +33,7 @@ public class DuplicateAvatarPopup : AbstractPopup
 
     #region Serialized Fields
     [SerializeField]
-    private Slider _fillSlider;
+    private UnityEngine.UI.Slider _fillSlider;
     [SerializeField]
     private Image _glowEffect;
     [SerializeField]

@@ -8,6 +8,8 @@ namespace MideRel.DownloadableContent.Data
     {
         #region Public Properties
 
+        public int OriginalRequestId { get; internal set; }
+
         public bool IsDownloadedSuccessfully { get; internal set; }
 
         public bool IsTimedout { get; internal set; }

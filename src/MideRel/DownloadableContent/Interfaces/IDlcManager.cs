@@ -8,7 +8,7 @@ namespace MideRel.DownloadableContent.Interfaces
         bool IsBundleCached(BundleDownloadParams downloadParams);
 
         int GetBundlePackage<T>(BundleDownloadParams downloadParams, Action<T> callback, bool shouldRenewCache, bool useCache)
-            where T : AbstractBundlePackage, new();
+            where T : AbstractBundlePackage;
 
         float GetProgressByRequestId(int requestId);
     }

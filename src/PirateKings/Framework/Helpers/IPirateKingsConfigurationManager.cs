@@ -20,5 +20,6 @@ namespace PirateKings.Framework.Helpers
         string BuildGameVersion { get; }
         string BuildBundleId { get; }
         int BuildBundleVersionCode { get; }
+        string AndroidPublicKey { get; }
     }
 }

@@ -14,7 +14,7 @@ namespace PirateKings.Framework.Services
 
         void SetNewWheelPrices(BetWheelsData newBetWheelsData);
 
-        void ResetToDefaultBet(bool fakeUi);
+        void ResetToDefaultBet(bool fakeUi = false);
 
         void SyncWheelVisualAfterSwitch();
     }

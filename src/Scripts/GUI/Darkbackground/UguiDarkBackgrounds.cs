@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace PirateKings.GUI.Darkbackground
 {
-    public class UguiDarkBackgrounds : JellySingletonHolder<UguiDarkBackgrounds, UguiDarkBackgrounds>
+    public class UguiDarkBackgrounds : JellySingleton<UguiDarkBackgrounds, UguiDarkBackgrounds>
     {
         public enum BackgroundType
         {

@@ -6,7 +6,6 @@ using MideRel.Facebook;
 using MideRel.Facebook.DataTypes.SdkCallResults;
 using Newtonsoft.Json.Linq;
 using PirateKings.InAppPurchase;
-using PirateKings.Net.Client.Data;
 using RSG;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 using System;
+using MideRel;
 using System.Collections;
 using System.Collections.Generic;
 using MideRel.Extensions;

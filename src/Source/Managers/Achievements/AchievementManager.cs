@@ -1,4 +1,5 @@
 using System;
+using MideRel;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;

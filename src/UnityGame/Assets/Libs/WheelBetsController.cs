@@ -149,7 +149,7 @@ namespace PirateKings.Framework.Services
 
         public void FakeDefaultBetUi()
         {
-            PkSpinBetControls.SetSpinBetMultiplier(CurrentBetMultiplier, withEffects: false);
+            PkSpinBetControls.SetSpinBetMultiplier(CurrentBetMultiplier, withEffect: false);
             PkWheel.SetMultiplierBadge(DEFAULT_MULTIPLIER, false, _isFeatureFlagOn);
             PkWheel.FakeBadgeRemovalOnSegments();
         }

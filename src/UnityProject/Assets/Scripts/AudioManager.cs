@@ -170,6 +170,10 @@ public class AudioManager : JellySingleton<AudioManager, AudioManager>
 		WheelBetMultiplierPlusMinusButton,
 		WheelBetMultiplierWheelUpdateSound,
 		WheelBetMultiplierWheelUpdateSoundShort,
+		StealRevealCashKing,
+		StealRevealPlayer,
+		DailyWheelRare,
+		DailyWheelRegular,
 	}
 	
 	[HideInInspector] public AudioClip[] SoundFX;

@@ -4,6 +4,8 @@ namespace Web_Service.ServerObjects.DataObjects
     {
         public string Id;
         public string ImageURL;
+        public string Title;
+        public string Description;
 
         public override string ToString()
         {

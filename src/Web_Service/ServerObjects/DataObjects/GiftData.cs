@@ -24,6 +24,11 @@ namespace Web_Service.ServerObjects.DataObjects
         public bool IsClaimed;
         public List<ValuablesAmountData> Valuables;
 
+        public bool IsValid
+        {
+            get { return !string.IsNullOrEmpty(GiftId) && Valuables != null && Valuables.Count > 0; }
+        }
+
         public override string ToString()
         {
             return string.Format("GiftId = {0}, From = {1}, Source = {2}, Status = {3}, IsClaimed = {4}", GiftId, From, Source, Status, IsClaimed);

@@ -25,7 +25,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
         [SerializeField] private SendShieldFriendsList _friendsList;
         [SerializeField] private Material _disableSendButtonTextMaterial;
         [SerializeField] private Material _disableSendButtonMaterial;
-        [SerializeField] private Button _sendButton;
+        [SerializeField] private UnityEngine.UI.Button _sendButton;
         [SerializeField] private TextMeshProUGUI _sendButtonText;
         [SerializeField] private CanvasGroup _chooseFriendCanvasGroup;
         [SerializeField] private CanvasGroup _shieldSentCanvasGroup;

@@ -10,22 +10,14 @@ using MideRel;
 using MideRel.Extensions;
 using MideRel.Logs;
 using PirateKings;
-using PirateKings.Analytics.Processors.AdjustAnalytic;
-using PirateKings.Core.Configuration;
-using PirateKings.Core;
-using PirateKings.Core.Logs;
 using PirateKings.CloudAnalytics;
 using PirateKings.CloudAnalytics.EventTypes;
-using PirateKings.Framework.Foundation.CoroutineManagement;
 using PirateKings.Game.MyPirateAvatar.Config;
-using PirateKings.Game.MyPirateAvatar.Model;
-using PirateKings.Live;
 using PirateKings.Managers.Helpers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UniRx;
 using RSG;
-using PirateKings.Facebook.Utils;
 
 [RequireComponent(typeof(PirateKings.Managers.Analytics.WebReferralManager))]
 public class Preloader : MonoBehaviour
@@ -345,6 +337,10 @@ public class Preloader : MonoBehaviour
         else if (SaveManager.IsConnectedRegular || SaveManager.IsConnectedToGameCenter)
         {
             ContinueLoading();
+        }
+        else
+        {
+            ChangeLoginButtons();
         }
     }
 

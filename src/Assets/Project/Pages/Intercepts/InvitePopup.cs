@@ -29,10 +29,10 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 	private bool _displayScrollbarInEditor;
 
 	[SerializeField]
-	private Button _selectAllButton;
+	private UnityEngine.UI.Button _selectAllButton;
 
 	[SerializeField]
-	private Button _selectNoneButton;
+	private UnityEngine.UI.Button _selectNoneButton;
 
 	[SerializeField]
 	private InputField _listFilterTextInput;

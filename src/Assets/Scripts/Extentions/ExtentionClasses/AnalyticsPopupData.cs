@@ -2,7 +2,7 @@ using PirateKings;
 
 public class AnalyticsPopupData
 {
-    public AnalyticsPopupData(MessagePopup.PopupType popupType, PopupTrigger popupTrigger, int triggerData = -1, string inAppItemId = "", AnalyticsManager.ExtraData actionTaken = AnalyticsManager.ExtraData.Empty)
+    public AnalyticsPopupData(MessagePopup.PopupType popupType, PopupTrigger popupTrigger = PopupTrigger.None, int triggerData = -1, string inAppItemId = "", AnalyticsManager.ExtraData actionTaken = AnalyticsManager.ExtraData.Empty)
     {
         this.PopupType   = popupType;
         this.PopupTrigger = popupTrigger;

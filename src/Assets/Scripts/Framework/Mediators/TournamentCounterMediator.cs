@@ -1,4 +1,5 @@
 using System;
+using MideRel;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.DataTypes.Tournaments;
 using PirateKings.Framework.Services;

@@ -11,14 +11,14 @@ namespace PirateKings.Framework.Views
         public event Action ButtonClick;
         
         [SerializeField] 
-        protected Button _closeButton;
+        protected UnityEngine.UI.Button _closeButton;
 
         [SerializeField]
         private Image _contentImage;
 
         [Header("Button Properties")] 
         [SerializeField]
-        private Button _button;
+        private UnityEngine.UI.Button _button;
 
         [SerializeField]
         private Text _priceText;

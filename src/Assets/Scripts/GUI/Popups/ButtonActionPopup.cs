@@ -19,7 +19,7 @@ public class ButtonActionPopup : AbstractActionPopup
     [SerializeField]
     private GameObject _okButton;
     [SerializeField]
-    private Button _shareGameButton;
+    private UnityEngine.UI.Button _shareGameButton;
 
     private BragManager.BragType _currentBragType;
     private Coroutine _waitForDelayCoroutine;

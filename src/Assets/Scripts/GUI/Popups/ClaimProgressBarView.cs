@@ -32,7 +32,7 @@ namespace PirateKings.GUI.Popups
         private GameObject _purchasePowerupButtonContainer;
         
         [SerializeField]
-        private Button _purchasePowerupButton;
+        private UnityEngine.UI.Button _purchasePowerupButton;
 
         [SerializeField]
         private Sprite _emptyPurchaseButtonSprite;
@@ -59,7 +59,7 @@ namespace PirateKings.GUI.Popups
         private TextMeshProUGUI _goldCapacityText;
 
         [SerializeField]
-        private Button _claimButton;
+        private UnityEngine.UI.Button _claimButton;
         
         [SerializeField]
         private GameObject _disabeldClaimButton;

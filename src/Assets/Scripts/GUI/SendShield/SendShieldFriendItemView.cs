@@ -1,7 +1,6 @@
 namespace PirateKings.GUI.SendShield
 {
   using Assets.Scripts.GUI.VirtualItemList;
-  using UI;
   using UnityEngine;
   using UnityEngine.UI;
   using Utils;

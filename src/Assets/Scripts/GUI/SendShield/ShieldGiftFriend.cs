@@ -3,6 +3,7 @@ namespace PirateKings.GUI.SendShield
   using System;
   using System.Collections.Generic;
   using MideRel.Extensions;
+  using PirateKings.Framework.Filters;
 
   public class ShieldGiftFriend : IFilterable, IComparable<ShieldGiftFriend>
   {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using MideRel;
-using TransitionManager;
+using static TransitionManager;
 using static MideRel.Utils.JBMonoHelper;
 
 public class PlayerPirateCharcterBucketRipples : MonoBehaviour

@@ -10,23 +10,22 @@ using PirateKings.Assets.Scripts.GameFlow.Shop;
 using PirateKings.Assets.Scripts.Managers.Analytics;
 using PirateKings.Assets.Scripts.Web_Service;
 using PirateKings.Framework.DataTypes;
-using PirateKings.GameModes.Attack;
 using PirateKings.Framework.DataTypes.PirateQuests;
 using PirateKings.Framework.Services;
 using PirateKings.InAppPurchase;
 using PirateKings.Managers.Analytics;
 using PirateKings.Managers.Gifting;
 using PirateKings.Managers.IncentiveManager;
-using PirateKings.Screens.Leaderboard;
 using PirateKings.Web_Service.ServerObjects.Responses;
 using Assets.Scripts.Web_Service.ServerObjects;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
-using Assets.Scripts.Managers.Analytics;
+using Assets.Scripts.Web_Service;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups.ConcretePowerups;
 using PirateKings.Framework.DataTypes.Tournaments;
 using UnityEngine;
 using ShieldActionType = PirateKings.Assets.Scripts.Managers.Analytics.ShieldActionType;
+using PirateGiftStatus = Web_Service.ServerObjects.DataObjects.GiftData.GiftStatusType;
 
 public static class AnalyticsManager
 {
@@ -845,7 +844,7 @@ public static class AnalyticsManager
         }
     }
 
-    public static void LogSimpleEvent(SimpleEventType eventType, bool isTimed)
+    public static void LogSimpleEvent(SimpleEventType eventType, bool isTimed = false)
     {
         string eventId = GetEventName(eventType);
         if (OnEvent != null)
@@ -2218,7 +2217,13 @@ public static class AnalyticsManager
         PermissionsDenied,
         OutOfSpinsFbConnect,
         WatchVideo,
-        Maties
+        Maties,
+        TOP_MENU,
+        FB_CONNECT_ERROR_DIALOG,
+        MAP_BTN,
+        VideosAvailable,
+        VideosNotAvailable,
+        DailySpinTap
     }
 
     #endregion

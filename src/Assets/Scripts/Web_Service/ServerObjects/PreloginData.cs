@@ -27,5 +27,8 @@ namespace Assets.Scripts.Web_Service.ServerObjects
         public bool LangWebFeatureOn;
         public bool IsFriendsPermissionMandatory;
         public bool DontSendFacebookIdsToServer;
+        public bool RequestPublishPermissionsOnIos9;
+        public bool TraceLogSendOnException;
+        public string FacebookBragURL;
     }
 }

@@ -449,7 +449,8 @@ public class TransitionManager : JellySingleton<TransitionManager, TransitionMan
 		MyIslandView = 2,
 		Steal = 3,
 		Attack = 4,
-		ViewIsland = 5
+		ViewIsland = 5,
+		Closed = 6
 	}
 
     public enum TransitionTrigger

@@ -25,7 +25,7 @@ namespace PirateKings.Game.MyPirateAvatar.VisualBehaviours
             var avatar = JellyServiceLocator.PirateAvatarsInventory[avatarReceiveSequence.PirateAvatar];
             avatar.GetIconsVisualDataAsync((callResult, icons) =>
             {
-                if (callResult == PirateAvatarsInventoryCallResultType.CallSucceeded)
+                if (callResult == PirateAvatarsInventoryCallResultType.Ok)
                 {
                     _lockBackButtonInput = JellyServiceLocator.InputManager.LockInput(
                         new InputLockRequest(InputMode.UGuiOnly, name, 
@@ -63,7 +63,7 @@ namespace PirateKings.Game.MyPirateAvatar.VisualBehaviours
 
             duplicateAvatar.GetIconsVisualDataAsync((duplicateCallResult, duplicateIcons) =>
             {
-                if (duplicateCallResult == PirateAvatarsInventoryCallResultType.CallSucceeded)
+                if (duplicateCallResult == PirateAvatarsInventoryCallResultType.Ok)
                 {
                     duplicateAvatar.GetStandPoseSprite((duplicateResult, duplicateStandPose) =>
                     {

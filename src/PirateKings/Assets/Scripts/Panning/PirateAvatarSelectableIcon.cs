@@ -47,7 +47,7 @@ namespace PirateKings.Game.MyPirateAvatar.VisualBehaviours
 
             _pirateAvatar.GetIconsVisualDataAsync((callResult, icons) =>
             {
-                if (callResult != PirateAvatarsInventoryCallResultType.CallSucceeded)
+                if (callResult != PirateAvatarsInventoryCallResultType.Ok)
                 {
                     if (callResult == PirateAvatarsInventoryCallResultType.ErrorDownloadingBundle)
                     {

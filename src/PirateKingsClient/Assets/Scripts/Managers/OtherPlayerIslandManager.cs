@@ -208,7 +208,7 @@ namespace PirateKings.Assets.Scripts.Managers
 
 			playerIndex--;
 
-			yield return CoroutineService.StartCoroutine(TopMenu.Instance.CloseContent(isNews: toShow.PlayerType == SimplePlayer.SimplePlayerType.News));
+			yield return CoroutineService.StartCoroutine(TopMenu.Instance.CloseContent());
 
 			IslandManager.Instance.AttackIsland.Shield.HideShield();
 
@@ -265,7 +265,7 @@ namespace PirateKings.Assets.Scripts.Managers
 			toShow.RankPoints = _viewIslandResponse.PlayerRankPoints;
 			CurrentPlayer = toShow;
 
-			CoroutineService.StartCoroutine(TransitionManager.Instance.TransitionTo(TransitionManager.TransitionState.ViewIsland, onReachDestination: OnReachViewIsland));
+			CoroutineService.StartCoroutine(TransitionManager.Instance.TransitionTo(TransitionManager.TransitionState.ViewIsland, Callback: OnReachViewIsland));
 		}
 
 		private void SetIslandFlagByAvatarId(string avatarId)
@@ -398,7 +398,7 @@ namespace PirateKings.Assets.Scripts.Managers
 		{
 			if (isAttack)
 			{
-				yield return CoroutineService.StartCoroutine(TopMenu.Instance.CloseContent(isAttack: true, isOnlyLog: false));
+				yield return CoroutineService.StartCoroutine(TopMenu.Instance.CloseContent());
 			}
 
 			if ((newIsland == null) && (newTarget == CurrentPlayer))
@@ -592,7 +592,7 @@ namespace PirateKings.Assets.Scripts.Managers
 
 			AudioManager.Instance.PlayFX(AudioManager.SoundFXType.FlyToOtherIsland);
 
-			CoroutineService.StartCoroutine(TransitionManager.Instance.TransitionTo(TransitionManager.TransitionState.Wheel, onReachDestination: OnReturnedToWheel));
+			CoroutineService.StartCoroutine(TransitionManager.Instance.TransitionTo(TransitionManager.TransitionState.Wheel, Callback: OnReturnedToWheel));
 		}
 
 		private void OnReturnedToWheel()

@@ -239,7 +239,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Gameplay
             CoroutineService.StartCoroutine(
                 IslandManager.Instance.UpdatePlayerIsland(nextIsland));
 
-            IslandManager.Instance.PlayerIsland.InitializeFlag(IsAttackFlag: false);
+            IslandManager.Instance.PlayerIsland.InitializeFlag(false);
 
             FinishIslandTreasure.Instance.ShowChest();
 
@@ -260,7 +260,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Gameplay
                 yield return new WaitForEndOfFrame();
             }
             
-            IslandManager.Instance.PlayerIsland.ReturnIsland(Immediately: false);
+            IslandManager.Instance.PlayerIsland.ReturnIsland(instant: false);
 
             yield return new WaitForSeconds(.3f);
             map.Lower();
@@ -287,7 +287,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Gameplay
             IslandNameView.Instance.ClearHideLock();
             CoroutineService.StartCoroutine(IslandNameView.Instance.Show(GameManager.Instance.PlayerMetadata));
 
-            IslandManager.Instance.Waves.Play(gradually: true);
+            IslandManager.Instance.Waves.Play(true);
 
             JellyServiceLocator.InputManager.UnlockInput(_inputLock);
             JellyServiceLocator.InputManager.ClearModal();

@@ -1,25 +1,14 @@
 using System;
 
-using Common.Economy;
-using Common.Plugins;
 using PirateKings.Framework.Signals;
 using PirateKings.Framework.Signals.ShareGame;
 using I2.Loc;
-using PirateKings.GUI.NewsMenu;
 using PirateKings.Managers.Analytics;
-using PirateKings.Sound;
-using PirateKings.Utilities;
-using PirateKings.Utilities.SingletonHolder;
 using UnityEngine;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
-using PirateKings.Assets.Scripts.GUI.Backgrounds;
 using System.Linq;
 using IAP = PirateKings.Managers.Analytics.PremiumStoreAnalytics;
-using PirateKings.Managers.IAP;
 using PirateKings.Framework.DataTypes;
-using PirateKings.GUI.Overlays;
-using PirateKings.Assets.Scripts.GUI.Attack;
-using PirateKings.Assets.Scripts.GUI.ShopButtonNotification;
 
 namespace PirateKings.GUI.MainMenu
 {

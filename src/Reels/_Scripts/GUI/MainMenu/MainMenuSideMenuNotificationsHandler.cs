@@ -98,7 +98,7 @@ namespace PirateKings.GUI.MainMenu
 
             long price = MideRel.JellyServiceLocator.PirateAvatarController.ChestButtonData.Price;
 
-            Common.Economy.CKMClient ckmClient = MideRel.JellyServiceLocator.CkmClient;
+            CKMClient ckmClient = MideRel.JellyServiceLocator.CkmClient;
 
             long playerCurrentCash = ckmClient.LatestPlayerImage.Cash;
 

@@ -18,10 +18,10 @@ public class MainMenuSoundController : MonoBehaviour
     private Button _musicButton;
 
     [SerializeField]
-    private Slider _effectsVolumeSlider;
+    private UnityEngine.UI.Slider _effectsVolumeSlider;
 
     [SerializeField]
-    private Slider _musicVolumeSlider;
+    private UnityEngine.UI.Slider _musicVolumeSlider;
 
     private float _effectVolumeBeforeMute;
     private float _musicVolumeBeforeMute;

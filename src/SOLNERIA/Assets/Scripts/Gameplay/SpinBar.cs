@@ -3,6 +3,7 @@ using System.Collections;
 using I2.Loc;
 using MideRel;
 using MideRel.Extensions;
+using PirateKings.Managers.Analytics;
 using TMPro;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,9 +1,6 @@
-using Assets.Scripts.Analytics;
-using Assets.Scripts.Game.Managers;
-using Assets.Scripts.GUI.Darkbackground;
 using Assets.Scripts.Utils;
 using Assets.Scripts.Web_Service.ServerObjects;
-using ConcurrencyModule;
+using MideRel;
 using MideRel.Extensions;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.ScriptableObjectTypes;

@@ -38,7 +38,7 @@ public class SlotMachineButton : JellySingleton<SlotMachineButton, SlotMachineBu
             case ButtonState.RVFreeSpin:
                 _freeSpinRvButton.enabled = true;
                 SwitchBitweenButtons(true);
-                AnalyticsManager.Instance.DailyBonusVideoIsAvailable();
+                AnalyticsManager.DailyBonusVideoIsAvailable();
                 break;
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 
+using MideRel;
 using UnityEngine;
 
 [RequireComponent(typeof (ScaleTween))]

@@ -49,7 +49,7 @@ public class UserTrackerBase
 		this.SendRichEvent("af_purchase", new Dictionary<string, string>() { { "af_revenue", price }, { "af_currency", currencyCode } });
 
 		// Report events
-		JellyServiceLocator.PirateKingsFacebook.ReportFacebookEvent(UserTrackingEventType.Sale.ToString(), params_float: System.Convert.ToSingle(price));
+		JellyServiceLocator.PirateKingsFacebook.ReportFacebookEvent(UserTrackingEventType.Sale.ToString(), value: System.Convert.ToSingle(price));
 		JellyServiceLocator.PirateKingsFacebook.ReportFacebookPurchase(System.Convert.ToSingle(price), currencyCode);
 	}
 
@@ -59,7 +59,7 @@ public class UserTrackerBase
 
 		// Report events
 		JellyServiceLocator.PirateKingsFacebook.ReportFacebookEvent(level);
-		JellyServiceLocator.PirateKingsFacebook.ReportFacebookEvent("fb_mobile_level_achieved", params_float: islandLevel);
+		JellyServiceLocator.PirateKingsFacebook.ReportFacebookEvent("fb_mobile_level_achieved", value: islandLevel);
 		
 		this.SendEvent(level);
 	}
@@ -98,7 +98,7 @@ public class UserTrackerBase
 		var parameters = new Dictionary<string, string> {{"NumberOfInvites", numberOfInvites.ToString()}};
 
 		// Report events
-		JellyServiceLocator.PirateKingsFacebook.ReportFacebookEvent(UserTrackingEventType.InviteSent.ToString(), params_float: numberOfInvites);
+		JellyServiceLocator.PirateKingsFacebook.ReportFacebookEvent(UserTrackingEventType.InviteSent.ToString(), value: numberOfInvites);
 		this.SendRichEvent(UserTrackingEventType.InviteSent.ToString(), parameters);		
 	}
 

@@ -326,12 +326,11 @@ namespace PirateKings.Framework.Commands.Popups
         private void OpenInAppPurchase()
         {
             ShopManager.Instance.BuyItem(
-                itemId: ClickData.PremiumItemId,
+                item: ClickData.PremiumItemId,
                 type: ClickData.PremiumItemType,
                 purchaseTrigger: PurchaseTriggerType.PromoPopup,
-                relatedContentId: ClickData.PromotionId,
-                purchaseResponse: InAppPurchaseCallback,
-                closeStore: true);
+                purchaseTriggerData: ClickData.PromotionId,
+                callback: InAppPurchaseCallback);
         }
 
         private void OpenLike()

@@ -4,6 +4,7 @@ using PirateKings.Assets.Scripts.Framework.Signals.PremiumStore;
 using strange.extensions.command.impl;
 using PirateKings.Input;
 using PirateKings.Assets.Scripts.Managers;
+using PirateKings.Managers.Analytics;
 using PirateKings.Framework.Helpers;
 
 namespace PirateKings.Assets.Scripts.Framework.Commands.PremiumStore

@@ -26,7 +26,7 @@ namespace PirateKings.Framework.GameElements
                 stringBuilder.Append(economy.EconomyType + "=" + economy.Parameter1 + ",");
             }
 
-            Debug.LogError(":]> " + nameof(PirateKingsWheelMock) + "::" + nameof(UpdateWheel) + "(" + stringBuilder + ")");
+            UnityEngine.Debug.LogError(":]> " + nameof(PirateKingsWheelMock) + "::" + nameof(UpdateWheel) + "(" + stringBuilder + ")");
 
 
 			return Promise.Resolved();
@@ -34,7 +34,7 @@ namespace PirateKings.Framework.GameElements
 
 		public void AdjustToIsland(PlayerIsland island, WheelBetMultiplier economy, bool immediate, Promise<FinishIslandResponse> promise, FinishIslandResponse response)
 		{
-			Debug.LogError(":]> " + nameof(PirateKingsWheelMock) + "::" + nameof(AdjustToIsland) + "()" );
+			UnityEngine.Debug.LogError(":]> " + nameof(PirateKingsWheelMock) + "::" + nameof(AdjustToIsland) + "()" );
 		}
 
 		public void SetMultiplierBadge(int multiplier, bool withEffects, bool isFeatureFlagOn) {}

@@ -20,7 +20,7 @@ namespace PirateKings.Assets.Scripts.Framework.Mediators.Gifting
         private int CurrentShieldsCount { get { return CkmClient.LatestPlayerImage.Shields; } }
 
         [Inject]
-        public Game.Events.IGiftingEventBus GiftingEvents { get; set; }
+        public PirateKings.Game.Events.IGiftingEventBus GiftingEvents { get; set; }
 
         [Inject]
         public CKMClient CkmClient { get; set; }
@@ -29,7 +29,7 @@ namespace PirateKings.Assets.Scripts.Framework.Mediators.Gifting
         public PirateKings.Framework.Services.ICoroutineService CoroutineService { get; set; }
 
         [Inject]
-        public Managers.Gifting.IGiftingManager GiftingManager { get; set; }
+        public PirateKings.Managers.Gifting.IGiftingManager GiftingManager { get; set; }
 
         [Inject]
         public PirateKingsFacebook FacebookManager { get; set; }
@@ -38,13 +38,13 @@ namespace PirateKings.Assets.Scripts.Framework.Mediators.Gifting
         public Views.Gifting.GiftForClaimView View { get; set; }
 
         [Inject]
-        public Managers.Friends.IFriendsManager FriendsManager { get; set; }
+        public PirateKings.Managers.Friends.IFriendsManager FriendsManager { get; set; }
 
         [Inject]
         public PirateKings.Framework.Services.ITournamentsService TournamentsService { get; set; }
 
         [Inject]
-        public Game.MyPirateAvatar.Inventory.IPirateAvatarsInventory AvatarsInventory { get; set; }
+        public PirateKings.Game.MyPirateAvatar.Inventory.IPirateAvatarsInventory AvatarsInventory { get; set; }
 
         public GiftForClaimMediator()
         {
@@ -157,14 +157,14 @@ namespace PirateKings.Assets.Scripts.Framework.Mediators.Gifting
             {
                 if (player.FBID != 0)
 				{
-					Utils.ProfileImageHelper.GetFacebookProfileImage(player.FBID.ToString(), (sprite, str) =>
+					PirateKings.Utils.ProfileImageHelper.GetFacebookProfileImage(player.FBID.ToString(), (sprite, str) =>
                     {
                         View.SetProfilePicture(sprite);
                     });
 				}
 				else
                 {
-					Utils.ProfileImageHelper.GetPlayerAvatar(player.PirateAvatar, (sprite) =>
+					PirateKings.Utils.ProfileImageHelper.GetPlayerAvatar(player.PirateAvatar, (sprite) =>
                     {
                         View.SetProfilePicture(sprite);
                     });
@@ -172,7 +172,7 @@ namespace PirateKings.Assets.Scripts.Framework.Mediators.Gifting
             }
             else
             {
-                Utils.ProfileImageHelper.GetPlayerAvatar(AvatarsInventory.DefaultPirateAvatarId, (sprite) =>
+                PirateKings.Utils.ProfileImageHelper.GetPlayerAvatar(AvatarsInventory.DefaultPirateAvatarId, (sprite) =>
                 {
                     View.SetProfilePicture(sprite);
                 });

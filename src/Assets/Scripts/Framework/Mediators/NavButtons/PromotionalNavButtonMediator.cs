@@ -10,6 +10,7 @@ using PirateKings.GUI.MainMenu;
 using MideRel;
 using MideRel.Extensions;
 using PirateKings.Assets.Scripts.Managers;
+using PirateKings.Managers.Analytics;
 using UnityEngine;
 
 namespace PirateKings.Assets.Scripts.Framework.Mediators.NavButtons

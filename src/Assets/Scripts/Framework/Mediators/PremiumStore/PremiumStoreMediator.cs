@@ -141,7 +141,7 @@ namespace PirateKings.Assets.Scripts.Framework.Mediators.PremiumStore
                         View.PlayerStatusBar.PlaySpinsClaimed((int)item.Amount);
                         break;
                     case PlayerResourceType.Shield:
-                        View.PlayerStatusBar.ShowShieldClaimed((int)item.Amount);
+                        View.PlayerStatusBar.ShowShieldClaimed((int)item.Amount, null);
                         break;
                     case PlayerResourceType.SlotMachineCoin:
                         View.PlayerStatusBar.PlayDailyCoinClaimed((int)item.Amount);

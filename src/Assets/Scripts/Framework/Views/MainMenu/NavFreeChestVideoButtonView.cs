@@ -83,7 +83,7 @@ public class NavFreeChestVideoButtonView : View {
     [SerializeField] private Sprite _defaultButtonImage;
     [SerializeField] private Animator _animator;
     [SerializeField] private TextMeshProUGUI _buttonText;
-    [SerializeField] private Button _button;
+    [SerializeField] private UnityEngine.UI.Button _button;
 
     #endregion
 }

@@ -24,7 +24,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
         private const string CODE_REGEX = @"^[a-zA-Z0-9]+$";
 
         [SerializeField]
-        private Button _searchButton;
+        private UnityEngine.UI.Button _searchButton;
 
         [SerializeField]
         private Animator _animator;

@@ -19,10 +19,10 @@ namespace PirateKings.GUI.Popups.FirstAvatarPopup
         private Text _errorTxtBox;
 
         [SerializeField]
-        private Button _saveBtn;
+        private UnityEngine.UI.Button _saveBtn;
 
         [SerializeField]
-        private Button _skipBtn;
+        private UnityEngine.UI.Button _skipBtn;
 
         [SerializeField]
         private GameObject _disabledSaveBtn;
@@ -76,7 +76,7 @@ namespace PirateKings.GUI.Popups.FirstAvatarPopup
             IsSendingData = false;
             switch (resultType)
             {
-                case PirateAvatarsInventoryCallResultType.OkPlayerAvatarSetOnServer:
+                case PirateAvatarsInventoryCallResultType.Ok:
                     break;
 
                 case PirateAvatarsInventoryCallResultType.ErrorUpdatingPlayerAvatarOnServer:

@@ -37,7 +37,7 @@ namespace PirateKings.Assets.Scripts.GUI.TopWoodBar.Gifts {
         private Color _disabledTextColor;
 
         [SerializeField]
-        private Button _detailsButton;
+        private UnityEngine.UI.Button _detailsButton;
 
         private string _secretKey;
         private Material _outgrayMaterial;

@@ -1,11 +1,8 @@
 using System.Collections;
 using MideRel;
 using MideRel.Extensions;
-using PirateKings.ConstantKeys;
 using PirateKings.Input;
 using TMPro;
-using UI;
-using UI.Buttons;
 using UnityEngine;
 
 public abstract class Popup : MonoBehaviour

@@ -6,6 +6,8 @@ namespace PirateKings.Game.MyPirateAvatar.DataTypes
         Common,
         Rare,
         Special,
-        Legendary
+        Legendary,
+        Undefined,
+        None
     }
 }

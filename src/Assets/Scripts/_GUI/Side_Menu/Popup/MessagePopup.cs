@@ -46,7 +46,10 @@ public class MessagePopup : Popup
     PromotionUpsell,
     PromotionStore,
     TournamentPrize,
-    TutorialEndPrize
+    TutorialEndPrize,
+    GetIncentiveOffers_BottleRewardedVideoCapReached,
+    NoMoreVideo,
+    NothingAtTheMoment
   }
 
   public PopupType CurrentPopupType { get; private set; }

@@ -368,7 +368,7 @@ namespace PirateKings.Framework.Mediators
         private void UpdateUserName(string newUserName)
         {            
             UserName = newUserName;
-            Debug.Log("USER NAME: " + UserName);
+            UnityEngine.Debug.Log("USER NAME: " + UserName);
         }
         #endregion // Methods
     }

@@ -37,7 +37,7 @@ namespace PirateKings.Framework.Mediators
 
         protected override void Initialize()
         {
-            _inputLock = JellyServiceLocator.InputManager.LockInput( new InputLockRequest( InputMode.UGuiOnly, "Exit Popup Lock", "Lock input during popup", isFullyLocked: false ) );
+            _inputLock = JellyServiceLocator.InputManager.LockInput( new InputLockRequest( InputMode.UGuiOnly, "Exit Popup Lock", "Lock input during popup", false ) );
             
             JellyServiceLocator.InputManager.AddToModal(View.ExitButton, false);
             JellyServiceLocator.InputManager.AddToModal(View.PlayButon, false);

@@ -1,8 +1,5 @@
-using Assets.Scripts.Managers.Rewards.DataTypes;
 using MideRel;
 using PirateKings.Assets.Scripts.Managers.Analytics;
-using PirateKings.Data.GameData;
-using PirateKings.Framework.App;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Mediators;
 using PirateKings.Framework.Signals.IncentiveReward;

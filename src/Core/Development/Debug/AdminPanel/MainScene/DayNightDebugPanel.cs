@@ -21,7 +21,7 @@ namespace PirateKings.Debug.AdminPanel.MainScene
             _dayNightManager.IsTest = isTest;
         }
 
-        public void SetTestHour(Slider slider)
+        public void SetTestHour(UnityEngine.UI.Slider slider)
         {
             _sliderTextValueText.text = "" + slider.value;
             _dayNightManager._testHour = slider.value;

@@ -505,7 +505,7 @@ namespace PirateKings.Framework.Commands.IncentiveReward
 			        TraceLogPrizeAvatar(response.BuyChestResponse);
 			        break;
 		        default:
-			        Debug.Log("Not valid chest prize");
+			        UnityEngine.Debug.Log("Not valid chest prize");
 			        return;
 	        }
         }
@@ -536,7 +536,7 @@ namespace PirateKings.Framework.Commands.IncentiveReward
 		        case AnalyticsManager.PrizeType.SpecialAvatar:
 			        break;
 		        default:
-			        Debug.Log("Not valid chest prize");
+			        UnityEngine.Debug.Log("Not valid chest prize");
 			        break;
 	        }
 	        return toReturn;

@@ -177,7 +177,7 @@ namespace PirateKings.Framework.ScriptableObjectTypes
         
         public void TurnOnTimedPowerup(PowerupType powerupType)
         {
-            Debug.Log("EDITOR TURN_POWERUP_ON: " + powerupType);
+            UnityEngine.Debug.Log("EDITOR TURN_POWERUP_ON: " + powerupType);
             var remainingTime = 0;
             switch (powerupType)
             {
@@ -198,7 +198,7 @@ namespace PirateKings.Framework.ScriptableObjectTypes
 
         public void TurnOffTimedPowerup(PowerupType powerupType)
         {
-            Debug.Log("EDITOR TURN_POWERUP_OFF: " + powerupType);
+            UnityEngine.Debug.Log("EDITOR TURN_POWERUP_OFF: " + powerupType);
             if (TimedPowerupOff != null)
                 TimedPowerupOff(powerupType);
         }

@@ -46,7 +46,7 @@ namespace PirateKings.Game.Tournaments
                 if (package.IsTimedout || !string.IsNullOrEmpty(package.Error))
                 {
                     var error = string.Format("Error downloading bundle [{0}], {1}", bundleName, package.Error);
-                    Debug.LogWarning(error);
+                    UnityEngine.Debug.LogWarning(error);
                     _loadTournamentAssetsPromise.Resolve(null);
                 }
                 else
@@ -60,7 +60,7 @@ namespace PirateKings.Game.Tournaments
                     else
                     {
                         var error = string.Format("Downloaded bundle [{0}] is invalid", bundleName);
-                        Debug.LogWarning(error);
+                        UnityEngine.Debug.LogWarning(error);
                         _loadTournamentAssetsPromise.Resolve(null);
                     }
                 }

@@ -58,8 +58,8 @@ namespace PirateKings.Framework.Views
 
         [SerializeField] private Text _errorText;
 
-        [SerializeField] private Button _saveButton;
-        [SerializeField] private Button _skipButton;
+        [SerializeField] private UnityEngine.UI.Button _saveButton;
+        [SerializeField] private UnityEngine.UI.Button _skipButton;
         [SerializeField] private GameObject _disabledSaveButton;
         [SerializeField] private GameObject _showCurrentUserNameContainer;
         [SerializeField] private TextMeshProUGUI _validNameText;

@@ -2,7 +2,6 @@ using MideRel;
 using MideRel.Extensions;
 using PirateKings.Assets.Scripts.Utils;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects;
-using PirateKings.Framework.Interfaces;
 using PirateKings.Framework.Services;
 using PirateKings.Framework.Signals;
 using PirateKings.Framework.Signals.Gameplay.Wheel;
@@ -17,7 +16,6 @@ using PirateKings.Assets.Scripts.GUI.TopWoodBar;
 using PirateKings.Framework.Signals.IncentiveReward;
 using PirateKings.Framework.Views;
 using PirateKings.Managers.IncentiveManager;
-using PirateKings.PO.Service;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -11,13 +11,15 @@ public class ChestsTriggerController : MonoBehaviour
 
     public enum ChestPrizeType
     {
+        Nothing = 0,
         Cash = 1,
         Spins = 2,
         Stars = 3,
         Shields = 4,
         SlotCoins = 5,
         PirateAvatar = 6,
-        SpecialPirateAvatar = 7
+        SpecialPirateAvatar = 7,
+        NothingWithWalk = 8
     };
 
     private const string WOODEN_CHEST_OPEN_WITH_CASH_TRIGGER = "WoodenChestOpenWithCash";

@@ -3,16 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Assets.Scripts.Framework.Services;
-using PirateKings.Assets.Scripts.Framework.Wheel;
 using PirateKings.Assets.Scripts.Game.AnimationBehaviours.Powerups;
-using PirateKings.Assets.Scripts.Game.Gameplay.Economy;
 using PirateKings.Assets.Scripts.Game.Powerups;
 using PirateKings.Framework.Services;
 using UnityEngine;
 using MideRel;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups.ConcretePowerups;
 using PirateKings.Framework.Behaviours;
-using PirateKings.Assets.Scripts.Framework.AnimBehaviours;
 using PirateKings.Framework.Signals.Gameplay.Wheel;
 using Smackware.TWeener;
 using Smackware.Promises;
@@ -234,7 +231,7 @@ namespace PirateKings.Assets.Scripts.Framework.Services
 
         private void OnWheelSpinEnd(WheelSegmentEconomy economy)
         {
-            if (economy.EconomyType != WheelSegmentEconomyType.Coins)
+            if (economy.EconomyType != WheelEconomyType.Cash)
             {
                 return;
             }

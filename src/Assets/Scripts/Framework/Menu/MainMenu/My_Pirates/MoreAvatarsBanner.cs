@@ -52,7 +52,7 @@ public class MoreAvatarsBanner : MonoBehaviour
     private TextMeshProUGUI _buyButtonText;
 
     [SerializeField]
-    private Button _button;
+    private UnityEngine.UI.Button _button;
 
     [SerializeField]
     private PirateAvatarReceivedSequenceManager _avatarReceivedSequenceManager;

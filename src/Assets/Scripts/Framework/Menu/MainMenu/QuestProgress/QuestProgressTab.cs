@@ -31,7 +31,7 @@ public class QuestProgressTab : MonoBehaviour
     [SerializeField] private TextMeshProUGUI[] _progressTextObjects;
     [SerializeField] private GameObject _claimButton;
     [SerializeField] private GameObject _progressBar;
-    [SerializeField] private Slider _progressSlider;
+    [SerializeField] private UnityEngine.UI.Slider _progressSlider;
     [SerializeField] private float _progressBarAnimationTimeInSeconds = 1f;
 
     private int _newQuestProgress;

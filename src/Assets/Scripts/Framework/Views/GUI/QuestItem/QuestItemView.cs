@@ -22,9 +22,9 @@ public class QuestItemView : View
     [SerializeField] private TextMeshProUGUI _rewardAmount;
     [SerializeField] private TextMeshProUGUI _fillBarTextUnderlay;
     [SerializeField] private TextMeshProUGUI _fillBarTextOverlay;
-    [SerializeField] private Slider _fillBarSlider;
+    [SerializeField] private UnityEngine.UI.Slider _fillBarSlider;
     [SerializeField] private GameObject[] _rewardIconImages;
-    [SerializeField] private Button _skipButton;
+    [SerializeField] private UnityEngine.UI.Button _skipButton;
     [SerializeField] private Button _claimButton;
     [SerializeField] private Image _burnEffect;
     [SerializeField] public float _burnValue;

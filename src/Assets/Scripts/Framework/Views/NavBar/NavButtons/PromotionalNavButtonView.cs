@@ -21,7 +21,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.NavButtons {
         [SerializeField] private Image _buttonImage;
         [SerializeField] private Animator _animator;
         [SerializeField] private RectTransform _rectTransform;
-        [SerializeField] private Button _promoIconButton;
+        [SerializeField] private UnityEngine.UI.Button _promoIconButton;
 
         #endregion
         

@@ -67,9 +67,9 @@ namespace PirateKings.GUI.Side_Menu.MessagePopups
       }
 
       _popupInputLock = JellyServiceLocator.InputManager.LockInput(new InputLockRequest(InputMode.UGuiOnly,
-                                                                                        caller: name,
-                                                                                        lockComment: "show out of cash popup",
-                                                                                        lockAsModal: false));
+                                                                                        name,
+                                                                                        "show out of cash popup",
+                                                                                        false));
 
       _beams.SetActive(true);
       _errorText.gameObject.SetActive(false);

@@ -59,7 +59,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.PremiumStore
         [SerializeField] private Color _endingTimerColor;
         [SerializeField] private Animator _timerAnimator;
 
-        [SerializeField] private Button _bannerButton;
+        [SerializeField] private UnityEngine.UI.Button _bannerButton;
 
         private InAppType _inAppType;
         private GradientMappedImage _purchaseButtonImage;

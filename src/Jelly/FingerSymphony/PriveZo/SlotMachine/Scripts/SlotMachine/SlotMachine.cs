@@ -541,7 +541,7 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
 
         ChangeSignState(SignStateType.Spinning);
 
-        AudioManager.Instance.PlayFX(AudioManager.SoundFXType.DailyReelSpin, loop: true);
+        AudioManager.Instance.PlayFX(AudioManager.SoundFXType.DailyReelSpin, isLoop: true);
 
         for (int wheelIndex = 0; wheelIndex < Wheels.Count; ++wheelIndex)
         {
@@ -737,7 +737,7 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
             yield return new WaitForEndOfFrame();
         }
 
-        JellySingletonHolder<DailySpin, DailySpin>.Instance.SetDustVisibility(visible: false);
+        JellySingletonHolder<DailySpin, DailySpin>.Instance.SetDustVisibility(isVisible: false);
         int lastSlotIndex = Wheels.Count - 1;
         for (int i = 0; i < Wheels.Count; ++i)
         {
@@ -779,7 +779,7 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
             ConfettiEffect.Instance.PlayEffect();
         }
 
-        JellySingletonHolder<DailySpin, DailySpin>.Instance.SetDustVisibility(visible: true);
+        JellySingletonHolder<DailySpin, DailySpin>.Instance.SetDustVisibility(isVisible: true);
 
         while (_slotMachineAnimations.GetComponent<Animation>().isPlaying || _slotMachineAnimations.CoinFlowParticles.isPlaying || _slotMachineAnimations.CoinParticles.isPlaying)
         {

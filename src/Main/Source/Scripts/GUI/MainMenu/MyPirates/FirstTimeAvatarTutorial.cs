@@ -21,11 +21,11 @@ namespace PirateKings.GUI.MainMenu.MyPirates
 
         #region Members
         private Vector3 _handAnimationPosition;
-        private Button.ButtonClickedEvent _buyButtonAction;
+        private UnityEngine.UI.Button.ButtonClickedEvent _buyButtonAction;
         #endregion
         
         #region Public Methods
-        public void StartFirstAvatarTutorial (Vector3 handPosition, Button.ButtonClickedEvent buyButtonAction)
+        public void StartFirstAvatarTutorial (Vector3 handPosition, UnityEngine.UI.Button.ButtonClickedEvent buyButtonAction)
         {
             _buyButtonAction = buyButtonAction;
             _buyButtonAction.AddListener (BuyAction);

@@ -7,7 +7,6 @@ using System.Linq;
 using MideRel.Extensions;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar.Gifts;
 using PirateKings.Assets.Scripts.Managers;
-using PirateKings.Framework.Managers.Messages;
 using PirateKings.Input;
 using PirateKings.Managers.Gifting;
 using strange.extensions.mediation.impl;
@@ -52,10 +51,10 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Gifting
         private GiftFriendsList _friendsListView;
 
         [SerializeField]
-        private Button _selectAllButton;
+        private UnityEngine.UI.Button _selectAllButton;
 
         [SerializeField]
-        private Button _selectNoneButton;
+        private UnityEngine.UI.Button _selectNoneButton;
 
         [SerializeField]
         private InputField _filterInputField;
@@ -85,7 +84,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Gifting
         private Material _sendButtonTextEnabledMaterial;
 
         [SerializeField]
-        private Button _sendButton;
+        private UnityEngine.UI.Button _sendButton;
 
         private GameObject _addMaties;
         private int _selectableFriendsCount;

@@ -98,7 +98,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Leaderboard
 
             if (LeaderboardDataManager.LeaderboardData == null)
             {
-                LeaderboardDataManager.GetLeaderboardData();
+                LeaderboardDataManager.GetLeaderboardData(null);
                 return;
             }
 

@@ -10,14 +10,8 @@ using PirateKings.Framework.Services;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects;
 using PirateKings.InAppPurchase;
 using PirateKings.GUI.Darkbackground;
-using PirateKings.Dependencies;
 using PirateKings.Framework.DataTypes.Store;
-using PirateKings.Local;
-using PirateKings.Camera;
-using PirateKings.Initializers;
-using PirateKings.Hooks;
-using PirateKings.Network;
-using PirateKings.Promotions;
+using PirateKings.Assets.Scripts.Framework.DataTypes.Store;
 
 public class ShopManager : JellySingleton<ShopManager, ShopManager>
 {
@@ -317,7 +311,7 @@ public class ShopManager : JellySingleton<ShopManager, ShopManager>
 
     private void ShowSimpleError()
     {
-        StartCoroutine(GUIManager.Instance.SimpleTextPopup.Show( PirateKings.SimpleTextPopup.MessageTextType.NotEnoughCashAndIAPNotWorking, false, 3 ));
+        StartCoroutine(GUIManager.Instance.SimpleTextPopup.Show( SimpleTextPopup.MessageTextType.NotEnoughCashAndIAPNotWorking, false, 3 ));
     }
 
     private bool IsMatchingPackageForMissingCashAmount(long missingCash, PremiumItem premiumItem)

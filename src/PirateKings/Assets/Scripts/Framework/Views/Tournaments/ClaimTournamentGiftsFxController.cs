@@ -4,7 +4,6 @@ using MideRel;
 using PirateKings.Assets.Scripts.Framework.Helpers;
 using RSG;
 using TMPro;
-using UI.Characters.Ducks.Base;
 using UnityEngine;
 using UnityEngine.UI;
 using Web_Service.ServerObjects.DataObjects;

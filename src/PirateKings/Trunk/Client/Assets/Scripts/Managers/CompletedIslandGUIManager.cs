@@ -1,7 +1,6 @@
 using Assets.Scripts.Web_Service;
 using UnityEngine;
 using Assets.Scripts.Web_Service.ServerObjects;
-using PirateKings.Assets.Scripts.Mvc;
 
 
 public class CompletedIslandGUIManager : JellySingleton<CompletedIslandGUIManager, CompletedIslandGUIManager>

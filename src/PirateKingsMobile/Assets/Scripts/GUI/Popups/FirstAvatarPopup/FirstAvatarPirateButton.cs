@@ -4,18 +4,18 @@ using UnityEngine.UI;
 
 namespace PirateKings.GUI.Popups.FirstAvatarPopup
 {
-    [RequireComponent(typeof(Button))]
+    [RequireComponent(typeof(UnityEngine.UI.Button))]
     public class FirstAvatarPirateButton : MonoBehaviour
     {
         [SerializeField] private Image _avatarImage;
 
         [SerializeField] private Image[] _buttonImages;
 
-        private Button _button;
+        private UnityEngine.UI.Button _button;
 
         protected void Awake()
         {
-            _button = GetComponent<Button>();
+            _button = GetComponent<UnityEngine.UI.Button>();
         }
 
         public void Setup(Sprite avatarSprite)

@@ -288,7 +288,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Attack
             if (_attackResponse.UpdatedVictimIsland != null)
             {
                 AttackManager.Instance.UnlockInput();
-                CoroutineService.StartCoroutine(OtherPlayerIslandManager.ChooseNewTargetCoroutine(_currentTarget, OtherPlayerIslandManager.RevengeIndex, placePopupHighUp: true, prefetchedIsland: _attackResponse.UpdatedVictimIsland));
+                CoroutineService.StartCoroutine(OtherPlayerIslandManager.ChooseNewTargetCoroutine(_currentTarget, OtherPlayerIslandManager.RevengeIndex, newIsland: _attackResponse.UpdatedVictimIsland));
                 CoroutineService.StartCoroutine(GUIManager.Instance.SimpleTextPopup.Show(SimpleTextPopup.MessageTextType.AttackIslandChanged, false, 4));
                 CoroutineService.StartCoroutine(PlayResetCannonRotationAnimation());
                 _attackResponse = null;
@@ -320,7 +320,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Attack
                ItemContainerBase.GetItemName(item.ItemType, item.Level, item.CurrentState == ItemContainerBase.ItemState.Damaged),
                AttackManager.Instance.ForcedAfterDisconnection, _attackResponse.PublicID, isReDamaged, GetGoldGained(_attackResponse), earnedPointsAmount, attackMultiplier);
 
-            TopMenu.Instance.UnpinTop(hideWhenDone: false, beQuickOnBalanceText: true);
+            TopMenu.Instance.UnpinTop();
             AchievementManager.OnCashGain(GetGoldGained(_attackResponse));
             cannonBall.SetActive(true);
 
@@ -482,7 +482,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Attack
             AttackManager.Instance.UnlockInput();
             AttackManager.Instance.LockInput(InputMode.GuiOnly, "Attack finished");
 
-            IslandManager.Instance.AttackIsland.ShowAvatar(_currentTarget, show: false);
+            IslandManager.Instance.AttackIsland.ShowAvatar(_currentTarget, showCrown: false, showName: false);
             GUIManager.Instance.UpdateCash(CkmClient.LatestPlayerImage.Cash, skipAnimation: true);
 
             var stateBeforeAttackDone = item.CurrentState;

@@ -226,14 +226,14 @@ namespace PirateKings.Framework.Views
             HideExplanationView();
             
             _animator.SetTrigger(CLOSE_POPUP_TRIGGER_NAME);
-            AudioManager.Instance.PlayFX(AudioManager.SoundFXType.ChristmasTournamentPopupClose, isLoop: false, delay: 0f, volume: 1f);
+            AudioManager.Instance.PlayFX(AudioManager.SoundFXType.ChristmasTournamentPopupClose, isLoop: false, delay: 0f);
         }
 
         public IPromise PlayOpenAnimation()
         {
             _tournamentPopupOpenAnimationEndPromise = new Promise();
             _animator.SetTrigger(OPEN_POPUP_TRIGGER_NAME);
-            AudioManager.Instance.PlayFX(AudioManager.SoundFXType.GenericTournamentPopupOpen, isLoop: false, delay: 0.1f, volume: 1f);
+            AudioManager.Instance.PlayFX(AudioManager.SoundFXType.GenericTournamentPopupOpen, isLoop: false, delay: 0.1f);
             
             return _tournamentPopupOpenAnimationEndPromise;
         }
@@ -308,21 +308,21 @@ namespace PirateKings.Framework.Views
 
         public void OnExplanationButtonClicked()
         {
-            AudioManager.Instance.PlayFX(AudioManager.SoundFXType.UIClick, isLoop: false, delay: 0f, volume: 1f);
+            AudioManager.Instance.PlayFX(AudioManager.SoundFXType.UIClick, isLoop: false, delay: 0f);
             ShowExplanationView();
             ExplanationClick.SafeInvoke();
         }
 
         public void OnExplanationViewCloseButtonClicked()
         {
-            AudioManager.Instance.PlayFX(AudioManager.SoundFXType.UIClick, isLoop: false, delay: 0f, volume: 1f);
+            AudioManager.Instance.PlayFX(AudioManager.SoundFXType.UIClick, isLoop: false, delay: 0f);
             HideExplanationView();
             ShowContentView(showExplanationOnStart: false);
         }
         
         public void OnClaimPrizeButtonClicked()
         {
-            AudioManager.Instance.PlayFX(AudioManager.SoundFXType.UIClick, isLoop: false, delay: 0f, volume: 1f);
+            AudioManager.Instance.PlayFX(AudioManager.SoundFXType.UIClick, isLoop: false, delay: 0f);
             Close();
         }
 

@@ -1,13 +1,14 @@
 using System;
 using Easing;
-using MideRel.Extensions;
 using UnityEngine;
 
-public abstract class AbstractTween : MonoBehaviour
+public abstract class JellyTween : MonoBehaviour
 {
+    public delegate void TweenCompleteHandler();
+
     #region Public Fields
 
-    public Action OnTweenComplete;
+    public TweenCompleteHandler OnTweenComplete;
 
     public float TweenTime = 0.5f;
 
@@ -132,7 +133,10 @@ public abstract class AbstractTween : MonoBehaviour
         if (progress >= 1f)
         {
             IsFinished = true;
-            OnTweenComplete.SafeInvoke();
+            if (OnTweenComplete != null)
+            {
+                OnTweenComplete();
+            }
         }
     }
 

@@ -1,0 +1,64 @@
+using MideRel;
+using UnityEngine;
+
+public class GameMidLoad : MonoBehaviour
+{
+	[SerializeField]
+	private Preloader _preloader;
+
+	[SerializeField]
+	private GameObject _loginControlButtons;
+
+	public static bool DidConnectToFacebook { get; private set; }
+
+	public static CKMClient CkmClient { get; private set; }
+
+	private void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+		CkmClient = JellyServiceLocator.CkmClient;
+		DidConnectToFacebook = SaveManager.IsConnectedToFacebook;
+		_loginControlButtons.SetActive(false);
+	}
+
+	public void ShowLoginControlButtons()
+	{
+		_preloader.SetLoadingBarVisibility(false);
+		_loginControlButtons.SetActive(true);
+	}
+
+	public void ClickedFB()
+	{
+		_loginControlButtons.SetActive(false);
+		DidConnectToFacebook = true;
+		_preloader.ConnectToFacebook();
+	}
+
+	public void ClickedPlay()
+	{
+		_loginControlButtons.SetActive(false);
+		DidConnectToFacebook = false;
+		_preloader.ContinueLoading();
+	}
+
+	public void UpdateClientClicked()
+	{
+		ExternalLinkManager.OpenAppInStore();
+	}
+
+	public void ReadMorePressed()
+	{
+		ExternalLinkManager.OpenGameCenterHelp();
+	}
+
+	public void CanceledGameCenter()
+	{
+		SaveManager.IsConnectedToGameCenter = false;
+		ShowLoginControlButtons();
+	}
+
+	public void Show()
+	{
+		Destroy(gameObject);
+	}
+}

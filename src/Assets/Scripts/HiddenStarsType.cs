@@ -1,0 +1,7 @@
+using System;
+
+[Flags]
+public enum HiddenStarsType
+{
+	None = 0
+}

@@ -1,0 +1,6 @@
+public interface IListItemContainer
+{
+    void ScrollRelease();
+
+    void UpdateScroll(float deltaY, bool cancelVelocity);
+}

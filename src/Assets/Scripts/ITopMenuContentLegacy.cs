@@ -1,0 +1,6 @@
+public interface ITopMenuContentLegacy
+{
+    void Reset();
+
+    void Hide();
+}

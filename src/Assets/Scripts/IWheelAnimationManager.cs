@@ -1,0 +1,10 @@
+public interface IWheelAnimationManager
+{
+	ShieldAnimation Shield { get; }
+
+	bool IsPlaying();
+
+	bool IsPlaying(WheelAnimationType animationType);
+
+	void ShowWheelAnimation(WheelAnimationType animationType);
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class JellySingletonHolder<T> : JellySingletonHolder<T, T> where T : MonoBehaviour
+{
+}

@@ -1,0 +1,4 @@
+public enum NonLeaderBoardWoodBarButtons
+{
+    Send = 1
+}

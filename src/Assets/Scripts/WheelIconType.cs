@@ -1,0 +1,11 @@
+public enum WheelIconType
+{
+	Coin,
+	Compass,
+	Diamond,
+	Palapa,
+	Anchor,
+	Parrot,
+	One,
+	Two
+}

@@ -1,0 +1,8 @@
+namespace PirateKings.Assets.Scripts.Framework.Helpers.CashDisplay
+{
+    public enum CashFormatType
+    {
+        Max4Digits,
+        MillionsOnly
+    }
+}

@@ -1,0 +1,7 @@
+namespace PirateKings.Assets.Scripts.Framework.Helpers.CashDisplay
+{
+    public interface ICashFormatter
+    {
+        string GetText(long number);
+    }
+}

@@ -1,0 +1,8 @@
+namespace PirateKings.Assets.Scripts.Framework.Views.Gifting
+{
+    public enum GiftsViewContentType
+    {
+        Send,
+        Collect
+    }
+}

@@ -1,0 +1,8 @@
+namespace PirateKings.Assets.Scripts.Game.AnimationBehaviours.Powerups
+{
+    public enum PowerupBottleAnimationState
+    {
+        Prep,
+        GoToWheel
+    }
+}

@@ -1,0 +1,8 @@
+namespace PirateKings.Assets.Scripts.GameFlow.Shop
+{
+    public enum StoreType
+    {
+        Regular,
+        PowerUp
+    }
+}

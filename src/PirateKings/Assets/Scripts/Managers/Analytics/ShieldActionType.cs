@@ -1,0 +1,9 @@
+namespace PirateKings.Assets.Scripts.Managers.Analytics
+{
+    public enum ShieldActionType
+    {
+        ShieldSent,
+        Redirect,
+        Timeout
+    }
+}

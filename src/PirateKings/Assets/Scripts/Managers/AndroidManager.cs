@@ -1,0 +1,6 @@
+namespace PirateKings.Assets.Scripts.Managers
+{
+    public class AndroidManager
+    {
+    }
+}

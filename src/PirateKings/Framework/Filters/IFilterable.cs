@@ -1,0 +1,7 @@
+namespace PirateKings.Framework.Filters
+{
+    public interface IFilterable
+    {
+        bool IncludedInFilter(string filter);
+    }
+}

@@ -1,0 +1,7 @@
+namespace PirateKings.Framework.Helpers
+{
+    public static class StringCollection
+    {
+        public const string RateFormat = "{0}/day";
+    }
+}

@@ -1,0 +1,8 @@
+namespace PirateKings.Framework.Services
+{
+    public enum FunnelTrigger
+    {
+        Click,
+        AutoSpin
+    }
+}

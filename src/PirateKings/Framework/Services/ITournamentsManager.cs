@@ -1,0 +1,7 @@
+namespace PirateKings.Framework.Services
+{
+    public interface ITournamentsManager
+    {
+        void BootstrapFeature();
+    }
+}

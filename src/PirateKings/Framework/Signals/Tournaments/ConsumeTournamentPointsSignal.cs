@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace PirateKings.Framework.Signals.Tournaments
+{
+    public class ConsumeTournamentPointsSignal : Signal { }
+}

@@ -1,0 +1,6 @@
+using PirateKings.Assets.Scripts.GUI.VirtualItemList;
+
+namespace PirateKings.Framework.Views.FriendsConnect
+{
+    public class MatiesRequestsListRowView : VirtualListItemRowView<MatiesRequestViewData> { }
+}

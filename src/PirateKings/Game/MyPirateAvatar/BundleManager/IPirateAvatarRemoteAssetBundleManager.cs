@@ -1,0 +1,6 @@
+namespace PirateKings.Game.MyPirateAvatar.BundleManager
+{
+    public interface IPirateAvatarRemoteAssetBundleManager : IPirateAvatarAssetBundleManager
+    {
+    }
+}

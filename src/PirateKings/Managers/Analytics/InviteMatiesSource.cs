@@ -1,0 +1,13 @@
+namespace PirateKings.Managers.Analytics
+{
+    public enum InviteMatiesSource
+    {
+        Menu,
+        MyMaties,
+        PromoPopup,
+        Leaderboard,
+        Gifting,
+        Attack,
+        FourthShield
+    }
+}

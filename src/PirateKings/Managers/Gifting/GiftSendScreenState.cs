@@ -1,0 +1,8 @@
+namespace PirateKings.Managers.Gifting
+{
+    public enum GiftSendScreenState
+    {
+        Friends,
+        NoFriends
+    }
+}

@@ -1,0 +1,8 @@
+namespace PirateKings
+{
+    public enum PowerUpStoreOpenTrigger
+    {
+        NavButton,
+        PromoPopup
+    }
+}

@@ -1,0 +1,7 @@
+namespace PirateKings
+{
+    public enum ShareMyCodeButtonType
+    {
+        Share
+    }
+}
