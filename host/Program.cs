@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Newtonsoft.Json.Linq;
+using PirateKings.StandIn.Server;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -17,6 +19,9 @@ namespace Host
 			Engine.DataPath = Environment.GetEnvironmentVariable("PK_DATA") ?? Path.Combine(Path.GetTempPath(), "PirateKings");
 			if (Enum.TryParse(Environment.GetEnvironmentVariable("PK_PLATFORM"), out RuntimePlatform platform))
 				Engine.Platform = platform;
+			JObject settings = JObject.Parse(File.ReadAllText(System.IO.Path.Combine(Resources.Root, "ConfigurationSettings.json")));
+			var serverAddress = new Uri((string)settings["Configurables"]["ServersConfiguration"]["ServerAddress"]);
+			using GameServer server = GameServer.Start(serverAddress.Port);
 			Scenes.Register();
 			Engine.LoadScene(0, false);
 			var commands = new BlockingCollection<string>();

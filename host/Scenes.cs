@@ -1,17 +1,113 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using PirateKings.Assets.Scripts.Framework.BootStrapper;
+using Assets.Scripts.GUI.Side_Menu;
+using PirateKings.Assets.Scripts.Framework.Contexts.Views;
+using PirateKings.Assets.Scripts.Framework.Services;
+using PirateKings.Assets.Scripts.Framework.Views.TopWoodBar;
+using PirateKings.Assets.Scripts.GUI.IslandShop;
+using PirateKings.Assets.Scripts.Managers;
+using PirateKings.Framework;
+using PirateKings.Framework.Contexts.Views;
+using PirateKings.Framework.GameElements;
+using PirateKings.Framework.Services;
+using PirateKings.Framework.Views;
+using PirateKings.Framework.Views.Indicators;
+using PirateKings.Framework.Views.Player;
+using PirateKings.GUI.Darkbackground;
+using PirateKings.GUI.MainMenu;
+using PirateKings.Input;
+using UnityEngine.EventSystems;
 using UnityEngine;
 using UnityEngine.StandIn;
 
 namespace Host
 {
-	/// <summary>The scenes as Unity would load them: each index builds its root objects.</summary>
+	/// <summary>The scenes as Unity would load them: each index builds its root objects, with the references that the
+	/// scene files would hold where a job needs them; every other serialized reference gets a blank placeholder.</summary>
 	public static class Scenes
 	{
 		public static void Register()
 		{
-			Engine.RegisterScene(0, "Bootstrapper", () => { });
+			Engine.RegisterScene(0, "Bootstrapper", () => Engine.Build("Bootstrapper", null, typeof(BootstrapperContextView)));
+			Engine.RegisterScene(1, "Preloader", BuildPreloader);
+			Engine.RegisterScene(2, "GameInterface", BuildGameInterface);
+			Engine.RegisterScene(3, "Game", BuildGame);
+		}
+
+		/// <summary>The game's singletons, each a root object of the game scene.</summary>
+		private static readonly Type[] Singletons =
+		{
+			typeof(AudioManager), typeof(FireworksAudioManager), typeof(CameraManager), typeof(CameraResolutionManager), typeof(CameraShake),
+			typeof(TransitionManager), typeof(GameManager), typeof(IslandManager), typeof(IslandAvatars), typeof(IslandCashCollector),
+			typeof(IslandWhirlpool), typeof(IslandNameView), typeof(WaterSplash), typeof(Clouds), typeof(ConfettiEffect), typeof(FXManager),
+			typeof(Wheel), typeof(WheelAnimationManager), typeof(SpinBar), typeof(SlotMachine), typeof(SlotMachineButton), typeof(DailySpin),
+			typeof(AttackManager), typeof(AttackButtons), typeof(CannonAnimations), typeof(CashKingBar), typeof(StealCashKingAvatar),
+			typeof(GoldBucket), typeof(CompletedIslandGUIManager), typeof(CompletedIslandsTutorial), typeof(FinishIslandFxObject),
+			typeof(FinishIslandTreasure), typeof(PirateBuyAnimation), typeof(TreasureChest), typeof(TreasureChestSequence),
+			typeof(ShopManager), typeof(NewsManager), typeof(StatisticsManager), typeof(TutorialManager), typeof(TutorialAssets),
+			typeof(GUIManager), typeof(TopMenu), typeof(TopRightMenu), typeof(AttackMenu), typeof(StealMenu), typeof(NewsMenu),
+			typeof(SettingsMenu), typeof(Profile), typeof(AvatarFlagSelector), typeof(InvitePopup), typeof(SpinPromotionPopup),
+			typeof(TokenCountdown), typeof(LoadingIcon), typeof(DarkBackgrounds), typeof(UguiDarkBackgrounds), typeof(SwipeManager),
+			typeof(AtlasManager), typeof(MapPiratePool)
+		};
+
+		/// <summary>Scene 3: the game world, its singletons and the gameplay context with the views it binds.</summary>
+		private static void BuildGame()
+		{
+			foreach (string name in new[] { "GameWorldCamera", "GuiCamera", "TkCamera", "FxCamera" })
+			{
+				GameObject camera = Engine.Build(name, null, name == "TkCamera" ? new[] { typeof(Camera), typeof(tk2dCamera) } : new[] { typeof(Camera) });
+				camera.tag = name == "GameWorldCamera" ? "MainCamera" : "Untagged";
+			}
+			Engine.Build("EventSystem", null, typeof(EventSystem), typeof(CustomInputModule));
+			foreach (Type singleton in Singletons)
+				Engine.Build(singleton.Name, null, singleton);
+			GameObject gameplay = Engine.Build("GameplayContext", null, typeof(GameplayContextView), typeof(Canvas));
+			foreach (Type view in new[] { typeof(MainMenuController), typeof(TopWoodBarView), typeof(PirateKingWheelView), typeof(PirateKingsSpinBetControlsView),
+				typeof(Button), typeof(OtherPlayerIslandManager), typeof(IslandShop), typeof(PowerupFxManager), typeof(AttackFxManager),
+				typeof(StealFxManager), typeof(PremiumStoreFxManager), typeof(TournamentsFxManager), typeof(MainMenuView), typeof(PlayerResourcesStatusBarView) })
+				Engine.Build(view.Name, gameplay.transform, view);
+		}
+
+		/// <summary>Scene 2, loaded with the game: the popup, indicator, powerup and gifts top-bar contexts.</summary>
+		private static void BuildGameInterface()
+		{
+			GameObject popups = Engine.Build("PopupContext", null, typeof(PopupContextView));
+			Engine.Build("PopupManager", popups.transform, typeof(PopupManagerView));
+			GameObject indicators = Engine.Build("GameIndicatorsContext", null, typeof(GameIndicatorsContextView));
+			Engine.Build("GameIndicators", indicators.transform, typeof(GameIndicatorsView));
+			Engine.Build("PowerupContext", null, typeof(PowerupContextView));
+			Engine.Build("ClaimGiftsTopBarContentContext", null, typeof(ClaimGiftsTopBarContentContextView));
+		}
+
+		private static void BuildPreloader()
+		{
+			GameObject camera = Engine.Build("Main Camera", null, typeof(Camera), typeof(tk2dCamera));
+			camera.tag = "MainCamera";
+			Engine.Build("Canvas", null, typeof(Canvas));
+			GameObject preloader = Engine.Build("Preloader", null, typeof(PreloginContextView), typeof(Preloader), typeof(GameMidLoad), typeof(TemplatePopupManager));
+			Engine.Build("LoadingBar", preloader.transform, typeof(UILoadingBar));
+			GameObject buttons = Engine.Build("LoginControlButtons", preloader.transform);
+			Set(preloader.GetComponent<GameMidLoad>(), "_loginControlButtons", buttons);
+			LoginButton("PlayButton", buttons, preloader, "ClickedPlay");
+			LoginButton("FacebookButton", buttons, preloader, "ClickedFB");
+		}
+
+		private static void LoginButton(string name, GameObject parent, GameObject target, string function)
+		{
+			var button = Engine.Build(name, parent.transform, typeof(PreloaderButton)).GetComponent<PreloaderButton>();
+			button.Target = target;
+			button.FunctionName = function;
+			button.Raycaster = Camera.main ?? UnityEngine.Object.FindObjectOfType<Camera>();
+		}
+
+		/// <summary>Sets a serialized field as the scene file would hold it.</summary>
+		private static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 		}
 
 		/// <summary>The first active object with that name, or that path from a root ("Root/Child").</summary>

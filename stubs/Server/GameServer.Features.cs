@@ -207,7 +207,8 @@ namespace PirateKings.StandIn.Server
 				{
 					["IsTimeLimited"] = true, ["RemainingTime"] = 86400 - (int)(DateTime.UtcNow - DateTime.UtcNow.Date).TotalSeconds, ["PremiumItemID"] = "pk_special_offer",
 					["BundleItems"] = new JArray(new JObject { ["Valuable"] = "Cash", ["Amount"] = 1000000L * me.Level }, new JObject { ["Valuable"] = "Spins", ["Amount"] = 100 }),
-					["PriceTier"] = 5, ["SendPushMinutesBeforeEnds"] = 60, ["EndingPushMessage"] = "The special offer ends soon!"
+					["PriceTier"] = 5, ["SendPushMinutesBeforeEnds"] = 60, ["EndingPushMessage"] = "The special offer ends soon!",
+					["ButtonColorA"] = "#F2C14E", ["ButtonColorB"] = "#C0841A", ["StrokeColor"] = "#5A3A0C"
 				}
 			};
 		}

@@ -69,6 +69,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 
 	public override void Init()
 	{
+		MessagePopup.Initialize();
 		for (int i = 0; i < StealButtons.Length; i++)
 		{
 			StealButtons[i].IslandIndex = (byte)i;

@@ -55,6 +55,11 @@ namespace UnityEngine
 			return gameObject.GetComponentInChildren<T>(includeInactive);
 		}
 
+		public Component GetComponentInChildren(System.Type type, bool includeInactive = false)
+		{
+			return gameObject.GetComponentInChildren(type, includeInactive);
+		}
+
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			return gameObject.GetComponentsInChildren<T>(includeInactive);

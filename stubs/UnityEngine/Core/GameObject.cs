@@ -120,6 +120,11 @@ namespace UnityEngine
 			return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		}
 
+		public Component GetComponentInChildren(Type type, bool includeInactive = false)
+		{
+			return GetComponentsInChildren<Component>(includeInactive).FirstOrDefault(type.IsInstanceOfType);
+		}
+
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var found = new List<T>();

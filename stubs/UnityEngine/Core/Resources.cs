@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine: Resources, giving the project's shipped data (src/Resources, copied beside the program)
-// where there is some, else a blank placeholder of the asked type.
+// where there is some (settings, and the plainest form of a prefab that a job needs), else a blank placeholder.
 using System;
 using System.IO;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -31,7 +32,7 @@ namespace UnityEngine
 						return new TextAsset(File.ReadAllText(file + extension)) { name = Path.GetFileName(path) };
 			}
 			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
-				return Engine.BuildAsset(() => new GameObject(Path.GetFileName(path)));
+				return Engine.BuildAsset(() => File.Exists(file + ".prefab.json") ? Prefab.Build(JObject.Parse(File.ReadAllText(file + ".prefab.json")), null) : new GameObject(Path.GetFileName(path)));
 			if (systemTypeInstance.IsAbstract || typeof(Component).IsAssignableFrom(systemTypeInstance))
 				return null;
 			var asset = (Object)Activator.CreateInstance(systemTypeInstance, true);

@@ -8,6 +8,11 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys;
 
+		public AnimationCurve()
+		{
+			keys = new Keyframe[0];
+		}
+
 		public AnimationCurve(params Keyframe[] keys)
 		{
 			this.keys = keys;

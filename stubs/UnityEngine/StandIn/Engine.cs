@@ -30,6 +30,7 @@ namespace UnityEngine.StandIn
 
 		internal static readonly List<GameObject> SceneObjects = new List<GameObject>();
 		internal static bool BuildingAsset;
+		private static bool _sceneLoading;
 		internal static int BuildingScene;
 
 		public static int ActiveScene { get; private set; } = -1;
@@ -87,20 +88,27 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		/// <summary>Builds a scene object as a scene file would hold it: its components are all there, with blank placeholders
-		/// for the serialized references that have no data, before the first Awake.</summary>
+		/// <summary>Builds a scene object with its components, as a scene file would hold it. While a scene loads, every
+		/// object wakes once the whole scene is built and its placeholders filled; outside a scene load a root stays
+		/// inactive until Activate, so that what the scene data would hold is set before the first Awake.</summary>
 		public static GameObject Build(string name, Transform parent, params Type[] components)
 		{
 			var go = new GameObject(name);
-			go.activeSelfValue = false;
+			go.activeSelfValue = parent != null || _sceneLoading;
 			if (parent != null)
 				go.transform.SetParent(parent, false);
 			foreach (Type type in components)
 				go.AddComponent(type);
-			foreach (Component c in go.components.ToArray())
-				Serialization.FillPlaceholders(c, 3);
-			go.SetActive(true);
 			return go;
+		}
+
+		/// <summary>Gives the serialized references of a built hierarchy that have no data their placeholders, then wakes it.</summary>
+		public static GameObject Activate(GameObject root)
+		{
+			foreach (Component c in root.GetComponentsInChildren<Component>(true))
+				Serialization.FillPlaceholders(c, 3);
+			root.SetActive(true);
+			return root;
 		}
 
 		/// <summary>Resets the engine to no objects and no scenes (for tests).</summary>
@@ -150,6 +158,7 @@ namespace UnityEngine.StandIn
 		{
 			FrameCount++;
 			Time.Advance(RealTime);
+			LoadPendingScenes();
 			MonoBehaviour[] behaviours = LiveBehaviours();
 			foreach (MonoBehaviour mb in behaviours)
 			{
@@ -178,7 +187,6 @@ namespace UnityEngine.StandIn
 					DestroyNow(entry.Key);
 				}
 			}
-			LoadPendingScenes();
 		}
 
 		private static MonoBehaviour[] LiveBehaviours()
@@ -193,9 +201,10 @@ namespace UnityEngine.StandIn
 
 		private static void LoadPendingScenes()
 		{
-			foreach (var load in _sceneLoads.ToArray())
+			while (_sceneLoads.Count > 0)
 			{
-				_sceneLoads.Remove(load);
+				var load = _sceneLoads[0];
+				_sceneLoads.RemoveAt(0);
 				if (!_sceneBuilders.TryGetValue(load.index, out Action build))
 				{
 					Debug.LogError("Scene " + load.index + " couldn't be loaded because it has not been added to the build settings");
@@ -211,10 +220,15 @@ namespace UnityEngine.StandIn
 				}
 				Debug.Log("[Engine] scene " + load.index + " (" + SceneName(load.index) + ") loaded" + (load.additive ? " additively" : ""));
 				int was = BuildingScene;
+				int firstNew = SceneObjects.Count;
 				BuildingScene = load.index;
+				_sceneLoading = true;
 				try
 				{
 					build();
+					foreach (GameObject go in SceneObjects.Skip(firstNew).ToArray())
+						foreach (Component c in go.components.ToArray())
+							Serialization.FillPlaceholders(c, 3);
 				}
 				catch (Exception e)
 				{
@@ -223,9 +237,16 @@ namespace UnityEngine.StandIn
 				finally
 				{
 					BuildingScene = was;
+					_sceneLoading = false;
 				}
+				foreach (GameObject root in SceneObjects.Skip(firstNew).Where(go => go.transform.parent == null).ToArray())
+					if (root.activeInHierarchy)
+						ActivationChanged(root, true);
 				load.operation.Complete();
 				SceneManagement.SceneManager.RaiseSceneLoaded(load.index, load.additive);
+				foreach (Coroutine co in _coroutines.ToArray())
+					if (co.waitingOn == load.operation && !co.done && !co.owner.destroyed)
+						Step(co);
 			}
 		}
 
@@ -234,7 +255,7 @@ namespace UnityEngine.StandIn
 		internal static void ComponentAdded(Component component)
 		{
 			GameObject go = component.gameObject;
-			if (go.isAsset || !go.activeInHierarchy || !(component is MonoBehaviour mb))
+			if (go.isAsset || _sceneLoading || !go.activeInHierarchy || !(component is MonoBehaviour mb))
 				return;
 			Awake(mb);
 			if (mb.enabled && !mb.destroyed)
@@ -249,7 +270,7 @@ namespace UnityEngine.StandIn
 
 		internal static void ActivationChanged(GameObject go, bool active)
 		{
-			if (go.isAsset)
+			if (go.isAsset || _sceneLoading)
 				return;
 			foreach (Component c in go.components.ToArray())
 			{

@@ -5,12 +5,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine.StandIn
 {
 	internal static class Serialization
 	{
 		private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		private static readonly Dictionary<Type, Dictionary<string, HashSet<Type>>> _requested = new Dictionary<Type, Dictionary<string, HashSet<Type>>>();
 
 		private static IEnumerable<FieldInfo> SerializedFields(Type type)
 		{
@@ -160,18 +162,138 @@ namespace UnityEngine.StandIn
 		}
 
 		/// <summary>Gives each serialized reference that has no data a blank placeholder of its declared type: a component or
-		/// GameObject on a child named after the field (or the owner's own component of that type), a blank asset otherwise.</summary>
+		/// GameObject on a child named after the field (or the owner's own component of that type, or the scene's one of a
+		/// project type), a blank asset otherwise. A placeholder view (a popup, a page) waits inactive until it is shown.</summary>
 		internal static void FillPlaceholders(object owner, int depth)
 		{
 			Component component = owner as Component;
+			var requests = component is MonoBehaviour ? RequestedComponents(owner.GetType()) : new Dictionary<string, HashSet<Type>>();
+			if (requests.TryGetValue("", out var own))
+				foreach (Type requested in own)
+					if (component.gameObject.GetComponent(requested) == null)
+						component.gameObject.AddComponent(requested);
 			foreach (FieldInfo f in SerializedFields(owner.GetType()))
 			{
 				Type type = f.FieldType;
 				object value = f.GetValue(owner);
 				if (value == null && typeof(Object).IsAssignableFrom(type) && component != null)
-					f.SetValue(owner, Placeholder(type, f.Name, component.gameObject, depth));
+				{
+					Object placeholder = Placeholder(type, f.Name, component.gameObject, depth);
+					f.SetValue(owner, placeholder);
+					GameObject target = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
+					if (target != null && target != component.gameObject && requests.TryGetValue(f.Name, out var onField))
+						foreach (Type requested in onField)
+							if (target.GetComponent(requested) == null)
+								target.AddComponent(requested);
+				}
 				else if (value != null && IsSerializableClass(type) && depth > 0)
 					FillPlaceholders(value, depth - 1);
+			}
+		}
+
+		/// <summary>The components that a script's code asks for with GetComponent&lt;T&gt;(): on its own GameObject (key "")
+		/// or on the object of one of its fields (key: the field's name). The scene file would hold them there.</summary>
+		private static Dictionary<string, HashSet<Type>> RequestedComponents(Type type)
+		{
+			if (_requested.TryGetValue(type, out var found))
+				return found;
+			found = new Dictionary<string, HashSet<Type>>();
+			for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (Type declaring in new[] { t }.Concat(t.GetNestedTypes(BindingFlags.NonPublic)))
+					foreach (MethodBase method in declaring.GetMethods(Fields | BindingFlags.Static).Cast<MethodBase>().Concat(declaring.GetConstructors(Fields)))
+						foreach (var (field, requested) in GetComponentCalls(method))
+						{
+							if (!found.TryGetValue(field, out var types))
+								found[field] = types = new HashSet<Type>();
+							types.Add(requested);
+						}
+			return _requested[type] = found;
+		}
+
+		/// <summary>Walks a method's IL for GetComponent&lt;T&gt;() calls made on 'this' or on a field's object.</summary>
+		private static IEnumerable<(string field, Type requested)> GetComponentCalls(MethodBase method)
+		{
+			byte[] il = method.GetMethodBody()?.GetILAsByteArray();
+			var previous = new List<(OpCode code, int token)>();
+			for (int i = 0; il != null && i < il.Length;)
+			{
+				OpCode code = il[i] == 0xFE && i + 1 < il.Length ? OpCodesByValue.GetValueOrDefault((short)(0xFE00 | il[i + 1]), OpCodes.Nop) : OpCodesByValue.GetValueOrDefault(il[i], OpCodes.Nop);
+				i += code.Size;
+				int operand = OperandSize(code.OperandType, il, i);
+				int token = operand == 4 && i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+				i += operand;
+				if ((code == OpCodes.Call || code == OpCodes.Callvirt) && Resolve(method, token) is MethodInfo info && info.IsGenericMethod && info.Name == "GetComponent"
+					&& info.GetParameters().Length == 0 && (info.DeclaringType == typeof(Component) || info.DeclaringType == typeof(GameObject)))
+				{
+					Type requested = info.GetGenericArguments()[0];
+					string owner = Receiver(method, previous);
+					if (owner != null && typeof(Component).IsAssignableFrom(requested) && !requested.IsAbstract && requested != typeof(Transform)
+						&& !typeof(strange.extensions.mediation.impl.View).IsAssignableFrom(requested) && !typeof(strange.extensions.context.impl.ContextView).IsAssignableFrom(requested))
+						yield return (owner, requested);
+				}
+				previous.Add((code, token));
+			}
+		}
+
+		/// <summary>"" when the call's receiver is 'this' (or its gameObject), the field's name when it is a field's object.</summary>
+		private static string Receiver(MethodBase method, List<(OpCode code, int token)> previous)
+		{
+			int last = previous.Count - 1;
+			if (last >= 0 && (previous[last].code == OpCodes.Call || previous[last].code == OpCodes.Callvirt)
+				&& Resolve(method, previous[last].token) is MethodInfo getter && (getter.Name == "get_gameObject" || getter.Name == "get_transform"))
+				last--;
+			if (last < 0)
+				return null;
+			if (previous[last].code == OpCodes.Ldarg_0 && !method.IsStatic && typeof(Component).IsAssignableFrom(method.DeclaringType))
+				return "";
+			if (previous[last].code == OpCodes.Ldfld)
+			{
+				try
+				{
+					return method.Module.ResolveField(previous[last].token)?.Name;
+				}
+				catch (Exception)
+				{
+					return null;
+				}
+			}
+			return null;
+		}
+
+		private static MethodBase Resolve(MethodBase method, int token)
+		{
+			try
+			{
+				return method.Module.ResolveMethod(token);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		private static readonly Dictionary<short, OpCode> OpCodesByValue = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)
+			.Select(f => (OpCode)f.GetValue(null)).ToDictionary(c => c.Value);
+
+		private static int OperandSize(OperandType type, byte[] il, int at)
+		{
+			switch (type)
+			{
+				case OperandType.InlineNone:
+					return 0;
+				case OperandType.ShortInlineBrTarget:
+				case OperandType.ShortInlineI:
+				case OperandType.ShortInlineVar:
+					return 1;
+				case OperandType.InlineVar:
+					return 2;
+				case OperandType.InlineI8:
+				case OperandType.InlineR:
+					return 8;
+				case OperandType.InlineSwitch:
+					return 4 + 4 * BitConverter.ToInt32(il, at);
+				default:
+					return 4;
 			}
 		}
 
@@ -181,6 +303,12 @@ namespace UnityEngine.StandIn
 			{
 				if (typeof(Component).IsAssignableFrom(type) && owner.GetComponent(type) != null)
 					return owner.GetComponent(type);
+				if (typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Object).Assembly)
+				{
+					Component inScene = owner.transform.root.GetComponentInChildren(type, true) ?? Engine.SceneObjects.Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
+					if (inScene != null)
+						return inScene;
+				}
 				if (depth <= 0 || type.IsAbstract || type.IsInterface)
 					return null;
 				Transform existing = owner.transform.Find(name);
@@ -196,7 +324,7 @@ namespace UnityEngine.StandIn
 					child.activeSelfValue = false;
 					c = child.AddComponent(type);
 					FillPlaceholders(c, depth - 1);
-					child.activeSelfValue = was;
+					child.activeSelfValue = was && !(c is strange.extensions.mediation.impl.View);
 					if (child.activeInHierarchy)
 						Engine.ComponentAdded(c);
 				}

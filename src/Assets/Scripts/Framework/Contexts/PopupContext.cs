@@ -29,7 +29,7 @@ namespace PirateKings.Assets.Scripts.Framework.Contexts
             injectionBinder.Unbind<IPopupManager>();
             injectionBinder.Bind<IActionPopupManager>().ToValue(_view.ActionPopupManager).ToSingleton().CrossContext();
             
-            injectionBinder.Bind<IPopupManager>().To<PopupManager>().ToSingleton().CrossContext();
+            injectionBinder.Bind<IPopupManager>().To<PirateKings.Framework.Services.PopupManager>().ToSingleton().CrossContext();
             
             mediationBinder.Bind<PopupManagerView>().To<PopupManagerMediator>();
             mediationBinder.Bind<FreeChestPopupView>().To<FreeChestPopupMediator>();
