@@ -2,7 +2,7 @@ using PirateKings.Assets.Scripts.Framework.Helpers;
 using PirateKings.Framework.Helpers;
 using Xunit;
 
-namespace Tests.Helpers
+namespace Tests.Core
 {
 	public class FormatHelperTests
 	{
