@@ -85,7 +85,7 @@ namespace PirateKings.Assets.Scripts.Framework.BootStrapper
 		{
 			var notifications = new ClientSideNotifications();
 			injectionBinder.Bind<IClientSideNotifications>().ToValue(notifications).ToSingleton();
-			AddToDisposablesList<ClientSideNotifications>();
+			AddToDisposablesList<IClientSideNotifications>();
 		}
 
 		private void BindGameConfiguration()

@@ -20,17 +20,45 @@ namespace Tests
 		public GameSession()
 		{
 			Engine.DataPath = Path.Combine(Path.GetTempPath(), "PirateKingsTests", Guid.NewGuid().ToString("N"));
-			Server = GameServer.Start(0, 7);
-			ConfigurationSettings.Instance.Data.Configurables["ServersConfiguration"]["ServerAddress"] = Server.Url.TrimEnd('/');
-			ConfigurationSettings.Instance.Data.Configurables["ServersConfiguration"]["PreloginDataAddress"] = Server.Url + "prelogin";
+			GameServer probe = GameServer.Start(0);
+			var address = new Uri(probe.Url);
+			probe.Dispose();
+			ConfigurationSettings.Instance.Data.Configurables["ServersConfiguration"]["ServerAddress"] = probe.Url.TrimEnd('/');
+			ConfigurationSettings.Instance.Data.Configurables["ServersConfiguration"]["PreloginDataAddress"] = probe.Url + "prelogin";
 			SceneManager.sceneLoaded += (scene, mode) => LoadedScenes.Add(scene.buildIndex);
-			Host.Scenes.Register();
-			Engine.LoadScene(0, false);
-			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("PlayButton") != null, 30f), "the login buttons never showed");
+
+			// The server is down: the login fails and the retry popup is offered.
+			Start();
+			Pointer.Tap(Host.Scenes.Find("PlayButton"));
+			RetryOffered = Engine.RunUntil(() => Host.Scenes.Find("PopupRetryConnectionMobile(Clone)") != null, 30f);
+
+			// The server is up but wants a newer client: a retry reaches it and the update popup is offered.
+			Server = GameServer.Start(address.Port, 7);
+			Server.MinimumClientVersion = 501;
+			Engine.Run(5.5f);
+			Pointer.Tap(Host.Scenes.Find("OkButton"));
+			UpdateOffered = Engine.RunUntil(() => Host.Scenes.Find("PopupUpdateClient(Clone)") != null, 30f);
+
+			// The updated client starts again: a tap on play logs in and the game scenes load.
+			Server.MinimumClientVersion = 0;
+			Engine.Reset();
+			LoadedScenes.Clear();
+			Start();
 			Pointer.Tap(Host.Scenes.Find("PlayButton"));
 			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == 3 && LoadedScenes.Contains(2) && Host.Scenes.Find("MainMenuView") != null, 60f), "the game scenes never loaded");
 			Engine.Run(1f);
 		}
+
+		private static void Start()
+		{
+			Host.Scenes.Register();
+			Engine.LoadScene(0, false);
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("PlayButton") != null, 30f), "the login buttons never showed");
+		}
+
+		public bool RetryOffered { get; }
+
+		public bool UpdateOffered { get; }
 
 		public GameServer Server { get; }
 

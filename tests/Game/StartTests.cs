@@ -46,6 +46,13 @@ namespace Tests.Game
 		}
 
 		[Fact]
+		public void PreloginOffersARetryWhenTheServerIsDownAndTheUpdateToAnOldClient()
+		{
+			Assert.True(_session.RetryOffered);
+			Assert.True(_session.UpdateOffered);
+		}
+
+		[Fact]
 		public void AFailedConnectionReachesTheCallbackAfterTheRetries()
 		{
 			var communicator = new SimpleRetryCommunicator(2, "http://127.0.0.1:9", 0.1f, 1f) { CoroutineService = new CoroutineService() };

@@ -19,7 +19,8 @@ namespace UnityEngine.StandIn
 			foreach (JProperty component in (data["components"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
 			{
 				Component c = go.AddComponent(FindType(component.Name));
-				JsonConvert.PopulateObject(component.Value.ToString(), c, SerializedFieldsResolver.Settings);
+				if (component.Value.HasValues)
+					JsonConvert.PopulateObject(component.Value.ToString(), c, SerializedFieldsResolver.Settings);
 			}
 			foreach (JObject child in (data["children"] as JArray)?.OfType<JObject>() ?? Enumerable.Empty<JObject>())
 				Build(child, go.transform);
