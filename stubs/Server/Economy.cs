@@ -23,8 +23,8 @@ namespace PirateKings.StandIn.Server
 		public const float RepairModifier = 0.5f;
 		public static readonly string[] Items = { "Building", "Animals", "Ships", "Nature", "Artifacts" };
 		public static readonly int[] Bets = { 1, 2, 3, 5 };
-		public static readonly string[] Avatars = { "pirate_01", "pirate_02", "pirate_03", "pirate_04", "pirate_05", "pirate_06", "pirate_07" };
-		public static readonly string[] AvatarLevels = { "Common", "Common", "Common", "Rare", "Rare", "Special", "Legendary" };
+		public static readonly string[] Avatars = { "1_common_pirate_avatar", "2_common_pirate_avatar", "3_common_pirate_avatar", "8_common_pirate_avatar", "4_rare_pirate_avatar", "5_rare_pirate_avatar", "6_special_pirate_avatar", "7_legendary_pirate_avatar" };
+		public static readonly string[] AvatarLevels = { "Common", "Common", "Common", "Common", "Rare", "Rare", "Special", "Legendary" };
 		public static readonly string[] GiftBoxes = { "cash", "spins", "coin" };
 
 		private static readonly (string Type, long Value)[] Slots =

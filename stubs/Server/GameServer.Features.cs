@@ -170,7 +170,7 @@ namespace PirateKings.StandIn.Server
 		{
 			Require(me.Owned.Contains((string)q["PirateAvatar"]));
 			me.Avatar = (string)q["PirateAvatar"];
-			return new JObject();
+			return new JObject { ["PirateAvatar"] = me.Avatar };
 		}
 
 		private JObject BuyPirateAvatar(Pirate me, JObject q)

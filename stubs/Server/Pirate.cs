@@ -72,7 +72,7 @@ namespace PirateKings.StandIn.Server
 		public readonly List<Gift> Gifts = new List<Gift>();
 		public readonly HashSet<string> GiftedToday = new HashSet<string>();
 		public readonly List<JObject> Quests = new List<JObject>();
-		public readonly HashSet<string> Owned = new HashSet<string> { Economy.Avatars[0] };
+		public readonly HashSet<string> Owned = new HashSet<string> { Economy.Avatars[0], Economy.Avatars[1] };
 		public readonly Dictionary<long, long> Scores = new Dictionary<long, long>();
 		public readonly HashSet<long> ClaimedTournaments = new HashSet<long>();
 		public JArray Earned = new JArray();
