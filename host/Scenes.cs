@@ -16,6 +16,7 @@ using PirateKings.Framework.Services;
 using PirateKings.Framework.Views;
 using PirateKings.Framework.Views.Indicators;
 using PirateKings.Framework.Views.Player;
+using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.GUI.Darkbackground;
 using PirateKings.GUI.MainMenu;
 using PirateKings.Input;
@@ -35,6 +36,9 @@ namespace Host
 			Engine.RegisterScene(1, "Preloader", BuildPreloader);
 			Engine.RegisterScene(2, "GameInterface", BuildGameInterface);
 			Engine.RegisterScene(3, "Game", BuildGame);
+			Engine.ShownOnDemand.Add(typeof(Popup));
+			Engine.ExecutionOrder[typeof(PirateKingWheelView)] = 50;
+			Engine.ExecutionOrder[typeof(GameplayContextView)] = 100;
 		}
 
 		/// <summary>The game's singletons, each a root object of the game scene.</summary>
@@ -65,11 +69,62 @@ namespace Host
 			Engine.Build("EventSystem", null, typeof(EventSystem), typeof(CustomInputModule));
 			foreach (Type singleton in Singletons)
 				Engine.Build(singleton.Name, null, singleton);
+			Islands(Find("IslandManager").GetComponent<IslandManager>());
+			GameObject mapPopup = Engine.Build("IslandMapPopup", Find("GUIManager").transform, typeof(IslandMapPopup));
+			mapPopup.SetActive(false);
+			mapPopup.GetComponent<IslandMapPopup>().IslandMap = Engine.Build("IslandMap", mapPopup.transform, typeof(IslandMap)).GetComponent<IslandMap>();
+			GameObject firstTimeMessage = Engine.Build("FirstTimeMessage", Find("GUIManager").transform, typeof(FirstTimeMessage));
+			firstTimeMessage.SetActive(false);
+			GameObject slotMachine = Find("SlotMachine");
+			Engine.Build("CoinStack", slotMachine.transform, typeof(CoinStacks), typeof(BoxCollider)).GetComponent<CoinStacks>().CoinPrefab = Prefab("CoinPrefab", typeof(Coin));
 			GameObject gameplay = Engine.Build("GameplayContext", null, typeof(GameplayContextView), typeof(Canvas));
+			gameplay.GetComponent<GameplayContextView>().PowerupSpritesConfig = Enum.GetValues(typeof(PowerupType)).Cast<PowerupType>()
+				.Select(type => new PowerUpTypeToSprite { Type = type }).ToArray();
 			foreach (Type view in new[] { typeof(MainMenuController), typeof(TopWoodBarView), typeof(PirateKingWheelView), typeof(PirateKingsSpinBetControlsView),
-				typeof(Button), typeof(OtherPlayerIslandManager), typeof(IslandShop), typeof(PowerupFxManager), typeof(AttackFxManager),
-				typeof(StealFxManager), typeof(PremiumStoreFxManager), typeof(TournamentsFxManager), typeof(MainMenuView), typeof(PlayerResourcesStatusBarView) })
+				typeof(Button), typeof(IslandShop), typeof(MainMenuView), typeof(PlayerResourcesStatusBarView) })
 				Engine.Build(view.Name, gameplay.transform, view);
+			Set(Find("IslandShop").GetComponent<IslandShop>(), "_items", Enum.GetValues(typeof(IslandItemType)).Cast<IslandItemType>()
+				.Select(type => Engine.Build(type + "ShopItem", Find("IslandShop").transform, typeof(IslandShopItem)).GetComponent<IslandShopItem>()).ToArray());
+			// The spin button's release animation sends the spin at its end.
+			var release = new AnimationClip { name = "ButtonRelease", length = 0.3f };
+			release.AddEvent(new AnimationEvent { functionName = "OnAnimationButtonPress", time = 0.3f });
+			Find("Button").GetComponent<Animation>().AddClip(release, release.name);
+			Set(Find("Wheel").GetComponent<Wheel>(), "_button", Find("Button").GetComponent<Button>());
+			WheelSegments(Find("PirateKingWheelView").GetComponent<PirateKingWheelView>(), Find("Wheel").GetComponent<Wheel>());
+			foreach (Type manager in new[] { typeof(OtherPlayerIslandManager), typeof(PowerupFxManager), typeof(AttackFxManager), typeof(StealFxManager),
+				typeof(PremiumStoreFxManager), typeof(TournamentsFxManager) })
+				Engine.Build(manager.Name, gameplay.transform, manager);
+		}
+
+		/// <summary>The islands that the scene file places in IslandManager's containers, each of its type.</summary>
+		private static void Islands(IslandManager manager)
+		{
+			Island Build(string name, string container, Island.IslandType type)
+			{
+				Transform parent = manager.transform.Find(container) ?? Engine.Build(container, manager.transform).transform;
+				var island = Engine.Build(name, parent, typeof(Island)).GetComponent<Island>();
+				island.Type = type;
+				return island;
+			}
+			Engine.Build("AttackIslandShallowWater", manager.transform, typeof(MeshRenderer), typeof(ValueToTween));
+			manager.PlayerIsland = Build("PlayerIsland", "PlayerIslandContainer", Island.IslandType.MyIsland);
+			manager.AttackIsland = Build("AttackIsland", "ViewIslandContainer", Island.IslandType.AttackIsland);
+			manager.StealIslands = Enumerable.Range(0, 3).Select(i => Build("StealIsland" + (i + 1), "StealIslandContainer", Island.IslandType.StealIsland)).ToArray();
+			var avatars = Find("IslandAvatars").GetComponent<IslandAvatars>();
+			avatars.StealAvatars = manager.StealIslands.Select((island, i) =>
+			{
+				island.IslandIndex = i;
+				return Engine.Build("StealAvatar" + (i + 1), avatars.transform, typeof(PlayerAvatar)).GetComponent<PlayerAvatar>();
+			}).ToArray();
+		}
+
+		/// <summary>The wheel's twelve segments, each a view of its segment and of its bet, held by the wheel and its view.</summary>
+		private static void WheelSegments(PirateKingWheelView view, Wheel wheel)
+		{
+			GameObject[] segments = Enumerable.Range(1, 12)
+				.Select(i => Engine.Build("Segment" + i, view.transform, typeof(WheelSegmentView), typeof(WheelBetSegmentView))).ToArray();
+			Set(view, "_wheelSegments", segments);
+			Set(wheel, "_segmentObjects", segments);
 		}
 
 		/// <summary>Scene 2, loaded with the game: the popup, indicator, powerup and gifts top-bar contexts.</summary>
@@ -81,6 +136,7 @@ namespace Host
 			Engine.Build("GameIndicators", indicators.transform, typeof(GameIndicatorsView));
 			Engine.Build("PowerupContext", null, typeof(PowerupContextView));
 			Engine.Build("ClaimGiftsTopBarContentContext", null, typeof(ClaimGiftsTopBarContentContextView));
+			Engine.Build("PowerupsIndicator", null, typeof(PowerupsIndicatorView));
 		}
 
 		private static void BuildPreloader()
@@ -102,6 +158,12 @@ namespace Host
 			button.Target = target;
 			button.FunctionName = function;
 			button.Raycaster = Camera.main ?? UnityEngine.Object.FindObjectOfType<Camera>();
+		}
+
+		/// <summary>A prefab asset with its components, as the project's prefab file would hold it.</summary>
+		private static GameObject Prefab(string name, params Type[] components)
+		{
+			return Engine.BuildAsset(() => Engine.Build(name, null, components));
 		}
 
 		/// <summary>Sets a serialized field as the scene file would hold it.</summary>

@@ -161,7 +161,7 @@ namespace PirateKings.StandIn.Server
 			return new JObject
 			{
 				["Avatars"] = new JArray(Economy.Avatars.Select((id, i) => new JObject { ["Id"] = id, ["Level"] = Economy.AvatarLevels[i], ["IsOwned"] = me.Owned.Contains(id), ["Version"] = 1, ["Pos"] = i })),
-				["BuyChestButton"] = new JObject { ["BgUrl"] = "", ["BannerUrl"] = "", ["BtnUrl"] = "", ["BtnTxt"] = "Open", ["Label"] = "Pirate chest", ["Price"] = Economy.ChestPrice(me.Level) },
+				["BuyChestButton"] = new JObject { ["BgUrl"] = Texture("chest_bg"), ["BannerUrl"] = Texture("chest_banner"), ["BtnUrl"] = Texture("chest_button"), ["BtnTxt"] = "Open", ["Label"] = "Pirate chest", ["Price"] = Economy.ChestPrice(me.Level) },
 				["HasAllPirates"] = hasAll, ["CanBuyChest"] = !hasAll, ["PirateCreditsAmount"] = me.PirateCredits
 			};
 		}
@@ -191,7 +191,7 @@ namespace PirateKings.StandIn.Server
 			};
 		}
 
-		private static JObject StorePackages(Pirate me)
+		private JObject StorePackages(Pirate me)
 		{
 			return new JObject
 			{
@@ -205,7 +205,7 @@ namespace PirateKings.StandIn.Server
 				["PowerupsPremiumPackage"] = Economy.Package("powerups", "Powerup", 1, 1, 1, 1),
 				["SpecialOfferPremiumPackage"] = new JObject
 				{
-					["IsTimeLimited"] = true, ["RemainingTime"] = 86400 - (int)(DateTime.UtcNow - DateTime.UtcNow.Date).TotalSeconds, ["PremiumItemID"] = "pk_special_offer",
+					["ImageURL"] = Texture("special_offer"), ["IsTimeLimited"] = true, ["RemainingTime"] = 86400 - (int)(DateTime.UtcNow - DateTime.UtcNow.Date).TotalSeconds, ["PremiumItemID"] = "pk_special_offer",
 					["BundleItems"] = new JArray(new JObject { ["Valuable"] = "Cash", ["Amount"] = 1000000L * me.Level }, new JObject { ["Valuable"] = "Spins", ["Amount"] = 100 }),
 					["PriceTier"] = 5, ["SendPushMinutesBeforeEnds"] = 60, ["EndingPushMessage"] = "The special offer ends soon!",
 					["ButtonColorA"] = "#F2C14E", ["ButtonColorB"] = "#C0841A", ["StrokeColor"] = "#5A3A0C"
@@ -213,7 +213,7 @@ namespace PirateKings.StandIn.Server
 			};
 		}
 
-		private static JObject PremiumItem(Pirate me, string id)
+		private JObject PremiumItem(Pirate me, string id)
 		{
 			JObject item = StorePackages(me).Properties().Select(p => p.Value["Items"]).Where(i => i != null).SelectMany(i => i).Cast<JObject>().FirstOrDefault(i => (string)i["ID"] == id);
 			Require(item != null || id == "pk_special_offer");
@@ -229,7 +229,7 @@ namespace PirateKings.StandIn.Server
 		private JObject PromoPopups(Pirate me, JObject q)
 		{
 			var popups = new[] { me.Gifts.Any(g => !g.Claimed) ? "Gifts" : null, me.Spins < Economy.SpinTick ? "SpinStore" : null, "Tournament" }.Where(t => t != null)
-				.Select(t => new JObject { ["PromotionId"] = t.ToLowerInvariant(), ["PromotionalPopupType"] = t, ["BackgroundType"] = "Black", ["ContentImageURL"] = "", ["ActionButtonImageURL"] = "" }).ToArray();
+				.Select(t => new JObject { ["PromotionId"] = t.ToLowerInvariant(), ["PromotionalPopupType"] = t, ["BackgroundType"] = "Black", ["ContentImageURL"] = Texture("promo_" + t.ToLowerInvariant()), ["ActionButtonImageURL"] = Texture("promo_button") }).ToArray();
 			return new JObject { ["PopupA"] = popups[0], ["PopupB"] = popups.ElementAtOrDefault(1) };
 		}
 

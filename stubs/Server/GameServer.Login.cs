@@ -146,9 +146,9 @@ namespace PirateKings.StandIn.Server
 			};
 		}
 
-		private static JObject WoodenChest()
+		private JObject WoodenChest()
 		{
-			return new JObject { ["NavText"] = "Free chest", ["MenuText"] = "Watch a video for a free chest", ["NavBackgroundImage"] = "", ["MenuBackgroundImage"] = "" };
+			return new JObject { ["NavText"] = "Free chest", ["MenuText"] = "Watch a video for a free chest", ["NavBackgroundImage"] = Texture("free_chest_nav"), ["MenuBackgroundImage"] = Texture("free_chest_menu") };
 		}
 	}
 }

@@ -128,7 +128,7 @@ namespace PirateKings.StandIn.Server
 			ResetGiftDay(me);
 			return new JObject
 			{
-				["GiftBoxes"] = new JArray(Economy.GiftBoxes.Select(id => new JObject { ["Id"] = id, ["ImageURL"] = "", ["Title"] = char.ToUpper(id[0]) + id.Substring(1) + " gift", ["Description"] = "A gift of " + id + " for a mate" })),
+				["GiftBoxes"] = new JArray(Economy.GiftBoxes.Select(id => new JObject { ["Id"] = id, ["ImageURL"] = Texture("gift_" + id), ["Title"] = char.ToUpper(id[0]) + id.Substring(1) + " gift", ["Description"] = "A gift of " + id + " for a mate" })),
 				["AlreadySentGiftTo"] = new JArray(me.GiftedToday.Select(id => new JObject { ["PlayerId"] = id }))
 			};
 		}

@@ -108,6 +108,18 @@ namespace PirateKings.StandIn.Server
 			{
 				answer = PreloginData();
 			}
+			else if (path.StartsWith("bundles/", StringComparison.Ordinal))
+			{
+				answer = Bundle(path);
+			}
+			else if (path.StartsWith("textures/", StringComparison.Ordinal))
+			{
+				byte[] png = new UnityEngine.Texture2D(4, 4).EncodeToPNG();
+				context.Response.ContentType = "image/png";
+				context.Response.OutputStream.Write(png, 0, png.Length);
+				context.Response.Close();
+				return;
+			}
 			else if (_routes.TryGetValue(path, out handler))
 			{
 				answer = Handle(path, Find(p => p.Key == (string)request["secretKey"]), (string)request["sessionToken"], request, handler);
@@ -138,17 +150,18 @@ namespace PirateKings.StandIn.Server
 				}
 				answer = handler(me, request);
 				me = me ?? Find(p => p.Key == (string)answer["Key"]);
-				answer = Reply(me, answer, "OK");
+				answer = Reply(path, me, answer, "OK");
 			}
 			catch (Refusal refusal)
 			{
-				answer = Reply(refusal.Code == "SessionExpired" ? null : me, new JObject(), refusal.Code);
+				answer = Reply(path, refusal.Code == "SessionExpired" ? null : me, new JObject(), refusal.Code);
 			}
 			Console.WriteLine("[Server] {0} player={1} -> {2}", path, me == null ? "-" : me.Name, answer["ErrorCode"]);
 			return answer;
 		}
 
-		private JObject Reply(Pirate me, JObject answer, string code)
+		/// <summary>The answer with the player's state; the island goes with the login and wherever it changed.</summary>
+		private JObject Reply(string path, Pirate me, JObject answer, string code)
 		{
 			answer["ErrorCode"] = code;
 			if (me == null)
@@ -157,7 +170,12 @@ namespace PirateKings.StandIn.Server
 			}
 			me.CacheIndex++;
 			answer["PlayerState"] = PlayerState(me);
-			answer["Island"] = me.Island();
+			JObject island = me.Island();
+			if (path == "v5.0/login" || island.ToString() != me.SentIsland)
+			{
+				answer["Island"] = island;
+				me.SentIsland = island.ToString();
+			}
 			answer["NextSpinClaimSeconds"] = me.Spins >= Economy.MaxSpins ? 0 : (int)(Economy.SpinTickSeconds - (DateTime.UtcNow - me.SpinClock).TotalSeconds);
 			answer["DidIncrementCacheIndex"] = true;
 			if (me.UnreadNews > 0)
@@ -166,6 +184,29 @@ namespace PirateKings.StandIn.Server
 				me.UnreadNews = 0;
 			}
 			return answer;
+		}
+
+		/// <summary>The address of a picture that the server hands out (promotions, banners, gifts): a blank PNG here.</summary>
+		private string Texture(string name)
+		{
+			return Url + "textures/" + name + ".png";
+		}
+
+		/// <summary>A downloaded bundle: its art is blank here, so it holds only its text assets by name: an island's item places
+		/// ("data"), one place a level for each of its five items, and the map's island names ("Names").</summary>
+		private static JObject Bundle(string path)
+		{
+			var bundle = new JObject { ["name"] = Path.GetFileNameWithoutExtension(path) };
+			if (System.Text.RegularExpressions.Regex.IsMatch(path, @"/Island\d+\.unity3d$"))
+			{
+				JArray Places() => new JArray(Enumerable.Range(0, Economy.ItemMaxLevel).Select(i => new JObject()));
+				bundle["data"] = new JObject { ["Buildings"] = Places(), ["Animals"] = Places(), ["Natures"] = Places(), ["Ships"] = Places(), ["Artifacts"] = Places() }.ToString(Formatting.None);
+			}
+			if (System.Text.RegularExpressions.Regex.IsMatch(path, @"/MapIslands\d+\.unity3d$"))
+			{
+				bundle["Names"] = new JObject { ["Names"] = new JArray(Enumerable.Range(1, Economy.Islands).Select(i => "Island " + i)) }.ToString(Formatting.None);
+			}
+			return bundle;
 		}
 
 		private JObject PlayerState(Pirate me)

@@ -56,6 +56,7 @@ namespace PirateKings.StandIn.Server
 		public DateTime GiftDay;
 		public DateTime DoubleHitUntil;
 
+		public string SentIsland;
 		public string PendingAction;
 		public string PendingTarget;
 		public int PendingBet;

@@ -23,6 +23,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 	public MessagePopup MessagePopup;
 	public SimpleTextPopup SimpleTextPopup;
 	public IslandMapPopup IslandMapPopup;
+	public FirstTimeMessage FirstTimeMessage;
 	public readonly CreditsPopup CreditsPopup = new CreditsPopup();
 	public GUIFader FinishedIsland;
 	public GUIFader FoundCashKing;

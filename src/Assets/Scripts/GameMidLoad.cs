@@ -57,8 +57,11 @@ public class GameMidLoad : MonoBehaviour
 		ShowLoginControlButtons();
 	}
 
+	/// <summary>The game is ready: the loading screen goes and the game's input takes the player's touches.</summary>
 	public void Show()
 	{
+		PirateKings.Input.ILegacyInputManager input = JellyServiceLocator.InputManager;
+		input.UnlockInput(input.LockInput(new PirateKings.Input.InputLockRequest(PirateKings.Input.InputMode.All, name, "Game shown")));
 		Destroy(gameObject);
 	}
 }

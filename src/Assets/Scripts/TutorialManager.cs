@@ -77,6 +77,11 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
 		JellyServiceLocator.GameplayEventBus.TutorialGiftClaimed -= OnTutorialGiftClaimed;
 		JellyServiceLocator.GameplayEventBus.TutorialGiftClaimed += OnTutorialGiftClaimed;
 
+		if (JellyServiceLocator.CkmClient.LatestPlayerImage.TotalSpins == 0)
+		{
+			JellySingletonHolder<GUIManager, GUIManager>.Instance.FirstTimeMessage.Show();
+		}
+
 		if (LoginResponseContainer.LoginResponse.WheelTutorial == null)
 		{
 			SetState(TutorialState.Ended);

@@ -27,7 +27,7 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 	[SerializeField]
 	private Button _button;
 	[SerializeField]
-	private WheelSegmentMediator[] _segments = new WheelSegmentMediator[0];
+	private GameObject[] _segmentObjects = new GameObject[0];
 
 	private bool _resultReceived;
 	private SpinWheelResponse _result;
@@ -53,6 +53,11 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 	public GameObject WheelMesh
 	{
 		get { return _wheelMesh; }
+	}
+
+	private WheelSegmentMediator[] _segments
+	{
+		get { return Array.ConvertAll(_segmentObjects, segment => segment.GetComponent<WheelSegmentMediator>()); }
 	}
 
 	public override void Init()
@@ -285,9 +290,11 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 		_button.SetButtonVisibility(isVisible);
 	}
 
+	/// <summary>The first-time message was touched: the wheel shows and the first spin is pressed for the player.</summary>
 	public void FirstTimeMessage()
 	{
 		ShowButton();
 		SetButtonVisibility(true);
+		_button.Press();
 	}
 }

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: the legacy Animation component. Its states play by the game clock: a state runs from its
-// time at its speed until it reaches the end of its clip (or its start, played backwards); Stop rewinds it.
+// time at its speed until it reaches the end of its clip (or its start, played backwards); Stop rewinds it. A clip's
+// events are sent to the GameObject as the playing state passes them.
 using System.Collections.Generic;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -19,6 +21,11 @@ namespace UnityEngine
 					_states[name] = state = new AnimationState(clip != null && clip.name == name ? clip : new AnimationClip { name = name });
 				return state;
 			}
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			_states[newName] = new AnimationState(clip);
 		}
 
 		public AnimationClip GetClip(string name)
@@ -61,6 +68,17 @@ namespace UnityEngine
 		{
 			foreach (AnimationState state in _states.Values)
 				state.Stop();
+		}
+
+		/// <summary>The engine loop's animation step: sends the events that each playing state has passed.</summary>
+		internal static void UpdateAll()
+		{
+			foreach (GameObject go in Engine.Objects)
+				foreach (Animation animation in go.GetComponents<Animation>())
+					if (animation.isActiveAndEnabled)
+						foreach (AnimationState state in new List<AnimationState>(animation._states.Values))
+							foreach (string message in state.PassedEvents())
+								go.SendMessage(message, null, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine: AnimationState, one clip of an Animation with its time and speed.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public sealed class AnimationState
@@ -6,6 +8,7 @@ namespace UnityEngine
 		private bool _playing;
 		private float _time;
 		private float _startedAt;
+		private float _sent = -1f;
 
 		internal AnimationState(AnimationClip clip)
 		{
@@ -37,6 +40,19 @@ namespace UnityEngine
 			float from = time;
 			time = speed > 0f && from >= length ? 0f : speed < 0f && from <= 0f ? length : from;
 			_playing = true;
+			_sent = -1f;
+		}
+
+		/// <summary>The functions of the clip's events that the state has reached since it last told.</summary>
+		internal IEnumerable<string> PassedEvents()
+		{
+			if (!_playing || _sent >= length)
+				yield break;
+			float now = time;
+			foreach (AnimationEvent e in clip.events)
+				if (e.time > _sent && e.time <= now)
+					yield return e.functionName;
+			_sent = now >= length ? length : now;
 		}
 
 		internal void Stop()

@@ -31,9 +31,16 @@ namespace UnityEngine
 					if (File.Exists(file + extension))
 						return new TextAsset(File.ReadAllText(file + extension)) { name = Path.GetFileName(path) };
 			}
-			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
-				return Engine.BuildAsset(() => File.Exists(file + ".prefab.json") ? Prefab.Build(JObject.Parse(File.ReadAllText(file + ".prefab.json")), null) : new GameObject(Path.GetFileName(path)));
-			if (systemTypeInstance.IsAbstract || typeof(Component).IsAssignableFrom(systemTypeInstance))
+			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance))
+			{
+				bool shipped = File.Exists(file + ".prefab.json");
+				GameObject prefab = Engine.BuildAsset(() => shipped ? Prefab.Build(JObject.Parse(File.ReadAllText(file + ".prefab.json")), null) : new GameObject(Path.GetFileName(path)));
+				if (!typeof(Component).IsAssignableFrom(systemTypeInstance))
+					return prefab;
+				// A component type gives the prefab's component of that type; a blank placeholder has one.
+				return prefab.GetComponent(systemTypeInstance) ?? (shipped || systemTypeInstance.IsAbstract ? null : prefab.AddComponent(systemTypeInstance));
+			}
+			if (systemTypeInstance.IsAbstract)
 				return null;
 			var asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
 			asset.name = Path.GetFileName(path);

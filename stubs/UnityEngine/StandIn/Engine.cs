@@ -47,6 +47,12 @@ namespace UnityEngine.StandIn
 
 		public static IEnumerable<GameObject> Objects => SceneObjects.ToArray();
 
+		/// <summary>The kinds of component that a scene holds inactive until the code shows them (views, popups).</summary>
+		public static List<Type> ShownOnDemand { get; } = new List<Type> { typeof(strange.extensions.mediation.impl.View) };
+
+		/// <summary>The project's script execution order: scripts of a type with a higher number start and update later in a frame.</summary>
+		public static Dictionary<Type, int> ExecutionOrder { get; } = new Dictionary<Type, int>();
+
 		public static void RegisterScene(int index, string name, Action build)
 		{
 			_sceneBuilders[index] = build;
@@ -106,7 +112,7 @@ namespace UnityEngine.StandIn
 		public static GameObject Activate(GameObject root)
 		{
 			foreach (Component c in root.GetComponentsInChildren<Component>(true))
-				Serialization.FillPlaceholders(c, 3);
+				Serialization.FillPlaceholders(c, Serialization.Depth);
 			root.SetActive(true);
 			return root;
 		}
@@ -174,6 +180,7 @@ namespace UnityEngine.StandIn
 			RunInvocations();
 			StepCoroutines(false);
 			Animator.UpdateAll();
+			Animation.UpdateAll();
 			foreach (MonoBehaviour mb in behaviours)
 				if (mb.started && mb.isActiveAndEnabled && !mb.destroyed)
 					Call(mb, "LateUpdate");
@@ -196,7 +203,7 @@ namespace UnityEngine.StandIn
 				foreach (Component c in go.components.ToArray())
 					if (c is MonoBehaviour mb && !mb.destroyed)
 						list.Add(mb);
-			return list.ToArray();
+			return list.OrderBy(mb => ExecutionOrder.GetValueOrDefault(mb.GetType())).ToArray();
 		}
 
 		private static void LoadPendingScenes()
@@ -228,7 +235,7 @@ namespace UnityEngine.StandIn
 					build();
 					foreach (GameObject go in SceneObjects.Skip(firstNew).ToArray())
 						foreach (Component c in go.components.ToArray())
-							Serialization.FillPlaceholders(c, 3);
+							Serialization.FillPlaceholders(c, Serialization.Depth);
 				}
 				catch (Exception e)
 				{

@@ -26,7 +26,7 @@ namespace UnityEngine.StandIn
 				Build(child, go.transform);
 			if (parent == null)
 				foreach (Component c in go.GetComponentsInChildren<Component>(true))
-					Serialization.FillPlaceholders(c, 3);
+					Serialization.FillPlaceholders(c, Serialization.Depth);
 			return go;
 		}
 

@@ -11,6 +11,24 @@ namespace UnityEngine.StandIn
 {
 	internal static class Serialization
 	{
+		/// <summary>How deep the blank placeholders of a scene object's references go: a view, its pages, their parts and theirs.</summary>
+		internal const int Depth = 6;
+
+		/// <summary>The plain component that a scene holds where a script declares an abstract one.</summary>
+		private static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type> { [typeof(Collider)] = typeof(BoxCollider), [typeof(UI.Graphic)] = typeof(UI.Image) };
+
+		/// <summary>The component type a scene holds for a declared one: the plain one for an abstract engine type, the
+		/// project's only concrete kind for an abstract project type.</summary>
+		private static Type ConcreteOf(Type type)
+		{
+			if (Concrete.TryGetValue(type, out Type concrete))
+				return concrete;
+			if (!type.IsAbstract || type.IsInterface)
+				return type;
+			Type[] kinds = type.Assembly.GetTypes().Where(t => !t.IsAbstract && type.IsAssignableFrom(t)).ToArray();
+			return Concrete[type] = kinds.Length == 1 ? kinds[0] : type;
+		}
+
 		private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		private static readonly Dictionary<Type, Dictionary<string, HashSet<Type>>> _requested = new Dictionary<Type, Dictionary<string, HashSet<Type>>>();
 
@@ -162,16 +180,16 @@ namespace UnityEngine.StandIn
 		}
 
 		/// <summary>Gives each serialized reference that has no data a blank placeholder of its declared type: a component or
-		/// GameObject on a child named after the field (or the owner's own component of that type, or the scene's one of a
-		/// project type), a blank asset otherwise. A placeholder view (a popup, a page) waits inactive until it is shown.</summary>
-		internal static void FillPlaceholders(object owner, int depth)
+		/// GameObject on a child named after the field (or the owner's own component of that type, or the one in its hierarchy,
+		/// or the scene's one of a project type other than a view), a blank asset otherwise. A placeholder view or popup (Engine.ShownOnDemand) waits inactive until it is shown.</summary>
+		internal static void FillPlaceholders(object owner, int depth, Component host = null)
 		{
-			Component component = owner as Component;
-			var requests = component is MonoBehaviour ? RequestedComponents(owner.GetType()) : new Dictionary<string, HashSet<Type>>();
+			Component component = owner as Component ?? host;
+			var requests = owner is MonoBehaviour ? RequestedComponents(owner.GetType()) : new Dictionary<string, HashSet<Type>>();
 			if (requests.TryGetValue("", out var own))
 				foreach (Type requested in own)
 					if (component.gameObject.GetComponent(requested) == null)
-						component.gameObject.AddComponent(requested);
+						FillPlaceholders(component.gameObject.AddComponent(requested), Math.Max(depth - 1, 0));
 			foreach (FieldInfo f in SerializedFields(owner.GetType()))
 			{
 				Type type = f.FieldType;
@@ -184,10 +202,14 @@ namespace UnityEngine.StandIn
 					if (target != null && target != component.gameObject && requests.TryGetValue(f.Name, out var onField))
 						foreach (Type requested in onField)
 							if (target.GetComponent(requested) == null)
-								target.AddComponent(requested);
+								FillPlaceholders(target.AddComponent(requested), Math.Max(depth - 1, 0));
 				}
 				else if (value != null && IsSerializableClass(type) && depth > 0)
-					FillPlaceholders(value, depth - 1);
+					FillPlaceholders(value, depth - 1, component);
+				else if (value is Array array && IsSerializableClass(type.GetElementType()) && depth > 0)
+					foreach (object element in array)
+						if (element != null)
+							FillPlaceholders(element, depth - 1, component);
 			}
 		}
 
@@ -220,25 +242,25 @@ namespace UnityEngine.StandIn
 				OpCode code = il[i] == 0xFE && i + 1 < il.Length ? OpCodesByValue.GetValueOrDefault((short)(0xFE00 | il[i + 1]), OpCodes.Nop) : OpCodesByValue.GetValueOrDefault(il[i], OpCodes.Nop);
 				i += code.Size;
 				int operand = OperandSize(code.OperandType, il, i);
-				int token = operand == 4 && i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+				int token = operand == 4 && i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : operand == 2 && i + 2 <= il.Length ? BitConverter.ToUInt16(il, i) : operand == 1 && i < il.Length ? il[i] : 0;
 				i += operand;
 				if ((code == OpCodes.Call || code == OpCodes.Callvirt) && Resolve(method, token) is MethodInfo info && info.IsGenericMethod && info.Name == "GetComponent"
 					&& info.GetParameters().Length == 0 && (info.DeclaringType == typeof(Component) || info.DeclaringType == typeof(GameObject)))
 				{
 					Type requested = info.GetGenericArguments()[0];
-					string owner = Receiver(method, previous);
+					string owner = Receiver(method, previous, previous.Count - 1);
 					if (owner != null && typeof(Component).IsAssignableFrom(requested) && !requested.IsAbstract && requested != typeof(Transform)
 						&& !typeof(strange.extensions.mediation.impl.View).IsAssignableFrom(requested) && !typeof(strange.extensions.context.impl.ContextView).IsAssignableFrom(requested))
-						yield return (owner, requested);
+						yield return (owner, ConcreteOf(requested));
 				}
 				previous.Add((code, token));
 			}
 		}
 
-		/// <summary>"" when the call's receiver is 'this' (or its gameObject), the field's name when it is a field's object.</summary>
-		private static string Receiver(MethodBase method, List<(OpCode code, int token)> previous)
+		/// <summary>"" when the call's receiver is 'this' (or its gameObject), the field's name when it is a field's object,
+		/// also where that was kept in a local first.</summary>
+		private static string Receiver(MethodBase method, List<(OpCode code, int token)> previous, int last)
 		{
-			int last = previous.Count - 1;
 			if (last >= 0 && (previous[last].code == OpCodes.Call || previous[last].code == OpCodes.Callvirt)
 				&& Resolve(method, previous[last].token) is MethodInfo getter && (getter.Name == "get_gameObject" || getter.Name == "get_transform"))
 				last--;
@@ -246,6 +268,14 @@ namespace UnityEngine.StandIn
 				return null;
 			if (previous[last].code == OpCodes.Ldarg_0 && !method.IsStatic && typeof(Component).IsAssignableFrom(method.DeclaringType))
 				return "";
+			int local = LocalIndex(previous[last], false);
+			if (local >= 0)
+			{
+				for (int store = last - 1; store >= 0; store--)
+					if (LocalIndex(previous[store], true) == local)
+						return Receiver(method, previous, store - 1);
+				return null;
+			}
 			if (previous[last].code == OpCodes.Ldfld)
 			{
 				try
@@ -258,6 +288,16 @@ namespace UnityEngine.StandIn
 				}
 			}
 			return null;
+		}
+
+		/// <summary>The local that an instruction loads (or stores), or -1.</summary>
+		private static int LocalIndex((OpCode code, int token) instruction, bool store)
+		{
+			OpCode[] numbered = store ? new[] { OpCodes.Stloc_0, OpCodes.Stloc_1, OpCodes.Stloc_2, OpCodes.Stloc_3 } : new[] { OpCodes.Ldloc_0, OpCodes.Ldloc_1, OpCodes.Ldloc_2, OpCodes.Ldloc_3 };
+			int index = Array.IndexOf(numbered, instruction.code);
+			if (index >= 0)
+				return index;
+			return instruction.code == (store ? OpCodes.Stloc_S : OpCodes.Ldloc_S) || instruction.code == (store ? OpCodes.Stloc : OpCodes.Ldloc) ? instruction.token : -1;
 		}
 
 		private static MethodBase Resolve(MethodBase method, int token)
@@ -297,24 +337,38 @@ namespace UnityEngine.StandIn
 			}
 		}
 
+		/// <summary>The objects made as placeholders; the rest are what the scene or a prefab holds.</summary>
+		private static readonly HashSet<GameObject> _placeholders = new HashSet<GameObject>();
+
+		private static bool IsSceneBuilt(Component c)
+		{
+			return !_placeholders.Contains(c.gameObject);
+		}
+
 		private static Object Placeholder(Type type, string name, GameObject owner, int depth)
 		{
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				if (typeof(Component).IsAssignableFrom(type) && owner.GetComponent(type) != null)
+				if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform) && owner.GetComponent(type) != null)
 					return owner.GetComponent(type);
 				if (typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Object).Assembly)
 				{
-					Component inScene = owner.transform.root.GetComponentInChildren(type, true) ?? Engine.SceneObjects.Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
+					// What the scene itself holds, not another placeholder's parts.
+					Component inScene = owner.transform.root.GetComponentsInChildren<Component>(true).FirstOrDefault(c => type.IsInstanceOfType(c) && IsSceneBuilt(c))
+						?? (typeof(strange.extensions.mediation.impl.View).IsAssignableFrom(type) ? null : Engine.SceneObjects.Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null && IsSceneBuilt(c)));
 					if (inScene != null)
 						return inScene;
 				}
+				type = ConcreteOf(type);
 				if (depth <= 0 || type.IsAbstract || type.IsInterface)
 					return null;
 				Transform existing = owner.transform.Find(name);
 				GameObject child = existing != null ? existing.gameObject : new GameObject(name);
 				if (existing == null)
+				{
 					child.transform.SetParent(owner.transform, false);
+					_placeholders.Add(child);
+				}
 				if (type == typeof(GameObject))
 					return child;
 				Component c = child.GetComponent(type);
@@ -324,7 +378,7 @@ namespace UnityEngine.StandIn
 					child.activeSelfValue = false;
 					c = child.AddComponent(type);
 					FillPlaceholders(c, depth - 1);
-					child.activeSelfValue = was && !(c is strange.extensions.mediation.impl.View);
+					child.activeSelfValue = was && !Engine.ShownOnDemand.Any(shown => shown.IsInstanceOfType(c));
 					if (child.activeInHierarchy)
 						Engine.ComponentAdded(c);
 				}

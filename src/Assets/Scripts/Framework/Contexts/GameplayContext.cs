@@ -169,6 +169,7 @@ namespace PirateKings.Framework
         private void BindViewToMediators()
         {
             mediationBinder.Bind<WheelBetSegmentView>().To<Framework.Mediators.WheelBetSegmentMediator>();
+            mediationBinder.Bind<WheelSegmentView>().To<Framework.Mediators.WheelSegmentMediator>();
             mediationBinder.Bind<ClaimProgressBarView>().To<PirateKings.GUI.Popups.ClaimProgressBarMediator>();
             mediationBinder.Bind<MainMenuView>().To<MainMenuMediator>();
             mediationBinder.Bind<MenuFreeChestVideoButtonView>().To<MenuFreeChestVideoButtonMediator>();

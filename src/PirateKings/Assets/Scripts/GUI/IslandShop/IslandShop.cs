@@ -82,7 +82,7 @@ namespace PirateKings.Assets.Scripts.GUI.IslandShop
 
         public int GetItemBalance()
         {
-            return _island.GetItemBalance();
+            return (_island ?? JellyServiceLocator.CkmClient.LatestPlayerIslandImage).GetItemBalance();
         }
 
         private IslandShopSaleItem GetSaleItem(IslandItemType type, int level)
