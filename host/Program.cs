@@ -11,7 +11,7 @@ using UnityEngine.StandIn;
 namespace Host
 {
 	/// <summary>Plays Unity's part: registers the scenes, loads scene 0 and runs frames, reading the player's input
-	/// (tap NAME, key KEYCODE, wait SECONDS, show, quit) from standard input.</summary>
+	/// (tap NAME, hold NAME SECONDS, type TEXT, key KEYCODE, wait SECONDS, show, quit) from standard input.</summary>
 	public static class Program
 	{
 		public static int Main(string[] args)
@@ -35,6 +35,11 @@ namespace Host
 			float waitUntil = 0f;
 			while (!Engine.QuitRequested)
 			{
+				if (_releaseAt > 0f && Engine.RealTime >= _releaseAt)
+				{
+					_releaseAt = 0f;
+					Pointer.Release();
+				}
 				if (Engine.RealTime >= waitUntil && commands.TryTake(out string command))
 					waitUntil = Execute(command.Trim());
 				Engine.Frame();
@@ -43,6 +48,8 @@ namespace Host
 			Console.Out.Flush();
 			return 0;
 		}
+
+		private static float _releaseAt;
 
 		private static float Execute(string command)
 		{
@@ -58,6 +65,21 @@ namespace Host
 						Console.WriteLine("[Host] nothing active is named " + argument);
 					else
 						Pointer.Tap(target);
+					break;
+				case "hold":
+					int space = argument.LastIndexOf(' ');
+					float.TryParse(space < 0 ? "" : argument.Substring(space + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float held);
+					GameObject pressed = space < 0 ? null : Scenes.Find(argument.Substring(0, space));
+					if (pressed == null)
+						Console.WriteLine("[Host] nothing active is named " + (space < 0 ? argument : argument.Substring(0, space)));
+					else
+					{
+						Pointer.Press(pressed);
+						return _releaseAt = Engine.RealTime + held;
+					}
+					break;
+				case "type":
+					Pointer.Type(argument);
 					break;
 				case "key":
 					if (Enum.TryParse(argument, true, out KeyCode key))
@@ -75,7 +97,7 @@ namespace Host
 					Engine.QuitRequested = true;
 					break;
 				default:
-					Console.WriteLine("[Host] commands: tap NAME | key KEYCODE | wait SECONDS | show | quit");
+					Console.WriteLine("[Host] commands: tap NAME | hold NAME SECONDS | type TEXT | key KEYCODE | wait SECONDS | show | quit");
 					break;
 			}
 			return 0f;

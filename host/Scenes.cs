@@ -67,6 +67,7 @@ namespace Host
 				camera.tag = name == "GameWorldCamera" ? "MainCamera" : "Untagged";
 			}
 			Engine.Build("EventSystem", null, typeof(EventSystem), typeof(CustomInputModule));
+			Engine.Build("Spill bubble collider", null, typeof(BoxCollider));
 			foreach (Type singleton in Singletons)
 				Engine.Build(singleton.Name, null, singleton);
 			Islands(Find("IslandManager").GetComponent<IslandManager>());

@@ -15,7 +15,9 @@ namespace PirateKings.StandIn.Server
 			me.Spins -= bet;
 			me.TotalSpins++;
 			var slots = (JArray)Economy.Wheel(me.Level, bet)["Slots"];
-			JToken slot = slots[_random.Next(slots.Count)];
+			// A development server lands where a development client's cheat asks (ExpectedResult), else where chance does.
+			int expected = (int?)q["ExpectedResult"] ?? -1;
+			JToken slot = slots[expected >= 0 && expected < slots.Count ? expected : _random.Next(slots.Count)];
 			long value = (long)slot["Val"];
 			var answer = new JObject { ["SlotId"] = slot["Id"], ["Multiplier"] = bet };
 			me.PendingAction = (string)slot["Type"];

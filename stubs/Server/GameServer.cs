@@ -259,7 +259,7 @@ namespace PirateKings.StandIn.Server
 			return pirate;
 		}
 
-		private Pirate Find(Func<Pirate, bool> match)
+		internal Pirate Find(Func<Pirate, bool> match)
 		{
 			return _pirates.FirstOrDefault(match);
 		}

@@ -24,6 +24,8 @@ namespace Tests.Game
 			JellyServiceLocator.GameplayContext.GetInstance<OpenFriendsConnectSignal>().Dispatch("MainMenu");
 			Assert.Equal(TopWoodBarContentType.FriendsConnect, woodBar.LastContentType);
 			Assert.True(Engine.RunUntil(() => woodBar.ViewState == TopWoodBarViewState.Open, 10f));
+			JellyServiceLocator.CoroutineService.StartCoroutine(woodBar.Close());
+			Assert.True(Engine.RunUntil(() => woodBar.ViewState == TopWoodBarViewState.Closed, 10f));
 		}
 
 		[Fact]

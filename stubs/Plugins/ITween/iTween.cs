@@ -81,6 +81,12 @@ public class iTween : MonoBehaviour
 
 	private void Update()
 	{
+		if (_args == null)
+		{
+			// A copy made by Instantiate: a tween runs only where it was started.
+			Destroy(this);
+			return;
+		}
 		if (_delay > 0f)
 		{
 			_delay -= Time.deltaTime;

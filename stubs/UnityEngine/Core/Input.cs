@@ -49,8 +49,20 @@ namespace UnityEngine
 		/// <summary>The host: a touch at a screen point goes down this frame and up the next.</summary>
 		public static void Tap(Vector3 position)
 		{
+			Press(position);
+			Release();
+		}
+
+		/// <summary>The host: a touch at a screen point goes down this frame and stays down until released.</summary>
+		public static void Press(Vector3 position)
+		{
 			mousePosition = position;
 			_buttonsDown.Add(0);
+		}
+
+		/// <summary>The host: the touch goes up the next frame.</summary>
+		public static void Release()
+		{
 			_next.Add(() => _buttonsUp.Add(0));
 		}
 

@@ -8,21 +8,41 @@ namespace UnityEngine.StandIn
 	public static class Pointer
 	{
 		private static GameObject _target;
-		private static int _tapFrame;
+		private static int _releaseFrame = int.MaxValue;
 
-		/// <summary>The object the host tapped, while the touch lasts: the frame its button goes down and the next, when it goes up.</summary>
-		public static GameObject Target => _target != null && Time.frameCount <= _tapFrame + 2 ? _target : null;
+		/// <summary>The object the host touched, while the touch lasts: from the frame it goes down to the frame after it goes up.</summary>
+		public static GameObject Target => _target != null && Time.frameCount <= _releaseFrame + 2 ? _target : null;
 
-		/// <summary>Taps the object: OnMouseDown, OnMouseUp and OnMouseUpAsButton on its scripts, then, unless its graphic is
-		/// no raycast target, OnPointerClick on the nearest object up its parents that has click handlers.</summary>
+		/// <summary>Taps the object: the touch goes down and up (see Press and Release).</summary>
 		public static void Tap(GameObject target)
 		{
-			Input.Tap(target.transform.position);
+			Press(target);
+			Release();
+		}
+
+		/// <summary>A touch goes down on the object: OnMouseDown on its scripts.</summary>
+		public static void Press(GameObject target)
+		{
+			Input.Press(target.transform.position);
 			_target = target;
-			_tapFrame = Time.frameCount;
+			_releaseFrame = int.MaxValue;
 			foreach (Component c in target.components.ToArray())
 				if (c is MonoBehaviour mb && mb.isActiveAndEnabled)
-					foreach (string message in new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" })
+					Engine.Call(mb, "OnMouseDown");
+		}
+
+		/// <summary>The touch goes up: OnMouseUp and OnMouseUpAsButton on the touched object's scripts, then, unless its graphic
+		/// is no raycast target, OnPointerClick on the nearest object up its parents that has click handlers.</summary>
+		public static void Release()
+		{
+			GameObject target = _target;
+			Input.Release();
+			_releaseFrame = Time.frameCount;
+			if (target == null)
+				return;
+			foreach (Component c in target.components.ToArray())
+				if (c is MonoBehaviour mb && mb.isActiveAndEnabled)
+					foreach (string message in new[] { "OnMouseUp", "OnMouseUpAsButton" })
 						Engine.Call(mb, message);
 			Graphic graphic = target.GetComponent<Graphic>();
 			if (graphic != null && !graphic.raycastTarget)
