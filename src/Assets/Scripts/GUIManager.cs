@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Assets.Scripts.GUI.Side_Menu;
 using MideRel;
 using MideRel.Extensions;
+using PirateKings.Assets.Scripts.Framework.Signals.Gameplay.Islands;
 using PirateKings.Assets.Scripts.Framework.Signals.PremiumStore;
 using PirateKings.Framework.DataTypes;
 using PirateKings.GUI;
@@ -54,6 +55,10 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 	private DuplicateAvatarPopup _duplicateAvatarPopupPrefab;
 	[SerializeField]
 	private FirstTimeAvatarPopup _firstTimeAvatarPopupPrefab;
+	[SerializeField]
+	private NextIslandMapPopup _nextIslandPopupPrefab;
+	[SerializeField]
+	private Transform _nextIslandPopupContainer;
 
 	private readonly Queue<Action> _queuedPopups = new Queue<Action>();
 
@@ -243,6 +248,17 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 	public void HideFinishIsland()
 	{
 		FinishedIsland.FadeOut(null, true);
+	}
+
+	public void CompleteIsland()
+	{
+		var completeIsland = JellyServiceLocator.GetSignal<CompleteIslandSignal>();
+		completeIsland.TopRightMenuSlider = TopRightMenu.GetComponent<GUISlider>();
+		completeIsland.MapNavButton = MapNavButton;
+		completeIsland.SlotNavButton = _slotNavButton;
+		completeIsland.NextIslandPopupPrefab = _nextIslandPopupPrefab;
+		completeIsland.NextIslandPopupContainer = _nextIslandPopupContainer;
+		completeIsland.Dispatch();
 	}
 
 	public void ShowFinalIslandMessage()

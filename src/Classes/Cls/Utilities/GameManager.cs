@@ -129,6 +129,8 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 		yield return null;
 
 		TutorialManager.Instance.Initialize();
+		JellyServiceLocator.AutoSpinController.SetupController(loginResponse);
+		JellyServiceLocator.FastSpinController.SetupController(loginResponse);
 
 		yield return null;
 

@@ -56,6 +56,7 @@ namespace PirateKings.Assets.Scripts.GUI.IslandShop
         {
             IsOpen = true;
             _animator.SetBool(ANIMATOR_PARAM_OPEN, true);
+            SaleManager.GetSaleData();
         }
 
         public IEnumerator WaitSlideClose()

@@ -1,0 +1,86 @@
+using System.Linq;
+using MideRel;
+using PirateKings.Assets.Scripts.GUI.IslandShop;
+using PirateKings.Framework.Signals.Tutorial;
+using PirateKings.StandIn.Server;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Game
+{
+	/// <summary>Job 8, building, repairing and completing the player's island, and job 11, the island shop's sale.</summary>
+	[Collection("Game")]
+	public class IslandTests
+	{
+		private readonly GameSession _session;
+
+		public IslandTests(GameSession session)
+		{
+			_session = session;
+		}
+
+		private Pirate Me => _session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey);
+
+		private static CKMClient Client => JellyServiceLocator.CkmClient;
+
+		/// <summary>Ends the wheel's tutorial (its last spin, then the claim that its end popup's button sends), touches the
+		/// player's island to view it and opens the island shop, which asks the server for its sale and gets the island.</summary>
+		private void OpenIslandShop()
+		{
+			if (TutorialManager.Instance.InTutorial)
+			{
+				GameSession.WaitForWheel();
+				Me.Spins = JellyServiceLocator.WheelBetsController.CurrentWheelBetMultiplier.SpinsCost;
+				GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
+				JellyServiceLocator.GetSignal<ClaimEndTutorialRewardSignal>().Dispatch();
+				Assert.True(Engine.RunUntil(() => !TutorialManager.Instance.InTutorial, 20f), "the tutorial never ended");
+			}
+			if (TransitionManager.Instance.CurrentState != TransitionManager.TransitionState.MyIslandView)
+			{
+				GameSession.WaitForWheel();
+				Assert.True(GameSession.Tap("PlayerIsland", () => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.MyIslandView), "the island view never came");
+			}
+			// The shop asks for its sale; an island that changed on the server comes with the answer and closes the shop.
+			Assert.True(GameSession.Tap("ShopTab", () => !Client.IsCallingWebService));
+			Engine.Run(1f);
+			Assert.True(GameSession.Tap("ShopTab", () => JellyServiceLocator.IslandShop.IsOpen && !Client.IsCallingWebService), "the shop never opened");
+			Engine.Run(0.5f);
+		}
+
+		/// <summary>Swipes from the player's island back to the wheel, as the other tests start there.</summary>
+		private static void BackToTheWheel()
+		{
+			Assert.True(Engine.RunUntil(() => !TransitionManager.Instance.IsTransitioning && !Client.IsCallingWebService, 10f));
+			Pointer.Swipe(new Vector2(1f, 0f));
+			GameSession.WaitForWheel();
+		}
+
+		private static IslandShopItem ShopItem(IslandItemType type)
+		{
+			return GameSession.Find(type + "ShopItem").GetComponent<IslandShopItem>();
+		}
+
+		[Fact]
+		public void BuildingTheLastItemAtItsShopPriceCompletesTheIslandAndItsMessageSailsToTheNextIsland()
+		{
+			for (int i = 0; i < 4; i++)
+				Me.Items[i] = 5;
+			Me.Items[4] = 4;
+			OpenIslandShop();
+			Me.Cash = 50000000;
+			int level = Me.Level;
+			long price = ShopItem(IslandItemType.Artifacts).Price;
+			Assert.True(GameSession.Tap("ArtifactsShopItem", () => Me.Items[4] == 5), "the item was never built");
+			Assert.Equal(50000000 - price, Me.Cash);
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("FinishedIsland") != null, 10f), "the island never showed complete");
+			Assert.Equal(5, IslandManager.Instance.PlayerIsland.Artifact.Level);
+			Assert.Equal(Me.Cash.ToString("N0"), GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text);
+
+			Assert.True(GameSession.Tap("FinishedIsland", () => IslandManager.Instance.PlayerIsland.CurrentLevel == level + 1 && !FinishIslandTreasure.Instance.IsPlaying, 60f), "the next island never came");
+			Assert.Equal(level + 1, Me.Level);
+			Assert.Equal(0, IslandManager.Instance.PlayerIsland.IslandObject.GetItemBalance());
+			BackToTheWheel();
+		}
+	}
+}
