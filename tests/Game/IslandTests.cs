@@ -56,6 +56,14 @@ namespace Tests.Game
 			GameSession.WaitForWheel();
 		}
 
+		/// <summary>Sets the player's island on the server, each item's level and whether it is damaged, as attacks and builds leave it.</summary>
+		private void SetIsland(int[] levels, int damaged = -1)
+		{
+			levels.CopyTo(Me.Items, 0);
+			for (int i = 0; i < 5; i++)
+				Me.Damaged[i] = i == damaged;
+		}
+
 		private static IslandShopItem ShopItem(IslandItemType type)
 		{
 			return GameSession.Find(type + "ShopItem").GetComponent<IslandShopItem>();
@@ -64,9 +72,7 @@ namespace Tests.Game
 		[Fact]
 		public void BuildingTheLastItemAtItsShopPriceCompletesTheIslandAndItsMessageSailsToTheNextIsland()
 		{
-			for (int i = 0; i < 4; i++)
-				Me.Items[i] = 5;
-			Me.Items[4] = 4;
+			SetIsland(new[] { 5, 5, 5, 5, 4 });
 			OpenIslandShop();
 			Me.Cash = 50000000;
 			int level = Me.Level;
@@ -81,6 +87,31 @@ namespace Tests.Game
 			Assert.Equal(level + 1, Me.Level);
 			Assert.Equal(0, IslandManager.Instance.PlayerIsland.IslandObject.GetItemBalance());
 			BackToTheWheel();
+		}
+
+		[Fact]
+		public void AnItemBoughtWithoutTheCashIsRefusedWithTheOutOfCashAnswer()
+		{
+			SetIsland(new[] { 1, 2, 0, 0, 0 });
+			OpenIslandShop();
+			Me.Cash = 0;
+			Assert.True(GameSession.Tap("ShipsShopItem", () => GUIManager.Instance.MessagePopup.IsOpen), "no out-of-cash answer");
+			Assert.Equal(MessagePopup.PopupType.OutOfCash, GUIManager.Instance.MessagePopup.CurrentPopupType);
+			Assert.Equal(0, Me.Items[2]);
+			Assert.Equal(0, Client.LatestPlayerIslandImage.Ship.Level);
+		}
+
+		[Fact]
+		public void ADamagedItemsRepairButtonRepairsItForItsRepairPrice()
+		{
+			SetIsland(new[] { 1, 3, 0, 0, 0 }, 1);
+			OpenIslandShop();
+			Me.Cash = 10000000;
+			long price = ShopItem(IslandItemType.Animals).Price;
+			Assert.True(GameSession.Tap("RepairButton", () => !Me.Damaged[1]), "the item was never repaired");
+			Assert.Equal(10000000 - price, Me.Cash);
+			Assert.Equal(3, Me.Items[1]);
+			Assert.True(Engine.RunUntil(() => IslandManager.Instance.PlayerIsland.Animal.CurrentState == ItemContainerBase.ItemState.Intact, 10f));
 		}
 	}
 }
