@@ -113,5 +113,25 @@ namespace Tests.Game
 			Assert.Equal(3, Me.Items[1]);
 			Assert.True(Engine.RunUntil(() => IslandManager.Instance.PlayerIsland.Animal.CurrentState == ItemContainerBase.ItemState.Intact, 10f));
 		}
+
+		[Fact]
+		public void TheSaleItemShowsItsSalePriceAndTimeLeftAndBuyingItTakesTheSalePrice()
+		{
+			SetIsland(new[] { 2, 1, 3, 3, 3 });
+			OpenIslandShop();
+			Me.Cash = 10000000;
+			IslandShopSaleItem sale = JellyServiceLocator.IslandShop.SaleManager.SaleData.Items.Single();
+			IslandShopItem item = ShopItem(IslandItemType.Animals);
+			Assert.Equal(("Animals", 1), (sale.ItemType, sale.ItemLevel));
+			Assert.Equal(sale.Price, item.Price);
+			Assert.True(sale.Price < IslandManager.GetItemPrice(Me.Level, IslandItemType.Animals, 2));
+			StopWatch timeLeft = item.GetComponentInChildren<StopWatch>();
+			Assert.InRange(timeLeft.RemainingSeconds, 1, sale.SaleDuration);
+			Assert.Matches(@"^(\d+m )?\d+s$", timeLeft.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+			Assert.True(GameSession.Tap("AnimalsShopItem", () => Me.Items[1] == 2), "the sale item was never bought");
+			Assert.Equal(10000000 - sale.Price, Me.Cash);
+			Assert.True(Engine.RunUntil(() => item.Price == IslandManager.GetItemPrice(Me.Level, IslandItemType.Animals, 3), 10f), "the item kept its sale price");
+		}
 	}
 }

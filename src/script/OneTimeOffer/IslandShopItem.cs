@@ -95,10 +95,7 @@ namespace PirateKings.Assets.Scripts.GUI.IslandShop
             }
             _isOwned = state == IslandShopItemState.Damaged || state == IslandShopItemState.Owned;
             _isEnabled = state != IslandShopItemState.Locked;
-            if (_isOwned)
-            {
-                _isOnSale = false;
-            }
+            _isOnSale = false;
             if (!_isOnSale)
             {
                 SetItemPrice(price, displayPricesInMillions);
