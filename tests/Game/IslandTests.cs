@@ -52,7 +52,7 @@ namespace Tests.Game
 		private static void BackToTheWheel()
 		{
 			Assert.True(Engine.RunUntil(() => !TransitionManager.Instance.IsTransitioning && !Client.IsCallingWebService, 10f));
-			Pointer.Swipe(new Vector2(1f, 0f));
+			Pointer.Swipe(new Vector2(0.2f, 0.5f), new Vector2(0.6f, 0.5f));
 			GameSession.WaitForWheel();
 		}
 

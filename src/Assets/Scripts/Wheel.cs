@@ -108,6 +108,7 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 
 		AudioManager.Instance.StopFXLoop();
 		IsSpinning = false;
+		JellyServiceLocator.InputManager.ClearModal();
 		if (_result == null)
 		{
 			yield break;
@@ -121,11 +122,6 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 
 		OnResultFxStarted.SafeInvoke(economy);
 		yield return StartCoroutine(PlayResult(economy, result));
-		if (economy.EconomyType != WheelEconomyType.Attack && economy.EconomyType != WheelEconomyType.Steal)
-		{
-			// The spin button held the touch for the spin; a result that hands on to no other screen gives it back.
-			JellyServiceLocator.InputManager.ClearModal();
-		}
 
 		OnFinishSpin.SafeInvoke(economy);
 		JellyServiceLocator.GameplayContext.GetInstance<WheelSpinEndSignal>().Dispatch(economy);

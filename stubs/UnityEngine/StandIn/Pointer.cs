@@ -68,15 +68,13 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		/// <summary>A swipe across the screen, as a thumb makes it: the touch goes down on no object, three tenths of the
-		/// screen back from its middle, and lifts the next frame four tenths of the screen on, in the direction (x right, y up).</summary>
-		public static void Swipe(Vector2 direction)
+		/// <summary>A swipe that touches nothing: the touch goes down at one point and up at the other the next frame, each given in
+		/// fractions of the screen's width and height from its bottom left, as Unity's screen points are.</summary>
+		public static void Swipe(Vector2 from, Vector2 to)
 		{
-			var screen = new Vector3(Screen.width, Screen.height);
-			Vector3 from = Vector3.Scale(new Vector3(0.5f, 0.5f) - (Vector3)direction * 0.3f, screen);
 			_target = null;
-			Input.Press(from);
-			Input.Release(from + Vector3.Scale((Vector3)direction * 0.4f, screen));
+			Input.Press(new Vector3(from.x * Screen.width, from.y * Screen.height, 0f));
+			Input.Release(new Vector3(to.x * Screen.width, to.y * Screen.height, 0f));
 		}
 
 		/// <summary>Types text on the touch keyboard: it goes to the focused input field.</summary>
