@@ -1,4 +1,5 @@
-// Stand-in for the Pirate Kings game server: a small HTTP server on 127.0.0.1 that answers the client's JSON calls from players kept in memory.
+// Stand-in for the Pirate Kings game server: a small HTTP server on 127.0.0.1 that answers the client's JSON calls from its players,
+// kept on disk in the run's data folder (Server/Pirates.json) as a server keeps them, so that a returning player finds their state.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 
 namespace PirateKings.StandIn.Server
 {
@@ -20,14 +22,21 @@ namespace PirateKings.StandIn.Server
 		private readonly Random _random;
 		private readonly List<Pirate> _pirates = new List<Pirate>();
 		private readonly Dictionary<string, Func<Pirate, JObject, JObject>> _routes;
-		private readonly DateTime _started = DateTime.UtcNow;
+		private readonly string _file = Path.Combine(UnityEngine.StandIn.Engine.DataPath, "Server", "Pirates.json");
+		private DateTime _started = DateTime.UtcNow;
 
 		private GameServer(int port, int? seed)
 		{
 			_random = seed.HasValue ? new Random(seed.Value) : new Random();
 			Url = string.Format("http://127.0.0.1:{0}/", port);
 			_routes = Routes();
-			foreach (string name in RivalNames)
+			if (File.Exists(_file))
+			{
+				JObject kept = JObject.Parse(File.ReadAllText(_file));
+				_started = (DateTime)kept["Started"];
+				_pirates.AddRange(kept["Pirates"].ToObject<List<Pirate>>(JsonSerializer.Create(Kept)));
+			}
+			foreach (string name in _pirates.Count > 0 ? new string[0] : RivalNames)
 			{
 				Pirate rival = NewPirate(null, null, name);
 				rival.IsRival = true;
@@ -111,9 +120,11 @@ namespace PirateKings.StandIn.Server
 			else if (path.StartsWith("bundles/", StringComparison.Ordinal))
 			{
 				answer = Bundle(path);
+				Console.WriteLine("[Server] " + path + " -> bundle");
 			}
 			else if (path.StartsWith("textures/", StringComparison.Ordinal))
 			{
+				Console.WriteLine("[Server] " + path + " -> texture");
 				byte[] png = new UnityEngine.Texture2D(4, 4).EncodeToPNG();
 				context.Response.ContentType = "image/png";
 				context.Response.OutputStream.Write(png, 0, png.Length);
@@ -157,7 +168,22 @@ namespace PirateKings.StandIn.Server
 				answer = Reply(path, refusal.Code == "SessionExpired" ? null : me, new JObject(), refusal.Code);
 			}
 			Console.WriteLine("[Server] {0} player={1} -> {2}", path, me == null ? "-" : me.Name, answer["ErrorCode"]);
+			Directory.CreateDirectory(Path.GetDirectoryName(_file));
+			File.WriteAllText(_file, new JObject { ["Started"] = _started, ["Pirates"] = JArray.FromObject(_pirates, JsonSerializer.Create(Kept)) }.ToString());
 			return answer;
+		}
+
+		/// <summary>How the players are kept on disk: every field, the collections that a player starts with included.</summary>
+		private static readonly JsonSerializerSettings Kept = new JsonSerializerSettings { ContractResolver = new KeptFields(), ObjectCreationHandling = ObjectCreationHandling.Replace };
+
+		private sealed class KeptFields : DefaultContractResolver
+		{
+			protected override JsonProperty CreateProperty(System.Reflection.MemberInfo member, MemberSerialization memberSerialization)
+			{
+				JsonProperty property = base.CreateProperty(member, memberSerialization);
+				property.Writable = true;
+				return property;
+			}
 		}
 
 		/// <summary>The answer with the player's state; the island goes with the login and wherever it changed.</summary>

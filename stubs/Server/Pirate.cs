@@ -1,4 +1,4 @@
-// Stand-in for the Pirate Kings game server: one player's state, kept in memory for the server's life.
+// Stand-in for the Pirate Kings game server: one player's state, kept by the server (on disk, see GameServer).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;

@@ -15,7 +15,6 @@ namespace MideRel.DownloadableContent
 
         private readonly IDlcUrlBuilder _urlBuilder;
         private readonly Dictionary<int, float> _progressByRequestId = new Dictionary<int, float>();
-        private readonly Dictionary<string, byte[]> _cachedBundles = new Dictionary<string, byte[]>();
         private int _lastRequestId;
 
         #endregion
@@ -43,16 +42,20 @@ namespace MideRel.DownloadableContent
 
         public bool IsBundleCached(BundleDownloadParams downloadParams)
         {
-            string url = BuildUrl(downloadParams);
-            return _cachedBundles.ContainsKey(CacheKey(downloadParams)) || Caching.IsVersionCached(url, downloadParams.BundleVersion);
+            return Caching.IsVersionCached(BuildUrl(downloadParams), downloadParams.BundleVersion);
         }
 
+        /// <summary>
+        /// Gets a bundle through Unity's cache, which keeps each version on disk: a cached version loads from there, another is
+        /// downloaded and kept. With useCache the package is populated from the bundle; without it the bundle is only brought
+        /// into the cache. A new version renews the cache by itself, so shouldRenewCache asks for nothing more.
+        /// </summary>
         public int GetBundlePackage<T>(BundleDownloadParams downloadParams, Action<T> callback, bool shouldRenewCache, bool useCache)
             where T : AbstractBundlePackage
         {
             int requestId = ++_lastRequestId;
             _progressByRequestId[requestId] = 0f;
-            JBMonoHelper.HelperGameObject.StartCoroutine(DownloadPackage(requestId, downloadParams, callback, shouldRenewCache, useCache));
+            JBMonoHelper.HelperGameObject.StartCoroutine(DownloadPackage(requestId, downloadParams, callback, useCache));
             return requestId;
         }
 
@@ -72,57 +75,43 @@ namespace MideRel.DownloadableContent
             return downloadParams.Url;
         }
 
-        private string CacheKey(BundleDownloadParams downloadParams)
-        {
-            return BuildUrl(downloadParams) + "#" + downloadParams.BundleVersion;
-        }
-
-        private IEnumerator DownloadPackage<T>(int requestId, BundleDownloadParams downloadParams, Action<T> callback, bool shouldRenewCache, bool useCache)
+        private IEnumerator DownloadPackage<T>(int requestId, BundleDownloadParams downloadParams, Action<T> callback, bool useCache)
             where T : AbstractBundlePackage
         {
             var package = Activator.CreateInstance<T>();
             package.OriginalRequestId = requestId;
-            string cacheKey = CacheKey(downloadParams);
-            byte[] bundleBytes;
-            if (shouldRenewCache || !useCache || !_cachedBundles.TryGetValue(cacheKey, out bundleBytes))
+            string url = BuildUrl(downloadParams);
+            float timeout = downloadParams.TimeoutSecs > 0f ? downloadParams.TimeoutSecs : RequestTimeoutSecs;
+            AssetBundle assetBundle = null;
+            for (int attempt = 0; attempt <= MaxRetryCount && assetBundle == null; attempt++)
             {
-                bundleBytes = null;
-                float timeout = downloadParams.TimeoutSecs > 0f ? downloadParams.TimeoutSecs : RequestTimeoutSecs;
-                for (int attempt = 0; attempt <= MaxRetryCount && bundleBytes == null; attempt++)
+                var www = WWW.LoadFromCacheOrDownload(url, downloadParams.BundleVersion);
+                float deadline = Time.realtimeSinceStartup + timeout;
+                while (!www.isDone && Time.realtimeSinceStartup < deadline)
                 {
-                    var www = new WWW(downloadParams.Url);
-                    float deadline = Time.realtimeSinceStartup + timeout;
-                    while (!www.isDone && Time.realtimeSinceStartup < deadline)
-                    {
-                        yield return null;
-                    }
-
-                    package.IsTimedout = !www.isDone;
-                    package.Error = package.IsTimedout ? "Request timed out" : www.error;
-                    if (string.IsNullOrEmpty(package.Error))
-                    {
-                        bundleBytes = www.bytes;
-                    }
-
-                    www.Dispose();
+                    yield return null;
                 }
 
-                if (bundleBytes != null && useCache)
+                package.IsTimedout = !www.isDone;
+                package.Error = package.IsTimedout ? "Request timed out" : www.error;
+                if (string.IsNullOrEmpty(package.Error))
                 {
-                    _cachedBundles[cacheKey] = bundleBytes;
+                    assetBundle = www.assetBundle;
+                    package.Error = assetBundle == null ? "Received data is not an asset bundle" : null;
                 }
+
+                www.Dispose();
             }
 
-            AssetBundle assetBundle = bundleBytes == null ? null : AssetBundle.LoadFromMemory(bundleBytes);
             if (assetBundle != null)
             {
-                yield return package.PopulatePackage(assetBundle);
+                if (useCache)
+                {
+                    yield return package.PopulatePackage(assetBundle);
+                }
+
                 assetBundle.Unload(false);
                 package.IsDownloadedSuccessfully = true;
-            }
-            else if (bundleBytes != null)
-            {
-                package.Error = "Received data is not an asset bundle";
             }
 
             _progressByRequestId[requestId] = 1f;

@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: WWW, doing real HTTP with HttpClient; a coroutine waits on it until it is done.
+// LoadFromCacheOrDownload reads an asset bundle from Caching's folder where that version is kept, else downloads and keeps it.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -11,7 +12,9 @@ namespace UnityEngine
 	{
 		private static readonly HttpClient Client = new HttpClient();
 		private readonly Task _task;
+		private readonly string _cachedFile;
 		private byte[] _bytes = new byte[0];
+		private AssetBundle _assetBundle;
 
 		public WWW(string url) : this(url, null, null)
 		{
@@ -34,6 +37,18 @@ namespace UnityEngine
 			_task = Send(request);
 		}
 
+		private WWW(string url, int version)
+		{
+			this.url = url;
+			_cachedFile = Caching.PathOf(url, version);
+			_task = Send(new HttpRequestMessage(HttpMethod.Get, System.IO.File.Exists(_cachedFile) ? new Uri(_cachedFile) : new Uri(url)));
+		}
+
+		public static WWW LoadFromCacheOrDownload(string url, int version)
+		{
+			return new WWW(url, version);
+		}
+
 		private async Task Send(HttpRequestMessage request)
 		{
 			try
@@ -49,6 +64,11 @@ namespace UnityEngine
 					responseHeaders[header.Key.ToUpperInvariant()] = string.Join(",", header.Value);
 				if (!response.IsSuccessStatusCode)
 					error = (int)response.StatusCode + " " + response.ReasonPhrase;
+				else if (_cachedFile != null)
+				{
+					System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(_cachedFile));
+					await System.IO.File.WriteAllBytesAsync(_cachedFile, _bytes).ConfigureAwait(false);
+				}
 			}
 			catch (Exception e)
 			{
@@ -65,6 +85,8 @@ namespace UnityEngine
 		public byte[] bytes => isDone ? _bytes : new byte[0];
 
 		public string text => isDone ? Encoding.UTF8.GetString(_bytes) : "";
+
+		public AssetBundle assetBundle => isDone && error == null ? _assetBundle = _assetBundle ?? AssetBundle.LoadFromMemory(_bytes) : null;
 
 		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
