@@ -91,6 +91,8 @@ namespace Host
 			release.AddEvent(new AnimationEvent { functionName = "OnAnimationButtonPress", time = 0.3f });
 			Find("Button").GetComponent<Animation>().AddClip(release, release.name);
 			Set(Find("Wheel").GetComponent<Wheel>(), "_button", Find("Button").GetComponent<Button>());
+			Set(Find("Button").GetComponent<Button>(), "_buttonAnimator", Animator(Find("Button"), "Show", "show_button_end", "Hide", "hide_button_end"));
+			BetButtons(Find("PirateKingsSpinBetControlsView").transform);
 			WheelSegments(Find("PirateKingWheelView").GetComponent<PirateKingWheelView>(), Find("Wheel").GetComponent<Wheel>());
 			foreach (Type manager in new[] { typeof(OtherPlayerIslandManager), typeof(PowerupFxManager), typeof(AttackFxManager), typeof(StealFxManager),
 				typeof(PremiumStoreFxManager), typeof(TournamentsFxManager) })
@@ -126,6 +128,23 @@ namespace Host
 				.Select(i => Engine.Build("Segment" + i, view.transform, typeof(WheelSegmentView), typeof(WheelBetSegmentView))).ToArray();
 			Set(view, "_wheelSegments", segments);
 			Set(wheel, "_segmentObjects", segments);
+		}
+
+		/// <summary>The bet controls' plus and minus buttons, touched through the project's input, and their locked images.</summary>
+		private static void BetButtons(Transform controls)
+		{
+			foreach (string button in new[] { "_increaseBetButton", "_decreaseBetButton" })
+				Animator(Engine.Build(button, controls, typeof(PirateKingsSpinBetButton), typeof(BoxCollider)), "PressButton", "ButtonPressed", "UnlockButton", "ButtonUnlocked");
+		}
+
+		/// <summary>An Animator with the plainest form of its controller: the state that each trigger leads to.</summary>
+		private static Animator Animator(GameObject owner, params string[] triggersAndStates)
+		{
+			Animator animator = owner.GetComponent<Animator>() ?? owner.AddComponent<Animator>();
+			animator.runtimeAnimatorController = new RuntimeAnimatorController();
+			for (int i = 0; i + 1 < triggersAndStates.Length; i += 2)
+				animator.runtimeAnimatorController.transitions[triggersAndStates[i]] = triggersAndStates[i + 1];
+			return animator;
 		}
 
 		/// <summary>Scene 2, loaded with the game: the popup, indicator, powerup and gifts top-bar contexts.</summary>

@@ -95,7 +95,7 @@ public class CameraManager : JellySingleton<CameraManager, CameraManager>
 
     private static Camera GUICamera
     {
-        get { return GUIManager.Instance.GetComponent<Camera>(); }
+        get { return tk2dCamera.Instance.GetComponent<Camera>(); }
     }
 
     private Vector3 PositionOf(TransitionManager.TransitionState state)

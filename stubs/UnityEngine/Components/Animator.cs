@@ -1,7 +1,8 @@
-// Stand-in for the Unity engine: Animator. No controller asset exists, so it keeps its parameters and runs states of its
-// own: Play(name) or a trigger (one a frame) makes a state current at the next animator update; each state's clip lasts
-// one second of Time.deltaTime at speed 1, then the animator goes back to rest. The behaviours that the code asks for
-// stand on every state: each hears every state's enter and exit.
+// Stand-in for the Unity engine: Animator. It keeps its parameters and runs the states of its controller's plainest form
+// (RuntimeAnimatorController.transitions): Play(name) or a trigger (one a frame) makes the state it leads to current at
+// the next animator update; each state's clip lasts one second of Time.deltaTime at speed 1, then the animator goes back
+// to rest. The behaviours that the code asks for stand on the layer, as on Unity's state machine: each hears every
+// state's enter and exit, with the state's info.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Experimental.Director;
@@ -75,7 +76,13 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo(ClipLength / Mathf.Max(Mathf.Abs(speed), 0.0001f));
+			return new AnimatorStateInfo(_state, ClipLength / Mathf.Max(Mathf.Abs(speed), 0.0001f));
+		}
+
+		/// <summary>The state that a trigger or a played state leads to in the controller.</summary>
+		private string StateFor(string name)
+		{
+			return runtimeAnimatorController != null && runtimeAnimatorController.transitions.TryGetValue(name, out string state) ? state : name;
 		}
 
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -113,11 +120,12 @@ namespace UnityEngine
 		{
 			if (_state == null)
 				return;
+			AnimatorStateInfo exited = GetCurrentAnimatorStateInfo(0);
 			_state = null;
 			foreach (StateMachineBehaviour behaviour in _behaviours.ToArray())
 			{
-				behaviour.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
-				behaviour.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0, default(AnimatorControllerPlayable));
+				behaviour.OnStateExit(this, exited, 0);
+				behaviour.OnStateExit(this, exited, 0, default(AnimatorControllerPlayable));
 			}
 		}
 
@@ -127,13 +135,13 @@ namespace UnityEngine
 			{
 				string next = _nextState;
 				_nextState = null;
-				Enter(next, _normalizedTime);
+				Enter(StateFor(next), _normalizedTime);
 			}
 			else if (_triggers.Count > 0)
 			{
 				string trigger = _triggers[0];
 				_triggers.RemoveAt(0);
-				Enter(trigger, 0f);
+				Enter(StateFor(trigger), 0f);
 			}
 			else if (_state != null && (_normalizedTime += deltaTime * speed / ClipLength) >= 1f)
 			{

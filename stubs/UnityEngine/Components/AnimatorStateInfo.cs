@@ -3,11 +3,19 @@ namespace UnityEngine
 {
 	public struct AnimatorStateInfo
 	{
-		internal AnimatorStateInfo(float length)
+		private readonly string _name;
+
+		internal AnimatorStateInfo(string name, float length)
 		{
+			_name = name;
 			this.length = length;
 		}
 
 		public float length { get; }
+
+		public bool IsName(string name)
+		{
+			return _name == name;
+		}
 	}
 }

@@ -30,15 +30,15 @@ namespace Experiments.PirateKings.Animation
 			}
 		}
 
-		private void OnStateEntered(string stateName)
+		private void OnStateEntered(AnimatorStateInfo state)
 		{
-			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => d.StateName == stateName && d.OnStateEnter != null))
+			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => state.IsName(d.StateName) && d.OnStateEnter != null).ToArray())
 				data.OnStateEnter();
 		}
 
-		private void OnStateExited(string stateName)
+		private void OnStateExited(AnimatorStateInfo state)
 		{
-			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => d.StateName == stateName && d.OnStateExit != null))
+			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => state.IsName(d.StateName) && d.OnStateExit != null).ToArray())
 				data.OnStateExit();
 		}
 	}
