@@ -74,6 +74,9 @@ namespace Host
 			GameObject mapPopup = Engine.Build("IslandMapPopup", Find("GUIManager").transform, typeof(IslandMapPopup));
 			mapPopup.SetActive(false);
 			mapPopup.GetComponent<IslandMapPopup>().IslandMap = Engine.Build("IslandMap", mapPopup.transform, typeof(IslandMap)).GetComponent<IslandMap>();
+			// The top bar's shield icons: one shows for each shield the player holds.
+			Transform shieldDisplay = Engine.Build("ShieldDisplay", Find("TopRightMenu").transform).transform;
+			Find("GUIManager").GetComponent<GUIManager>().Shields = Enumerable.Range(1, 3).Select(i => Engine.Build("Shield" + i, shieldDisplay)).ToArray();
 			GameObject firstTimeMessage = Engine.Build("FirstTimeMessage", Find("GUIManager").transform, typeof(FirstTimeMessage));
 			firstTimeMessage.SetActive(false);
 			GameObject slotMachine = Find("SlotMachine");
