@@ -13,6 +13,7 @@ namespace UnityEngine
 		private static readonly HttpClient Client = new HttpClient();
 		private readonly Task _task;
 		private readonly string _cachedFile;
+		private readonly int _frame = Time.frameCount;
 		private byte[] _bytes = new byte[0];
 		private AssetBundle _assetBundle;
 
@@ -78,7 +79,8 @@ namespace UnityEngine
 
 		public string url { get; }
 
-		public bool isDone => _task.IsCompleted;
+		/// <summary>As in Unity, a request is done at the earliest on the frame after it was made.</summary>
+		public bool isDone => _task.IsCompleted && Time.frameCount > _frame;
 
 		public string error { get; private set; }
 
