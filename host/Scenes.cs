@@ -133,7 +133,7 @@ namespace Host
 			Set(wheel, "_segmentObjects", segments);
 		}
 
-		/// <summary>The bet controls' plus and minus buttons, touched through the project's input, and their locked images.</summary>
+		/// <summary>The bet controls' plus and minus buttons, touched through the project's input.</summary>
 		private static void BetButtons(Transform controls)
 		{
 			foreach (string button in new[] { "_increaseBetButton", "_decreaseBetButton" })
