@@ -20,6 +20,10 @@ using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.GUI.Darkbackground;
 using PirateKings.GUI.MainMenu;
 using PirateKings.Input;
+using PirateKings.Debug.AdminPanel.Common;
+using PirateKings.Debug.AdminPanel.MainScene;
+using PirateKings.Debug.AdminPanel.PreloginScene;
+using MideRel.Misc;
 using UnityEngine.EventSystems;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -100,6 +104,77 @@ namespace Host
 			foreach (Type manager in new[] { typeof(OtherPlayerIslandManager), typeof(PowerupFxManager), typeof(AttackFxManager), typeof(StealFxManager),
 				typeof(PremiumStoreFxManager), typeof(TournamentsFxManager) })
 				Engine.Build(manager.Name, gameplay.transform, manager);
+			DevelopmentObjects();
+		}
+
+		/// <summary>The game's development and check objects: the admin panels, the day and night they test, the speed hack check
+		/// and, in an automation build, the testing automation connector.</summary>
+		private static void DevelopmentObjects()
+		{
+			Engine.Build("SpeedHackDetection", null, typeof(SpeedHackDetection));
+			GameObject dayNight = Engine.Build("DayNightManager", null, typeof(DayNightManager));
+			var ground = Engine.Build("Ground", dayNight.transform, typeof(MeshRenderer)).GetComponent<Renderer>();
+			ground.sharedMaterial = new Material((Shader)null) { name = "Ground" };
+			Set(dayNight.GetComponent<DayNightManager>(), "_ambientRenderers", new System.Collections.Generic.List<Renderer> { ground });
+			if (MideRel.Configuration.Data.ConfigurationSettings.Instance.Data.GetConfigurable<MideRel.Configuration.BuiltIn.BuildConfiguration>().IsAutomation)
+				Engine.Build("TestingAutomation", null, typeof(PKTestingAutomationConnector));
+			Transform panels = AdminPanel();
+			var main = Engine.Build("MainAdminPanel", panels, typeof(MainAdminPanel)).GetComponent<MainAdminPanel>();
+			Transform mainButtons = OpenedBy(main, "MainAdminButton");
+			Set(main, "_secretKeyInputField", Engine.Build("SecretKey", mainButtons, typeof(UnityEngine.UI.InputField)).GetComponent<UnityEngine.UI.InputField>());
+			foreach (MethodInfo method in typeof(MainAdminPanel).GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(m => m.GetParameters().Length == 0))
+				AdminButton(method.Name, mainButtons, (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), main, method));
+			var dayNightPanel = Engine.Build("DayNightDebugPanel", panels, typeof(DayNightDebugPanel)).GetComponent<DayNightDebugPanel>();
+			Set(dayNightPanel, "_sliderTextValueText", Engine.Build("TestHour", dayNightPanel.transform, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+			var hour = Engine.Build("TestHourSlider", dayNightPanel.transform, typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
+			hour.maxValue = 24f;
+			hour.value = 21f;
+			AdminButton("TestOn", dayNightPanel.transform, () => dayNightPanel.SetTestState(true));
+			AdminButton("TestOff", dayNightPanel.transform, () => dayNightPanel.SetTestState(false));
+			AdminButton("SetTestHour", dayNightPanel.transform, () => dayNightPanel.SetTestHour(hour));
+			var systemInfo = Engine.Build("SystemInfoDebugPanel", panels, typeof(SystemInfoDebugPanel)).GetComponent<SystemInfoDebugPanel>();
+			Set(systemInfo, "_systemInfoText", Engine.Build("SystemInfo", systemInfo.transform, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+		}
+
+		/// <summary>The development build's admin panel: the master controller shows the server's address, and its Debug button
+		/// opens the panels of the scene, which go under the returned transform.</summary>
+		private static Transform AdminPanel()
+		{
+			var master = Engine.Build("AdminPanel", null, typeof(Canvas), typeof(MasterAdminController)).GetComponent<MasterAdminController>();
+			Set(master, "_serverAddressText", Engine.Build("ServerAddress", master.transform, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+			return OpenedBy(master, "DebugButton");
+		}
+
+		/// <summary>An admin panel's button that opens and closes its panel, which starts closed.</summary>
+		private static Transform OpenedBy(AbstractAdminPanel admin, string buttonName)
+		{
+			GameObject panel = Engine.Build(admin.name + "Panel", admin.transform);
+			panel.SetActive(false);
+			typeof(AbstractAdminPanel).GetField("_panel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(admin, panel);
+			UnityEngine.UI.Button button = AdminButton(buttonName, admin.transform, admin.OnOpenAdminPanel);
+			button.GetComponent<UnityEngine.UI.Text>().text = "Debug";
+			typeof(AbstractAdminPanel).GetField("_openPanelButtonText", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(admin, button.GetComponent<UnityEngine.UI.Text>());
+			return panel.transform;
+		}
+
+		private static UnityEngine.UI.Button AdminButton(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
+		{
+			var button = Engine.Build(name, parent, typeof(UnityEngine.UI.Button), typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Button>();
+			button.GetComponent<UnityEngine.UI.Text>().text = name;
+			button.onClick.AddListener(onClick);
+			return button;
+		}
+
+		/// <summary>The prelogin scene's admin panels: the server's configuration and the Facebook application id.</summary>
+		private static void PreloginAdminPanels()
+		{
+			Transform panels = AdminPanel();
+			var server = Engine.Build("ChangeServerAdminPanel", panels, typeof(ChangeServerAdminPanel)).GetComponent<ChangeServerAdminPanel>();
+			Set(server, "_currentServerText", Engine.Build("CurrentServer", server.transform, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+			var facebook = Engine.Build("ChangeFacebookIdAdminPanel", panels, typeof(ChangeFacebookIdAdminPanel)).GetComponent<ChangeFacebookIdAdminPanel>();
+			Set(facebook, "_facebookAppIdText", Engine.Build("FacebookAppId", facebook.transform, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+			AdminButton("ProductionFacebookId", facebook.transform, facebook.OnProductionFacebookId);
+			AdminButton("DevelopmentFacebookId", facebook.transform, facebook.OnDevelopmentFacebookId);
 		}
 
 		/// <summary>The islands that the scene file places in IslandManager's containers, each of its type.</summary>
@@ -167,12 +242,16 @@ namespace Host
 			GameObject camera = Engine.Build("Main Camera", null, typeof(Camera), typeof(tk2dCamera));
 			camera.tag = "MainCamera";
 			Engine.Build("Canvas", null, typeof(Canvas));
-			GameObject preloader = Engine.Build("Preloader", null, typeof(PreloginContextView), typeof(Preloader), typeof(GameMidLoad), typeof(TemplatePopupManager));
+			// The prelogin context is the scene's own object: it goes, and its context with it, when the game scene loads; the
+			// preloader's object stays (GameMidLoad keeps it) until the game shows.
+			Engine.Build("PreloginContext", null, typeof(PreloginContextView));
+			GameObject preloader = Engine.Build("Preloader", null, typeof(Preloader), typeof(GameMidLoad), typeof(TemplatePopupManager));
 			Engine.Build("LoadingBar", preloader.transform, typeof(UILoadingBar));
 			GameObject buttons = Engine.Build("LoginControlButtons", preloader.transform);
 			Set(preloader.GetComponent<GameMidLoad>(), "_loginControlButtons", buttons);
 			LoginButton("PlayButton", buttons, preloader, "ClickedPlay");
 			LoginButton("FacebookButton", buttons, preloader, "ClickedFB");
+			PreloginAdminPanels();
 		}
 
 		private static void LoginButton(string name, GameObject parent, GameObject target, string function)
