@@ -1,5 +1,6 @@
 using System.Linq;
 using MideRel;
+using Newtonsoft.Json.Linq;
 using PirateKings.Assets.Scripts.GUI.IslandShop;
 using PirateKings.Framework.Signals.Tutorial;
 using PirateKings.StandIn.Server;
@@ -24,9 +25,8 @@ namespace Tests.Game
 
 		private static CKMClient Client => JellyServiceLocator.CkmClient;
 
-		/// <summary>Ends the wheel's tutorial (its last spin, then the claim that its end popup's button sends), touches the
-		/// player's island to view it and opens the island shop, which asks the server for its sale and gets the island.</summary>
-		private void OpenIslandShop()
+		/// <summary>Ends the wheel's tutorial: its last spin, then the claim that its end popup's button sends.</summary>
+		private void EndTutorial()
 		{
 			if (TutorialManager.Instance.InTutorial)
 			{
@@ -36,22 +36,39 @@ namespace Tests.Game
 				JellyServiceLocator.GetSignal<ClaimEndTutorialRewardSignal>().Dispatch();
 				Assert.True(Engine.RunUntil(() => !TutorialManager.Instance.InTutorial, 20f), "the tutorial never ended");
 			}
+		}
+
+		/// <summary>Touches the player's island to view it and opens the island shop, which asks the server for its sale and
+		/// gets the island with it.</summary>
+		private void OpenIslandShop()
+		{
+			EndTutorial();
 			if (TransitionManager.Instance.CurrentState != TransitionManager.TransitionState.MyIslandView)
 			{
 				GameSession.WaitForWheel();
 				Assert.True(GameSession.Tap("PlayerIsland", () => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.MyIslandView), "the island view never came");
 			}
-			// The shop asks for its sale; an island that changed on the server comes with the answer and closes the shop.
-			Assert.True(GameSession.Tap("ShopTab", () => !Client.IsCallingWebService));
-			Engine.Run(1f);
-			Assert.True(GameSession.Tap("ShopTab", () => JellyServiceLocator.IslandShop.IsOpen && !Client.IsCallingWebService), "the shop never opened");
-			Engine.Run(0.5f);
+			if (!JellyServiceLocator.IslandShop.IsOpen)
+			{
+				// An island that changed on the server comes with the sale's answer and closes the shop; a second touch opens it.
+				Assert.True(GameSession.Tap("ShopTab", () => !Client.IsCallingWebService));
+				Engine.Run(1f);
+			}
+			if (!JellyServiceLocator.IslandShop.IsOpen)
+			{
+				Assert.True(GameSession.Tap("ShopTab", () => JellyServiceLocator.IslandShop.IsOpen && !Client.IsCallingWebService), "the shop never opened");
+			}
 		}
 
-		/// <summary>Swipes from the player's island back to the wheel, as the other tests start there.</summary>
+		/// <summary>Closes the shop and swipes from the player's island back to the wheel, where the other tests start.</summary>
 		private static void BackToTheWheel()
 		{
 			Assert.True(Engine.RunUntil(() => !TransitionManager.Instance.IsTransitioning && !Client.IsCallingWebService, 10f));
+			if (JellyServiceLocator.IslandShop.IsOpen)
+			{
+				Assert.True(GameSession.Tap("ShopTab", () => !JellyServiceLocator.IslandShop.IsOpen));
+			}
+			Engine.Run(1f);
 			Pointer.Swipe(new Vector2(0.2f, 0.5f), new Vector2(0.6f, 0.5f));
 			GameSession.WaitForWheel();
 		}
@@ -99,6 +116,7 @@ namespace Tests.Game
 			Assert.Equal(MessagePopup.PopupType.OutOfCash, GUIManager.Instance.MessagePopup.CurrentPopupType);
 			Assert.Equal(0, Me.Items[2]);
 			Assert.Equal(0, Client.LatestPlayerIslandImage.Ship.Level);
+			BackToTheWheel();
 		}
 
 		[Fact]
@@ -112,6 +130,7 @@ namespace Tests.Game
 			Assert.Equal(10000000 - price, Me.Cash);
 			Assert.Equal(3, Me.Items[1]);
 			Assert.True(Engine.RunUntil(() => IslandManager.Instance.PlayerIsland.Animal.CurrentState == ItemContainerBase.ItemState.Intact, 10f));
+			BackToTheWheel();
 		}
 
 		[Fact]
@@ -132,6 +151,29 @@ namespace Tests.Game
 			Assert.True(GameSession.Tap("AnimalsShopItem", () => Me.Items[1] == 2), "the sale item was never bought");
 			Assert.Equal(10000000 - sale.Price, Me.Cash);
 			Assert.True(Engine.RunUntil(() => item.Price == IslandManager.GetItemPrice(Me.Level, IslandItemType.Animals, 3), 10f), "the item kept its sale price");
+			BackToTheWheel();
+		}
+
+		[Fact]
+		public void ANewsEntryShowsTheIslandOfWhoDidItAndItsBackButtonReturnsToTheWheel()
+		{
+			Pirate attacker = _session.Server.Find(p => p.Key != Me.Key && p.Level > 0);
+			Me.AddNews(new JObject { ["Type"] = "Attack", ["ByWhom"] = attacker.Simple("News"), ["AttackData"] = new JObject { ["Result"] = "DamagedItem", ["AttackedItem"] = "Ships" } });
+			EndTutorial();
+			GameSession.WaitForWheel();
+			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
+			// The side menu's news button shows the news menu.
+			JellyServiceLocator.CoroutineService.StartCoroutine(JellySingletonHolder<NewsMenu, NewsMenu>.Instance.Show());
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("News1") != null && TopMenu.Instance.IsContentOpen, 10f), "no news entry");
+			Assert.Equal(attacker.Name + " attacked your Ships: DamagedItem", GameSession.Find("News1").GetComponent<UnityEngine.UI.Text>().text);
+
+			Assert.True(GameSession.Tap("News1", () => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.ViewIsland && IslandNameView.Instance.IsOpen), "the attacker's island never showed");
+			Assert.Equal(attacker.Level, IslandManager.Instance.AttackIsland.IslandObject.Level);
+			Assert.Equal(attacker.Items, new[] { IslandItemType.Building, IslandItemType.Animals, IslandItemType.Ships, IslandItemType.Nature, IslandItemType.Artifacts }
+				.Select(type => IslandManager.Instance.AttackIsland.IslandObject[type].Level));
+			Assert.Equal(attacker.Name, IslandNameView.Instance.NameText.text);
+
+			Assert.True(GameSession.Tap("BackButton", () => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Wheel), "back never returned");
 		}
 	}
 }

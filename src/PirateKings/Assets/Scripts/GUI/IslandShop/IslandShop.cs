@@ -59,6 +59,18 @@ namespace PirateKings.Assets.Scripts.GUI.IslandShop
             SaleManager.GetSaleData();
         }
 
+        public void OnTabClicked()
+        {
+            if (IsOpen)
+            {
+                StartCoroutine(WaitSlideClose());
+            }
+            else
+            {
+                SlideOpen();
+            }
+        }
+
         public IEnumerator WaitSlideClose()
         {
             if (!IsOpen)
