@@ -226,7 +226,8 @@ namespace PirateKings.StandIn.Server
 		{
 			int index = ((int?)q["islandIndex"] ?? 0) - 1;
 			Require(index >= 0 && index < me.Pirates.Count && me.Pirates[index] < Economy.ItemMaxLevel);
-			long price = Economy.PirateUpgradePrice(index, me.Pirates[index] + 1);
+			// The first pirate, bought in the client's completed-islands tutorial, is free, as that tutorial shows it.
+			long price = me.Pirates.All(n => n == 0) ? 0 : Economy.PirateUpgradePrice(index, me.Pirates[index] + 1);
 			Require(me.Cash >= price, "NotEnoughCash");
 			AccrueBucket(me);
 			me.Cash -= price;

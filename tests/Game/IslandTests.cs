@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets.Scripts.Web_Service;
 using MideRel;
 using Newtonsoft.Json.Linq;
 using PirateKings.Assets.Scripts.GUI.IslandShop;
@@ -71,6 +72,17 @@ namespace Tests.Game
 			Engine.Run(1f);
 			Pointer.Swipe(new Vector2(0.2f, 0.5f), new Vector2(0.6f, 0.5f));
 			GameSession.WaitForWheel();
+		}
+
+		/// <summary>Builds the player's last item and sails to the next island.</summary>
+		private void CompleteIsland()
+		{
+			SetIsland(new[] { 5, 5, 5, 5, 4 });
+			OpenIslandShop();
+			Me.Cash += 1000000;
+			Assert.True(GameSession.Tap("ArtifactsShopItem", () => Host.Scenes.Find("FinishedIsland") != null), "the island never showed complete");
+			int level = Me.Level;
+			Assert.True(GameSession.Tap("FinishedIsland", () => IslandManager.Instance.PlayerIsland.CurrentLevel == level + 1 && !FinishIslandTreasure.Instance.IsPlaying, 60f), "the next island never came");
 		}
 
 		/// <summary>Sets the player's island on the server, each item's level and whether it is damaged, as attacks and builds leave it.</summary>
@@ -174,6 +186,34 @@ namespace Tests.Game
 			Assert.Equal(attacker.Name, IslandNameView.Instance.NameText.text);
 
 			Assert.True(GameSession.Tap("BackButton", () => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Wheel), "back never returned");
+		}
+
+		[Fact]
+		public void TheFirstPirateOfACompletedIslandMinesTheGoldBucketAndItsClaimAddsTheCash()
+		{
+			while (Me.Level < 3)
+				CompleteIsland();
+			Me.Bucket = 50000;
+			Assert.True(GameSession.Tap("PlayerPirateCharacter", () => GUIManager.Instance.IslandMapPopup.IsOpen), "the islands map never opened");
+			IslandMap map = GUIManager.Instance.IslandMapPopup.IslandMap;
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("PirateBar") != null, 15f), "no pirate bar on the first completed island");
+			Assert.Equal(new[] { "Island 1", "Island 2" }, map.IslandMapItems.Where(island => island.MapIsland.Level < Me.Level).Select(island => island.NameText.text));
+
+			Assert.True(GameSession.Tap("PirateBar", () => map.PirateShop.IsVisible && !map.PirateShop.IsFading), "the pirate shop never showed");
+			Assert.True(GameSession.Tap("Pirate1", () => Me.Pirates[0] == 1), "the pirate was never bought");
+			Assert.True(Engine.RunUntil(() => CompletedIslandsDataManager.GetCompletedIslandUpgradeLevel(1) == 1, 10f), "the client never counted the pirate");
+			// The pirate shop goes and the claim bar comes up, with the gold that the bucket holds.
+			var claimBar = GameSession.Find("ClaimProgressBar").GetComponent<PirateKings.GUI.Popups.ClaimProgressBarView>();
+			Assert.True(Engine.RunUntil(() => claimBar.IsVisible && !map.PirateShop.IsVisible && GoldBucket.Instance.GoldFill.localScale.y > 0f, 10f), "the gold bucket never filled");
+
+			long cash = Me.Cash;
+			Assert.True(GameSession.Tap("ClaimButton", () => Me.Cash > cash), "the claim never came");
+			Assert.InRange(Me.Cash - cash, 50000, 51000);
+			Assert.Equal(0, Me.Bucket);
+			Assert.True(Engine.RunUntil(() => Client.LatestPlayerImage.Cash == Me.Cash && GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text == Me.Cash.ToString("N0"), 10f));
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("MapCloseButton") != null, 10f), "the map's close button never came back");
+			Assert.True(GameSession.Tap("MapCloseButton", () => !GUIManager.Instance.IslandMapPopup.IsOpen), "the map never closed");
+			GameSession.WaitForWheel();
 		}
 	}
 }

@@ -37,7 +37,7 @@ public class IslandMapPopup : Popup
 
 	protected override void SetModals()
 	{
-		JellyServiceLocator.InputManager.SetModal(IslandMap.gameObject);
+		JellyServiceLocator.InputManager.SetRecursiveModal(IslandMap.gameObject);
 	}
 
 	protected override bool GotCloseEvent()

@@ -50,6 +50,10 @@ namespace UnityEngine.StandIn
 		/// <summary>The kinds of component that a scene holds inactive until the code shows them (views, popups).</summary>
 		public static List<Type> ShownOnDemand { get; } = new List<Type> { typeof(strange.extensions.mediation.impl.View) };
 
+		/// <summary>The kinds of component that a scene gives each reference its own object of (widgets such as a fader or a
+		/// button): a placeholder of such a kind is never another object's one that the scene holds.</summary>
+		public static List<Type> NeverShared { get; } = new List<Type>();
+
 		/// <summary>The project's script execution order: scripts of a type with a higher number start and update later in a frame.</summary>
 		public static Dictionary<Type, int> ExecutionOrder { get; } = new Dictionary<Type, int>();
 

@@ -181,7 +181,7 @@ namespace UnityEngine.StandIn
 
 		/// <summary>Gives each serialized reference that has no data a blank placeholder of its declared type: a component or
 		/// GameObject on a child named after the field (or the owner's own component of that type, or the one in its hierarchy,
-		/// or the scene's one of a project type other than a view), a blank asset otherwise. A placeholder view or popup (Engine.ShownOnDemand) waits inactive until it is shown.</summary>
+		/// or the scene's one of a project type other than a view or Engine.NeverShared), a blank asset otherwise. A placeholder view or popup (Engine.ShownOnDemand) waits inactive until it is shown.</summary>
 		internal static void FillPlaceholders(object owner, int depth, Component host = null)
 		{
 			Component component = owner as Component ?? host;
@@ -351,7 +351,7 @@ namespace UnityEngine.StandIn
 			{
 				if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform) && owner.GetComponent(type) != null)
 					return owner.GetComponent(type);
-				if (typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Object).Assembly)
+				if (typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Object).Assembly && !Engine.NeverShared.Any(kind => kind.IsAssignableFrom(type)))
 				{
 					// What the scene itself holds, not another placeholder's parts.
 					Component inScene = owner.transform.root.GetComponentsInChildren<Component>(true).FirstOrDefault(c => type.IsInstanceOfType(c) && IsSceneBuilt(c))

@@ -270,6 +270,7 @@ public class ResourceManager
             _islandLoadProgress[islandLevel] = _dlcManager.GetProgressByRequestId(requestId);
             yield return null;
         }
+        _islandLoadProgress[islandLevel] = _dlcManager.GetProgressByRequestId(requestId);
     }
 
     public IEnumerator GetMapIslands(Action<MapIslandsBundlePackage> callback)
