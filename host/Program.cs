@@ -11,7 +11,7 @@ using UnityEngine.StandIn;
 namespace Host
 {
 	/// <summary>Plays Unity's part: registers the scenes, loads scene 0 and runs frames, reading the player's input
-	/// (tap NAME, hold NAME SECONDS, type TEXT, key KEYCODE, wait SECONDS, show, quit) from standard input.</summary>
+	/// (tap NAME, hold NAME SECONDS, type TEXT, key KEYCODE, wait SECONDS, pause SECONDS, push ID, show, quit) from standard input.</summary>
 	public static class Program
 	{
 		public static int Main(string[] args)
@@ -90,14 +90,25 @@ namespace Host
 				case "wait":
 					float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds);
 					return Engine.RealTime + seconds;
+				case "pause":
+					// The player leaves the game for the seconds (Android's home key) and comes back: no frames meanwhile.
+					float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float away);
+					Engine.Pause(true);
+					Thread.Sleep(TimeSpan.FromSeconds(away));
+					Engine.Pause(false);
+					break;
+				case "push":
+					// A push notification reaches the device, carrying its deep link's id as the push server sends it.
+					Firebase.Messaging.FirebaseMessaging.Deliver(new System.Collections.Generic.Dictionary<string, string> { ["notificationData"] = new JObject { ["Id"] = argument }.ToString(Newtonsoft.Json.Formatting.None) });
+					break;
 				case "show":
 					Scenes.Show(Console.Out);
 					break;
 				case "quit":
-					Engine.QuitRequested = true;
+					Engine.Quit();
 					break;
 				default:
-					Console.WriteLine("[Host] commands: tap NAME | hold NAME SECONDS | type TEXT | key KEYCODE | wait SECONDS | show | quit");
+					Console.WriteLine("[Host] commands: tap NAME | hold NAME SECONDS | type TEXT | key KEYCODE | wait SECONDS | pause SECONDS | push ID | show | quit");
 					break;
 			}
 			return 0f;

@@ -62,7 +62,7 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			Debug.Log("[Application] Quit");
-			Engine.QuitRequested = true;
+			Engine.Quit();
 		}
 
 		internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)

@@ -134,6 +134,26 @@ namespace UnityEngine.StandIn
 			QuitRequested = false;
 		}
 
+		/// <summary>The application goes to the background (true) or comes back (false): OnApplicationPause on every script.</summary>
+		public static void Pause(bool paused)
+		{
+			foreach (MonoBehaviour mb in LiveBehaviours())
+				if (mb.isActiveAndEnabled)
+					Call(mb, "OnApplicationPause", paused);
+		}
+
+		/// <summary>The application ends as Android ends it: it pauses, every script gets OnApplicationQuit, and the frames stop.</summary>
+		public static void Quit()
+		{
+			if (QuitRequested)
+				return;
+			Pause(true);
+			foreach (MonoBehaviour mb in LiveBehaviours())
+				if (mb.isActiveAndEnabled)
+					Call(mb, "OnApplicationQuit");
+			QuitRequested = true;
+		}
+
 		/// <summary>Runs frames for the given seconds of real time, at about sixty frames a second.</summary>
 		public static void Run(float seconds)
 		{

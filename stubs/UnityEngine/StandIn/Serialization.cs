@@ -17,6 +17,9 @@ namespace UnityEngine.StandIn
 		/// <summary>The plain component that a scene holds where a script declares an abstract one.</summary>
 		private static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type> { [typeof(Collider)] = typeof(BoxCollider), [typeof(UI.Graphic)] = typeof(UI.Image) };
 
+		/// <summary>The references that a scene leaves empty unless it sets them (a toggle stands alone unless it names its group): no placeholder.</summary>
+		private static readonly HashSet<Type> Optional = new HashSet<Type> { typeof(UI.ToggleGroup) };
+
 		/// <summary>The component type a scene holds for a declared one: the plain one for an abstract engine type, the
 		/// project's only concrete kind for an abstract project type.</summary>
 		private static Type ConcreteOf(Type type)
@@ -194,7 +197,7 @@ namespace UnityEngine.StandIn
 			{
 				Type type = f.FieldType;
 				object value = f.GetValue(owner);
-				if (value == null && typeof(Object).IsAssignableFrom(type) && component != null)
+				if (value == null && typeof(Object).IsAssignableFrom(type) && component != null && !Optional.Contains(type))
 				{
 					Object placeholder = Placeholder(type, f.Name, component.gameObject, depth);
 					f.SetValue(owner, placeholder);

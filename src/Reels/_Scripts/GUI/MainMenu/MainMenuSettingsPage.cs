@@ -130,7 +130,7 @@ namespace PirateKings.GUI.MainMenu
         //Button actions
         public void OnSettingsPageBackButtonClick()
         {
-            _mainMenuController.CloseSecondPage();
+            _mainMenuController.ReturnToSideMenuFromSecondPage();
         }
 
         public void OnSupportButtonClick()

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MideRel;
+using PirateKings.Framework.Mediators;
+using PirateKings.Input;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Game
+{
+	/// <summary>Job 26, the popups: the popup context opens and closes them from their prefabs; Android's back key closes
+	/// the open one and, on the main screen, offers the exit.</summary>
+	[Collection("Game")]
+	public class PopupTests
+	{
+		private const string ExitPopup = "ExitApplicationPopup(Clone)";
+
+		public PopupTests(GameSession session)
+		{
+		}
+
+		[Fact]
+		public void TheBackKeyOpensTheExitPopupOnTheMainScreenClosesItAndTheExitButtonQuits()
+		{
+			GameSession.WaitForWheel();
+			Assert.True(Back(() => Opened<ExitApplicationPopupMediator>(ExitPopup)), "the back key offered no exit");
+			Assert.True(Back(() => Host.Scenes.Find(ExitPopup) == null), "the back key left the exit popup open");
+			Assert.True(Back(() => Opened<ExitApplicationPopupMediator>(ExitPopup)));
+			Pointer.Tap(Host.Scenes.Find("ExitButton"));
+			Engine.Run(5f);
+			Assert.True(Engine.QuitRequested, "the exit button didn't quit");
+			Restart();
+		}
+
+		/// <summary>Whether the popup is on screen with its mediator.</summary>
+		internal static bool Opened<TMediator>(string popup) where TMediator : Component
+		{
+			return Host.Scenes.Find(popup)?.GetComponent<TMediator>() != null;
+		}
+
+		/// <summary>Presses Android's back key and runs frames until the condition holds.</summary>
+		internal static bool Back(Func<bool> until)
+		{
+			UnityEngine.Input.PressKey(KeyCode.Escape);
+			return Engine.RunUntil(until, 10f);
+		}
+
+		/// <summary>The player comes back after the quit: the exit's input lock goes with the old run, and the exit popup closes.</summary>
+		private static void Restart()
+		{
+			Engine.QuitRequested = false;
+			var input = (LegacyInputManager)JellyServiceLocator.InputManager;
+			var locks = (List<InputLockObject>)typeof(LegacyInputManager).GetField("_lockingQueue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(input);
+			foreach (InputLockObject exitLock in locks.Where(l => l.InputLockRequest.RequesterName == "ExitAppLock").ToList())
+				input.UnlockInput(exitLock);
+			Engine.Pause(false);
+			Assert.True(Back(() => Host.Scenes.Find(ExitPopup) == null));
+		}
+	}
+}
