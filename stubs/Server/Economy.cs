@@ -43,7 +43,7 @@ namespace PirateKings.StandIn.Server
 				["fb_connect_cash_bonus"] = 100000, ["fb_connect_rank_point_bonus"] = 1, ["fb_connect_spin_bonus"] = 20,
 				["fourth_shield_enabled"] = true, ["fourth_shield_tab_timer_seconds"] = 10f, ["friends_connector"] = true,
 				["gifting_enabled"] = true, ["invite_all_spins_amount_bonus"] = InviteSpins, ["invite_spins_amount_bonus"] = 5,
-				["is_out_of_spins_funnel_enabled"] = true, ["is_wooden_chest_enabled_v277"] = true, ["loading_popup_timeout_ms"] = 10000,
+				["is_out_of_spins_funnel_enabled"] = true, ["jdp_featureflag"] = true, ["is_wooden_chest_enabled_v277"] = true, ["loading_popup_timeout_ms"] = 10000,
 				["localization_enabled"] = true, ["max_spins"] = MaxSpins, ["min_spins_for_wooden_chest"] = 5,
 				["powerups_enabled"] = true, ["premium_slot_tokens_amount"] = 5, ["quests_enabled"] = true, ["rate_us_popup_level"] = 3,
 				["rewarded_videos_limit"] = VideoLimit, ["share_game_dismiss_action_popup_sec"] = 5f, ["share_game_enabled"] = true,

@@ -114,7 +114,7 @@ namespace PirateKings.StandIn.Server
 			var answer = new JObject
 			{
 				["Key"] = me.Key, ["SessionToken"] = me.Session, ["PlayerMetaData"] = me.Simple("Me"), ["Variables"] = Economy.Variables(),
-				["DynamicParameters"] = new JArray(new JObject { ["Name"] = "is_completed_islands_enabled", ["Value"] = "1" }), ["AttributionData"] = me.AppsFlyerId == null ? null : new JArray(new JObject { ["Name"] = "AppsFlyerID", ["Value"] = me.AppsFlyerId }),
+				["DynamicParameters"] = new JArray(new JObject { ["Name"] = "is_completed_islands_enabled", ["Value"] = "1" }, new JObject { ["Name"] = "sqs_tracking_url", ["Value"] = Url + TrackingQueue }), ["AttributionData"] = me.AppsFlyerId == null ? null : new JArray(new JObject { ["Name"] = "AppsFlyerID", ["Value"] = me.AppsFlyerId }),
 				["Statistics"] = me.Stats, ["WorldVersions"] = new JArray(Enumerable.Repeat(1, Economy.Islands - Economy.BuiltInIslands)),
 				["BetWheelsData"] = Economy.BetWheels(me.Level), ["WheelTutorial"] = me.TutorialClaimed ? null : new JObject { ["WheelTutorialEndSpins"] = Economy.TutorialSpins },
 				["StoredAttackOrSteal"] = me.PendingSpin, ["PowerupsDataResponse"] = Powerups(me), ["IslandShopPrice"] = Economy.ShopPrices(me.Level),
@@ -141,7 +141,7 @@ namespace PirateKings.StandIn.Server
 			return new JObject
 			{
 				["GameId"] = "PK", ["LogLevel"] = "Error", ["MaxLogMessageLength"] = 2000, ["IgnoredLogPhrases"] = new JArray(), ["TraceLogSize"] = 200,
-				["TraceLogUnityLogLevel"] = "Error", ["CloudAnalyticsOn"] = false, ["LangGlobalFeatureOn"] = true, ["LangAndroidFeatureOn"] = true,
+				["TraceLogUnityLogLevel"] = "Error", ["CloudAnalyticsOn"] = true, ["LangGlobalFeatureOn"] = true, ["LangAndroidFeatureOn"] = true,
 				["LangIOSFeatureOn"] = true, ["LangWebFeatureOn"] = true
 			};
 		}

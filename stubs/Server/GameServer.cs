@@ -96,6 +96,11 @@ namespace PirateKings.StandIn.Server
 		{
 			string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).Trim('/');
 			string text = new StreamReader(context.Request.InputStream).ReadToEnd();
+			if (Analytics(path, text))
+			{
+				context.Response.Close();
+				return;
+			}
 			JObject request = text.Trim().Length > 0 ? JObject.Parse(text) : new JObject();
 			JObject answer;
 			Func<Pirate, JObject, JObject> handler;

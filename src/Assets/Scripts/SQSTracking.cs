@@ -21,7 +21,7 @@ public static class SQSTracking
         }
 
         var data = new Dictionary<string, object>(superProperties);
-        foreach (var parameter in parameters)
+        foreach (var parameter in parameters ?? new Dictionary<string, object>())
         {
             data[parameter.Key] = parameter.Value;
         }

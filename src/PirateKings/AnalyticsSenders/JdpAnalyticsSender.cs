@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using MideRel.Utils;
+using Newtonsoft.Json;
 using PirateKings.Managers.Analytics;
 
 namespace PirateKings.AnalyticsSenders
@@ -37,7 +37,7 @@ namespace PirateKings.AnalyticsSenders
 
         private static void Send(string name, IDictionary<string, object> parameters)
         {
-            string values = parameters == null ? string.Empty : string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value).ToArray());
+            string values = parameters == null ? string.Empty : JsonConvert.SerializeObject(parameters);
             Debugger.Log(string.Format(LOG_FORMAT, name, values));
         }
     }

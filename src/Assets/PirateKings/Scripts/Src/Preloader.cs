@@ -295,7 +295,7 @@ public class Preloader : MonoBehaviour
 
     private static void SetupCloudAnalytics(PreloginData preloginData)
     {
-        JellyServiceLocator.RegisterCloudAnalyticsSender(string.Empty);
+        JellyServiceLocator.RegisterCloudAnalyticsSender(JellyServiceLocator.GameConfig.CloudAnalyticsAddress);
         var cloudAnalytics = JellyServiceLocator.CloudAnalytics;
         cloudAnalytics.IsFeatureOn = preloginData.CloudAnalyticsOn;
         cloudAnalytics.AddUpdateSuperProperty("DeviceID", 

@@ -38,6 +38,7 @@ namespace PirateKings.Framework.Signals.Attribution
             Debugger.Log(str);
 
             AnalyticsManager.LogPlayerAttribution(data.RawConversionData);
+            MideRel.JellyServiceLocator.CkmClient.SetAttributionData(MideRel.JellyServiceLocator.GameConfig.BuildGameVersionNumeric, AppsFlyer.AppsflyerId, data.RawConversionData);
 
             Release();
         }
