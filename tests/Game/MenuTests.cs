@@ -39,7 +39,7 @@ namespace Tests.Game
 
 			Assert.True(GameSession.Tap("CreditsButton", () => PopupTests.Opened<CreditsPopupMediator>("CreditsPopup(Clone)")), "no credits");
 			Assert.Equal(key, GameSession.Find("PlayerSecretKey").GetComponent<UnityEngine.UI.InputField>().text);
-			Assert.True(GameSession.Tap("CloseButton", () => Host.Scenes.Find("CreditsPopup(Clone)") == null));
+			Assert.True(GameSession.Tap(PopupTests.Layer + "CreditsPopup(Clone)/CloseButton", () => Host.Scenes.Find("CreditsPopup(Clone)") == null));
 
 			Assert.True(GameSession.Tap("SettingsBackButton", () => menu.CurrentState == MainMenuState.SideMenuOpened));
 			Assert.True(GameSession.Tap("SideMenuTab", () => menu.CurrentState == MainMenuState.Closed));

@@ -15,10 +15,16 @@ namespace Tests.Game
 	[Collection("Game")]
 	public class PopupTests
 	{
+		/// <summary>The path of the layer that the popup context opens its popups on.</summary>
+		internal const string Layer = "PopupContext/PopupManager/PopupLayer/";
+
 		private const string ExitPopup = "ExitApplicationPopup(Clone)";
+
+		private readonly GameSession _session;
 
 		public PopupTests(GameSession session)
 		{
+			_session = session;
 		}
 
 		[Fact]
@@ -28,10 +34,26 @@ namespace Tests.Game
 			Assert.True(Back(() => Opened<ExitApplicationPopupMediator>(ExitPopup)), "the back key offered no exit");
 			Assert.True(Back(() => Host.Scenes.Find(ExitPopup) == null), "the back key left the exit popup open");
 			Assert.True(Back(() => Opened<ExitApplicationPopupMediator>(ExitPopup)));
-			Pointer.Tap(Host.Scenes.Find("ExitButton"));
+			Pointer.Tap(Host.Scenes.Find(Layer + ExitPopup + "/ExitButton"));
 			Engine.Run(5f);
 			Assert.True(Engine.QuitRequested, "the exit button didn't quit");
 			Restart();
+		}
+
+		[Fact]
+		public void AnExpiredSessionOffersTheMessagePopupWhoseButtonLogsInAgain()
+		{
+			GameSession.WaitForWheel();
+			CKMClient client = JellyServiceLocator.CkmClient;
+			string key = client.SecretKey;
+			// The player logged in on another device: this one's session token is no longer the server's.
+			_session.Server.Find(p => p.Key == key).Session = "another device";
+			client.SetPushNotifications(true);
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("SessionExpiredPopup") != null, 10f), "no session-expired popup");
+			Assert.True(GameSession.Tap("ReloginButton", () => Engine.ActiveScene == 1, 10f), "the popup didn't log in again");
+			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == 3 && Host.Scenes.Find("MainMenuView") != null
+				&& JellyServiceLocator.CkmClient.SessionToken == _session.Server.Find(p => p.Key == key).Session, 60f), "the game never came back");
+			Engine.Run(2f);
 		}
 
 		/// <summary>Whether the popup is on screen with its mediator.</summary>
