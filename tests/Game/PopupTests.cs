@@ -56,6 +56,29 @@ namespace Tests.Game
 			Engine.Run(2f);
 		}
 
+		[Fact]
+		public void BuildingWithoutTheCashOffersTheOutOfCashPopupWithTheStoresPackage()
+		{
+			GameSession.WaitForWheel();
+			CKMClient client = JellyServiceLocator.CkmClient;
+			var pirate = _session.Server.Find(p => p.Key == client.SecretKey);
+			long cash = pirate.Cash;
+			pirate.Cash = 0;
+			try
+			{
+				// The island's building answer goes where ItemContainer sends it.
+				client.UpgradeIslandItem(IslandItemType.Building, answer => ShopManager.Instance.CheckPurchaseResponse(answer, answer.CashSpent, PopupTrigger.IslandStore));
+				Assert.True(Engine.RunUntil(() => Host.Scenes.Find("OutOfCashPopup") != null, 10f), "no out-of-cash popup");
+				Assert.EndsWith(ShopManager.Instance.GetCurrencyCode(ShopManager.Instance.OutOfCashProduct.ID), GameSession.Find("Price").GetComponent<UnityEngine.UI.Text>().text);
+				Engine.Run(1f);
+				Assert.True(GameSession.Tap("OutOfCashCloseButton", () => !GameSession.Find("OutOfCashPopup").GetComponent<PirateKings.GUI.Side_Menu.MessagePopups.OutOfCashMessagePopup>().IsOpen, 10f), "the popup never closed");
+			}
+			finally
+			{
+				pirate.Cash = cash;
+			}
+		}
+
 		/// <summary>Whether the popup is on screen with its mediator.</summary>
 		internal static bool Opened<TMediator>(string popup) where TMediator : Component
 		{
