@@ -18,6 +18,13 @@ namespace UnityEditor.Events
 			unityEvent.persistentCalls.Add(persistent);
 		}
 
+		public static void AddStringPersistentListener(UnityEvent unityEvent, UnityAction<string> call, string argument)
+		{
+			PersistentCall persistent = Call(call.Target, call.Method.Name, PersistentListenerMode.String);
+			persistent.stringArgument = argument;
+			unityEvent.persistentCalls.Add(persistent);
+		}
+
 		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call)
 		{
 			unityEvent.persistentCalls.Add(Call(call.Target, call.Method.Name, PersistentListenerMode.EventDefined));

@@ -5,6 +5,7 @@ namespace UnityEngine.Events
 	{
 		EventDefined,
 		Void,
-		Int
+		Int,
+		String
 	}
 }
