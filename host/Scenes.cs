@@ -10,6 +10,8 @@ using PirateKings.Assets.Scripts.Framework.Views.TopWoodBar;
 using PirateKings.Assets.Scripts.GUI.IslandShop;
 using PirateKings.Assets.Scripts.Managers;
 using PirateKings.Framework;
+using PirateKings.Framework.Behaviours;
+using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Contexts.Views;
 using PirateKings.Framework.GameElements;
 using PirateKings.Framework.Services;
@@ -25,6 +27,7 @@ using PirateKings.Debug.AdminPanel.MainScene;
 using PirateKings.Debug.AdminPanel.PreloginScene;
 using MideRel.Misc;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -41,6 +44,7 @@ namespace Host
 			Engine.RegisterScene(2, "GameInterface", BuildGameInterface);
 			Engine.RegisterScene(3, "Game", BuildGame);
 			Engine.ShownOnDemand.Add(typeof(Popup));
+			Engine.ShownOnDemand.Add(typeof(PirateKings.GUI.Popups.Base.AbstractPopup));
 			Engine.ExecutionOrder[typeof(PirateKingWheelView)] = 50;
 			Engine.ExecutionOrder[typeof(GameplayContextView)] = 100;
 		}
@@ -71,10 +75,13 @@ namespace Host
 				camera.tag = name == "GameWorldCamera" ? "MainCamera" : "Untagged";
 			}
 			Engine.Build("EventSystem", null, typeof(EventSystem), typeof(CustomInputModule));
+			Engine.Build("UI Canvas", null, typeof(Canvas));
 			Engine.Build("Spill bubble collider", null, typeof(BoxCollider));
 			foreach (Type singleton in Singletons)
 				Engine.Build(singleton.Name, null, singleton);
 			Islands(Find("IslandManager").GetComponent<IslandManager>());
+			AvatarPopupPrefabs(Find("GUIManager").GetComponent<GUIManager>());
+			MessagePopups(Find("GUIManager").GetComponent<GUIManager>());
 			GameObject mapPopup = Engine.Build("IslandMapPopup", Find("GUIManager").transform, typeof(IslandMapPopup));
 			mapPopup.SetActive(false);
 			mapPopup.GetComponent<IslandMapPopup>().IslandMap = Engine.Build("IslandMap", mapPopup.transform, typeof(IslandMap)).GetComponent<IslandMap>();
@@ -105,6 +112,7 @@ namespace Host
 				typeof(PremiumStoreFxManager), typeof(TournamentsFxManager) })
 				Engine.Build(manager.Name, gameplay.transform, manager);
 			DevelopmentObjects();
+			MainMenu(gameplay, Find("MainMenuController").GetComponent<MainMenuController>());
 		}
 
 		/// <summary>The game's development and check objects: the admin panels, the day and night they test, the speed hack check
@@ -177,6 +185,75 @@ namespace Host
 			AdminButton("DevelopmentFacebookId", facebook.transform, facebook.OnDevelopmentFacebookId);
 		}
 
+		/// <summary>The side menu as the scene file holds it: its tab and settings buttons, and the settings page with its back,
+		/// credits and language buttons, the sound buttons and sliders and the notification toggles.</summary>
+		private static void MainMenu(GameObject gameplay, MainMenuController controller)
+		{
+			var menu = Engine.Build("SideMenu", gameplay.transform, typeof(MainMenuSideMenuButtonHandlers)).GetComponent<MainMenuSideMenuButtonHandlers>();
+			Click(menu, "SideMenuTab", menu.OnSlideRightSideMenuClick);
+			Click(menu, "SettingsButton", menu.OnSettingsButtonClick);
+			var second = Part<MainMenuSecondPageController>(controller, "_secondPageController", "SecondPage", true);
+			var settings = Part<MainMenuSettingsPage>(second, "_settingsPage", "SettingsPage", true);
+			Click(settings, "SettingsBackButton", settings.OnSettingsPageBackButtonClick);
+			Click(settings, "CreditsButton", settings.OnCreditsButtonClick);
+			Click(Part<RectTransform>(settings, "_languageContainer", "Language", true), "LanguageButton", settings.OnSwitchLanguageClick);
+			var sound = Part<MainMenuSoundController>(settings, null, "Sound", true);
+			Part<RectTransform>(sound, "_musicMuted", "MusicMuted", false);
+			Part<RectTransform>(sound, "_sfxMuted", "EffectsMuted", false);
+			Click(sound, "MusicButton", sound.OnMusicButtonClicked);
+			Click(sound, "EffectsButton", sound.OnEffectsButtonClicked);
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<UnityEngine.UI.Slider>(sound, "_musicVolumeSlider", "MusicSlider", true).onValueChanged, sound.OnMusicVolumeSliderValueChanged);
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<UnityEngine.UI.Slider>(sound, "_effectsVolumeSlider", "EffectsSlider", true).onValueChanged, sound.OnEfectsVolumeSliderValueChanged);
+			var notifications = Part<NotificationsGuiController>(Part<RectTransform>(settings, "_notificationsContainer", "Notifications", true), null, "NotificationToggles", true);
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<Toggle>(notifications, "_attackStealNotificationsToggle", "AttackStealNotificationsToggle", true).onValueChanged, notifications.OnAttackStealToggle);
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<Toggle>(notifications, "_generalNotificationsToggle", "GeneralNotificationsToggle", true).onValueChanged, notifications.OnGeneralNotificationsToggle);
+		}
+
+		/// <summary>GUIManager's message popup and the out-of-cash, session-expired and rating popups it opens, each with the
+		/// texts and buttons of its prefab.</summary>
+		private static void MessagePopups(GUIManager gui)
+		{
+			// The popups, on the UI canvas, wake with the scene; the message popup hides them as it initializes.
+			var message = Part<MessagePopup>(Find("UI Canvas").transform, null, "MessagePopup", true);
+			gui.MessagePopup = message;
+			Part<PirateKings.GUI.Side_Menu.MessagePopups.OutOfSpinsMessagePopup>(message, "_outOfSpinsMessagePopup", "OutOfSpinsPopup", true);
+			var outOfCash = Part<PirateKings.GUI.Side_Menu.MessagePopups.OutOfCashMessagePopup>(message, "_outOfCashMessagePopup", "OutOfCashPopup", true);
+			Part<Text>(outOfCash, null, "Title", true).text = "Out of cash!";
+			Set(outOfCash, "_buttonText", Part<Text>(Click(outOfCash, "BuyCashButton", outOfCash.ConfirmAction).transform, null, "Price", true));
+			Click(outOfCash, "OutOfCashCloseButton", outOfCash.CloseClicked);
+			var expired = Part<PirateKings.GUI.Side_Menu.MessagePopups.SessionExpiredMessagePopup>(message, "_sessionExpiredMessagePopup", "SessionExpiredPopup", true);
+			Part<Text>(expired, null, "Text", true).text = "Your session has expired. Log in again to keep playing.";
+			Click(expired, "ReloginButton", expired.ConfirmAction);
+			var rating = Part<RatingPopup>(message, "_ratingPopup", "RatingPopup", true);
+			Part<Text>(rating, "TitleText", "Title", true).text = "Enjoying Pirate Kings?";
+			var stars = Part<StarsRating>(Part<RectTransform>(rating, "RatingScreen", "RatingScreen", true), null, "Stars", true);
+			Set(rating, "_ratingStars", stars);
+			stars.Stars = Enumerable.Range(1, 5).Select(i => Engine.Build("Filled", Engine.Build("Star" + i, stars.transform).transform).transform.parent).ToArray();
+			stars.OKButton = Click(stars, "RateButton", stars.OK);
+			Part<RectTransform>(stars, "DisabledButton", "RateButtonDisabled", true);
+			Click(Part<RectTransform>(rating, "BadRatingScreen", "BadRatingScreen", false), "SupportButton", rating.Support);
+			GameObject good = Part<RectTransform>(rating, "GoodRatingScreen", "GoodRatingScreen", false).gameObject;
+			rating.RateUsButtonText = Part<Text>(Click(good.transform, "RateUsButton", rating.AppStore).transform, null, "Label", true);
+		}
+
+		/// <summary>A part of the owner as its file holds it: a child with the component, held by the owner's field (if any).</summary>
+		private static T Part<T>(Component owner, string field, string name, bool active, params Type[] more) where T : Component
+		{
+			GameObject go = Engine.Build(name, owner.transform, new[] { typeof(T) }.Concat(more).ToArray());
+			go.SetActive(active);
+			if (field != null)
+				Set(owner, field, Field(owner.GetType(), field).FieldType == typeof(GameObject) ? (object)go : go.GetComponent<T>());
+			return go.GetComponent<T>();
+		}
+
+		/// <summary>A button that calls the method when clicked, as the file's persistent listener does.</summary>
+		private static GameObject Click(Component parent, string name, UnityEngine.Events.UnityAction call)
+		{
+			var button = Engine.Build(name, parent.transform, typeof(Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, call);
+			return button.gameObject;
+		}
+
 		/// <summary>The islands that the scene file places in IslandManager's containers, each of its type.</summary>
 		private static void Islands(IslandManager manager)
 		{
@@ -197,6 +274,14 @@ namespace Host
 				island.IslandIndex = i;
 				return Engine.Build("StealAvatar" + (i + 1), avatars.transform, typeof(PlayerAvatar)).GetComponent<PlayerAvatar>();
 			}).ToArray();
+		}
+
+		/// <summary>The avatar popups that GUIManager opens: prefab assets, outside the scene until opened.</summary>
+		private static void AvatarPopupPrefabs(GUIManager gui)
+		{
+			Set(gui, "_newAvatarPopupPrefab", Prefab("NewAvatarPopup", typeof(PirateKings.GUI.Popups.NewAvatarPopup)).GetComponent<PirateKings.GUI.Popups.NewAvatarPopup>());
+			Set(gui, "_duplicateAvatarPopupPrefab", Prefab("DuplicateAvatarPopup", typeof(DuplicateAvatarPopup)).GetComponent<DuplicateAvatarPopup>());
+			Set(gui, "_firstTimeAvatarPopupPrefab", Prefab("FirstTimeAvatarPopup", typeof(PirateKings.GUI.Popups.FirstTimeAvatarPopup)).GetComponent<PirateKings.GUI.Popups.FirstTimeAvatarPopup>());
 		}
 
 		/// <summary>The wheel's twelve segments, each a view of its segment and of its bet, held by the wheel and its view.</summary>
@@ -229,12 +314,36 @@ namespace Host
 		private static void BuildGameInterface()
 		{
 			GameObject popups = Engine.Build("PopupContext", null, typeof(PopupContextView));
-			Engine.Build("PopupManager", popups.transform, typeof(PopupManagerView));
+			GameObject manager = Engine.Build("PopupManager", popups.transform, typeof(PopupManagerView));
+			PopupPrefabs(manager);
+			// The text message shows as its animator fades it in from clear.
+			Part<Text>(manager.GetComponent<PopupManagerView>(), "_textMessageText", "TextMessage", true).color = new Color(1f, 1f, 1f, 0f);
 			GameObject indicators = Engine.Build("GameIndicatorsContext", null, typeof(GameIndicatorsContextView));
 			Engine.Build("GameIndicators", indicators.transform, typeof(GameIndicatorsView));
 			Engine.Build("PowerupContext", null, typeof(PowerupContextView));
 			Engine.Build("ClaimGiftsTopBarContentContext", null, typeof(ClaimGiftsTopBarContentContextView));
 			Engine.Build("PowerupsIndicator", null, typeof(PowerupsIndicatorView));
+		}
+
+		/// <summary>The popup manager's list of popup prefabs: each popup whose prefab ships in Resources/Popups
+		/// ("Popups/" + name + "Popup"), opened on the popup layer.</summary>
+		private static void PopupPrefabs(GameObject popupManager)
+		{
+			Transform layer = popupManager.transform.Find("PopupLayer") ?? Engine.Build("PopupLayer", popupManager.transform, typeof(RectTransform)).transform;
+			var holder = popupManager.GetComponent<PopupPrefabsHolder>();
+			var list = (System.Collections.Generic.List<PopupNameTypeToPrefab>)Field(typeof(PopupPrefabsHolder), "_popupNameToPrefabs").GetValue(holder)
+				?? new System.Collections.Generic.List<PopupNameTypeToPrefab>();
+			Set(holder, "_popupNameToPrefabs", list);
+			foreach (PopupNamesType name in Enum.GetValues(typeof(PopupNamesType)))
+			{
+				if (!File.Exists(System.IO.Path.Combine(Resources.Root, "Popups", name + "Popup.prefab.json")))
+					continue;
+				var entry = new PopupNameTypeToPrefab();
+				Set(entry, "_popupName", name);
+				Set(entry, "_prefabObject", Resources.Load("Popups/" + name + "Popup"));
+				Set(entry, "_popupLayer", layer.GetComponent<RectTransform>());
+				list.Add(entry);
+			}
 		}
 
 		private static void BuildPreloader()
@@ -271,7 +380,13 @@ namespace Host
 		/// <summary>Sets a serialized field as the scene file would hold it.</summary>
 		private static void Set(object target, string field, object value)
 		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+			Field(target.GetType(), field).SetValue(target, value);
+		}
+
+		/// <summary>The type's field of that name, its own or a base class's.</summary>
+		private static FieldInfo Field(Type type, string field)
+		{
+			return type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) ?? Field(type.BaseType, field);
 		}
 
 		/// <summary>The first active object with that name, or that path from a root ("Root/Child").</summary>

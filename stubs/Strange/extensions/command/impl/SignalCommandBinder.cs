@@ -34,13 +34,10 @@ namespace strange.extensions.command.impl
 			return binding;
 		}
 
+		/// <summary>The context goes: its running commands end; its signals keep their commands, as in StrangeIoC.</summary>
 		public void OnRemove()
 		{
-			foreach (BaseSignal signal in _signals.Keys)
-			{
-				signal.BaseListener -= OnDispatch;
-			}
-			_signals.Clear();
+			_running.Clear();
 		}
 
 		internal void ReleaseCommand(Command command)
