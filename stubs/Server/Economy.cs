@@ -38,7 +38,7 @@ namespace PirateKings.StandIn.Server
 			return new JObject
 			{
 				["auto_spin_enabled"] = true, ["autospin_featureflag_android"] = true, ["autospin_min_island"] = 2,
-				["autospin_ignition_time_ms"] = 1000, ["autospin_pre_ignition_time_ms"] = 500,
+				["autospin_ignition_time_ms"] = 1000, ["autospin_pre_ignition_time_ms"] = 500, ["fast_spin_enabled"] = true, ["fast_spin_min_spins"] = 100, ["fast_spin_min_time_ms"] = 800,
 				["bet_wheels_featureflag"] = true, ["completed_island_unlock_level"] = 2, ["delay_before_enter_name"] = 1f,
 				["fb_connect_cash_bonus"] = 100000, ["fb_connect_rank_point_bonus"] = 1, ["fb_connect_spin_bonus"] = 20,
 				["fourth_shield_enabled"] = true, ["fourth_shield_tab_timer_seconds"] = 10f, ["friends_connector"] = true,

@@ -137,6 +137,9 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 		CkmClient.OnServerResponse += OnServerResponse;
 		CkmClient.OnOutOfSync += OutOfSync;
 
+		JellyServiceLocator.AutoSpinController.SetupController(loginResponse);
+		JellyServiceLocator.FastSpinController.SetupController(loginResponse);
+
 		//init wheel
 		JellySingletonHolder<IWheel, Wheel>.Instance.AdjustToIsland(loginResponse.Island, JellyServiceLocator.WheelBetsController.CurrentWheelBetMultiplier, true);
 
