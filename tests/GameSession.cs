@@ -99,9 +99,11 @@ namespace Tests
 				&& TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Wheel && !JellyServiceLocator.CkmClient.IsCallingWebService, 30f), "the wheel never came back");
 		}
 
-		/// <summary>Taps the active object of that name or path, as the host does, and runs frames until the condition holds.</summary>
+		/// <summary>Taps the active object of that name or path, as the host does once the screen has shown it, and runs frames
+		/// until the condition holds.</summary>
 		public static bool Tap(string name, Func<bool> until, float timeoutSeconds = 20f)
 		{
+			Engine.Run(0.3f);
 			GameObject target = Host.Scenes.Find(name);
 			Assert.True(target != null, name + " is not on screen");
 			Pointer.Tap(target);

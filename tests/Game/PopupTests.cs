@@ -71,7 +71,7 @@ namespace Tests.Game
 				Assert.True(Engine.RunUntil(() => Host.Scenes.Find("OutOfCashPopup") != null, 10f), "no out-of-cash popup");
 				Assert.EndsWith(ShopManager.Instance.GetCurrencyCode(ShopManager.Instance.OutOfCashProduct.ID), GameSession.Find("Price").GetComponent<UnityEngine.UI.Text>().text);
 				Engine.Run(1f);
-				Assert.True(GameSession.Tap("OutOfCashCloseButton", () => !GameSession.Find("OutOfCashPopup").GetComponent<PirateKings.GUI.Side_Menu.MessagePopups.OutOfCashMessagePopup>().IsOpen, 10f), "the popup never closed");
+				Assert.True(GameSession.Tap("OutOfCashCloseButton", () => !GameSession.Find("MessagePopup").GetComponent<MessagePopup>().IsOpen, 10f), "the popup never closed");
 			}
 			finally
 			{
