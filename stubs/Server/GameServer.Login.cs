@@ -84,7 +84,7 @@ namespace PirateKings.StandIn.Server
 			string fbId = string.IsNullOrEmpty((string)q["FBID"]) ? null : (string)q["FBID"];
 			Pirate me = (fbId == null ? null : Find(p => p.FbId == fbId)) ?? (udid == null ? null : Find(p => !p.IsRival && p.Udid == udid));
 			bool isNew = me == null;
-			me = me ?? NewPirate(udid, null, string.IsNullOrEmpty((string)q["FBName"]) ? null : (string)q["FBName"]);
+			me = me ?? NewPirate(udid, null, string.IsNullOrWhiteSpace((string)q["FBName"]) ? null : (string)q["FBName"]);
 			me.Name = me.Name ?? "Pirate " + me.Code;
 			bool fbBonus = fbId != null && me.FbId == null && !me.FbBonus;
 			me.FbId = me.FbId ?? fbId;

@@ -251,7 +251,7 @@ namespace PirateKings.StandIn.Server
 			var pirate = new Pirate
 			{
 				Id = Guid.NewGuid().ToString("N"), Key = Guid.NewGuid().ToString("N"), Udid = udid, FbId = fbId, Name = name,
-				Code = _random.Next(100000, 999999).ToString(), Cash = 50000, Spins = Economy.MaxSpins, SlotTokens = 1
+				Code = _random.Next(10000000, 99999999).ToString(), Cash = 50000, Spins = Economy.MaxSpins, SlotTokens = 1
 			};
 			pirate.Avatar = Economy.Avatars[_random.Next(3)];
 			pirate.Owned.Add(pirate.Avatar);

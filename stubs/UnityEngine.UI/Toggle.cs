@@ -1,14 +1,24 @@
-// Stand-in for UnityEngine.UI.Toggle: an on/off control; a click flips it, and turning it on turns its group's others off.
+// Stand-in for UnityEngine.UI.Toggle: an on/off control; a click flips it, turning it on turns its group's others off, and
+// each change runs onValueChanged.
+using System;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
 	public class Toggle : Selectable, IPointerClickHandler
 	{
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool>
+		{
+		}
+
 		[SerializeField]
 		private bool _isOn;
 		[SerializeField]
 		private ToggleGroup _group;
+		[SerializeField]
+		private ToggleEvent _onValueChanged = new ToggleEvent();
 
 		public bool isOn
 		{
@@ -20,8 +30,11 @@ namespace UnityEngine.UI
 				_isOn = value;
 				if (value && _group != null && isActiveAndEnabled)
 					_group.TurnOthersOff(this);
+				_onValueChanged.Invoke(value);
 			}
 		}
+
+		public ToggleEvent onValueChanged => _onValueChanged;
 
 		public ToggleGroup group => _group;
 

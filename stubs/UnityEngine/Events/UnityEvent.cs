@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEvent, listeners added at run time and called in order on Invoke.
+// Stand-in for the Unity engine: UnityEvent, listeners kept with its serialized data (PersistentCall) and listeners added at run time, called in order on Invoke.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +7,9 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent
 	{
+		[SerializeField]
+		internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
 		[NonSerialized]
 		private readonly List<UnityAction> _listeners = new List<UnityAction>();
 
@@ -27,6 +30,8 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			foreach (PersistentCall call in persistentCalls.ToArray())
+				call.Invoke();
 			foreach (UnityAction listener in _listeners.ToArray())
 				listener();
 		}

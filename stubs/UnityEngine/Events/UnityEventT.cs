@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEvent<T0>, listeners added at run time and called in order with the value.
+// Stand-in for the Unity engine: UnityEvent<T0>, listeners kept with its serialized data (PersistentCall) and listeners added at run time, called in order with the value.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +7,9 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent<T0>
 	{
+		[SerializeField]
+		internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
 		[NonSerialized]
 		private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
 
@@ -27,6 +30,8 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
+			foreach (PersistentCall call in persistentCalls.ToArray())
+				call.Invoke(arg0);
 			foreach (UnityAction<T0> listener in _listeners.ToArray())
 				listener(arg0);
 		}

@@ -479,6 +479,8 @@ namespace UnityEngine.StandIn
 		private static void Step(Coroutine co)
 		{
 			co.stepFrame = FrameCount;
+			// A nested routine that ends in the step that started it resumes its parent on the next frame, as Unity does.
+			int startedBefore = co.stack.Count;
 			while (!co.done)
 			{
 				IEnumerator top = co.stack.Peek();
@@ -497,12 +499,19 @@ namespace UnityEngine.StandIn
 					return;
 				if (!moved)
 				{
+					bool endedAtOnce = co.stack.Count > startedBefore;
 					co.stack.Pop();
 					if (co.stack.Count == 0)
 					{
 						Finish(co);
 						return;
 					}
+					if (endedAtOnce)
+					{
+						co.waitingOn = null;
+						return;
+					}
+					startedBefore = co.stack.Count;
 					continue;
 				}
 				object current = top.Current;

@@ -122,8 +122,8 @@ namespace PirateKings.Assets.Scripts.GUI.TopWoodBar.Leaderboard
                 return;
             }
 
-            _topOverlayItem = _topOverlay.GetComponentInChildren<LeaderBoardItem>();
-            _bottomOverlayItem = _bottomOverlay.GetComponentInChildren<LeaderBoardItem>();
+            _topOverlayItem = _topOverlay.GetComponentInChildren<LeaderBoardItem>(true);
+            _bottomOverlayItem = _bottomOverlay.GetComponentInChildren<LeaderBoardItem>(true);
             _topOverlayItem.Index = _selectedIndex;
             _bottomOverlayItem.Index = _selectedIndex;
             ItemNeedRefresh.SafeInvoke(_topOverlayItem, true);

@@ -16,6 +16,7 @@ namespace PirateKings.Framework.DataTypes
         RemoveFriend,
         SendFourthShield,
         Credits,
-        ExitApplication
+        ExitApplication,
+        FacebookDisconnect
     }
 }

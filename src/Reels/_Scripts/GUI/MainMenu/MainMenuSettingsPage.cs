@@ -145,6 +145,12 @@ namespace PirateKings.GUI.MainMenu
             popupManager.ShowPopup(Framework.DataTypes.PopupNamesType.Credits);
         }
 
+        public void OnDisconnectButtonClick()
+        {
+            PirateKings.Framework.Services.IPopupManager popupManager = MideRel.JellyServiceLocator.GameplayContext.GetInstance<PirateKings.Framework.Services.IPopupManager>();
+            popupManager.ShowPopup(Framework.DataTypes.PopupNamesType.FacebookDisconnect);
+        }
+
         public void OnHelpButtonClick()
         {
             ExternalLinkManager.OpenFAQPage();

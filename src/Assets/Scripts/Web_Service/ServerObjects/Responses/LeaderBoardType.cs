@@ -2,8 +2,8 @@ namespace Assets.Scripts.Web_Service.ServerObjects.Responses
 {
     public enum LeaderBoardType
     {
-        None,
         Global,
-        Friends
+        Friends,
+        None
     }
 }
