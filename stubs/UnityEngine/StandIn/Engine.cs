@@ -219,9 +219,7 @@ namespace UnityEngine.StandIn
 				}
 				if (!load.additive)
 				{
-					foreach (GameObject go in SceneObjects.ToArray())
-						if (go.transform.parent == null && !go.dontDestroyOnLoad && !go.destroyed)
-							DestroyNow(go);
+					UnloadScenes();
 					ActiveScene = load.index;
 					Time.LevelLoaded();
 				}
@@ -351,10 +349,23 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		private static void DestroyHierarchy(GameObject go)
+		private static void DestroyHierarchy(GameObject go, bool told = false)
+		{
+			if (!told)
+				TellDestroyed(go);
+			foreach (Transform child in go.transform.children.ToArray())
+				DestroyHierarchy(child.gameObject, true);
+			foreach (Component c in go.components.ToArray())
+				c.destroyed = true;
+			go.destroyed = true;
+			SceneObjects.Remove(go);
+		}
+
+		/// <summary>Stops the hierarchy's coroutines and invokes and calls its OnDestroy messages.</summary>
+		private static void TellDestroyed(GameObject go)
 		{
 			foreach (Transform child in go.transform.children.ToArray())
-				DestroyHierarchy(child.gameObject);
+				TellDestroyed(child.gameObject);
 			foreach (Component c in go.components.ToArray())
 			{
 				if (c is MonoBehaviour mb)
@@ -364,10 +375,28 @@ namespace UnityEngine.StandIn
 					if (mb.awoken && !go.isAsset)
 						Call(mb, "OnDestroy");
 				}
-				c.destroyed = true;
 			}
-			go.destroyed = true;
-			SceneObjects.Remove(go);
+		}
+
+		/// <summary>Unloads the loaded scenes' objects as Unity does: all are disabled, then told they are destroyed while the
+		/// others still stand, then all go, with what an OnDestroy made meanwhile.</summary>
+		private static void UnloadScenes()
+		{
+			var standing = new HashSet<GameObject>(SceneObjects);
+			GameObject[] roots = SceneObjects.Where(go => go.transform.parent == null && !go.dontDestroyOnLoad && !go.destroyed).ToArray();
+			foreach (GameObject root in roots)
+				if (root.activeInHierarchy)
+					ActivationChanged(root, false);
+			foreach (GameObject root in roots)
+				TellDestroyed(root);
+			foreach (GameObject root in roots)
+			{
+				DestroyHierarchy(root, true);
+				root.transform.parent?.children.Remove(root.transform);
+			}
+			foreach (GameObject made in SceneObjects.Where(go => !standing.Contains(go)).ToArray())
+				if (made.transform.parent == null && !made.dontDestroyOnLoad && !made.destroyed)
+					DestroyNow(made);
 		}
 
 		#endregion
