@@ -17,12 +17,10 @@ public class JellySingletonHolder<TInterface, TConcrete> : MonoBehaviour where T
             if (_instance == null)
             {
                 TConcrete found = FindObjectOfType<TConcrete>();
-                if (found == null)
+                if (found != null)
                 {
-                    found = new GameObject(typeof(TConcrete).Name).AddComponent<TConcrete>();
+                    SetInstance(found);
                 }
-
-                SetInstance(found);
             }
 
             return _instance;

@@ -166,7 +166,6 @@ namespace PirateKings.Assets.Scripts.Framework.Mediators.Popups
                                                                 (ActionQueueType.FriendRequest, null, null, 0, 0, 4f);
 
             ActionPopupManager.Show(queueData);
-            CloseView(View);
         }
 
         #endregion // Events

@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Facebook.Unity;
+using MideRel;
+using PirateKings.Assets.Scripts.Framework.Signals.FriendsConnect;
+using PirateKings.Framework.Signals.Gifting;
+using PirateKings.GUI.MainMenu;
+using PirateKings.StandIn.Server;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Game
+{
+	/// <summary>Jobs 3, 4 and 14-18: Facebook connect and disconnect, the pirate name, gifts, the fourth shield, mates, share and
+	/// the leaderboard, tapped as the host taps them. The other players are the ones the server keeps; what they do (a request,
+	/// a gift) is set on the server.</summary>
+	[Collection("Game")]
+	public class FriendsTests
+	{
+		private readonly GameSession _session;
+
+		public FriendsTests(GameSession session)
+		{
+			_session = session;
+		}
+
+		private Pirate Me => _session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey);
+
+		private Pirate Rival(string name) => _session.Server.Find(p => p.IsRival && p.Name == name);
+
+		private static bool Shown(string name) => Host.Scenes.Find(name) != null;
+
+		private static string Text(string name) => Host.Scenes.Find(name)?.GetComponent<TextMeshProUGUI>()?.text;
+
+		/// <summary>Taps as the host does and runs frames until the condition holds, then a little more, as a player's next tap
+		/// comes: a view shown joins its context at its first frame.</summary>
+		private static bool Tap(string name, Func<bool> until, float timeoutSeconds = 20f)
+		{
+			bool held = GameSession.Tap(name, until, timeoutSeconds);
+			Engine.Run(0.3f);
+			return held;
+		}
+
+		/// <summary>The active list row whose label of that name shows the text.</summary>
+		private static Transform Row(string label, string text)
+		{
+			GameObject shown = Engine.Objects.FirstOrDefault(go => go.activeInHierarchy && go.name == label
+				&& (go.GetComponent<TextMeshProUGUI>()?.text ?? go.GetComponent<UnityEngine.UI.Text>()?.text) == text);
+			return shown?.transform.parent;
+		}
+
+		private static bool TapIn(Transform row, string button, Func<bool> until)
+		{
+			Assert.True(row != null, "no such row");
+			Pointer.Tap(row.Find(button).gameObject);
+			bool held = Engine.RunUntil(until, 20f);
+			Engine.Run(0.3f);
+			return held;
+		}
+
+		private static void OpenSideMenu()
+		{
+			GameSession.WaitForWheel();
+			var menu = GameSession.Find("MainMenuController").GetComponent<MainMenuController>();
+			Assert.True(Tap("SideMenuTab", () => menu.IsMenuOpened && menu.CurrentState == MainMenuState.SideMenuOpened), "the side menu never opened");
+			Engine.Run(0.5f);
+		}
+
+		private static void CloseWoodBar()
+		{
+			Assert.True(Tap("WoodBarRibbonButton", () => !JellyServiceLocator.TopWoodBar.IsOpen && JellyServiceLocator.TopWoodBar.ViewState == PirateKings.Assets.Scripts.GUI.TopWoodBar.TopWoodBarViewState.Closed), "the top wood bar never closed");
+		}
+
+		private static void Type(string field, string text)
+		{
+			Pointer.Tap(Host.Scenes.Find(field));
+			Pointer.Type(text);
+			Engine.Run(0.2f);
+		}
+
+		/// <summary>The share sheet's messages while the action runs.</summary>
+		private static List<string> Shared(Action action)
+		{
+			var shared = new List<string>();
+			Application.LogCallback log = (message, trace, type) =>
+			{
+				if (message.StartsWith("ShareGame: Android share sheet"))
+					shared.Add(message);
+			};
+			Application.logMessageReceived += log;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Application.logMessageReceived -= log;
+			}
+			return shared;
+		}
+
+		private static void Relogin(Func<bool> loggedIn)
+		{
+			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == 3 && Shown("MainMenuView") && loggedIn(), 60f), "the game never came back");
+			GameSession.WaitForWheel();
+		}
+
+		[Fact]
+		public void FacebookConnectFromTheSettingsIsOfferedAgainWhenCancelledPaysTheBonusWhenSignedInAndDisconnectReturnsToTheDeviceLogin()
+		{
+			Pirate me = Me;
+			long cash = me.Cash;
+			try
+			{
+				// Cancelled: the prelogin offers the connect again; the player has not changed.
+				OpenSideMenu();
+				Assert.True(Tap("SettingsButton", () => Shown("ConnectFacebookButton")));
+				Assert.True(Tap("ConnectFacebookButton", () => Shown("PopupFbConnectFailMobile(Clone)"), 60f), "no connect-failed popup");
+				Assert.Null(me.FbId);
+				Assert.Equal(cash, me.Cash);
+
+				// Signed in: the same player logs in with the Facebook id and gets the connect bonus.
+				FB.StandInUserId = "1001";
+				Pointer.Tap(Host.Scenes.Find("ConnectButton"));
+				Relogin(() => LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+				Assert.Equal(me.Key, JellyServiceLocator.CkmClient.SecretKey);
+				Assert.Equal("1001", me.FbId);
+				Assert.Equal(cash + LoginResponseContainer.LoginResponse.Variables.fb_connect_cash_bonus, JellyServiceLocator.CkmClient.LatestPlayerImage.Cash);
+
+				// Disconnect: the popup confirms, Facebook signs out and the device login is offered again.
+				OpenSideMenu();
+				Assert.True(Tap("SettingsButton", () => Shown("DisconnectFacebookButton")));
+				Assert.True(Tap("DisconnectFacebookButton", () => Shown("ConfirmDisconnectButton")));
+				Assert.True(Tap("ConfirmDisconnectButton", () => Shown("PlayButton"), 30f), "the device login was not offered");
+				Assert.False(FB.IsLoggedIn);
+			}
+			finally
+			{
+				FB.StandInUserId = null;
+			}
+			// The session's player goes on as a device player: the server forgets the link.
+			me.FbId = null;
+			Assert.True(Tap("PlayButton", () => Engine.ActiveScene == 3));
+			Relogin(() => !LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+		}
+
+		[Fact]
+		public void TheEnteredNameIsStoredAndShownAndATooShortOneCannotBeSaved()
+		{
+			GameSession.WaitForWheel();
+			Assert.True(Tap("EditNameButton", () => Shown("NameInput")));
+			Type("NameInput", "Al");
+			Assert.False(Shown("SaveNameButton"));
+			Type("NameInput", "ice");
+			Assert.True(Tap("SaveNameButton", () => Me.Name == "Alice" && !Shown("NameInput")), "the name was not stored");
+			Assert.Equal("Alice", GameSession.Find("MainMenuController").transform.Find("_firstPageController/_playerNameText").GetComponent<TextMeshProUGUI>().text);
+		}
+
+		[Fact]
+		public void AMateIsFoundByCodeAskedApprovedAndRemovedAndAWrongCodeSaysSo()
+		{
+			Pirate asked = Rival("Calico Jack"), approved = Rival("Red Legs"), declined = Rival("Long Ben");
+			int mates = Me.Friends.Count;
+			OpenSideMenu();
+			Assert.True(Tap("InviteFriendsButton", () => Shown("AddFriendByCodeButton")), "no invite popup");
+			Assert.Equal(Me.Code.Insert(4, "-"), Text("MyCode"));
+			Assert.True(Tap("AddFriendByCodeButton", () => Shown("FriendCodeInput")));
+			Type("FriendCodeInput", "00000000");
+			Assert.True(Tap("SearchCodeButton", () => Text("CodeError") == "No such code, try again."));
+			Assert.True(Tap("CloseCodeButton", () => !Shown("FriendCodeInput")));
+			Assert.True(Tap("AddFriendByCodeButton", () => Shown("FriendCodeInput")));
+			Type("FriendCodeInput", asked.Code);
+			Assert.True(Tap("SearchCodeButton", () => Text("FoundPlayerName") == asked.Name));
+			Assert.True(Tap("SendRequestButton", () => asked.Requests.ContainsKey(Me.Id)), "the request never reached the other player");
+			Assert.True(Tap("CloseInviteButton", () => !Shown("AddFriendByCodeButton")));
+
+			// Two players ask this one: the mates view opens on the requests; one is approved, the other declined.
+			Me.Requests[approved.Id] = DateTime.UtcNow;
+			Me.Requests[declined.Id] = DateTime.UtcNow;
+			Me.NewRequests = true;
+			GameSession.WaitForWheel();
+			JellyServiceLocator.GameplayContext.GetInstance<OpenFriendsConnectSignal>().Dispatch("Icon");
+			Assert.True(Engine.RunUntil(() => JellyServiceLocator.TopWoodBar.IsOpen, 20f), "the mates never opened");
+			Assert.True(Tap("WoodBarRightButton", () => Text("RequestName") != null), "no requests listed");
+			Assert.True(TapIn(Row("RequestName", approved.Name), "AnswerButtons/AyeButton", () => Me.Friends.Contains(approved.Id)), "the approval never reached the server");
+			Assert.True(TapIn(Row("RequestName", declined.Name), "AnswerButtons/NayButton", () => Me.Requests.Count == 0), "the decline never reached the server");
+			Assert.DoesNotContain(declined.Id, Me.Friends);
+
+			// The mates list holds the approved mate, who is removed.
+			Assert.True(Tap("WoodBarLeftButton", () => Row("MateName", approved.Name) != null), "the mate is not listed");
+			Assert.True(TapIn(Row("MateName", approved.Name), "RemoveMateButton", () => Shown("RemoveYesButton")));
+			Assert.True(Tap("RemoveYesButton", () => Me.Friends.Count == mates && JellyServiceLocator.FriendsManager.GetFriendBySecretKey(approved.Id) == null), "the mate was not removed");
+			CloseWoodBar();
+		}
+
+		[Fact]
+		public void AGiftFromAMateIsClaimedAndAGiftBoxIsSentToAMate()
+		{
+			Pirate mate = Rival("Anne Bonny");
+			Me.Friends.Add(mate.Id);
+			mate.Friends.Add(Me.Id);
+			Me.FriendsStamp = mate.FriendsStamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			Me.Gifts.Add(new Gift { From = mate.Id, Valuables = new Newtonsoft.Json.Linq.JArray(new Newtonsoft.Json.Linq.JObject { ["Valuable"] = "Cash", ["Amount"] = 70000 }) });
+			JellyServiceLocator.FriendsManager.LoadFriends();
+			GameSession.WaitForWheel();
+			Assert.True(Engine.RunUntil(() => JellyServiceLocator.FriendsManager.GetFriendBySecretKey(mate.Id) != null, 10f), "the mate never loaded");
+
+			// Claim: the mate's gift is listed; its claim adds its cash.
+			long cash = JellyServiceLocator.CkmClient.LatestPlayerImage.Cash;
+			JellyServiceLocator.GameplayContext.GetInstance<OpenGiftingViewSignal>().Dispatch("Icon");
+			Assert.True(Engine.RunUntil(() => JellyServiceLocator.TopWoodBar.IsOpen, 20f), "the gifts never opened");
+			Assert.True(Tap("WoodBarRightButton", () => Text("GiftAmount") == "70K"), "the gift was not listed");
+			Assert.True(TapIn(Row("GiftAmount", "70K"), "ClaimGiftButton", () => JellyServiceLocator.CkmClient.LatestPlayerImage.Cash == cash + 70000), "the claimed cash was not added");
+			Assert.True(Me.Gifts.Single(g => g.From == mate.Id).Claimed);
+
+			// Send: a gift box to the mate, who receives it.
+			Assert.True(Tap("WoodBarLeftButton", () => Shown("GiftBox1")));
+			Assert.True(Tap("GiftBox2", () => Row("GiftFriendName", mate.Name) != null), "the mate is not offered");
+			Assert.True(TapIn(Row("GiftFriendName", mate.Name), "SelectFriendButton", () => Host.Scenes.Find("SendGiftsButton").GetComponent<UnityEngine.UI.Button>().interactable));
+			Assert.True(Tap("SendGiftsButton", () => mate.Gifts.Any(g => g.From == Me.Id && (string)g.Valuables[0]["Valuable"] == "Spins")), "the mate never received the gift");
+			Engine.Run(2f);
+			CloseWoodBar();
+		}
+
+		[Fact]
+		public void AShieldWonAtTheMostShieldsIsSentToAMate()
+		{
+			Pirate mate = Rival("Blackbeard");
+			Me.Friends.Add(mate.Id);
+			mate.Friends.Add(Me.Id);
+			Me.FriendsStamp = mate.FriendsStamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			JellyServiceLocator.FriendsManager.LoadFriends();
+			// The player holds the most shields: the first shield won shows them, the next one is a fourth.
+			Me.Shields = 3;
+			var wheel = (Wheel)JellySingletonHolder<IWheel, Wheel>.Instance;
+			wheel.Cheat = 3;
+			foreach (int spin in new[] { 1, 2 })
+			{
+				int spins = Me.TotalSpins;
+				for (int tap = 0; tap < 5 && Me.TotalSpins == spins; tap++)
+				{
+					// A tap that the wheel does not take (a call under way) is tapped again, as a player does.
+					GameSession.WaitForWheel();
+					Pointer.Tap(Host.Scenes.Find("GameplayContext/Button"));
+					Engine.RunUntil(() => Me.TotalSpins > spins, 6f);
+				}
+				Assert.True(Engine.RunUntil(() => Me.TotalSpins > spins && !wheel.IsSpinning, 30f), "the spin never ended");
+			}
+			wheel.Cheat = -1;
+			int fourthShields = Me.FourthShields;
+			Assert.True(Engine.RunUntil(() => Shown("ShieldTabBackground"), 20f), "no fourth shield tab");
+			Assert.True(Tap("SendShieldTabButton", () => Row("ShieldFriendName", mate.Name) != null), "no mates to send the shield to");
+			Assert.True(TapIn(Row("ShieldFriendName", mate.Name), "ShieldFriendButton", () => Host.Scenes.Find("SendShieldButton").GetComponent<UnityEngine.UI.Button>().interactable));
+			Assert.True(Tap("SendShieldButton", () => mate.Gifts.Any(g => g.From == Me.Id && (string)g.Valuables[0]["Valuable"] == "Shield")), "the shield never reached the mate");
+			Assert.Equal(fourthShields - 1, Me.FourthShields);
+			Assert.True(Engine.RunUntil(() => !Shown("SendShieldButton"), 20f), "the popup stayed open");
+		}
+
+		[Fact]
+		public void TheGameAndThePlayersCodeAreSharedThroughTheShareSheet()
+		{
+			GameSession.WaitForWheel();
+			string title = JellyServiceLocator.LanguageManager.ShareGameLocalizedData.PromoPopupTitle;
+			Assert.Contains(Shared(() => Tap("ShareGameButton", () => false, 2f)), m => m.Contains("[" + title + "]"));
+			OpenSideMenu();
+			Assert.True(Tap("InviteFriendsButton", () => Shown("ShareMyCodeButton")), "no invite popup");
+			Assert.Contains(Shared(() => Tap("ShareMyCodeButton", () => false, 2f)), m => m.Contains("invite/" + Me.Code));
+			Assert.True(Tap("CloseInviteButton", () => !Shown("ShareMyCodeButton")));
+		}
+
+		[Fact]
+		public void TheLeaderboardShowsTheMatesBoardThenTheGlobalBoardWithThePlayersPlace()
+		{
+			OpenSideMenu();
+			Assert.True(Tap("LeaderboardsButton", () => Text("LeaderboardTitle") == "Top Friends" && Shown("AddMatiesButton")), "no mates board");
+			Assert.True(Tap("WoodBarLeftButton", () => Text("LeaderboardTitle") == "Top Pirates"), "no global board");
+			var rows = Host.Scenes.Find("LeaderboardItems").transform.Find("_itemsContainer").GetComponentsInChildren<PirateKings.Assets.Scripts.GUI.TopWoodBar.Leaderboard.LeaderBoardItem>()
+				.Select(item => (name: item.transform.Find("_playerName").GetComponent<TextMeshProUGUI>().text, place: item.transform.Find("_indexText").GetComponent<TextMeshProUGUI>().text)).ToList();
+			Assert.Contains(rows, row => row.name == "Blackbeard");
+			Assert.Contains(rows, row => row.name == Me.Name && row.place == (rows.FindIndex(r => r.name == Me.Name) + 1).ToString());
+			CloseWoodBar();
+		}
+	}
+}
