@@ -11,7 +11,7 @@ using UnityEngine.StandIn;
 namespace Host
 {
 	/// <summary>Plays Unity's part: registers the scenes, loads scene 0 and runs frames, reading the player's input
-	/// (tap NAME, hold NAME SECONDS, type TEXT, key KEYCODE, wait SECONDS, show, quit) from standard input.</summary>
+	/// (tap NAME, hold NAME SECONDS, type TEXT, swipe X0 Y0 X1 Y1, key KEYCODE, wait SECONDS, show, quit) from standard input.</summary>
 	public static class Program
 	{
 		public static int Main(string[] args)
@@ -81,6 +81,14 @@ namespace Host
 				case "type":
 					Pointer.Type(argument);
 					break;
+				case "swipe":
+					float[] points = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries)
+						.Select(p => float.TryParse(p, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : float.NaN).ToArray();
+					if (points.Length == 4 && !points.Any(float.IsNaN))
+						Pointer.Swipe(new Vector2(points[0], points[1]), new Vector2(points[2], points[3]));
+					else
+						Console.WriteLine("[Host] swipe X0 Y0 X1 Y1 (screen fractions from the bottom left)");
+					break;
 				case "key":
 					if (Enum.TryParse(argument, true, out KeyCode key))
 						Input.PressKey(key);
@@ -97,7 +105,7 @@ namespace Host
 					Engine.QuitRequested = true;
 					break;
 				default:
-					Console.WriteLine("[Host] commands: tap NAME | hold NAME SECONDS | type TEXT | key KEYCODE | wait SECONDS | show | quit");
+					Console.WriteLine("[Host] commands: tap NAME | hold NAME SECONDS | type TEXT | swipe X0 Y0 X1 Y1 | key KEYCODE | wait SECONDS | show | quit");
 					break;
 			}
 			return 0f;

@@ -265,12 +265,12 @@ namespace PirateKings.StandIn.Server
 				Require(me.SlotTokens > 0);
 				me.SlotTokens--;
 			}
-			int win = _random.Next(-4, 9);
-			long amount = Math.Max(0, win) * 10000L * me.Level;
+			int win = _random.Next(1, 9);
+			long amount = win * 10000L * me.Level;
 			me.Earn(amount);
 			me.Count("TotalSlotSpins");
 			me.Count("CashFromSlotSum", amount);
-			return new JObject { ["Result"] = win > 0 ? "Win" + win : "None", ["WonAmount"] = amount, ["FreeSlotSpinsCount"] = me.FreeSlotSpins };
+			return new JObject { ["Result"] = "Win" + win, ["WonAmount"] = amount, ["FreeSlotSpinsCount"] = me.FreeSlotSpins };
 		}
 
 		private JObject OpenChest(Pirate me, JObject q)

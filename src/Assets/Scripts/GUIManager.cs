@@ -320,7 +320,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 
 	public void ShowIncentiveChestPopup(VideoBonusClaimResponse response)
 	{
-		ShowSimpleTextPopup(SimpleTextPopup.MessageTextType.GotIncentiveReward, false, 3f, response.Prize.Amount, response.Prize.PrizeType);
+		JellyServiceLocator.StrangePopupManager.ShowPopup(PopupNamesType.FreeChest, new VideoBonusClaimResponseData(response));
 	}
 
 	public void ShowMessagePopup(MessagePopup.PopupType popupType, bool disableInput, PopupTrigger trigger = PopupTrigger.None, params object[] parameters)

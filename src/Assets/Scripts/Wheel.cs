@@ -108,6 +108,7 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 
 		AudioManager.Instance.StopFXLoop();
 		IsSpinning = false;
+		JellyServiceLocator.InputManager.ClearModal();
 		if (_result == null)
 		{
 			yield break;

@@ -1,12 +1,13 @@
-// Stand-in for the IronSource ads SDK: no ad network here. Each call is logged; a rewarded video is unavailable unless
-// StandInVideoAvailable (a setting of the host or a test) says one is loaded. Shown, it plays at once: opened, started,
-// ended, rewarded, closed, as the SDK reports them; unavailable, the show fails.
+// Stand-in for the IronSource ads SDK: no ad network here. Each call is logged; a rewarded video is loaded, as an ad service
+// offers one, unless a test's own call sets StandInVideoAvailable to false. Shown, it plays to its end on the game's frames:
+// opened and started, then, VideoSeconds later, ended, rewarded and closed, as the SDK reports them; unavailable, the show fails.
 using UnityEngine;
 
 public class IronSource
 {
 	private const string DefaultPlacement = "DefaultRewardedVideo";
-	private static bool _videoAvailable;
+	private const float VideoSeconds = 2f;
+	private static bool _videoAvailable = true;
 	private bool _initialized;
 
 	public static IronSource Agent { get; } = new IronSource();
@@ -59,7 +60,7 @@ public class IronSource
 	{
 		Log("showRewardedVideo " + placementName + (isRewardedVideoAvailable() ? "" : ": no ad to show"));
 		if (isRewardedVideoAvailable())
-			IronSourceEvents.Played(new IronSourcePlacement(placementName, "Virtual Item", 1));
+			IronSourceEvents.Play(new IronSourcePlacement(placementName, "Virtual Item", 1), VideoSeconds);
 		else
 			IronSourceEvents.ShowFailed(new IronSourceError(509, "Show Fail - No ads to show"));
 	}

@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: Animator. No controller asset exists, so it keeps its parameters and runs states of its
-// own: Play(name) or a trigger (one a frame) makes a state current at the next animator update; each state's clip lasts
-// one second of Time.deltaTime at speed 1, then the animator goes back to rest. The behaviours that the code asks for
+// Stand-in for the Unity engine: Animator. It keeps its parameters and runs states of its own, from the scene's controller where it has one:
+// Play(name) or a trigger (one a frame) makes a state current at the next animator update; each state plays the clip of
+// its name in the controller (sending the clip's events to the GameObject as it passes them), else a clip of one second of
+// Time.deltaTime at speed 1, then the animator goes back to rest. The behaviours that the code asks for
 // stand on every state: each hears every state's enter and exit.
 using System.Collections.Generic;
 using System.Linq;
@@ -135,9 +136,17 @@ namespace UnityEngine
 				_triggers.RemoveAt(0);
 				Enter(trigger, 0f);
 			}
-			else if (_state != null && (_normalizedTime += deltaTime * speed / ClipLength) >= 1f)
+			else if (_state != null)
 			{
-				Exit();
+				AnimationClip clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == _state);
+				float length = clip != null ? clip.length : ClipLength;
+				float was = _normalizedTime * length;
+				_normalizedTime += deltaTime * speed / length;
+				foreach (AnimationEvent e in clip?.events ?? new AnimationEvent[0])
+					if (e.time > was && e.time <= _normalizedTime * length)
+						gameObject.SendMessage(e.functionName, null, SendMessageOptions.DontRequireReceiver);
+				if (_normalizedTime >= 1f)
+					Exit();
 			}
 		}
 

@@ -66,6 +66,16 @@ namespace UnityEngine
 			_next.Add(() => _buttonsUp.Add(0));
 		}
 
+		/// <summary>The host: the touch moves to a screen point and goes up there the next frame.</summary>
+		public static void Release(Vector3 position)
+		{
+			_next.Add(() =>
+			{
+				mousePosition = position;
+				_buttonsUp.Add(0);
+			});
+		}
+
 		internal static void EndFrame()
 		{
 			_keysDown.Clear();

@@ -68,6 +68,15 @@ namespace UnityEngine.StandIn
 			}
 		}
 
+		/// <summary>A swipe that touches nothing: the touch goes down at one point and up at the other the next frame, each given in
+		/// fractions of the screen's width and height from its bottom left, as Unity's screen points are.</summary>
+		public static void Swipe(Vector2 from, Vector2 to)
+		{
+			_target = null;
+			Input.Press(new Vector3(from.x * Screen.width, from.y * Screen.height, 0f));
+			Input.Release(new Vector3(to.x * Screen.width, to.y * Screen.height, 0f));
+		}
+
 		/// <summary>Types text on the touch keyboard: it goes to the focused input field.</summary>
 		public static void Type(string text)
 		{

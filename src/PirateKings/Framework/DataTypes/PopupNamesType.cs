@@ -5,6 +5,7 @@ namespace PirateKings.Framework.DataTypes
         None,
         WatchVideo,
         NoFreeChestVideo,
+        FreeChest,
         Promo,
         TriggeredPromotion,
         Tournament,

@@ -105,6 +105,11 @@ public class ChestsTriggerController : MonoBehaviour
         _rewardedCoinsHitTopBarSignal.Dispatch();
     }
 
+    public void RewardAnimationEnded()
+    {
+        JellyServiceLocator.GameplayContext.GetInstance<ChestRewardAnimationEndedSignal>().Dispatch();
+    }
+
     void OnDestroy()
     {
         _claimedButtonClicked = JellyServiceLocator.GameplayContext.GetInstance<IncentiveClaimButtonClickedSignal>();

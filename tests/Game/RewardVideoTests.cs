@@ -1,0 +1,37 @@
+using MideRel;
+using PirateKings.StandIn.Server;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Game
+{
+	/// <summary>Job 13, reward videos and free chests.</summary>
+	[Collection("Game")]
+	public class RewardVideoTests
+	{
+		private readonly GameSession _session;
+
+		public RewardVideoTests(GameSession session)
+		{
+			_session = session;
+		}
+
+		[Fact]
+		public void TheWheelsFreeChestButtonPlaysAVideoToItsEndAndTheChestPaysTheServersPrize()
+		{
+			DailySpinTests.EndTutorial();
+			CKMClient client = JellyServiceLocator.CkmClient;
+			_session.Server.Find(p => p.Key == client.SecretKey).Spins = 3;
+			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
+			Assert.True(Engine.RunUntil(() => GameSession.Find("NavFreeChestVideoButton").GetComponent<NavFreeChestVideoButtonView>().IsVisable, 5f), "no free chest offered");
+			int videos = _session.Server.Find(p => p.Key == client.SecretKey).Videos;
+			Assert.True(GameSession.Tap("FreeChestButton", () => Host.Scenes.Find("ClaimButton") != null, 20f), "no chest to claim");
+			Assert.Equal(videos + 1, _session.Server.Find(p => p.Key == client.SecretKey).Videos);
+			Assert.True(GameSession.Tap("ClaimButton", () => Host.Scenes.Find("FreeChestPopup(Clone)") == null, 10f), "the chest never closed");
+			Engine.Run(2f);
+			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Cash, client.LatestPlayerImage.Cash);
+			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Spins, client.LatestPlayerImage.Spins);
+			Assert.Equal(client.LatestPlayerImage.Cash.ToString("N0"), GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text);
+		}
+	}
+}
