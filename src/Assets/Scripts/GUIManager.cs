@@ -386,7 +386,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 
 	public void ShowStatistics()
 	{
-		JellySingletonHolder<StatisticsManager, StatisticsManager>.Instance.Show();
+		JellyServiceLocator.StrangePopupManager.ShowPopup(PopupNamesType.Statistics, new GameStatisticsData(JellySingletonHolder<StatisticsManager, StatisticsManager>.Instance.StatisticsData));
 	}
 
 	public void OpenPaytable()

@@ -6,6 +6,7 @@ namespace PirateKings.Framework.DataTypes
         WatchVideo,
         NoFreeChestVideo,
         FreeChest,
+        Statistics,
         Promo,
         TriggeredPromotion,
         Tournament,
