@@ -1,0 +1,68 @@
+using System.Linq;
+using MideRel;
+using Newtonsoft.Json.Linq;
+using PirateKings.Assets.Scripts.Framework.Services;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Game
+{
+	/// <summary>Job 22, pirate quests.</summary>
+	[Collection("Game")]
+	public class PirateQuestTests
+	{
+		private readonly GameSession _session;
+
+		public PirateQuestTests(GameSession session)
+		{
+			_session = session;
+		}
+
+		private JObject ServerQuest(string type)
+		{
+			return _session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey).Quests.First(q => (string)q["Type"] == type);
+		}
+
+		private static string Text(string item, string field)
+		{
+			return GameSession.Find(item).transform.Find(field).GetComponent<TMPro.TextMeshProUGUI>().text;
+		}
+
+		[Fact]
+		public void TheQuestsFollowPlayAndAFinishedQuestIsClaimedForItsPrize()
+		{
+			GameSession.WaitForWheel();
+			IPirateQuestsManager quests = JellyServiceLocator.QuestsManager;
+			Assert.True(Engine.RunUntil(() => quests.IsInitialized, 10f), "no quests");
+			Assert.Equal((string)ServerQuest("Killer")["Name"], Text("KillerQuest", "_title"));
+			JObject other = ServerQuest("Other");
+			other["QuestProgress"] = (int)other["QuestGoal"] - 1;
+			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
+			Assert.True(Engine.RunUntil(() => quests.OtherQuest.IsCompleted, 5f), "the quest never followed the spin");
+			Assert.Equal(other["QuestGoal"] + "/" + other["QuestGoal"], Text("OtherQuest", "_fillBarTextOverlay"));
+			int coins = SlotMachine.Instance.CoinCount;
+			Assert.True(GameSession.Tap(Path(GameSession.Find("OtherQuest").transform) + "/_claimButton/ClaimButton",
+				() => quests.OtherQuest.QuestId != (string)other["QuestId"], 10f), "the quest was never claimed");
+			Assert.Equal(coins + (long)other["QuestReward"]["Amount"], SlotMachine.Instance.CoinCount);
+			Assert.Equal(0, quests.OtherQuest.QuestProgress);
+		}
+
+		[Fact]
+		public void ASkippedQuestIsReplacedAndNoMoreSkipsAreOffered()
+		{
+			GameSession.WaitForWheel();
+			IPirateQuestsManager quests = JellyServiceLocator.QuestsManager;
+			Assert.True(Engine.RunUntil(() => quests.IsInitialized, 10f), "no quests");
+			string skipped = quests.RobberQuest.QuestId;
+			Assert.True(GameSession.Tap(Path(GameSession.Find("RobberQuest").transform) + "/SkipButton", () => quests.RobberQuest.QuestId != skipped, 10f), "the quest was never skipped");
+			Assert.Equal(ServerQuest("Robber")["QuestId"].ToString(), quests.RobberQuest.QuestId);
+			Assert.False(quests.CanSkipQuest);
+		}
+
+		private static string Path(Transform t)
+		{
+			return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+		}
+	}
+}
