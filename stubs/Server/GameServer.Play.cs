@@ -334,7 +334,7 @@ namespace PirateKings.StandIn.Server
 				["MinersSpeedPowerup"] = Economy.Powerup("MinersSpeed", 1, 3600, 0, "Multiplier", 2f),
 				["SpinBarCapPowerup"] = Economy.Powerup("SpinCap", 2, 3600, 0, "Cap", Economy.MaxSpins * 2),
 				["SpinsRegenerationPowerup"] = Economy.Powerup("SpinRegeneration", 3, 3600, 0, "SpinsToAdd", Economy.SpinTick),
-				["DoubleHitPowerup"] = Economy.Powerup("DoubleHit", 4, 600, doubleHit, "DoubleCashOnAttack", true)
+				["DoubleHitPowerup"] = Economy.Powerup("DoubleHit", 4, 600, doubleHit, "DoubleCashOnAttack", doubleHit > 0)
 			};
 		}
 

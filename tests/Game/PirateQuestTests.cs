@@ -2,6 +2,7 @@ using System.Linq;
 using MideRel;
 using Newtonsoft.Json.Linq;
 using PirateKings.Assets.Scripts.Framework.Services;
+using PirateKings.Input;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -46,6 +47,7 @@ namespace Tests.Game
 				() => quests.OtherQuest.QuestId != (string)other["QuestId"], 10f), "the quest was never claimed");
 			Assert.Equal(coins + (long)other["QuestReward"]["Amount"], SlotMachine.Instance.CoinCount);
 			Assert.Equal(0, quests.OtherQuest.QuestProgress);
+			Assert.True(Engine.RunUntil(() => JellyServiceLocator.InputManager.CurrentInputMode == InputMode.All, 5f), "the claim never gave the input back");
 		}
 
 		[Fact]
@@ -58,6 +60,7 @@ namespace Tests.Game
 			Assert.True(GameSession.Tap(Path(GameSession.Find("RobberQuest").transform) + "/SkipButton", () => quests.RobberQuest.QuestId != skipped, 10f), "the quest was never skipped");
 			Assert.Equal(ServerQuest("Robber")["QuestId"].ToString(), quests.RobberQuest.QuestId);
 			Assert.False(quests.CanSkipQuest);
+			Assert.True(Engine.RunUntil(() => JellyServiceLocator.InputManager.CurrentInputMode == InputMode.All, 5f), "the skip never gave the input back");
 		}
 
 		private static string Path(Transform t)

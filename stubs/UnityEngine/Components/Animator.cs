@@ -1,8 +1,9 @@
-// Stand-in for the Unity engine: Animator. It keeps its parameters and runs states of its own, from the scene's controller where it has one:
-// Play(name) or a trigger (one a frame) makes a state current at the next animator update; each state plays the clip of
-// its name in the controller (sending the clip's events to the GameObject as it passes them), else a clip of one second of
-// Time.deltaTime at speed 1, then the animator goes back to rest. The behaviours that the code asks for
-// stand on every state: each hears every state's enter and exit.
+// Stand-in for the Unity engine: Animator. It keeps its parameters and runs states of its own, from the scene's controller
+// where it has one: Play(name) or a trigger (one a frame) makes a state current at the next animator update; each state plays
+// the clip of its name in the controller (sending the clip's events to the GameObject as it passes them), else a clip of one
+// second of Time.deltaTime at speed 1, then the animator goes to the controller's next state, or back to rest. The
+// controller's behaviours hear their own state's enter and exit; one that the code asks for and the controller lacks stands
+// on every state and hears every state's.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Experimental.Director;
@@ -86,7 +87,7 @@ namespace UnityEngine
 
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
 		{
-			T found = _behaviours.OfType<T>().FirstOrDefault();
+			T found = Behaviours().OfType<T>().FirstOrDefault();
 			if (found == null)
 			{
 				found = ScriptableObject.CreateInstance<T>();
@@ -98,7 +99,13 @@ namespace UnityEngine
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
 		{
 			GetBehaviour<T>();
-			return _behaviours.OfType<T>().ToArray();
+			return Behaviours().OfType<T>().ToArray();
+		}
+
+		/// <summary>The controller's behaviours, then those made for the code that asked for one the controller doesn't hold.</summary>
+		private IEnumerable<StateMachineBehaviour> Behaviours()
+		{
+			return (runtimeAnimatorController?.stateBehaviours.Values.SelectMany(held => held) ?? Enumerable.Empty<StateMachineBehaviour>()).Concat(_behaviours);
 		}
 
 		private void Enter(string state, float normalizedTime)
@@ -106,7 +113,7 @@ namespace UnityEngine
 			Exit();
 			_state = state;
 			_normalizedTime = normalizedTime;
-			foreach (StateMachineBehaviour behaviour in _behaviours.ToArray())
+			foreach (StateMachineBehaviour behaviour in StateBehaviours())
 				behaviour.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
 		}
 
@@ -114,12 +121,21 @@ namespace UnityEngine
 		{
 			if (_state == null)
 				return;
+			StateMachineBehaviour[] behaviours = StateBehaviours();
 			_state = null;
-			foreach (StateMachineBehaviour behaviour in _behaviours.ToArray())
+			foreach (StateMachineBehaviour behaviour in behaviours)
 			{
 				behaviour.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
 				behaviour.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0, default(AnimatorControllerPlayable));
 			}
+		}
+
+		/// <summary>The behaviours that the code asked for, then those that the controller holds on the current state.</summary>
+		private StateMachineBehaviour[] StateBehaviours()
+		{
+			StateMachineBehaviour[] held = null;
+			runtimeAnimatorController?.stateBehaviours.TryGetValue(_state, out held);
+			return _behaviours.Concat(held ?? new StateMachineBehaviour[0]).ToArray();
 		}
 
 		internal void Advance(float deltaTime)
@@ -146,7 +162,13 @@ namespace UnityEngine
 					if (e.time > was && e.time <= _normalizedTime * length)
 						gameObject.SendMessage(e.functionName, null, SendMessageOptions.DontRequireReceiver);
 				if (_normalizedTime >= 1f)
+				{
+					string next = null;
+					runtimeAnimatorController?.transitions.TryGetValue(_state, out next);
 					Exit();
+					if (next != null)
+						Play(next);
+				}
 			}
 		}
 

@@ -7,6 +7,7 @@ namespace PirateKings.Framework.DataTypes
         NoFreeChestVideo,
         FreeChest,
         Statistics,
+        PowerupStore,
         Promo,
         TriggeredPromotion,
         Tournament,

@@ -39,6 +39,10 @@ namespace PirateKings.Assets.Scripts.Framework.Contexts.BinderHelpers
                 .To<PowerupsIndicatorMediator>();
 
             context.mediationBinder
+                .Bind<PowerupStoreView>()
+                .To<PowerupStoreMediator>();
+
+            context.mediationBinder
                 .Bind<PowerupStoreItemView>()
                 .To<PowerupStoreItemMediator>();
 

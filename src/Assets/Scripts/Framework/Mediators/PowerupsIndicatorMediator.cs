@@ -141,6 +141,7 @@ namespace PirateKings.Framework.Mediators
         private void OnIndicatorClicked()
         {
             AnalyticsManager.LogPowerUpStoreOpen(PowerUpStoreOpenTrigger.NavButton);
+            this.PopupManager.ShowPopup(PopupNamesType.PowerupStore);
         }
 
         private void SetInitialState()

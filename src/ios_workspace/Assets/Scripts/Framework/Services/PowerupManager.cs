@@ -63,6 +63,7 @@ namespace PirateKings.Framework.Services
             AddSpinCapPowerup(response);
             AddCashMultiplierPowerup(response);
             AddDoubleHitPowerup(response);
+            SubscribeToPowerupsEvents();
         }
 
         [PostConstruct]

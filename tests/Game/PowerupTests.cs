@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using MideRel;
+using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
+using PirateKings.Game.Events;
+using PirateKings.Framework.Services;
+using PirateKings.Framework.Views;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Game
+{
+	/// <summary>Job 20, powerups.</summary>
+	[Collection("Game")]
+	public class PowerupTests
+	{
+		private readonly GameSession _session;
+
+		public PowerupTests(GameSession session)
+		{
+			_session = session;
+		}
+
+		[Fact]
+		public void TheDoubleHitVideoActivatesThePowerupOnTheServerAndTheCannonShowsIt()
+		{
+			GameSession.WaitForWheel();
+			IPowerupManager powerups = JellyServiceLocator.PowerupManager;
+			Assert.Equal(Enum.GetValues(typeof(PowerupType)).Length, powerups.Powerups.Count);
+			Assert.False(powerups.GetPowerUp(PowerupType.DoubleHit).IsActive);
+			Assert.True(GameSession.Tap("WatchVideoButton", () => powerups.GetPowerUp(PowerupType.DoubleHit).IsActive, 15f), "the double hit never started");
+			Assert.True(_session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey).DoubleHitUntil > DateTime.UtcNow);
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("_doubleHitPowerupCannonIndicator") != null, 5f), "the double hit never showed on the cannon");
+		}
+
+		[Fact]
+		public void TheStoreListsTheTimedPowerupsAndAnUnpaidPurchaseGrantsNothing()
+		{
+			GameSession.WaitForWheel();
+			IPowerupManager powerups = JellyServiceLocator.PowerupManager;
+			Assert.True(GameSession.Tap("PowerupsIndicatorButton", () => GameSession.Find("PowerupStorePopup(Clone)") != null), "no store");
+			Engine.Run(0.5f);
+			Assert.Equal(powerups.Powerups.OfType<TimedPowerup>().Count(), GameSession.Find("PowerupStorePopup(Clone)").transform.Find("Powerups").childCount);
+			PowerupType? failed = null;
+			JellyServiceLocator.GameplayContext.GetInstance<IPowerupsEventBus>().PowerupPurchaseFailed += type => failed = type;
+			Assert.True(GameSession.Tap("BuyButton", () => failed != null, 10f), "the purchase never ended");
+			Assert.False(powerups.GetPowerUp(failed.Value).IsActive);
+			Input.PressKey(KeyCode.Escape);
+			Assert.True(Engine.RunUntil(() => GameSession.Find("PowerupStorePopup(Clone)") == null, 5f), "the store never closed");
+		}
+	}
+}
