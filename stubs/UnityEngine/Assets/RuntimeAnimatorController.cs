@@ -1,16 +1,19 @@
-// Stand-in for the Unity engine: RuntimeAnimatorController, the state machine asset that an Animator runs: the clips of its
-// states, each named after its state, with their events, the behaviours that stand on its states and the state that follows a
-// state when its clip ends, as the scene's controller asset holds them.
+// Stand-in for the Unity engine: RuntimeAnimatorController, the state machine asset that an Animator runs. Its plainest
+// form here is its transitions: the state that a trigger (or a Play of a state) leads to; with none, a trigger enters the
+// state of its own name; with them, as the scene's controller asset holds them, the clips of its states, each named after
+// its state, with their events, the behaviours that stand on a state and the state that follows a state when its clip ends.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class RuntimeAnimatorController : Object
 	{
+		public Dictionary<string, string> transitions { get; } = new Dictionary<string, string>();
+
 		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
 
 		public Dictionary<string, StateMachineBehaviour[]> stateBehaviours { get; } = new Dictionary<string, StateMachineBehaviour[]>();
 
-		public Dictionary<string, string> transitions { get; } = new Dictionary<string, string>();
+		public Dictionary<string, string> nextStates { get; } = new Dictionary<string, string>();
 	}
 }

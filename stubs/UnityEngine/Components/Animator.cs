@@ -1,9 +1,9 @@
-// Stand-in for the Unity engine: Animator. It keeps its parameters and runs states of its own, from the scene's controller
-// where it has one: Play(name) or a trigger (one a frame) makes a state current at the next animator update; each state plays
-// the clip of its name in the controller (sending the clip's events to the GameObject as it passes them), else a clip of one
-// second of Time.deltaTime at speed 1, then the animator goes to the controller's next state, or back to rest. The
-// controller's behaviours hear their own state's enter and exit; one that the code asks for and the controller lacks stands
-// on every state and hears every state's.
+// Stand-in for the Unity engine: Animator. It keeps its parameters and runs the states of its controller's plainest form
+// (RuntimeAnimatorController.transitions): Play(name) or a trigger (one a frame) makes the state it leads to current at
+// the next animator update; each state plays the controller's clip of its name (sending the clip's events to the GameObject
+// as it passes them), else a clip of one second of Time.deltaTime at speed 1, then the animator goes to the controller's
+// next state, or back to rest. The behaviours that the code asks for stand on the layer, as on Unity's state machine: each
+// hears every state's enter and exit, with the state's info; those that the controller holds on a state hear its own.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Experimental.Director;
@@ -77,7 +77,13 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo(ClipLength / Mathf.Max(Mathf.Abs(speed), 0.0001f));
+			return new AnimatorStateInfo(_state, ClipLength / Mathf.Max(Mathf.Abs(speed), 0.0001f));
+		}
+
+		/// <summary>The state that a trigger or a played state leads to in the controller.</summary>
+		private string StateFor(string name)
+		{
+			return runtimeAnimatorController != null && runtimeAnimatorController.transitions.TryGetValue(name, out string state) ? state : name;
 		}
 
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -87,7 +93,7 @@ namespace UnityEngine
 
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
 		{
-			T found = Behaviours().OfType<T>().FirstOrDefault();
+			T found = _behaviours.OfType<T>().FirstOrDefault();
 			if (found == null)
 			{
 				found = ScriptableObject.CreateInstance<T>();
@@ -99,13 +105,7 @@ namespace UnityEngine
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
 		{
 			GetBehaviour<T>();
-			return Behaviours().OfType<T>().ToArray();
-		}
-
-		/// <summary>The controller's behaviours, then those made for the code that asked for one the controller doesn't hold.</summary>
-		private IEnumerable<StateMachineBehaviour> Behaviours()
-		{
-			return (runtimeAnimatorController?.stateBehaviours.Values.SelectMany(held => held) ?? Enumerable.Empty<StateMachineBehaviour>()).Concat(_behaviours);
+			return _behaviours.OfType<T>().ToArray();
 		}
 
 		private void Enter(string state, float normalizedTime)
@@ -121,12 +121,13 @@ namespace UnityEngine
 		{
 			if (_state == null)
 				return;
+			AnimatorStateInfo exited = GetCurrentAnimatorStateInfo(0);
 			StateMachineBehaviour[] behaviours = StateBehaviours();
 			_state = null;
 			foreach (StateMachineBehaviour behaviour in behaviours)
 			{
-				behaviour.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
-				behaviour.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0, default(AnimatorControllerPlayable));
+				behaviour.OnStateExit(this, exited, 0);
+				behaviour.OnStateExit(this, exited, 0, default(AnimatorControllerPlayable));
 			}
 		}
 
@@ -144,13 +145,13 @@ namespace UnityEngine
 			{
 				string next = _nextState;
 				_nextState = null;
-				Enter(next, _normalizedTime);
+				Enter(StateFor(next), _normalizedTime);
 			}
 			else if (_triggers.Count > 0)
 			{
 				string trigger = _triggers[0];
 				_triggers.RemoveAt(0);
-				Enter(trigger, 0f);
+				Enter(StateFor(trigger), 0f);
 			}
 			else if (_state != null)
 			{
@@ -164,7 +165,7 @@ namespace UnityEngine
 				if (_normalizedTime >= 1f)
 				{
 					string next = null;
-					runtimeAnimatorController?.transitions.TryGetValue(_state, out next);
+					runtimeAnimatorController?.nextStates.TryGetValue(_state, out next);
 					Exit();
 					if (next != null)
 						Play(next);
