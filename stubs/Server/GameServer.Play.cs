@@ -299,9 +299,9 @@ namespace PirateKings.StandIn.Server
 			Require(VideosLeft(me) > 0);
 			me.Videos++;
 			JToken placement = q["PlacementType"] ?? 0;
-			bool outOfSpins = placement.Type == JTokenType.Integer ? (int)placement == 3 : (string)placement == "OutOfSpinsRV";
+			string placed = placement.Type == JTokenType.Integer ? new[] { "MainscreenRV", "BottleRV", "DailyBonusRV", "OutOfSpinsRV" }.ElementAtOrDefault((int)placement) : (string)placement;
 			int[] prizes = me.Shields < Economy.MaxShields ? new[] { 1, 2, 4, 5 } : new[] { 1, 2, 5 };
-			int prize = outOfSpins ? 2 : prizes[_random.Next(prizes.Length)];
+			int prize = placed == "OutOfSpinsRV" ? 2 : placed == "DailyBonusRV" ? 5 : prizes[_random.Next(prizes.Length)];
 			long amount = prize == 1 ? 50000L * me.Level : prize == 2 ? Economy.SpinTick : 1;
 			if (prize == 1)
 			{

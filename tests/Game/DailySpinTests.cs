@@ -1,5 +1,6 @@
 using MideRel;
 using PirateKings.Framework.Signals.Tutorial;
+using PirateKings.Input;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -30,18 +31,28 @@ namespace Tests.Game
 		}
 
 		[Fact]
-		public void ASwipeUpOpensTheDailySpinWhereATapDropsTheFreeCoinAndTheHudFollowsThePrize()
+		public void ASwipeUpOpensTheDailySpinWhereATapDropsTheFreeCoinTheHudFollowsThePrizeAndTheSeventhFreeSpinOpensTheChest()
 		{
 			EndTutorial();
 			CKMClient client = JellyServiceLocator.CkmClient;
+			var me = _session.Server.Find(p => p.Key == client.SecretKey);
+			me.FreeSlotSpins = LoginResponseContainer.LoginResponse.Variables.slot_treasure_open_free_spin_amount - 1;
 			Pointer.Swipe(new Vector2(0.5f, 0.1f), new Vector2(0.5f, 0.6f));
 			Assert.True(Engine.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.SlotMachine && !TransitionManager.Instance.IsTransitioning, 10f), "no daily spin");
 			Assert.True(SlotMachine.Instance.FreeCoin.gameObject.activeInHierarchy);
-			int slotSpins = _session.Server.Find(p => p.Key == client.SecretKey).Stats.Value<int>("TotalSlotSpins");
-			Assert.True(GameSession.Tap("SpinButton", () => _session.Server.Find(p => p.Key == client.SecretKey).Stats.Value<int>("TotalSlotSpins") > slotSpins && !SlotMachine.Instance.IsSpinning, 30f), "the slot machine never spun");
+			int slotSpins = me.Stats.Value<int>("TotalSlotSpins");
+			Assert.True(GameSession.Tap("SpinButton", () => me.Stats.Value<int>("TotalSlotSpins") > slotSpins && !SlotMachine.Instance.IsSpinning, 30f), "the slot machine never spun");
 			Assert.False(SlotMachine.Instance.HasFreeCoin);
-			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Cash, client.LatestPlayerImage.Cash);
+			Assert.Equal(me.Cash, client.LatestPlayerImage.Cash);
 			Assert.Equal(client.LatestPlayerImage.Cash.ToString("N0"), GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text);
+
+			Assert.True(TreasureChest.Instance.IsReady);
+			Assert.True(Engine.RunUntil(() => JellyServiceLocator.InputManager.CurrentInputMode == InputMode.All, 10f), "the slot machine never gave the input back");
+			Assert.True(GameSession.Tap("TreasureChest", () => TreasureChest.Instance.CurrentState == TreasureChest.ChestState.BreakingLock, 10f), "the chest never zoomed in");
+			for (int hit = 0; hit < 3; hit++)
+				GameSession.Tap("Lock", () => false, 0.3f);
+			Assert.True(Engine.RunUntil(() => me.Stats.Value<int>("TimesChestUnlocked") == 1 && !TreasureChest.Instance.IsZoomedIn, 10f), "the chest never opened");
+			Assert.True(Engine.RunUntil(() => GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text == me.Cash.ToString("N0"), 5f), "the chest's cash never reached the top bar");
 		}
 	}
 }

@@ -1,5 +1,5 @@
 using MideRel;
-using PirateKings.StandIn.Server;
+using PirateKings.Input;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -32,6 +32,26 @@ namespace Tests.Game
 			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Cash, client.LatestPlayerImage.Cash);
 			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Spins, client.LatestPlayerImage.Spins);
 			Assert.Equal(client.LatestPlayerImage.Cash.ToString("N0"), GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text);
+		}
+
+		[Fact]
+		public void WithNoVideoTheFreeChestButtonPlaysNothingAndClaimsNothing()
+		{
+			GameSession.WaitForWheel();
+			CKMClient client = JellyServiceLocator.CkmClient;
+			IronSource.StandInVideoAvailable = false;
+			try
+			{
+				int videos = _session.Server.Find(p => p.Key == client.SecretKey).Videos;
+				GameSession.Tap("FreeChestButton", () => false, 4f);
+				Assert.Equal(videos, _session.Server.Find(p => p.Key == client.SecretKey).Videos);
+				Assert.Null(Host.Scenes.Find("FreeChestPopup(Clone)"));
+				Assert.Equal(InputMode.All, JellyServiceLocator.InputManager.CurrentInputMode);
+			}
+			finally
+			{
+				IronSource.StandInVideoAvailable = true;
+			}
 		}
 	}
 }
