@@ -19,6 +19,7 @@ namespace Host
 			Engine.DataPath = Environment.GetEnvironmentVariable("PK_DATA") ?? Path.Combine(Path.GetTempPath(), "PirateKings");
 			if (Enum.TryParse(Environment.GetEnvironmentVariable("PK_PLATFORM"), out RuntimePlatform platform))
 				Engine.Platform = platform;
+			GooglePlayGames.PlayGamesPlatform.StandInPlayerId = Environment.GetEnvironmentVariable("PK_GOOGLE_PLAY_PLAYER");
 			JObject settings = JObject.Parse(File.ReadAllText(System.IO.Path.Combine(Resources.Root, "ConfigurationSettings.json")));
 			var serverAddress = new Uri((string)settings["Configurables"]["ServersConfiguration"]["ServerAddress"]);
 			using GameServer server = GameServer.Start(serverAddress.Port);

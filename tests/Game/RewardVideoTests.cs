@@ -1,4 +1,5 @@
 using MideRel;
+using PirateKings.Framework.DataTypes;
 using PirateKings.Input;
 using UnityEngine.StandIn;
 using Xunit;
@@ -35,6 +36,21 @@ namespace Tests.Game
 		}
 
 		[Fact]
+		public void TheOutOfSpinsVideoOfferPaysSpinsThroughTheChest()
+		{
+			GameSession.WaitForWheel();
+			CKMClient client = JellyServiceLocator.CkmClient;
+			int spins = _session.Server.Find(p => p.Key == client.SecretKey).Spins;
+			JellyServiceLocator.StrangePopupManager.ShowPopup(PopupNamesType.WatchVideo);
+			Engine.Run(0.5f);
+			Assert.True(GameSession.Tap("WatchButton", () => Host.Scenes.Find("ClaimButton") != null, 20f), "no chest to claim");
+			Assert.Null(Host.Scenes.Find("WatchVideoPopup(Clone)"));
+			Assert.True(GameSession.Tap("ClaimButton", () => Host.Scenes.Find("FreeChestPopup(Clone)") == null, 10f), "the chest never closed");
+			Assert.True(_session.Server.Find(p => p.Key == client.SecretKey).Spins > spins);
+			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Spins, client.LatestPlayerImage.Spins);
+		}
+
+		[Fact]
 		public void WithNoVideoTheFreeChestButtonPlaysNothingAndClaimsNothing()
 		{
 			GameSession.WaitForWheel();
@@ -43,10 +59,11 @@ namespace Tests.Game
 			try
 			{
 				int videos = _session.Server.Find(p => p.Key == client.SecretKey).Videos;
+				InputMode input = JellyServiceLocator.InputManager.CurrentInputMode;
 				GameSession.Tap("FreeChestButton", () => false, 4f);
 				Assert.Equal(videos, _session.Server.Find(p => p.Key == client.SecretKey).Videos);
 				Assert.Null(Host.Scenes.Find("FreeChestPopup(Clone)"));
-				Assert.Equal(InputMode.All, JellyServiceLocator.InputManager.CurrentInputMode);
+				Assert.Equal(input, JellyServiceLocator.InputManager.CurrentInputMode);
 			}
 			finally
 			{
