@@ -38,12 +38,12 @@ namespace PirateKings.StandIn.Server
 			return new JObject
 			{
 				["auto_spin_enabled"] = true, ["autospin_featureflag_android"] = true, ["autospin_min_island"] = 2,
-				["autospin_ignition_time_ms"] = 1000, ["autospin_pre_ignition_time_ms"] = 500,
+				["autospin_ignition_time_ms"] = 1000, ["autospin_pre_ignition_time_ms"] = 500, ["fast_spin_enabled"] = true, ["fast_spin_min_spins"] = 100, ["fast_spin_min_time_ms"] = 800,
 				["bet_wheels_featureflag"] = true, ["completed_island_unlock_level"] = 2, ["delay_before_enter_name"] = 1f,
 				["fb_connect_cash_bonus"] = 100000, ["fb_connect_rank_point_bonus"] = 1, ["fb_connect_spin_bonus"] = 20,
 				["fourth_shield_enabled"] = true, ["fourth_shield_tab_timer_seconds"] = 10f, ["friends_connector"] = true,
 				["gifting_enabled"] = true, ["invite_all_spins_amount_bonus"] = InviteSpins, ["invite_spins_amount_bonus"] = 5,
-				["is_out_of_spins_funnel_enabled"] = true, ["is_wooden_chest_enabled_v277"] = true, ["loading_popup_timeout_ms"] = 10000,
+				["is_out_of_spins_funnel_enabled"] = true, ["jdp_featureflag"] = true, ["is_wooden_chest_enabled_v277"] = true, ["loading_popup_timeout_ms"] = 10000,
 				["localization_enabled"] = true, ["max_spins"] = MaxSpins, ["min_spins_for_wooden_chest"] = 5,
 				["powerups_enabled"] = true, ["premium_slot_tokens_amount"] = 5, ["quests_enabled"] = true, ["rate_us_popup_level"] = 3,
 				["rewarded_videos_limit"] = VideoLimit, ["share_game_dismiss_action_popup_sec"] = 5f, ["share_game_enabled"] = true,

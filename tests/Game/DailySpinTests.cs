@@ -53,6 +53,9 @@ namespace Tests.Game
 				GameSession.Tap("Lock", () => false, 0.3f);
 			Assert.True(Engine.RunUntil(() => me.Stats.Value<int>("TimesChestUnlocked") == 1 && !TreasureChest.Instance.IsZoomedIn, 10f), "the chest never opened");
 			Assert.True(Engine.RunUntil(() => GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text == me.Cash.ToString("N0"), 5f), "the chest's cash never reached the top bar");
+			Assert.True(Engine.RunUntil(() => JellyServiceLocator.InputManager.CurrentInputMode == InputMode.All && !TransitionManager.Instance.IsTransitioning, 10f));
+			Pointer.Swipe(new Vector2(0.5f, 0.9f), new Vector2(0.5f, 0.3f));
+			GameSession.WaitForWheel();
 		}
 	}
 }

@@ -1,6 +1,8 @@
 using System.Linq;
 using Assets.Scripts.GUI.Side_Menu;
 using GooglePlayGames;
+using PirateKings.Framework.Mediators;
+using PirateKings.GUI.MainMenu;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.StandIn;
@@ -32,7 +34,14 @@ namespace Tests.Game
 			GameSession.WaitForWheel();
 			PlayGamesPlatform.StandInPlayerId = "g-player";
 			GameCenterManager.Initialize();
+			var menu = GameSession.Find("MainMenuController").GetComponent<MainMenuController>();
+			Assert.True(GameSession.Tap("SideMenuTab", () => menu.CurrentState == MainMenuState.SideMenuOpened), "the side menu never opened");
+			Assert.True(GameSession.Tap("SettingsButton", () => menu.CurrentState == MainMenuState.SettingsOpened), "the settings never opened");
 			Assert.True(GameSession.Tap("CreditsButton", () => Achievements().Any(a => a.id.StartsWith("THANKS_GIVER") && a.completed), 5f), "no achievement reported");
+			Assert.True(Engine.RunUntil(() => PopupTests.Opened<CreditsPopupMediator>("CreditsPopup(Clone)"), 5f), "no credits");
+			Assert.True(GameSession.Tap(PopupTests.Layer + "CreditsPopup(Clone)/CloseButton", () => Host.Scenes.Find("CreditsPopup(Clone)") == null));
+			Assert.True(GameSession.Tap("SettingsBackButton", () => menu.CurrentState == MainMenuState.SideMenuOpened));
+			Assert.True(GameSession.Tap("SideMenuTab", () => menu.CurrentState == MainMenuState.Closed));
 		}
 
 		private static IAchievement[] Achievements()
