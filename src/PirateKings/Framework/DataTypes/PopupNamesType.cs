@@ -19,6 +19,7 @@ namespace PirateKings.Framework.DataTypes
         RemoveFriend,
         SendFourthShield,
         Credits,
-        ExitApplication
+        ExitApplication,
+        FacebookDisconnect
     }
 }
