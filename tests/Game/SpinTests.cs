@@ -1,5 +1,6 @@
 using System.Linq;
 using MideRel;
+using PirateKings.Assets.Scripts.Framework.Mediators.Popups;
 using PirateKings.Framework.Services;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -57,6 +58,10 @@ namespace Tests.Game
 			pirate.Spins = 50;
 			Engine.Run(1f);
 			Assert.True(GameSession.Tap("OutOfSpinsCloseButton", () => !GameSession.Find("MessagePopup").GetComponent<MessagePopup>().IsOpen));
+
+			// The funnel offers a video for a free chest; the player closes the offer.
+			Assert.True(Engine.RunUntil(() => PopupTests.Opened<WatchVideoPopupMediator>("WatchVideoPopup(Clone)"), 10f), "no video offer");
+			Assert.True(GameSession.Tap(PopupTests.Layer + "WatchVideoPopup(Clone)/CloseButton", () => Host.Scenes.Find("WatchVideoPopup(Clone)") == null));
 
 			// The funnel goes on to the Facebook connect offer; the player declines with the back key and the funnel ends.
 			Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<FacebookConnect>()?.IsOpen == true, 10f), "no Facebook connect offer");
