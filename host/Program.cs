@@ -19,9 +19,19 @@ namespace Host
 			Engine.DataPath = Environment.GetEnvironmentVariable("PK_DATA") ?? Path.Combine(Path.GetTempPath(), "PirateKings");
 			if (Enum.TryParse(Environment.GetEnvironmentVariable("PK_PLATFORM"), out RuntimePlatform platform))
 				Engine.Platform = platform;
+			Facebook.Unity.FB.StandInUserId = Environment.GetEnvironmentVariable("PK_FACEBOOK_USER");
 			JObject settings = JObject.Parse(File.ReadAllText(System.IO.Path.Combine(Resources.Root, "ConfigurationSettings.json")));
 			var serverAddress = new Uri((string)settings["Configurables"]["ServersConfiguration"]["ServerAddress"]);
-			using GameServer server = GameServer.Start(serverAddress.Port);
+			GameServer started = null;
+			try
+			{
+				started = GameServer.Start(serverAddress.Port);
+			}
+			catch (System.Net.HttpListenerException)
+			{
+				Console.WriteLine("[Host] a game server already answers at " + serverAddress + ": this player joins it");
+			}
+			using GameServer server = started;
 			Scenes.Register();
 			Engine.LoadScene(0, false);
 			var commands = new BlockingCollection<string>();

@@ -30,6 +30,16 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.StandIn;
+using PirateKings.Assets.Scripts.Framework.Views.Leaderboard;
+using PirateKings.Assets.Scripts.GUI.TopWoodBar;
+using PirateKings.Assets.Scripts.GUI.TopWoodBar.Leaderboard;
+using PirateKings.Assets.Scripts.GUI.TopWoodBar.Gifts;
+using PirateKings.Assets.Scripts.Framework.Views.Gifting;
+using PirateKings.Assets.Scripts.GUI.Facebook;
+using PirateKings.Framework.Views.FriendsConnect;
+using PirateKings.Framework.Views.FriendsConnector;
+using PirateKings.Framework.Views.Gifting;
+using TMPro;
 
 namespace Host
 {
@@ -113,6 +123,153 @@ namespace Host
 				Engine.Build(manager.Name, gameplay.transform, manager);
 			DevelopmentObjects();
 			MainMenu(gameplay, Find("MainMenuController").GetComponent<MainMenuController>());
+			Friends(gameplay);
+		}
+
+		/// <summary>The friends' parts as the scene and prefab files hold them: the side menu's leaderboard, invite, share and name
+		/// buttons, the settings page's Facebook buttons and fourth shield setting, the enter-name popup, and the top wood bar's
+		/// toggles with its leaderboard, mates and gifts views (Facebook, name, gifts, mates, share, leaderboard).</summary>
+		private static void Friends(GameObject gameplay)
+		{
+			var menu = Find("SideMenu").GetComponent<MainMenuSideMenuButtonHandlers>();
+			Click(menu, "LeaderboardsButton", menu.OnLeaderboardsButtonClick);
+			Click(menu, "InviteFriendsButton", menu.OnInviteFriendsButtonClick);
+			Click(menu, "ShareGameButton", menu.OnShareGameClick);
+
+			var namePopup = Part<EnterPirateNamePopup>(Find("GUIManager").GetComponent<GUIManager>(), null, "EnterPirateNamePopup", false);
+			Click(menu, "EditNameButton", namePopup.Show);
+			var enterName = Part<EnterPirateName>(namePopup, "_enterPirateName", "EnterPirateName", true, typeof(RectTransform));
+			Input(enterName, "_inputField", "NameInput");
+			namePopup.SaveBtn = Click(namePopup, "SaveNameButton", namePopup.SaveButtonClicked);
+			namePopup.DisabledSaveBtn = Engine.Build("DisabledSaveNameButton", namePopup.transform);
+			Click(namePopup, "SkipNameButton", namePopup.SkipButtonClicked);
+
+			var settings = Find("SettingsPage").GetComponent<MainMenuSettingsPage>();
+			Click(Part<RectTransform>(settings, "_fbDisconnectedContainer", "FacebookDisconnected", false), "ConnectFacebookButton", settings.ConnectToFacebook);
+			var connected = Part<RectTransform>(settings, "_fbConnectedContainer", "FacebookConnected", false);
+			Set(settings, "_disconnectButton", Click(connected, "DisconnectFacebookButton", settings.OnDisconnectButtonClick));
+			var fourthShield = Part<SendFourthShieldGuiController>(settings, null, "FourthShieldSetting", true);
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<Toggle>(fourthShield, "_toggle", "FourthShieldToggle", true).onValueChanged, fourthShield.OnSwitchToggle);
+
+			var woodBar = Find("TopWoodBarView").GetComponent<TopWoodBarView>();
+			var toggles = Engine.Build("WoodBarButtons", woodBar.transform, typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+			foreach (string side in new[] { "Left", "Right" })
+			{
+				Toggle toggle = Part<Toggle>(toggles, null, "WoodBar" + side + "Button", true);
+				Set(woodBar, "_" + side.ToLowerInvariant() + "Button", toggle);
+				Set(toggle, "_group", toggles);
+				UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(toggle.onValueChanged, woodBar.OnTopWoodBarButtonClick);
+			}
+			Click(woodBar, "WoodBarRibbonButton", woodBar.OnRibbonClicked);
+			Set(woodBar, "_ribbonIconSettings", Enum.GetValues(typeof(TopWoodBarRibbonState)).Cast<TopWoodBarRibbonState>()
+				.Select(state => new TopWoodBarRibbonIconSetting { RibbonState = state }).ToArray());
+
+			var leaderboard = Part<LeaderboardView>(woodBar, "_leaderboardPrefab", "Leaderboard", false, typeof(Animator));
+			Part<TextMeshProUGUI>(leaderboard, "_title", "LeaderboardTitle", true);
+			var items = Part<LeaderboardItemList>(leaderboard, "_itemList", "LeaderboardItems", true);
+			var item = Asset("LeaderboardItem", go => Click(go.AddComponent<LeaderBoardItem>(), "LeaderboardItemButton", go.GetComponent<LeaderBoardItem>().OnItemClicked), typeof(RectTransform));
+			Set(items, "_listItemPrefab", item);
+			foreach (string overlay in new[] { "_topOverlay", "_bottomOverlay" })
+				Engine.Build("LeaderboardItem", Part<RectTransform>(items, overlay, overlay, true).transform, typeof(RectTransform), typeof(LeaderBoardItem));
+			foreach (LeaderBoardItem each in items.GetComponentsInChildren<LeaderBoardItem>(true).Append(item.GetComponent<LeaderBoardItem>()))
+				Set(each, "_trophyTextures", new Sprite[3]);
+			AddMaties(leaderboard);
+
+			var friendsConnect = Part<FriendsConnectView>(woodBar, "_friendsConnectPrefab", "FriendsConnect", false);
+			var myMaties = Part<MyMatiesView>(friendsConnect, "_myMatiesPrefab", "MyMaties", false, typeof(Animator));
+			Click(myMaties, "AddNewMateButton", myMaties.OnAddNewBtn);
+			Rows(Part<MyMatiesListView>(myMaties, "_myMatiesListView", "MyMatiesList", true), typeof(MyMatiesListRowView), typeof(MyMatiesListItemView), row =>
+			{
+				Part<TextMeshProUGUI>(row, "_playerNameText", "MateName", true);
+				Click(row, "RemoveMateButton", ((MyMatiesListItemView)row).OnDeleteBtn);
+			});
+			var requests = Part<MatiesRequestsView>(friendsConnect, "_matiesRequestsPrefab", "MatiesRequests", false, typeof(Animator));
+			Click(requests, "InviteMoreButton", requests.OnInviteMoreBtn);
+			Rows(Part<MatiesRequestsListView>(requests, "_requestsListView", "MatiesRequestsList", true), typeof(MatiesRequestsListRowView), typeof(MatiesRequestListItemView), row =>
+			{
+				var request = (MatiesRequestListItemView)row;
+				Part<TextMeshProUGUI>(request, "_playerNameText", "RequestName", true);
+				var answers = Part<RectTransform>(request, "_answerButtons", "AnswerButtons", true);
+				Click(answers, "AyeButton", request.OnAyeBtn);
+				Click(answers, "NayButton", request.OnNayBtn);
+			});
+
+			var gifts = Part<GiftsView>(woodBar, "_giftsPrefab", "Gifts", false);
+			var send = Part<SendGiftsView>(gifts, "_sendGiftsPrefab", "SendGifts", false, typeof(Animator));
+			var boxes = Enumerable.Range(0, 3).Select(i => Click(send, "GiftBox" + (i + 1), send.GoToSelectFriendsView, i)).ToArray();
+			Set(send, "_giftBoxImages", boxes.Select(box => box.GetComponent<Image>()).ToArray());
+			Set(send, "_giftBoxAnimators", boxes.Select(box => box.AddComponent<Animator>()).ToArray());
+			Set(send, "_giftBoxTitles", boxes.Select(box => Part<TextMeshProUGUI>(box.transform, null, "Title", true)).ToArray());
+			Set(send, "_giftBoxDescriptions", boxes.Select(box => Part<TextMeshProUGUI>(box.transform, null, "Description", true)).ToArray());
+			Set(send, "_loadingIcons", boxes.Select(box => Engine.Build("Loading", box.transform)).ToArray());
+			Rows(Part<GiftFriendsList>(send, "_friendsListView", "GiftFriends", true), typeof(GiftFriendsListItemRowView), typeof(GiftFriendsListItemView), row =>
+			{
+				Part<Text>(row, "_friendName", "GiftFriendName", true);
+				Click(row, "SelectFriendButton", ((GiftFriendsListItemView)row).SetChecked);
+			});
+			Set(send, "_selectAllButton", Click(send, "SelectAllButton", send.OnSelectAllButtonClick).GetComponent<UnityEngine.UI.Button>());
+			Set(send, "_selectNoneButton", Click(send, "SelectNoneButton", send.OnSelectNoneButtonClick).GetComponent<UnityEngine.UI.Button>());
+			Set(send, "_sendButton", Click(send, "SendGiftsButton", send.OnSendGiftsButtonClick).GetComponent<UnityEngine.UI.Button>());
+			AddMaties(send);
+			var claim = Part<ClaimGiftsView>(gifts, "_collectGiftsPrefab", "ClaimGifts", false, typeof(Animator));
+			Set(claim, "_giftForClaimItemPrefab", Asset("GiftForClaim", go =>
+			{
+				var gift = go.AddComponent<GiftForClaimView>();
+				Part<TextMeshProUGUI>(gift, "_amountText", "GiftAmount", true);
+				Click(gift, "ClaimGiftButton", gift.ClaimButtonClicked);
+			}, typeof(RectTransform)));
+		}
+
+		/// <summary>Scene 2's friends parts: the fourth shield tab and the HUD's gifts and mates indicators (their prefabs).</summary>
+		private static void FriendsInterface()
+		{
+			var tab = Engine.Build("SendFourthShieldTab", null, typeof(SendFourthShieldTabView), typeof(Animator)).GetComponent<SendFourthShieldTabView>();
+			Set(tab, "_button", Click(tab, "SendShieldTabButton", tab.OnButtonClick).GetComponent<UnityEngine.UI.Button>());
+			GameObject background = Click(tab, "ShieldTabBackground", tab.OnBackgroundClick);
+			background.SetActive(false);
+			Set(tab, "_backgroundClickHandler", background);
+			var indicators = Find("GameIndicators").GetComponent<GameIndicatorsView>();
+			Set(indicators, "_giftingIndicatorPrefab", Asset("GiftingIndicator", go => Click(go.AddComponent<GiftingIndicatorView>(), "GiftsButton", go.GetComponent<GiftingIndicatorView>().HandleIndicatorClicked), typeof(RectTransform)));
+			Set(indicators, "_friendsConnectorIndicatorPrefab", Asset("FriendsConnectorIndicator", go => Click(go.AddComponent<FriendsConnectorIndicatorView>(), "MatesButton", go.GetComponent<FriendsConnectorIndicatorView>().HandleIndicatorClicked), typeof(RectTransform)));
+		}
+
+		/// <summary>The add-mates part of a view with no mates: its button, and the Facebook no-friends message with its invite.</summary>
+		private static void AddMaties(Component owner)
+		{
+			var addMaties = Part<AddMatiesView>(owner, "_addMatiesPrefab", "AddMaties", false);
+			Click(addMaties, "AddMatiesButton", addMaties.AddMatiesButtonClicked);
+			var noFriends = Part<FacebookNoFriends>(addMaties, null, "FacebookNoFriends", true);
+			Click(noFriends, "InviteFacebookFriendsButton", noFriends.InviteFriends);
+		}
+
+		/// <summary>A virtual list's row prefab, holding one item view with its parts.</summary>
+		private static void Rows(Component list, Type row, Type item, Action<Component> parts)
+		{
+			Set(list, "_rowPrefab", Asset(row.Name, go =>
+			{
+				Component view = Engine.Build(item.Name, go.transform, item).GetComponent(item);
+				parts(view);
+				((System.Collections.IList)Field(row, "_itemViews").GetValue(go.GetComponent(row))).Add(view);
+			}, row).GetComponent(row));
+		}
+
+		/// <summary>An input field with the text that shows what is typed.</summary>
+		private static InputField Input(Component owner, string field, string name)
+		{
+			var input = Part<InputField>(owner, field, name, true, typeof(Image));
+			Set(input, "_textComponent", Part<Text>(input, null, "Text", true));
+			return input;
+		}
+
+		/// <summary>A prefab asset with its components, its parts and their placeholders, active as the prefab file holds it.</summary>
+		private static GameObject Asset(string name, Action<GameObject> parts, params Type[] components)
+		{
+			return Engine.BuildAsset(() =>
+			{
+				GameObject go = Engine.Build(name, null, components);
+				parts(go);
+				return Engine.Activate(go);
+			});
 		}
 
 		/// <summary>The game's development and check objects: the admin panels, the day and night they test, the speed hack check
@@ -253,11 +410,18 @@ namespace Host
 			return go.GetComponent<T>();
 		}
 
-		/// <summary>A button that calls the method when clicked, as the file's persistent listener does.</summary>
+		/// <summary>A button that calls the method when clicked (with its fixed argument), as the file's persistent listener does.</summary>
 		private static GameObject Click(Component parent, string name, UnityEngine.Events.UnityAction call)
 		{
 			var button = Engine.Build(name, parent.transform, typeof(Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
 			UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, call);
+			return button.gameObject;
+		}
+
+		private static GameObject Click(Component parent, string name, UnityEngine.Events.UnityAction<int> call, int argument)
+		{
+			var button = Engine.Build(name, parent.transform, typeof(Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
+			UnityEditor.Events.UnityEventTools.AddIntPersistentListener(button.onClick, call, argument);
 			return button.gameObject;
 		}
 
@@ -325,11 +489,13 @@ namespace Host
 			PopupPrefabs(manager);
 			// The text message shows as its animator fades it in from clear.
 			Part<Text>(manager.GetComponent<PopupManagerView>(), "_textMessageText", "TextMessage", true).color = new Color(1f, 1f, 1f, 0f);
-			GameObject indicators = Engine.Build("GameIndicatorsContext", null, typeof(GameIndicatorsContextView));
-			Engine.Build("GameIndicators", indicators.transform, typeof(GameIndicatorsView));
+			Engine.Build("GameIndicatorsContext", null, typeof(GameIndicatorsContextView));
+			// The gameplay context mediates the indicators' view: it stands outside the indicators' context.
+			Engine.Build("GameIndicators", null, typeof(GameIndicatorsView));
 			Engine.Build("PowerupContext", null, typeof(PowerupContextView));
 			Engine.Build("ClaimGiftsTopBarContentContext", null, typeof(ClaimGiftsTopBarContentContextView));
 			Engine.Build("PowerupsIndicator", null, typeof(PowerupsIndicatorView));
+			FriendsInterface();
 		}
 
 		/// <summary>The popup manager's list of popup prefabs: each popup whose prefab ships in Resources/Popups
@@ -358,6 +524,8 @@ namespace Host
 			GameObject camera = Engine.Build("Main Camera", null, typeof(Camera), typeof(tk2dCamera));
 			camera.tag = "MainCamera";
 			Engine.Build("Canvas", null, typeof(Canvas));
+			// The dark background behind the prelogin's popups.
+			Engine.Build("UguiDarkBackgrounds", null, typeof(UguiDarkBackgrounds));
 			// The prelogin context is the scene's own object: it goes, and its context with it, when the game scene loads; the
 			// preloader's object stays (GameMidLoad keeps it) until the game shows.
 			Engine.Build("PreloginContext", null, typeof(PreloginContextView));

@@ -94,6 +94,14 @@ namespace Tests
 		/// <summary>Runs frames until the wheel takes a press: no spin, result animation, transition or call under way.</summary>
 		public static void WaitForWheel()
 		{
+			// A session that expired (a request of a manager of the last session, after a login again) is logged in again, as the player would.
+			if (Host.Scenes.Find("SessionExpiredPopup") != null)
+			{
+				Engine.Run(1f);
+				Tap("ReloginButton", () => Engine.ActiveScene == 1, 10f);
+				Assert.True(Engine.RunUntil(() => Engine.ActiveScene == 3 && Host.Scenes.Find("MainMenuView") != null, 60f), "the game never came back");
+				Engine.Run(2f);
+			}
 			Assert.True(Engine.RunUntil(() => !((Wheel)JellySingletonHolder<IWheel, Wheel>.Instance).IsSpinning
 				&& !JellySingletonHolder<IWheelAnimationManager, WheelAnimationManager>.Instance.IsPlaying() && !TransitionManager.Instance.IsTransitioning
 				&& TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Wheel && !JellyServiceLocator.CkmClient.IsCallingWebService, 30f), "the wheel never came back");
