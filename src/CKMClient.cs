@@ -406,6 +406,12 @@ public class CKMClient : IDisposable
     public void GetFacebookPurchaseStatus(string purchaseRequestId, bool isLongPoll, Action<InAppPurchaseResponse> callback = null)
     {
         var request = new FBPremiumStatusRequest(SecretKey, SessionToken, BusinessToken, purchaseRequestId);
+        byte[] rawData = SerializeRequest(request);
+
+        List<Action<InAppPurchaseResponse>> callbackActions = GenerateCallbacksList(GenericResponseHandler, callback);
+
+        const string urlSuffix = "v3.2/facebook/purchase/status";
+        CoroutineService.StartCoroutine(ServerCommunicator.WebServiceCall(urlSuffix, rawData, callbackActions));
     }
 
     #endregion Facebook Purchases

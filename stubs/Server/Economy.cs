@@ -48,7 +48,8 @@ namespace PirateKings.StandIn.Server
 				["powerups_enabled"] = true, ["premium_slot_tokens_amount"] = 5, ["quests_enabled"] = true, ["rate_us_popup_level"] = 3,
 				["rewarded_videos_limit"] = VideoLimit, ["share_game_dismiss_action_popup_sec"] = 5f, ["share_game_enabled"] = true,
 				["slot_treasure_open_free_spin_amount"] = ChestFreeSpins, ["spin_tick_amount"] = SpinTick,
-				["spin_tick_duration_seconds"] = SpinTickSeconds, ["out_of_store_msg"] = "", ["out_of_native_store_msg"] = "", ["upsale_msg"] = ""
+				["spin_tick_duration_seconds"] = SpinTickSeconds, ["out_of_store_msg"] = "Leaving already? Take these spins with you!",
+				["out_of_native_store_msg"] = "Changed your mind? Here is a bigger chest of gold!", ["upsale_msg"] = ""
 			};
 		}
 

@@ -178,8 +178,11 @@ namespace PirateKings.StandIn.Server
 			long price = Economy.ChestPrice(me.Level);
 			Require(me.Cash >= price, "NotEnoughCash");
 			me.Cash -= price;
-			int index = _random.Next(Economy.Avatars.Length);
-			string id = Economy.Avatars[index];
+			// A chest holds a pirate the player lacks; with every pirate collected there is no chest to buy.
+			string[] lacking = Economy.Avatars.Where(a => !me.Owned.Contains(a)).ToArray();
+			Require(lacking.Length > 0);
+			string id = lacking[_random.Next(lacking.Length)];
+			int index = Array.IndexOf(Economy.Avatars, id);
 			bool isNew = me.Owned.Add(id);
 			long credit = isNew ? 0 : 10;
 			me.PirateCredits += credit;
@@ -215,9 +218,51 @@ namespace PirateKings.StandIn.Server
 
 		private JObject PremiumItem(Pirate me, string id)
 		{
-			JObject item = StorePackages(me).Properties().Select(p => p.Value["Items"]).Where(i => i != null).SelectMany(i => i).Cast<JObject>().FirstOrDefault(i => (string)i["ID"] == id);
-			Require(item != null || id == "pk_special_offer");
-			return item ?? new JObject { ["ID"] = id, ["Type"] = "SpecialOfferBundle" };
+			JObject packages = StorePackages(me);
+			JObject item = packages.Properties().Select(p => p.Value["Items"]).Where(i => i != null).SelectMany(i => i).Cast<JObject>().FirstOrDefault(i => (string)i["ID"] == id);
+			JObject offer = (JObject)packages["SpecialOfferPremiumPackage"];
+			Require(item != null || id == (string)offer["PremiumItemID"]);
+			return item ?? new JObject { ["ID"] = id, ["Type"] = "SpecialOfferBundle", ["BundleItems"] = offer["BundleItems"] };
+		}
+
+		/// <summary>A Google Play purchase: the receipt (its JSON, the separator, its signature) must be for the item, purchased,
+		/// and not used before; then the goods are the player's.</summary>
+		private JObject GooglePlayPurchase(Pirate me, JObject q)
+		{
+			string id = (string)q["ItemId"];
+			string receipt = ((string)q["ReceiptSignature"] ?? "").Split(new[] { "-!-!-!" }, StringSplitOptions.None)[0];
+			JObject order = receipt.StartsWith("{") ? JObject.Parse(receipt) : new JObject();
+			Require((string)order["productId"] == id && (int?)order["purchaseState"] == 0 && me.Orders.Add((string)order["orderId"] ?? ""));
+			return Grant(me, id);
+		}
+
+		private JObject Grant(Pirate me, string id)
+		{
+			JObject item = PremiumItem(me, id);
+			var goods = item["BundleItems"]?.Cast<JObject>() ?? new[] { new JObject { ["Valuable"] = item["Type"], ["Amount"] = item["Amount"] } };
+			foreach (JObject good in goods.ToArray())
+			{
+				long amount = (long)good["Amount"];
+				switch ((string)good["Valuable"])
+				{
+					case "Cash":
+						me.Earn(amount);
+						break;
+					case "Spins":
+						me.Spins += (int)amount;
+						break;
+					case "SlotSpins":
+					case "SlotMachineCoin":
+						me.SlotTokens += (int)amount;
+						break;
+					case "Shield":
+						me.Shields = Math.Min(Economy.MaxShields, me.Shields + (int)amount);
+						break;
+					default:
+						throw new Refusal("InvalidRequest");
+				}
+			}
+			return new JObject { ["PremiumItemId"] = id, ["PurchaseType"] = item["Type"], ["Result"] = "OK" };
 		}
 
 		private JObject PremiumItemInfo(Pirate me, JObject q)
@@ -276,8 +321,19 @@ namespace PirateKings.StandIn.Server
 
 		private JObject FacebookPurchase(Pirate me, JObject q)
 		{
-			PremiumItem(me, (string)q["PremiumItemId"]);
-			return new JObject { ["PurchaseID"] = Guid.NewGuid().ToString("N") };
+			string id = (string)PremiumItem(me, (string)q["PremiumItemId"])["ID"];
+			string purchase = Guid.NewGuid().ToString("N");
+			me.FacebookPurchases[purchase] = id;
+			return new JObject { ["PurchaseID"] = purchase };
+		}
+
+		/// <summary>A Facebook payment's state, as Facebook's payments record tells the server: paid once, then the goods are the player's.</summary>
+		private JObject FacebookPurchaseStatus(Pirate me, JObject q)
+		{
+			string purchase = (string)q["PurchaseId"] ?? "";
+			Require(me.FacebookPurchases.TryGetValue(purchase, out string id) && Facebook.Unity.FB.Canvas.IsPaid(purchase));
+			me.FacebookPurchases.Remove(purchase);
+			return Grant(me, id);
 		}
 
 		private JObject PromoCode(Pirate me, JObject q)

@@ -62,8 +62,9 @@ namespace PirateKings.StandIn.Server
 				["v3.4/mypirates/set"] = SetPirateAvatar,
 				["v3.4/mypirates/buychest"] = BuyPirateAvatar,
 				["v3.2/appstore"] = (p, q) => throw new Refusal("InvalidRequest"),
-				["v3.2/googlestore"] = (p, q) => throw new Refusal("InvalidRequest"),
+				["v3.2/googlestore"] = GooglePlayPurchase,
 				["v3.2/facebook/purchase/init"] = FacebookPurchase,
+				["v3.2/facebook/purchase/status"] = FacebookPurchaseStatus,
 				["v3.2/shop/info"] = PremiumItemInfo,
 				["v4.0/shop/saleshown"] = (p, q) => new JObject(),
 				["v1.0/promoPopups/get"] = PromoPopups,
@@ -118,7 +119,7 @@ namespace PirateKings.StandIn.Server
 				["Statistics"] = me.Stats, ["WorldVersions"] = new JArray(Enumerable.Repeat(1, Economy.Islands - Economy.BuiltInIslands)),
 				["BetWheelsData"] = Economy.BetWheels(me.Level), ["WheelTutorial"] = me.TutorialClaimed ? null : new JObject { ["WheelTutorialEndSpins"] = Economy.TutorialSpins },
 				["StoredAttackOrSteal"] = me.PendingSpin, ["PowerupsDataResponse"] = Powerups(me), ["IslandShopPrice"] = Economy.ShopPrices(me.Level),
-				["PromotionalIconData"] = new JObject { ["Type"] = "None", ["PromotionType"] = "None", ["TimerEnabled"] = false },
+				["PromotionalIconData"] = new JObject { ["Type"] = "PromoPopup", ["PromotionType"] = "Image", ["ContentImageURL"] = Texture("promo_icon"), ["TimerEnabled"] = true, ["RemainingTimeInSec"] = (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds },
 				["PremiumStoreSaleType"] = "None", ["CompletedIslandEconomies"] = new JArray(Enumerable.Range(0, me.Level - 1).Select(Economy.CompletedEconomy)),
 				["CompletedIslandsData"] = new JArray(me.Pirates.Select((n, i) => new JObject { ["IslandIndex"] = i, ["UpgradeLevel"] = n })),
 				["CompletedIslandsROIDays"] = Economy.RoiDays, ["CurrentBucketCashAmount"] = me.Bucket, ["RepairItemPriceModifier"] = Economy.RepairModifier,
@@ -132,6 +133,8 @@ namespace PirateKings.StandIn.Server
 				["SecondsSinceCreation"] = (long)(DateTime.UtcNow - me.Created).TotalSeconds, ["News"] = NewsJson(me, me.News.Count)
 			};
 			answer.Merge(StorePackages(me));
+			answer["StoreNonPurchaseItem"] = new JObject { ["Type"] = "Spins", ["PremiumItem"] = answer["SpinUpsalePremiumPackage"]["Items"][0] };
+			answer["NativeNonPurchaseItem"] = new JObject { ["Type"] = "Cash", ["PremiumItem"] = answer["CashUpsalePremiumPackage"]["Items"][0] };
 			me.UnreadNews = 0;
 			return answer;
 		}

@@ -47,7 +47,9 @@ namespace PirateKings.StandIn.Server
 
 		public int MinimumClientVersion { get; set; }
 
-		public TimeSpan TournamentLength { get; set; } = TimeSpan.FromDays(1);
+		/// <summary>How long each tournament runs, one after the other from the server's start: a day, or the seconds that
+		/// PK_TOURNAMENT_SECONDS names.</summary>
+		public TimeSpan TournamentLength { get; set; } = TimeSpan.FromSeconds(double.TryParse(Environment.GetEnvironmentVariable("PK_TOURNAMENT_SECONDS"), out double seconds) ? seconds : 86400);
 
 		public static GameServer Start(int port, int? seed = null)
 		{

@@ -77,6 +77,8 @@ namespace PirateKings.StandIn.Server
 		public readonly Dictionary<long, long> Scores = new Dictionary<long, long>();
 		public readonly HashSet<long> ClaimedTournaments = new HashSet<long>();
 		public JArray Earned = new JArray();
+		public readonly HashSet<string> Orders = new HashSet<string>();
+		public readonly Dictionary<string, string> FacebookPurchases = new Dictionary<string, string>();
 
 		public readonly JObject Stats = new JObject
 		{

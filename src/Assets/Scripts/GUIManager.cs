@@ -340,6 +340,10 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 		{
 			_queuedPopups.Dequeue()();
 		}
+		else if (_queuedPopups.Count == 0 && !MessagePopup.IsOpen)
+		{
+			JellyServiceLocator.PromoService.TriggerPopupsQueue();
+		}
 	}
 
 	public void ShowOutOfSpins(PopupTrigger trigger)

@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK (Facebook.Unity.FB): no Facebook here. Each call is logged and answered at once. Sign-in
 // is a service this stand-in does not rebuild: it answers as the user who cancels, unless StandInUserId (a setting of the
 // host or a test) names a local test user, who then signs in with the permissions asked. The session is kept on disk as
-// the SDK keeps it. Canvas.Pay answers unpaid (the user cancels) unless a test sets Canvas.StandInPaid.
+// the SDK keeps it. Canvas.Pay answers unpaid (the user cancels) unless a test sets Canvas.StandInPaid; a paid request
+// stays in Facebook's payments record, which the game server stand-in asks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -113,12 +114,22 @@ namespace Facebook.Unity
 
 		public static class Canvas
 		{
+			private static readonly HashSet<string> Paid = new HashSet<string>();
+
 			public static bool StandInPaid { get; set; }
+
+			/// <summary>Facebook's payments record, as the game server asks it about a payment request.</summary>
+			internal static bool IsPaid(string requestId)
+			{
+				return Paid.Contains(requestId);
+			}
 
 			public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null,
 				string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
 			{
 				Log("Canvas.Pay " + product + " x" + quantity + " request " + requestId + (StandInPaid ? ": paid" : ": cancelled"));
+				if (StandInPaid)
+					Paid.Add(requestId);
 				string answer = StandInPaid
 					? "{\"response\":{\"payment_id\":\"" + Guid.NewGuid().ToString("N") + "\",\"quantity\":\"" + quantity + "\",\"request_id\":\"" + requestId + "\",\"status\":\"completed\"}}"
 					: "{\"response\":{\"error_code\":1383010,\"error_message\":\"User canceled the order.\"}}";

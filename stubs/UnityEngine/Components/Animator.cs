@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine: Animator. No controller asset exists, so it keeps its parameters and runs states of its
-// own: Play(name) or a trigger (one a frame) makes a state current at the next animator update; each state's clip lasts
-// one second of Time.deltaTime at speed 1, then the animator goes back to rest. The behaviours that the code asks for
-// stand on every state: each hears every state's enter and exit.
+// Stand-in for the Unity engine: Animator. It keeps its parameters and runs states of its own: Play(name) or a trigger
+// (one a frame) makes a state current at the next animator update; each state's clip lasts one second of Time.deltaTime
+// at speed 1, then the animator goes back to rest. Of the controller asset, where the scene data gives one, it uses the
+// entry state, played when the animator starts running (enabled and active), and the state each trigger leads to; a
+// trigger it doesn't name leads to a state of its own name, and the state a kind of behaviour stands on. The other
+// behaviours that the code asks for stand on the layer: each hears every state's enter and exit, with its name hash.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Experimental.Director;
@@ -18,12 +20,21 @@ namespace UnityEngine
 		private string _state;
 		private string _nextState;
 		private float _normalizedTime;
+		private int _runningFrame = -1;
 
 		[field: SerializeField]
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		[field: SerializeField]
 		public float speed { get; set; } = 1f;
+
+		public static int StringToHash(string name)
+		{
+			int hash = 17;
+			foreach (char c in name)
+				hash = hash * 31 + c;
+			return hash;
+		}
 
 		public void SetTrigger(string name)
 		{
@@ -75,7 +86,7 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo(ClipLength / Mathf.Max(Mathf.Abs(speed), 0.0001f));
+			return new AnimatorStateInfo(ClipLength / Mathf.Max(Mathf.Abs(speed), 0.0001f), _state);
 		}
 
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -105,7 +116,7 @@ namespace UnityEngine
 			Exit();
 			_state = state;
 			_normalizedTime = normalizedTime;
-			foreach (StateMachineBehaviour behaviour in _behaviours.ToArray())
+			foreach (StateMachineBehaviour behaviour in StateBehaviours())
 				behaviour.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
 		}
 
@@ -113,17 +124,29 @@ namespace UnityEngine
 		{
 			if (_state == null)
 				return;
+			AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
+			StateMachineBehaviour[] behaviours = StateBehaviours();
 			_state = null;
-			foreach (StateMachineBehaviour behaviour in _behaviours.ToArray())
+			foreach (StateMachineBehaviour behaviour in behaviours)
 			{
-				behaviour.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
-				behaviour.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0, default(AnimatorControllerPlayable));
+				behaviour.OnStateExit(this, info, 0);
+				behaviour.OnStateExit(this, info, 0, default(AnimatorControllerPlayable));
 			}
+		}
+
+		/// <summary>The behaviours on the current state: those the controller puts there, and those on the layer.</summary>
+		private StateMachineBehaviour[] StateBehaviours()
+		{
+			return _behaviours.Where(b => runtimeAnimatorController == null || !runtimeAnimatorController.StateOfBehaviour.TryGetValue(b.GetType(), out string state) || state == _state).ToArray();
 		}
 
 		internal void Advance(float deltaTime)
 		{
-			if (_nextState != null)
+			bool starting = _runningFrame != Time.frameCount - 1;
+			_runningFrame = Time.frameCount;
+			if (starting && _nextState == null && runtimeAnimatorController != null && runtimeAnimatorController.EntryState != null)
+				Enter(runtimeAnimatorController.EntryState, 0f);
+			else if (_nextState != null)
 			{
 				string next = _nextState;
 				_nextState = null;
@@ -133,7 +156,7 @@ namespace UnityEngine
 			{
 				string trigger = _triggers[0];
 				_triggers.RemoveAt(0);
-				Enter(trigger, 0f);
+				Enter(runtimeAnimatorController != null && runtimeAnimatorController.StateOfTrigger.TryGetValue(trigger, out string state) ? state : trigger, 0f);
 			}
 			else if (_state != null && (_normalizedTime += deltaTime * speed / ClipLength) >= 1f)
 			{

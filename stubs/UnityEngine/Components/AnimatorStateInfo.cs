@@ -3,11 +3,19 @@ namespace UnityEngine
 {
 	public struct AnimatorStateInfo
 	{
-		internal AnimatorStateInfo(float length)
+		internal AnimatorStateInfo(float length, string name = null)
 		{
 			this.length = length;
+			shortNameHash = Animator.StringToHash(name ?? "");
 		}
 
 		public float length { get; }
+
+		public int shortNameHash { get; }
+
+		public bool IsName(string name)
+		{
+			return Animator.StringToHash(name) == shortNameHash;
+		}
 	}
 }

@@ -101,6 +101,8 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 
 		//init Managers
 		JellySingletonHolder<ShopManager, ShopManager>.Instance.Initialize();
+		JellyServiceLocator.AutoSpinController.SetupController(loginResponse);
+		JellyServiceLocator.FastSpinController.SetupController(loginResponse);
 		JellySingletonHolder<AtlasManager, AtlasManager>.Instance.Initialize();
 		JellySingletonHolder<GUIManager, GUIManager>.Instance.LoadProfileSettings();
 		JellySingletonHolder<SlotMachine, SlotMachine>.Instance.OnLoggedIn(loginResponse);

@@ -30,15 +30,15 @@ namespace Experiments.PirateKings.Animation
 			}
 		}
 
-		private void OnStateEntered(string stateName)
+		private void OnStateEntered(int stateHash)
 		{
-			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => d.StateName == stateName && d.OnStateEnter != null))
+			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => Animator.StringToHash(d.StateName) == stateHash && d.OnStateEnter != null))
 				data.OnStateEnter();
 		}
 
-		private void OnStateExited(string stateName)
+		private void OnStateExited(int stateHash)
 		{
-			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => d.StateName == stateName && d.OnStateExit != null))
+			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => Animator.StringToHash(d.StateName) == stateHash && d.OnStateExit != null))
 				data.OnStateExit();
 		}
 	}

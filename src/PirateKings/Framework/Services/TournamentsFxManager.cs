@@ -26,7 +26,10 @@ namespace PirateKings.Framework.Services
 
         public IPromise PlayTournamentSkullToPointerEffect(int receivedPoints, TournamentVisualData visualData)
         {
-            _skullImage.sprite = visualData.PointsBigSprite;
+            if (visualData != null)
+            {
+                _skullImage.sprite = visualData.PointsBigSprite;
+            }
             return _counterFxController.TournamentSkullToPointerEffect(receivedPoints, new Promise());
         }
     }

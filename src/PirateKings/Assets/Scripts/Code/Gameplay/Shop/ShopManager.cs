@@ -42,7 +42,7 @@ public class ShopManager : JellySingleton<ShopManager, ShopManager>
 
 		CreatePremiumItems ();
 
-        _iapManager = new AndroidIAPManager (PremiumItems);
+        _iapManager = Application.platform == RuntimePlatform.WebGLPlayer ? (IAPManagerBase)new FacebookIAPManager(PremiumItems) : new AndroidIAPManager (PremiumItems);
 		_iapManager.Initialize ();
 
         _iapManager.OnReceivedPurchaseResponse += OnServerPurchaseValidationResponse;
