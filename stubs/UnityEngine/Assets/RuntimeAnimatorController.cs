@@ -1,7 +1,7 @@
-// Stand-in for the Unity engine: RuntimeAnimatorController, the state machine asset that an Animator runs. Only what the
-// stand-in Animator uses of it is kept: the entry state, which the animator plays when it starts running, the state that
-// each trigger leads to (a trigger it doesn't list leads to a state of the trigger's own name), and the state that a kind
-// of behaviour stands on (a kind it doesn't list stands on the layer, hearing every state).
+// Stand-in for the Unity engine: RuntimeAnimatorController, the state machine asset that an Animator runs. Its plainest
+// form here is its transitions: the state that a trigger (or a Play of a state) leads to; with none, a trigger enters the
+// state of its own name. Besides, its entry state, which the animator plays when it starts running, and the state that a
+// kind of behaviour stands on (a kind it doesn't name stands on the layer).
 using System;
 using System.Collections.Generic;
 
@@ -9,10 +9,10 @@ namespace UnityEngine
 {
 	public class RuntimeAnimatorController : Object
 	{
-		public string EntryState;
+		public Dictionary<string, string> transitions { get; } = new Dictionary<string, string>();
 
-		public readonly Dictionary<string, string> StateOfTrigger = new Dictionary<string, string>();
+		public string entryState { get; set; }
 
-		public readonly Dictionary<Type, string> StateOfBehaviour = new Dictionary<Type, string>();
+		public Dictionary<Type, string> behaviourStates { get; } = new Dictionary<Type, string>();
 	}
 }

@@ -1,9 +1,9 @@
-// Stand-in for the Unity engine: Animator. It keeps its parameters and runs states of its own: Play(name) or a trigger
-// (one a frame) makes a state current at the next animator update; each state's clip lasts one second of Time.deltaTime
-// at speed 1, then the animator goes back to rest. Of the controller asset, where the scene data gives one, it uses the
-// entry state, played when the animator starts running (enabled and active), and the state each trigger leads to; a
-// trigger it doesn't name leads to a state of its own name, and the state a kind of behaviour stands on. The other
-// behaviours that the code asks for stand on the layer: each hears every state's enter and exit, with its name hash.
+// Stand-in for the Unity engine: Animator. It keeps its parameters and runs the states of its controller's plainest form
+// (RuntimeAnimatorController.transitions): Play(name) or a trigger (one a frame) makes the state it leads to current at
+// the next animator update; each state's clip lasts one second of Time.deltaTime at speed 1, then the animator goes back
+// to rest; an animator that starts running (enabled and active) plays the controller's entry state, if it names one. The
+// behaviours that the code asks for stand on the layer, as on Unity's state machine: each hears every state's enter and
+// exit, with the state's info; but a kind of behaviour that the controller puts on a state hears that state only.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Experimental.Director;
@@ -27,14 +27,6 @@ namespace UnityEngine
 
 		[field: SerializeField]
 		public float speed { get; set; } = 1f;
-
-		public static int StringToHash(string name)
-		{
-			int hash = 17;
-			foreach (char c in name)
-				hash = hash * 31 + c;
-			return hash;
-		}
 
 		public void SetTrigger(string name)
 		{
@@ -86,7 +78,13 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo(ClipLength / Mathf.Max(Mathf.Abs(speed), 0.0001f), _state);
+			return new AnimatorStateInfo(_state, ClipLength / Mathf.Max(Mathf.Abs(speed), 0.0001f));
+		}
+
+		/// <summary>The state that a trigger or a played state leads to in the controller.</summary>
+		private string StateFor(string name)
+		{
+			return runtimeAnimatorController != null && runtimeAnimatorController.transitions.TryGetValue(name, out string state) ? state : name;
 		}
 
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -124,39 +122,39 @@ namespace UnityEngine
 		{
 			if (_state == null)
 				return;
-			AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
+			AnimatorStateInfo exited = GetCurrentAnimatorStateInfo(0);
 			StateMachineBehaviour[] behaviours = StateBehaviours();
 			_state = null;
 			foreach (StateMachineBehaviour behaviour in behaviours)
 			{
-				behaviour.OnStateExit(this, info, 0);
-				behaviour.OnStateExit(this, info, 0, default(AnimatorControllerPlayable));
+				behaviour.OnStateExit(this, exited, 0);
+				behaviour.OnStateExit(this, exited, 0, default(AnimatorControllerPlayable));
 			}
 		}
 
 		/// <summary>The behaviours on the current state: those the controller puts there, and those on the layer.</summary>
 		private StateMachineBehaviour[] StateBehaviours()
 		{
-			return _behaviours.Where(b => runtimeAnimatorController == null || !runtimeAnimatorController.StateOfBehaviour.TryGetValue(b.GetType(), out string state) || state == _state).ToArray();
+			return _behaviours.Where(b => runtimeAnimatorController == null || !runtimeAnimatorController.behaviourStates.TryGetValue(b.GetType(), out string state) || state == _state).ToArray();
 		}
 
 		internal void Advance(float deltaTime)
 		{
 			bool starting = _runningFrame != Time.frameCount - 1;
 			_runningFrame = Time.frameCount;
-			if (starting && _nextState == null && runtimeAnimatorController != null && runtimeAnimatorController.EntryState != null)
-				Enter(runtimeAnimatorController.EntryState, 0f);
+			if (starting && _nextState == null && runtimeAnimatorController != null && runtimeAnimatorController.entryState != null)
+				Enter(runtimeAnimatorController.entryState, 0f);
 			else if (_nextState != null)
 			{
 				string next = _nextState;
 				_nextState = null;
-				Enter(next, _normalizedTime);
+				Enter(StateFor(next), _normalizedTime);
 			}
 			else if (_triggers.Count > 0)
 			{
 				string trigger = _triggers[0];
 				_triggers.RemoveAt(0);
-				Enter(runtimeAnimatorController != null && runtimeAnimatorController.StateOfTrigger.TryGetValue(trigger, out string state) ? state : trigger, 0f);
+				Enter(StateFor(trigger), 0f);
 			}
 			else if (_state != null && (_normalizedTime += deltaTime * speed / ClipLength) >= 1f)
 			{

@@ -3,19 +3,19 @@ namespace UnityEngine
 {
 	public struct AnimatorStateInfo
 	{
-		internal AnimatorStateInfo(float length, string name = null)
+		private readonly string _name;
+
+		internal AnimatorStateInfo(string name, float length)
 		{
+			_name = name;
 			this.length = length;
-			shortNameHash = Animator.StringToHash(name ?? "");
 		}
 
 		public float length { get; }
 
-		public int shortNameHash { get; }
-
 		public bool IsName(string name)
 		{
-			return Animator.StringToHash(name) == shortNameHash;
+			return _name == name;
 		}
 	}
 }

@@ -30,15 +30,15 @@ namespace Experiments.PirateKings.Animation
 			}
 		}
 
-		private void OnStateEntered(int stateHash)
+		private void OnStateEntered(AnimatorStateInfo state)
 		{
-			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => Animator.StringToHash(d.StateName) == stateHash && d.OnStateEnter != null))
+			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => state.IsName(d.StateName) && d.OnStateEnter != null).ToArray())
 				data.OnStateEnter();
 		}
 
-		private void OnStateExited(int stateHash)
+		private void OnStateExited(AnimatorStateInfo state)
 		{
-			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => Animator.StringToHash(d.StateName) == stateHash && d.OnStateExit != null))
+			foreach (AnimatorEventTriggerData data in _triggersData.Where(d => state.IsName(d.StateName) && d.OnStateExit != null).ToArray())
 				data.OnStateExit();
 		}
 	}
