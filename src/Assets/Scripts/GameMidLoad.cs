@@ -58,11 +58,12 @@ public class GameMidLoad : MonoBehaviour
 	}
 
 	/// <summary>The game is ready: the loading screen goes (the prelogin context it holds stays, with the services the game
-	/// shares) and the game's input takes the player's touches.</summary>
+	/// shares), the game's input takes the player's touches and the popups that waited for the game show.</summary>
 	public void Show()
 	{
 		PirateKings.Input.ILegacyInputManager input = JellyServiceLocator.InputManager;
 		input.UnlockInput(input.LockInput(new PirateKings.Input.InputLockRequest(PirateKings.Input.InputMode.All, name, "Game shown")));
 		gameObject.SetActive(false);
+		JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowQueuedPopups();
 	}
 }
