@@ -57,13 +57,13 @@ public class GameMidLoad : MonoBehaviour
 		ShowLoginControlButtons();
 	}
 
-	/// <summary>The game is ready: the loading screen goes (the prelogin context it holds stays, with the services the game
-	/// shares), the game's input takes the player's touches and the popups that waited for the game show.</summary>
+	/// <summary>The game is ready: the loading screen goes, the game's input takes the player's touches and the popups that
+	/// waited for the game show.</summary>
 	public void Show()
 	{
 		PirateKings.Input.ILegacyInputManager input = JellyServiceLocator.InputManager;
 		input.UnlockInput(input.LockInput(new PirateKings.Input.InputLockRequest(PirateKings.Input.InputMode.All, name, "Game shown")));
-		gameObject.SetActive(false);
+		Destroy(gameObject);
 		JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowQueuedPopups();
 	}
 }

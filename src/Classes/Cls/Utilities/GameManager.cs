@@ -101,8 +101,6 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 
 		//init Managers
 		JellySingletonHolder<ShopManager, ShopManager>.Instance.Initialize();
-		JellyServiceLocator.AutoSpinController.SetupController(loginResponse);
-		JellyServiceLocator.FastSpinController.SetupController(loginResponse);
 		JellySingletonHolder<AtlasManager, AtlasManager>.Instance.Initialize();
 		JellySingletonHolder<GUIManager, GUIManager>.Instance.LoadProfileSettings();
 		JellySingletonHolder<SlotMachine, SlotMachine>.Instance.OnLoggedIn(loginResponse);
@@ -138,6 +136,9 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 		CkmClient.OnCompleteConnectionFailure += OnCompleteConnectionFailure;
 		CkmClient.OnServerResponse += OnServerResponse;
 		CkmClient.OnOutOfSync += OutOfSync;
+
+		JellyServiceLocator.AutoSpinController.SetupController(loginResponse);
+		JellyServiceLocator.FastSpinController.SetupController(loginResponse);
 
 		//init wheel
 		JellySingletonHolder<IWheel, Wheel>.Instance.AdjustToIsland(loginResponse.Island, JellyServiceLocator.WheelBetsController.CurrentWheelBetMultiplier, true);
