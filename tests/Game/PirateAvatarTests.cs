@@ -12,7 +12,7 @@ namespace Tests.Game
 	[Collection("Game")]
 	public class PirateAvatarTests
 	{
-		private const string Page = "GameplayContext/MainMenuController/_secondPageController/_myPirateAvatarsPage";
+		private const string Page = "GameplayContext/MainMenuController/SecondPage/MyPiratesPage";
 
 		private readonly GameSession _session;
 
@@ -28,24 +28,25 @@ namespace Tests.Game
 			PromotionTests.ClosePromotions();
 			GameSession.WaitForWheel();
 			var pirate = _session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey);
-			Assert.True(GameSession.Tap("SideMenuButton", () => JellyServiceLocator.MainMenuInterface.IsMenuOpened));
+			Assert.True(GameSession.Tap("SideMenuTab", () => JellyServiceLocator.MainMenuInterface.IsMenuOpened));
 			Assert.True(GameSession.Tap("MyPiratesButton", () => Host.Scenes.Find(Page) != null));
 			Engine.Run(2f);
-			Assert.Equal(pirate.Owned.Count + "/8 collected", Host.Scenes.Find(Page + "/_pirateAvatarsInventoryDisplayer/_avatarsCollectedText").GetComponent<Text>().text);
+			Assert.Equal(pirate.Owned.Count + "/8 collected", Host.Scenes.Find(Page + "/Avatars/_avatarsCollectedText").GetComponent<Text>().text);
 			if (Host.Scenes.Find("FirstAvatarClaimButton") != null)
 				Assert.True(GameSession.Tap("FirstAvatarClaimButton", () => Host.Scenes.Find("FirstAvatarClaimButton") == null));
 
 			int owned = pirate.Owned.Count;
-			long price = long.Parse(Host.Scenes.Find(Page + "/_moreAvatarsBanner/_priceText").GetComponent<TextMeshProUGUI>().text.Replace(",", ""));
+			long price = long.Parse(Host.Scenes.Find(Page + "/MoreAvatarsBanner/_priceText").GetComponent<TextMeshProUGUI>().text.Replace(",", ""));
 			pirate.Cash = price - 1;
-			Assert.True(GameSession.Tap(Page + "/_moreAvatarsBanner/_button", () => JellyServiceLocator.CkmClient.LatestPlayerImage.Cash == price - 1));
-			Engine.Run(2f);
+			Assert.True(GameSession.Tap("BuyChestButton", () => Host.Scenes.Find("OutOfCashPopup") != null), "no out-of-cash popup");
+			Engine.Run(1f);
+			Assert.True(GameSession.Tap("OutOfCashCloseButton", () => !GameSession.Find("OutOfCashPopup").GetComponent<PirateKings.GUI.Side_Menu.MessagePopups.OutOfCashMessagePopup>().IsOpen));
 			Assert.Equal(owned, pirate.Owned.Count);
 			Assert.Equal(owned, JellyServiceLocator.PirateAvatarsInventory.OwnedAvatarCount);
 
 			var before = pirate.Owned.ToArray();
 			pirate.Cash = price;
-			Assert.True(GameSession.Tap(Page + "/_moreAvatarsBanner/_button", () => Host.Scenes.Find("NewAvatarPopup(Clone)") != null, 30f));
+			Assert.True(GameSession.Tap("BuyChestButton", () => Host.Scenes.Find("NewAvatarPopup(Clone)") != null, 30f));
 			Assert.Equal(0, pirate.Cash);
 			string bought = pirate.Owned.Except(before).Single();
 			Assert.True(GameSession.Tap("UseNowButton", () => pirate.Avatar == bought && JellyServiceLocator.PirateAvatarsInventory.CurrentPlayerAvatar.Id == bought));
@@ -53,6 +54,9 @@ namespace Tests.Game
 			JellyServiceLocator.PirateAvatarsInventory.CurrentPlayerAvatar.GetIconsVisualDataAsync((result, icons) => flag = icons.PirateFlagTexture);
 			Assert.True(Engine.RunUntil(() => flag != null, 10f));
 			Assert.Same(flag, IslandManager.Instance.PlayerIsland.Flag.material.mainTexture);
+			Engine.Run(2f);
+			Assert.True(GameSession.Tap("MyPiratesBackButton", () => Host.Scenes.Find(Page) == null));
+			Assert.True(GameSession.Tap("SideMenuTab", () => !JellyServiceLocator.MainMenuInterface.IsMenuOpened));
 		}
 	}
 }

@@ -54,6 +54,7 @@ namespace Tests.Game
 			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == 3 && Host.Scenes.Find("MainMenuView") != null
 				&& JellyServiceLocator.CkmClient.SessionToken == _session.Server.Find(p => p.Key == key).Session, 60f), "the game never came back");
 			Engine.Run(2f);
+			PromotionTests.ClosePromotions();
 		}
 
 		[Fact]

@@ -28,7 +28,7 @@ namespace Tests.Game
 			PromotionTests.EndTutorial(_session);
 			PromotionTests.ClosePromotions();
 			GameSession.WaitForWheel();
-			Assert.True(GameSession.Tap("SideMenuButton", () => JellyServiceLocator.MainMenuInterface.IsMenuOpened));
+			Assert.True(GameSession.Tap("SideMenuTab", () => JellyServiceLocator.MainMenuInterface.IsMenuOpened));
 			Assert.True(GameSession.Tap("BuyCashSpinsButton", () => Host.Scenes.Find(CashItem) != null));
 			Engine.Run(2f);
 			Assert.Equal(new[] { "1,000,000", "5,000,000", "20,000,000" }, Host.Scenes.Find(CashItem).transform.parent.GetComponentsInChildren<PremiumStoreItemNew>()

@@ -41,6 +41,7 @@ namespace Tests.Game
 			bool failed = Engine.RunUntil(() => errors.Contains("Failed to claim tutorial end prize on server"), 10f);
 			Application.logMessageReceived -= collect;
 			Assert.True(failed);
+			PromotionTests.ClosePromotions();
 		}
 	}
 }
