@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine: Animator. It keeps its parameters and runs the states of its controller's plainest form
 // (RuntimeAnimatorController.transitions): Play(name) or a trigger (one a frame) makes the state it leads to current at
 // the next animator update; each state's clip lasts one second of Time.deltaTime at speed 1, then the animator goes back
-// to rest. The behaviours that the code asks for stand on the layer, as on Unity's state machine: each hears every
-// state's enter and exit, with the state's info.
+// to rest; an animator that starts running (enabled and active) plays the controller's entry state, if it names one. The
+// behaviours that the code asks for stand on the layer, as on Unity's state machine: each hears every state's enter and
+// exit, with the state's info; but a kind of behaviour that the controller puts on a state hears that state only.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Experimental.Director;
@@ -19,6 +20,7 @@ namespace UnityEngine
 		private string _state;
 		private string _nextState;
 		private float _normalizedTime;
+		private int _runningFrame = -1;
 
 		[field: SerializeField]
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -112,7 +114,7 @@ namespace UnityEngine
 			Exit();
 			_state = state;
 			_normalizedTime = normalizedTime;
-			foreach (StateMachineBehaviour behaviour in _behaviours.ToArray())
+			foreach (StateMachineBehaviour behaviour in StateBehaviours())
 				behaviour.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
 		}
 
@@ -121,17 +123,28 @@ namespace UnityEngine
 			if (_state == null)
 				return;
 			AnimatorStateInfo exited = GetCurrentAnimatorStateInfo(0);
+			StateMachineBehaviour[] behaviours = StateBehaviours();
 			_state = null;
-			foreach (StateMachineBehaviour behaviour in _behaviours.ToArray())
+			foreach (StateMachineBehaviour behaviour in behaviours)
 			{
 				behaviour.OnStateExit(this, exited, 0);
 				behaviour.OnStateExit(this, exited, 0, default(AnimatorControllerPlayable));
 			}
 		}
 
+		/// <summary>The behaviours on the current state: those the controller puts there, and those on the layer.</summary>
+		private StateMachineBehaviour[] StateBehaviours()
+		{
+			return _behaviours.Where(b => runtimeAnimatorController == null || !runtimeAnimatorController.behaviourStates.TryGetValue(b.GetType(), out string state) || state == _state).ToArray();
+		}
+
 		internal void Advance(float deltaTime)
 		{
-			if (_nextState != null)
+			bool starting = _runningFrame != Time.frameCount - 1;
+			_runningFrame = Time.frameCount;
+			if (starting && _nextState == null && runtimeAnimatorController != null && runtimeAnimatorController.entryState != null)
+				Enter(runtimeAnimatorController.entryState, 0f);
+			else if (_nextState != null)
 			{
 				string next = _nextState;
 				_nextState = null;
