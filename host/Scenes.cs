@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using PirateKings.Assets.Scripts.Framework.BootStrapper;
@@ -19,6 +20,13 @@ using PirateKings.Framework.Views;
 using PirateKings.Framework.Views.Indicators;
 using PirateKings.Framework.Views.Player;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
+using PirateKings.Assets.Scripts.Framework.Views.NavButtons;
+using PirateKings.Assets.Scripts.Framework.Views.Popups;
+using PirateKings.Assets.Scripts.Framework.Views.Tournaments;
+using PirateKings.Framework.Behaviours;
+using PirateKings.Framework.DataTypes;
+using UnityEditor.Events;
+using UnityEngine.Events;
 using PirateKings.GUI.Darkbackground;
 using PirateKings.GUI.MainMenu;
 using PirateKings.Input;
@@ -121,8 +129,11 @@ namespace Host
 			foreach (Type manager in new[] { typeof(OtherPlayerIslandManager), typeof(PowerupFxManager), typeof(AttackFxManager), typeof(StealFxManager),
 				typeof(PremiumStoreFxManager), typeof(TournamentsFxManager) })
 				Engine.Build(manager.Name, gameplay.transform, manager);
+			Promotions(gameplay);
+			PremiumStore(Find("TopWoodBarView").GetComponent<TopWoodBarView>());
 			DevelopmentObjects();
 			MainMenu(gameplay, Find("MainMenuController").GetComponent<MainMenuController>());
+			MyPirates(gameplay, Find("MainMenuController").GetComponent<MainMenuController>());
 			Friends(gameplay);
 		}
 
@@ -487,6 +498,7 @@ namespace Host
 			GameObject popups = Engine.Build("PopupContext", null, typeof(PopupContextView));
 			GameObject manager = Engine.Build("PopupManager", popups.transform, typeof(PopupManagerView));
 			PopupPrefabs(manager);
+			PromotionPopups(manager);
 			// The text message shows as its animator fades it in from clear.
 			Part<Text>(manager.GetComponent<PopupManagerView>(), "_textMessageText", "TextMessage", true).color = new Color(1f, 1f, 1f, 0f);
 			Engine.Build("GameIndicatorsContext", null, typeof(GameIndicatorsContextView));
@@ -544,6 +556,166 @@ namespace Host
 			button.Target = target;
 			button.FunctionName = function;
 			button.Raycaster = Camera.main ?? UnityEngine.Object.FindObjectOfType<Camera>();
+		}
+
+		/// <summary>The promotion or tournament icon with the prefabs it makes (the tournament counter, the promotional nav
+		/// button), and the tournament effects' animator controllers.</summary>
+		private static void Promotions(GameObject gameplay)
+		{
+			var icon = Engine.Build("PromoOrTournamentIcon", gameplay.transform, typeof(RectTransform), typeof(PromoOrTournamentIconView)).GetComponent<PromoOrTournamentIconView>();
+			Set(icon, "_tournamentCounterPrefab", FilledAsset("TournamentCounter", go =>
+			{
+				var counter = go.GetComponent<TournamentCounterView>();
+				ButtonTo(go, counter.OnCounterClick);
+			}, typeof(TournamentCounterView)));
+			Set(icon, "_promoNavButtonPrefab", FilledAsset("PromotionalNavButton", go =>
+			{
+				var navButton = go.GetComponent<PromotionalNavButtonView>();
+				UnityEventTools.AddPersistentListener(go.transform.Find("_promoIconButton").GetComponent<UnityEngine.UI.Button>().onClick, navButton.ButtonClickedHandler);
+			}, typeof(PromotionalNavButtonView)));
+			Engine.Build("UpdateTournamentCounterFx", Find("TournamentsFxManager").transform, typeof(UpdateTournamentCounterFxController));
+			GameObject claimFx = Engine.Build("ClaimTournamentGiftsFx", Find("TournamentsFxManager").transform, typeof(ClaimTournamentGiftsFxController));
+			Set(claimFx.GetComponent<ClaimTournamentGiftsFxController>(), "_giftsImage", Enumerable.Range(1, 4)
+				.Select(i => Engine.Build("Gift" + i, claimFx.transform, typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>()).ToArray());
+			Animator(Engine.Build("_animator", claimFx.transform), "claim", "claim_animation_end");
+			Set(Find("TournamentsFxManager").GetComponent<TournamentsFxManager>(), "_claimGiftsFxController", claimFx.GetComponent<ClaimTournamentGiftsFxController>());
+			GameObject counterFx = Find("UpdateTournamentCounterFx");
+			Animator(Engine.Build("_animator", counterFx.transform), "play_skull_animation", "skull_reached_counter");
+			Set(Find("TournamentsFxManager").GetComponent<TournamentsFxManager>(), "_counterFxController", counterFx.GetComponent<UpdateTournamentCounterFxController>());
+		}
+
+		/// <summary>The side menu's My Pirates and premium store buttons, the My Pirates page with its avatar categories, icons
+		/// and chest banner, the avatar popups' buttons, the bucket that shows the player's avatar, and the bought chest's animator.</summary>
+		private static void MyPirates(GameObject gameplay, MainMenuController menu)
+		{
+			var handlers = gameplay.transform.Find("SideMenu").GetComponent<MainMenuSideMenuButtonHandlers>();
+			Click(handlers, "MyPiratesButton", handlers.OnMyPiratesButtonClick);
+			Click(handlers, "BuyCashSpinsButton", handlers.OnBuyCashSpinsButtonClick);
+			var page = Part<MainMenuMyPirateAvatarsPage>(menu.transform.Find("SecondPage").GetComponent<MainMenuSecondPageController>(), "_myPirateAvatarsPage", "MyPiratesPage", true,
+				typeof(PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarReceivedSequenceManager), typeof(PirateKings.Framework.Mediators.MyPirateAvatarsView)).gameObject;
+			Click(page.transform, "MyPiratesBackButton", menu.ReturnToSideMenuFromSecondPage);
+			GameObject displayer = Part<PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarInventoryDisplayer>(page.GetComponent<MainMenuMyPirateAvatarsPage>(),
+				"_pirateAvatarsInventoryDisplayer", "Avatars", true).gameObject;
+			GameObject icon = FilledAsset("PirateAvatarIcon", go => ButtonTo(go, go.GetComponent<PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarSelectableIcon>().OnIconClicked),
+				typeof(RectTransform), typeof(PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarSelectableIcon));
+			Set(displayer.GetComponent<PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarInventoryDisplayer>(), "_categoryDisplayers", new[]
+			{
+				PirateKings.Game.MyPirateAvatar.DataTypes.PirateAvatarCategoryType.Common, PirateKings.Game.MyPirateAvatar.DataTypes.PirateAvatarCategoryType.Rare,
+				PirateKings.Game.MyPirateAvatar.DataTypes.PirateAvatarCategoryType.Special, PirateKings.Game.MyPirateAvatar.DataTypes.PirateAvatarCategoryType.Legendary
+			}.Select(category =>
+			{
+				var categoryDisplayer = Engine.Build(category + "Avatars", displayer.transform, typeof(RectTransform), typeof(PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarCategoryDisplayer))
+					.GetComponent<PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarCategoryDisplayer>();
+				Set(categoryDisplayer, "_pirateAvatarCategory", category);
+				Set(categoryDisplayer, "_pirateAvatarIconPrefab", icon);
+				return categoryDisplayer;
+			}).ToArray());
+			var banner = Engine.Build("MoreAvatarsBanner", page.transform, typeof(MoreAvatarsBanner)).GetComponent<MoreAvatarsBanner>();
+			Set(page.GetComponent<MainMenuMyPirateAvatarsPage>(), "_moreAvatarsBanner", banner);
+			Set(banner, "_button", Click(banner, "BuyChestButton", banner.OnBuyChestButtonGUI).GetComponent<UnityEngine.UI.Button>());
+			Set(banner, "_avatarReceivedSequenceManager", page.GetComponent<PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarReceivedSequenceManager>());
+			var bucket = Engine.Build("PlayerPirateCharacterBucket", null, typeof(PirateKings.Game.MyPirateAvatar.Controllers.PlayerPirateCharacterBucketAppearanceController));
+			Set(bucket.GetComponent<PirateKings.Game.MyPirateAvatar.Controllers.PlayerPirateCharacterBucketAppearanceController>(), "_characterBucketPrefab",
+				FilledAsset("CharacterBucket", go => { }, typeof(PirateKings.Game.MyPirateAvatar.Controllers.PlayerPirateCharacterBucketController)));
+			Set(Find("GUIManager").GetComponent<GUIManager>(), "_firstTimeAvatarPopupPrefab", FilledAsset("FirstTimeAvatarPopup", go =>
+				Click(go.transform, "FirstAvatarClaimButton", go.GetComponent<PirateKings.GUI.Popups.FirstTimeAvatarPopup>().ButtonGuiClaim), typeof(PirateKings.GUI.Popups.FirstTimeAvatarPopup))
+				.GetComponent<PirateKings.GUI.Popups.FirstTimeAvatarPopup>());
+			Set(Find("GUIManager").GetComponent<GUIManager>(), "_newAvatarPopupPrefab", FilledAsset("NewAvatarPopup", go =>
+			{
+				var popup = go.GetComponent<PirateKings.GUI.Popups.NewAvatarPopup>();
+				Click(go.transform, "UseNowButton", popup.ButtonGuiUseNow);
+				Click(go.transform, "NewAvatarBackButton", popup.ButtonGuiBack);
+			}, typeof(PirateKings.GUI.Popups.NewAvatarPopup)).GetComponent<PirateKings.GUI.Popups.NewAvatarPopup>());
+			GameObject chest = Engine.Build("_avatarBoughtSequence", Find("FXManager").transform, typeof(PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences.AvatarBoughtSequence));
+			Animator(Engine.Build("_magicChestAnimator", chest.transform)).runtimeAnimatorController
+				.behaviourStates[typeof(PirateKings.Game.MyPirateAvatar.AnimationBehaviours.NewAvatarReveal)] = "PearlChestOpen";
+		}
+
+		/// <summary>The premium store that the top wood bar shows, with its items' and special offer's buttons, and the ribbon
+		/// that closes the bar.</summary>
+		private static void PremiumStore(TopWoodBarView bar)
+		{
+			Click(bar.transform, "RibbonButton", bar.OnRibbonClicked);
+			Set(bar, "_premiumStorePrefab", Engine.BuildAsset(() =>
+			{
+				var store = Engine.Build("PremiumStore", null, typeof(PirateKings.Assets.Scripts.Framework.Views.PremiumStore.PremiumStoreView))
+					.GetComponent<PirateKings.Assets.Scripts.Framework.Views.PremiumStore.PremiumStoreView>();
+				Set(store, "_storeItemPrefab", FilledAsset("PremiumStoreItem", item =>
+					ButtonTo(item, item.GetComponent<PirateKings.Assets.Scripts.GUI.Store.PremiumStoreItemNew>().OnItemClicked), typeof(PirateKings.Assets.Scripts.GUI.Store.PremiumStoreItemNew))
+					.GetComponent<PirateKings.Assets.Scripts.GUI.Store.PremiumStoreItemNew>());
+				Engine.Activate(store.gameObject);
+				ButtonTo(store.transform.Find("_purchaseButton").gameObject, store.OnPurchaseSpecialOfferButtonClick);
+				return store;
+			}));
+		}
+
+		/// <summary>The popups of the tournament and the promotions in the popup manager's list, each on the popup layer, with
+		/// their buttons' calls and animator controllers.</summary>
+		private static void PromotionPopups(GameObject popupManager)
+		{
+			var layer = popupManager.transform.Find("PopupLayer").GetComponent<RectTransform>();
+			var popups = (List<PopupNameTypeToPrefab>)Field(typeof(PopupPrefabsHolder), "_popupNameToPrefabs").GetValue(popupManager.GetComponent<PopupPrefabsHolder>());
+			void Popup(PopupNamesType name, GameObject prefab)
+			{
+				var entry = new PopupNameTypeToPrefab();
+				Set(entry, "_popupName", name);
+				Set(entry, "_prefabObject", prefab);
+				Set(entry, "_popupLayer", layer);
+				popups.Add(entry);
+			}
+			Popup(PopupNamesType.Tournament, FilledAsset("TournamentPopup", go =>
+			{
+				var view = go.GetComponent<TournamentPopupView>();
+				Animator(go.transform.Find("_animator").gameObject, "OpenPopup", "TournamentPopupOpen", "ClosePopup", "TournamentPopupClose");
+				Click(go.transform, "CloseButton", view.Close);
+				Click(go.transform.Find("_contentView"), "InfoButton", view.OnExplanationButtonClicked);
+				Click(go.transform.Find("_tournamentExplanationView"), "CloseExplanationButton", view.OnExplanationViewCloseButtonClicked);
+				Transform claimView = go.transform.Find("_claimPrizeView");
+				Click(claimView, "ClaimPrizeButton", claimView.GetComponent<TournamentClaimPrizeView>().OnClaimPrizeButtonClicked);
+				claimView.gameObject.SetActive(false);
+				go.transform.Find("_tournamentExplanationView").gameObject.SetActive(false);
+				Transform row = go.transform.Find("_tournamentLeaderboardListView/_rowPrefab");
+				var item = Engine.Activate(Engine.Build("LeaderboardItem", row, typeof(TournamentLeaderboardItemView))).GetComponent<TournamentLeaderboardItemView>();
+				Set(item, "_tiersViewData", Enumerable.Range(0, 3).Select(tier => new TierViewData { TierId = tier, ShowCup = tier == 0 }).ToArray());
+				typeof(PirateKings.Assets.Scripts.GUI.VirtualItemList.VirtualListItemRowView<TournamentViewData>).GetField("_itemViews", BindingFlags.Instance | BindingFlags.NonPublic)
+					.SetValue(row.GetComponent<PirateKings.Framework.Views.FriendsConnect.TournamentListRowView>(), new List<PirateKings.Assets.Scripts.GUI.VirtualItemList.VirtualListItemView<TournamentViewData>> { item });
+				row.gameObject.SetActive(false);
+			}, typeof(TournamentPopupView)));
+			Popup(PopupNamesType.Promo, FilledAsset("PromoPopup", go =>
+			{
+				var view = go.GetComponent<PromoPopupView>();
+				Animator animator = Animator(go);
+				animator.runtimeAnimatorController.entryState = "FadeIn";
+				animator.enabled = false;
+				UnityEventTools.AddPersistentListener(go.transform.Find("_closeButton").GetComponent<UnityEngine.UI.Button>().onClick, view.CloseClickHandler);
+				UnityEventTools.AddPersistentListener(go.transform.Find("_button").GetComponent<UnityEngine.UI.Button>().onClick, view.ButtonClickHandler);
+			}, typeof(Animator), typeof(PromoPopupView)));
+			Popup(PopupNamesType.TriggeredPromotion, FilledAsset("TriggeredPromoPopup", go =>
+			{
+				var view = go.GetComponent<TriggeredPromoPopupView>();
+				Click(go.transform, "CloseButton", view.OnCloseButton);
+				Click(go.transform, "PurchaseButton", view.OnPurchaseButton);
+			}, typeof(TriggeredPromoPopupView)));
+		}
+
+		/// <summary>Gives the object a button whose click makes the call, as the scene or prefab file holds it.</summary>
+		private static void ButtonTo(GameObject go, UnityAction call)
+		{
+			if (go.GetComponent<UnityEngine.UI.Graphic>() == null)
+				go.AddComponent<UnityEngine.UI.Image>();
+			UnityEventTools.AddPersistentListener((go.GetComponent<UnityEngine.UI.Button>() ?? go.AddComponent<UnityEngine.UI.Button>()).onClick, call);
+		}
+
+		/// <summary>A prefab asset with its components, its references that the file doesn't hold given placeholders, and what
+		/// the file holds besides set by 'hold'.</summary>
+		private static GameObject FilledAsset(string name, Action<GameObject> hold, params Type[] components)
+		{
+			return Engine.BuildAsset(() =>
+			{
+				GameObject go = Engine.Activate(Engine.Build(name, null, components));
+				hold(go);
+				return go;
+			});
 		}
 
 		/// <summary>A prefab asset with its components, as the project's prefab file would hold it.</summary>

@@ -101,6 +101,7 @@ namespace Tests
 				Tap("ReloginButton", () => Engine.ActiveScene == 1, 10f);
 				Assert.True(Engine.RunUntil(() => Engine.ActiveScene == 3 && Host.Scenes.Find("MainMenuView") != null, 60f), "the game never came back");
 				Engine.Run(2f);
+				Game.PromotionTests.ClosePromotions();
 			}
 			Assert.True(Engine.RunUntil(() => !((Wheel)JellySingletonHolder<IWheel, Wheel>.Instance).IsSpinning
 				&& !JellySingletonHolder<IWheelAnimationManager, WheelAnimationManager>.Instance.IsPlaying() && !TransitionManager.Instance.IsTransitioning

@@ -106,6 +106,7 @@ namespace Tests.Game
 		{
 			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == 3 && Shown("MainMenuView") && loggedIn(), 60f), "the game never came back");
 			GameSession.WaitForWheel();
+			PromotionTests.ClosePromotions();
 		}
 
 		[Fact]

@@ -47,6 +47,7 @@ namespace Tests.Game
 				GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
 				Assert.True(Engine.RunUntil(() => Host.Scenes.Find("TutorialEndPopup(Clone)") != null, 10f), "no tutorial end popup");
 				Assert.True(GameSession.Tap("PopupContext/PopupManager/PopupLayer/TutorialEndPopup(Clone)/ClaimButton", () => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.Ended));
+				PromotionTests.ClosePromotions();
 				GameSession.WaitForWheel();
 			}
 
