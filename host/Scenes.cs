@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using PirateKings.Assets.Scripts.Framework.BootStrapper;
@@ -19,6 +21,15 @@ using PirateKings.Framework.Views;
 using PirateKings.Framework.Views.Indicators;
 using PirateKings.Framework.Views.Player;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
+using PirateKings.Assets.Scripts.Framework.Views.NavButtons;
+using PirateKings.Assets.Scripts.Framework.Views.Popups;
+using PirateKings.Assets.Scripts.Framework.Views.Tournaments;
+using UnityEditor.Events;
+using UnityEngine.Events;
+using PirateKings.Assets.Scripts.Framework.Views.Powerups;
+using PirateKings.Assets.Scripts.Game.AnimationBehaviours.Powerups;
+using PirateKings.Assets.Scripts.Game.Powerups;
+using Smackware.TWeener;
 using PirateKings.GUI.Darkbackground;
 using PirateKings.GUI.MainMenu;
 using PirateKings.Input;
@@ -30,6 +41,16 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.StandIn;
+using PirateKings.Assets.Scripts.Framework.Views.Leaderboard;
+using PirateKings.Assets.Scripts.GUI.TopWoodBar;
+using PirateKings.Assets.Scripts.GUI.TopWoodBar.Leaderboard;
+using PirateKings.Assets.Scripts.GUI.TopWoodBar.Gifts;
+using PirateKings.Assets.Scripts.Framework.Views.Gifting;
+using PirateKings.Assets.Scripts.GUI.Facebook;
+using PirateKings.Framework.Views.FriendsConnect;
+using PirateKings.Framework.Views.FriendsConnector;
+using PirateKings.Framework.Views.Gifting;
+using TMPro;
 
 namespace Host
 {
@@ -91,7 +112,7 @@ namespace Host
 			GameObject firstTimeMessage = Engine.Build("FirstTimeMessage", Find("GUIManager").transform, typeof(FirstTimeMessage));
 			firstTimeMessage.SetActive(false);
 			GameObject slotMachine = Find("SlotMachine");
-			Engine.Build("CoinStack", slotMachine.transform, typeof(CoinStacks), typeof(BoxCollider)).GetComponent<CoinStacks>().CoinPrefab = Prefab("CoinPrefab", typeof(Coin));
+			Engine.Build("CoinStack", slotMachine.transform, typeof(CoinStacks), typeof(BoxCollider)).GetComponent<CoinStacks>().CoinPrefab = Engine.BuildAsset(() => Coin("CoinPrefab", null));
 			GameObject gameplay = Engine.Build("GameplayContext", null, typeof(GameplayContextView), typeof(Canvas));
 			gameplay.GetComponent<GameplayContextView>().PowerupSpritesConfig = Enum.GetValues(typeof(PowerupType)).Cast<PowerupType>()
 				.Select(type => new PowerUpTypeToSprite { Type = type }).ToArray();
@@ -111,8 +132,163 @@ namespace Host
 			foreach (Type manager in new[] { typeof(OtherPlayerIslandManager), typeof(PowerupFxManager), typeof(AttackFxManager), typeof(StealFxManager),
 				typeof(PremiumStoreFxManager), typeof(TournamentsFxManager) })
 				Engine.Build(manager.Name, gameplay.transform, manager);
+			Promotions(gameplay);
+			PremiumStore(Find("TopWoodBarView").GetComponent<TopWoodBarView>());
 			DevelopmentObjects();
 			MainMenu(gameplay, Find("MainMenuController").GetComponent<MainMenuController>());
+			MyPirates(gameplay, Find("MainMenuController").GetComponent<MainMenuController>());
+			Friends(gameplay);
+			DailySpin(slotMachine.GetComponent<SlotMachine>(), Find("SlotMachineButton").GetComponent<SlotMachineButton>(), gameplay);
+			FreeChest(gameplay);
+			Progress();
+			Quests(gameplay);
+			Powerups(gameplay);
+		}
+
+		/// <summary>The friends' parts as the scene and prefab files hold them: the side menu's leaderboard, invite, share and name
+		/// buttons, the settings page's Facebook buttons and fourth shield setting, the enter-name popup, and the top wood bar's
+		/// toggles with its leaderboard, mates and gifts views (Facebook, name, gifts, mates, share, leaderboard).</summary>
+		private static void Friends(GameObject gameplay)
+		{
+			var menu = Find("SideMenu").GetComponent<MainMenuSideMenuButtonHandlers>();
+			Click(menu, "LeaderboardsButton", menu.OnLeaderboardsButtonClick);
+			Click(menu, "InviteFriendsButton", menu.OnInviteFriendsButtonClick);
+			Click(menu, "ShareGameButton", menu.OnShareGameClick);
+
+			var namePopup = Part<EnterPirateNamePopup>(Find("GUIManager").GetComponent<GUIManager>(), null, "EnterPirateNamePopup", false);
+			Click(menu, "EditNameButton", namePopup.Show);
+			var enterName = Part<EnterPirateName>(namePopup, "_enterPirateName", "EnterPirateName", true, typeof(RectTransform));
+			Input(enterName, "_inputField", "NameInput");
+			namePopup.SaveBtn = Click(namePopup, "SaveNameButton", namePopup.SaveButtonClicked);
+			namePopup.DisabledSaveBtn = Engine.Build("DisabledSaveNameButton", namePopup.transform);
+			Click(namePopup, "SkipNameButton", namePopup.SkipButtonClicked);
+
+			var settings = Find("SettingsPage").GetComponent<MainMenuSettingsPage>();
+			Click(Part<RectTransform>(settings, "_fbDisconnectedContainer", "FacebookDisconnected", false), "ConnectFacebookButton", settings.ConnectToFacebook);
+			var connected = Part<RectTransform>(settings, "_fbConnectedContainer", "FacebookConnected", false);
+			Set(settings, "_disconnectButton", Click(connected, "DisconnectFacebookButton", settings.OnDisconnectButtonClick));
+			var fourthShield = Part<SendFourthShieldGuiController>(settings, null, "FourthShieldSetting", true);
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<Toggle>(fourthShield, "_toggle", "FourthShieldToggle", true).onValueChanged, fourthShield.OnSwitchToggle);
+
+			var woodBar = Find("TopWoodBarView").GetComponent<TopWoodBarView>();
+			var toggles = Engine.Build("WoodBarButtons", woodBar.transform, typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+			foreach (string side in new[] { "Left", "Right" })
+			{
+				Toggle toggle = Part<Toggle>(toggles, null, "WoodBar" + side + "Button", true);
+				Set(woodBar, "_" + side.ToLowerInvariant() + "Button", toggle);
+				Set(toggle, "_group", toggles);
+				UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(toggle.onValueChanged, woodBar.OnTopWoodBarButtonClick);
+			}
+			Click(woodBar, "WoodBarRibbonButton", woodBar.OnRibbonClicked);
+			Set(woodBar, "_ribbonIconSettings", Enum.GetValues(typeof(TopWoodBarRibbonState)).Cast<TopWoodBarRibbonState>()
+				.Select(state => new TopWoodBarRibbonIconSetting { RibbonState = state }).ToArray());
+
+			var leaderboard = Part<LeaderboardView>(woodBar, "_leaderboardPrefab", "Leaderboard", false, typeof(Animator));
+			Part<TextMeshProUGUI>(leaderboard, "_title", "LeaderboardTitle", true);
+			var items = Part<LeaderboardItemList>(leaderboard, "_itemList", "LeaderboardItems", true);
+			var item = Asset("LeaderboardItem", go => Click(go.AddComponent<LeaderBoardItem>(), "LeaderboardItemButton", go.GetComponent<LeaderBoardItem>().OnItemClicked), typeof(RectTransform));
+			Set(items, "_listItemPrefab", item);
+			foreach (string overlay in new[] { "_topOverlay", "_bottomOverlay" })
+				Engine.Build("LeaderboardItem", Part<RectTransform>(items, overlay, overlay, true).transform, typeof(RectTransform), typeof(LeaderBoardItem));
+			foreach (LeaderBoardItem each in items.GetComponentsInChildren<LeaderBoardItem>(true).Append(item.GetComponent<LeaderBoardItem>()))
+				Set(each, "_trophyTextures", new Sprite[3]);
+			AddMaties(leaderboard);
+
+			var friendsConnect = Part<FriendsConnectView>(woodBar, "_friendsConnectPrefab", "FriendsConnect", false);
+			var myMaties = Part<MyMatiesView>(friendsConnect, "_myMatiesPrefab", "MyMaties", false, typeof(Animator));
+			Click(myMaties, "AddNewMateButton", myMaties.OnAddNewBtn);
+			Rows(Part<MyMatiesListView>(myMaties, "_myMatiesListView", "MyMatiesList", true), typeof(MyMatiesListRowView), typeof(MyMatiesListItemView), row =>
+			{
+				Part<TextMeshProUGUI>(row, "_playerNameText", "MateName", true);
+				Click(row, "RemoveMateButton", ((MyMatiesListItemView)row).OnDeleteBtn);
+			});
+			var requests = Part<MatiesRequestsView>(friendsConnect, "_matiesRequestsPrefab", "MatiesRequests", false, typeof(Animator));
+			Click(requests, "InviteMoreButton", requests.OnInviteMoreBtn);
+			Rows(Part<MatiesRequestsListView>(requests, "_requestsListView", "MatiesRequestsList", true), typeof(MatiesRequestsListRowView), typeof(MatiesRequestListItemView), row =>
+			{
+				var request = (MatiesRequestListItemView)row;
+				Part<TextMeshProUGUI>(request, "_playerNameText", "RequestName", true);
+				var answers = Part<RectTransform>(request, "_answerButtons", "AnswerButtons", true);
+				Click(answers, "AyeButton", request.OnAyeBtn);
+				Click(answers, "NayButton", request.OnNayBtn);
+			});
+
+			var gifts = Part<GiftsView>(woodBar, "_giftsPrefab", "Gifts", false);
+			var send = Part<SendGiftsView>(gifts, "_sendGiftsPrefab", "SendGifts", false, typeof(Animator));
+			var boxes = Enumerable.Range(0, 3).Select(i => Click(send, "GiftBox" + (i + 1), send.GoToSelectFriendsView, i)).ToArray();
+			Set(send, "_giftBoxImages", boxes.Select(box => box.GetComponent<Image>()).ToArray());
+			Set(send, "_giftBoxAnimators", boxes.Select(box => box.AddComponent<Animator>()).ToArray());
+			Set(send, "_giftBoxTitles", boxes.Select(box => Part<TextMeshProUGUI>(box.transform, null, "Title", true)).ToArray());
+			Set(send, "_giftBoxDescriptions", boxes.Select(box => Part<TextMeshProUGUI>(box.transform, null, "Description", true)).ToArray());
+			Set(send, "_loadingIcons", boxes.Select(box => Engine.Build("Loading", box.transform)).ToArray());
+			Rows(Part<GiftFriendsList>(send, "_friendsListView", "GiftFriends", true), typeof(GiftFriendsListItemRowView), typeof(GiftFriendsListItemView), row =>
+			{
+				Part<Text>(row, "_friendName", "GiftFriendName", true);
+				Click(row, "SelectFriendButton", ((GiftFriendsListItemView)row).SetChecked);
+			});
+			Set(send, "_selectAllButton", Click(send, "SelectAllButton", send.OnSelectAllButtonClick).GetComponent<UnityEngine.UI.Button>());
+			Set(send, "_selectNoneButton", Click(send, "SelectNoneButton", send.OnSelectNoneButtonClick).GetComponent<UnityEngine.UI.Button>());
+			Set(send, "_sendButton", Click(send, "SendGiftsButton", send.OnSendGiftsButtonClick).GetComponent<UnityEngine.UI.Button>());
+			AddMaties(send);
+			var claim = Part<ClaimGiftsView>(gifts, "_collectGiftsPrefab", "ClaimGifts", false, typeof(Animator));
+			Set(claim, "_giftForClaimItemPrefab", Asset("GiftForClaim", go =>
+			{
+				var gift = go.AddComponent<GiftForClaimView>();
+				Part<TextMeshProUGUI>(gift, "_amountText", "GiftAmount", true);
+				Click(gift, "ClaimGiftButton", gift.ClaimButtonClicked);
+			}, typeof(RectTransform)));
+		}
+
+		/// <summary>Scene 2's friends parts: the fourth shield tab and the HUD's gifts and mates indicators (their prefabs).</summary>
+		private static void FriendsInterface()
+		{
+			var tab = Engine.Build("SendFourthShieldTab", null, typeof(SendFourthShieldTabView), typeof(Animator)).GetComponent<SendFourthShieldTabView>();
+			Set(tab, "_button", Click(tab, "SendShieldTabButton", tab.OnButtonClick).GetComponent<UnityEngine.UI.Button>());
+			GameObject background = Click(tab, "ShieldTabBackground", tab.OnBackgroundClick);
+			background.SetActive(false);
+			Set(tab, "_backgroundClickHandler", background);
+			var indicators = Find("GameIndicators").GetComponent<GameIndicatorsView>();
+			Set(indicators, "_giftingIndicatorPrefab", Asset("GiftingIndicator", go => Click(go.AddComponent<GiftingIndicatorView>(), "GiftsButton", go.GetComponent<GiftingIndicatorView>().HandleIndicatorClicked), typeof(RectTransform)));
+			Set(indicators, "_friendsConnectorIndicatorPrefab", Asset("FriendsConnectorIndicator", go => Click(go.AddComponent<FriendsConnectorIndicatorView>(), "MatesButton", go.GetComponent<FriendsConnectorIndicatorView>().HandleIndicatorClicked), typeof(RectTransform)));
+		}
+
+		/// <summary>The add-mates part of a view with no mates: its button, and the Facebook no-friends message with its invite.</summary>
+		private static void AddMaties(Component owner)
+		{
+			var addMaties = Part<AddMatiesView>(owner, "_addMatiesPrefab", "AddMaties", false);
+			Click(addMaties, "AddMatiesButton", addMaties.AddMatiesButtonClicked);
+			var noFriends = Part<FacebookNoFriends>(addMaties, null, "FacebookNoFriends", true);
+			Click(noFriends, "InviteFacebookFriendsButton", noFriends.InviteFriends);
+		}
+
+		/// <summary>A virtual list's row prefab, holding one item view with its parts.</summary>
+		private static void Rows(Component list, Type row, Type item, Action<Component> parts)
+		{
+			Set(list, "_rowPrefab", Asset(row.Name, go =>
+			{
+				Component view = Engine.Build(item.Name, go.transform, item).GetComponent(item);
+				parts(view);
+				((System.Collections.IList)Field(row, "_itemViews").GetValue(go.GetComponent(row))).Add(view);
+			}, row).GetComponent(row));
+		}
+
+		/// <summary>An input field with the text that shows what is typed.</summary>
+		private static InputField Input(Component owner, string field, string name)
+		{
+			var input = Part<InputField>(owner, field, name, true, typeof(Image));
+			Set(input, "_textComponent", Part<Text>(input, null, "Text", true));
+			return input;
+		}
+
+		/// <summary>A prefab asset with its components, its parts and their placeholders, active as the prefab file holds it.</summary>
+		private static GameObject Asset(string name, Action<GameObject> parts, params Type[] components)
+		{
+			return Engine.BuildAsset(() =>
+			{
+				GameObject go = Engine.Build(name, null, components);
+				parts(go);
+				return Engine.Activate(go);
+			});
 		}
 
 		/// <summary>The game's development and check objects: the admin panels, the day and night they test, the speed hack check
@@ -216,21 +392,14 @@ namespace Host
 			// The popups, on the UI canvas, wake with the scene; the message popup hides them as it initializes.
 			var message = Part<MessagePopup>(Find("UI Canvas").transform, null, "MessagePopup", true);
 			gui.MessagePopup = message;
-			var outOfSpins = Part<PirateKings.GUI.Side_Menu.MessagePopups.OutOfSpinsMessagePopup>(message, "_outOfSpinsMessagePopup", "OutOfSpinsPopup", true);
-			Part<Text>(outOfSpins, "_NoSpinsTitle", "NoSpinsTitle", true).text = "Out of spins!";
-			Part<Text>(outOfSpins, "_NotEnoughSpinsTitle", "NotEnoughSpinsTitle", true).text = "Not enough spins!";
-			// The message popup's buttons call the message popup (its ConfirmAction, and CloseClicked as its modal's close).
-			var closeClicked = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), message,
-				typeof(MessagePopup).GetMethod("CloseClicked", BindingFlags.Instance | BindingFlags.NonPublic));
-			Set(outOfSpins, "_buttonText", Part<Text>(Click(outOfSpins, "BuySpinsButton", message.ConfirmAction).transform, null, "Price", true));
-			Click(outOfSpins, "OutOfSpinsCloseButton", closeClicked);
+			Part<PirateKings.GUI.Side_Menu.MessagePopups.OutOfSpinsMessagePopup>(message, "_outOfSpinsMessagePopup", "OutOfSpinsPopup", true);
 			var outOfCash = Part<PirateKings.GUI.Side_Menu.MessagePopups.OutOfCashMessagePopup>(message, "_outOfCashMessagePopup", "OutOfCashPopup", true);
 			Part<Text>(outOfCash, null, "Title", true).text = "Out of cash!";
-			Set(outOfCash, "_buttonText", Part<Text>(Click(outOfCash, "BuyCashButton", message.ConfirmAction).transform, null, "Price", true));
-			Click(outOfCash, "OutOfCashCloseButton", closeClicked);
+			Set(outOfCash, "_buttonText", Part<Text>(Click(outOfCash, "BuyCashButton", outOfCash.ConfirmAction).transform, null, "Price", true));
+			Click(outOfCash, "OutOfCashCloseButton", outOfCash.CloseClicked);
 			var expired = Part<PirateKings.GUI.Side_Menu.MessagePopups.SessionExpiredMessagePopup>(message, "_sessionExpiredMessagePopup", "SessionExpiredPopup", true);
 			Part<Text>(expired, null, "Text", true).text = "Your session has expired. Log in again to keep playing.";
-			Click(expired, "ReloginButton", message.ConfirmAction);
+			Click(expired, "ReloginButton", expired.ConfirmAction);
 			var rating = Part<RatingPopup>(message, "_ratingPopup", "RatingPopup", true);
 			Part<Text>(rating, "TitleText", "Title", true).text = "Enjoying Pirate Kings?";
 			var stars = Part<StarsRating>(Part<RectTransform>(rating, "RatingScreen", "RatingScreen", true), null, "Stars", true);
@@ -253,12 +422,151 @@ namespace Host
 			return go.GetComponent<T>();
 		}
 
-		/// <summary>A button that calls the method when clicked, as the file's persistent listener does.</summary>
+		/// <summary>A button that calls the method when clicked (with its fixed argument), as the file's persistent listener does.</summary>
 		private static GameObject Click(Component parent, string name, UnityEngine.Events.UnityAction call)
 		{
 			var button = Engine.Build(name, parent.transform, typeof(Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
 			UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, call);
 			return button.gameObject;
+		}
+
+		private static GameObject Click(Component parent, string name, UnityEngine.Events.UnityAction<int> call, int argument)
+		{
+			var button = Engine.Build(name, parent.transform, typeof(Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
+			UnityEditor.Events.UnityEventTools.AddIntPersistentListener(button.onClick, call, argument);
+			return button.gameObject;
+		}
+
+		/// <summary>The daily spin's slot machine, with its free coin and its three reels, its treasure chest's animations, and the
+		/// slot machine's button: its spin button sends
+		/// OnButtonClick to the button's script when released; its free spin video button, the project's pirate button among the
+		/// gameplay context's views, holds the uGUI button that calls OnButtonClick.</summary>
+		private static void DailySpin(SlotMachine slotMachine, SlotMachineButton button, GameObject gameplay)
+		{
+			button._freeSpinRvButton = Engine.Build("FreeSpinVideoButton", gameplay.transform, typeof(Button)).GetComponent<Button>();
+			Click(button._freeSpinRvButton, "WatchVideoForSpinButton", button.OnButtonClick);
+			slotMachine.FreeCoin = Coin("FreeCoin", slotMachine.transform).GetComponent<Coin>();
+			Find("TreasureChest").AddComponent<Animation>();
+			slotMachine.Wheels = Enumerable.Range(1, 3).Select(i => Engine.Build("Reel" + i, slotMachine.transform, typeof(SlotMachineWheel)).GetComponent<SlotMachineWheel>()).ToList();
+			button._button = Engine.Build("SpinButton", button.transform, typeof(DynamicButton), typeof(SideMenuButton), typeof(BoxCollider)).GetComponent<DynamicButton>();
+			button._button.GetComponent<SideMenuButton>().Receiver = button.gameObject;
+			button._button.GetComponent<SideMenuButton>().Function = "OnButtonClick";
+		}
+
+		/// <summary>The free chest: the wheel screen's video button, whose uGUI button calls the view's handler, and the chest that
+		/// FXManager's trigger controller animates, whose controller's clips send the chest's animation events: the prize shows
+		/// as the chest appears, and a claimed prize's coins hit the top bar before its animation ends. Its popup is scene 2's.</summary>
+		private static void FreeChest(GameObject gameplay)
+		{
+			var nav = Engine.Build("NavFreeChestVideoButton", gameplay.transform, typeof(NavFreeChestVideoButtonView)).GetComponent<NavFreeChestVideoButtonView>();
+			var button = Click(nav, "FreeChestButton", nav.ButtonClickedHandler).GetComponent<UnityEngine.UI.Button>();
+			Set(nav, "_button", button);
+			Set(nav, "_buttonImage", button.GetComponent<UnityEngine.UI.Image>());
+			GameObject chest = Engine.Build("WoodenChest", Find("FXManager").transform, typeof(ChestsTriggerController), typeof(Animator));
+			Set(Find("FXManager").GetComponent<FXManager>(), "_chestsTriggerController", chest.GetComponent<ChestsTriggerController>());
+			Set(chest.GetComponent<ChestsTriggerController>(), "_chestAnimator", chest.GetComponent<Animator>());
+			AnimationClip Clip(string name, params string[] events)
+			{
+				var clip = new AnimationClip { name = name };
+				for (int i = 0; i < events.Length; i++)
+					clip.AddEvent(new AnimationEvent { functionName = events[i], time = (i + 1f) / (events.Length + 1) });
+				return clip;
+			}
+			chest.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController
+			{
+				animationClips = new[] { Clip("WoodenChestAppear", "TriggerUI"), Clip("CashClaimed", "CoinsAnimationHitsTopBar", "RewardAnimationEnded") }
+					.Concat(new[] { "SpinsClaimed", "StarClaimed", "ShieldClaimed", "DailyBonusClaimed" }.Select(state => Clip(state, "RewardAnimationEnded"))).ToArray()
+			};
+		}
+
+		/// <summary>The buttons of progress: the statistics button, whose click asks StatisticsManager for the statistics, and the
+		/// settings page's game services button.</summary>
+		private static void Progress()
+		{
+			Click(Find("MainMenuController").transform, "StatisticsButton", Find("StatisticsManager").GetComponent<StatisticsManager>().ButtonGuiShowStatisticsPopup);
+			var settings = Find("SettingsPage").GetComponent<MainMenuSettingsPage>();
+			Click(settings, "GameServicesButton", settings.OnGameServicesClick);
+		}
+
+		/// <summary>The quests menu with its three quest items, killer, robber and other, each with its skip button and its claim
+		/// button, the project's pirate button, holding the uGUI button that calls the view's handler; and the HUD's quest progress
+		/// tab. They follow the spin button among the gameplay context's views.</summary>
+		private static void Quests(GameObject gameplay)
+		{
+			var menu = Engine.Build("QuestsMenu", gameplay.transform, typeof(QuestsMenuController)).GetComponent<QuestsMenuController>();
+			Set(menu, "_questItemsGameObjects", new[] { "KillerQuest", "RobberQuest", "OtherQuest" }.Select(name =>
+			{
+				var item = Engine.Build(name, menu.transform, typeof(QuestItemView)).GetComponent<QuestItemView>();
+				Set(item, "_skipButton", Click(item, "SkipButton", item.ReportSkipButtonClicked).GetComponent<UnityEngine.UI.Button>());
+				GameObject claim = Engine.Build("_claimButton", item.transform, typeof(Button));
+				Click(claim.transform, "ClaimButton", item.ReportClaimButtonCilcked);
+				Set(item, "_claimButton", claim.GetComponent<Button>());
+				return item.gameObject;
+			}).ToArray());
+			Engine.Build("QuestProgressTab", gameplay.transform, typeof(QuestProgressTab));
+		}
+
+		/// <summary>The powerup store: the powerups indicator's button opens it on the gameplay context's layer, with an item for
+		/// each timed powerup, whose buy button calls the item's handler.</summary>
+		private static void PowerupStore()
+		{
+			var indicator = Find("PowerupsIndicator").GetComponent<PowerupsIndicatorView>();
+			Click(indicator, "PowerupsIndicatorButton", indicator.OnIndicatorClicked);
+			GameObject store = Engine.BuildAsset(() =>
+			{
+				GameObject popup = Engine.Build("PowerupStorePopup", null, typeof(RectTransform), typeof(PowerupStoreView));
+				Set(popup.GetComponent<PowerupStoreView>(), "_powerupsContainer", Engine.Build("Powerups", popup.transform, typeof(RectTransform)).transform);
+				GameObject item = Engine.Build("PowerupStoreItem", null, typeof(RectTransform), typeof(PowerupStoreItemView));
+				Click(item.transform, "BuyButton", item.GetComponent<PowerupStoreItemView>().BuyButtonClickedHandler);
+				Set(popup.GetComponent<PowerupStoreView>(), "_powerupStoreItemPrefab", Engine.Activate(item).GetComponent<PowerupStoreItemView>());
+				return Engine.Activate(popup);
+			});
+			var entry = new PopupNameTypeToPrefab();
+			Set(entry, "_popupName", PopupNamesType.PowerupStore);
+			Set(entry, "_prefabObject", store);
+			Set(entry, "_popupLayer", Engine.Build("PowerupStoreLayer", Find("GameplayContext").transform, typeof(RectTransform)).GetComponent<RectTransform>());
+			((List<PopupNameTypeToPrefab>)Field(typeof(PopupPrefabsHolder), "_popupNameToPrefabs").GetValue(Find("PopupManager").GetComponent<PopupPrefabsHolder>())).Add(entry);
+		}
+
+		/// <summary>Powerups in the game scene: the double hit's view, whose watch button calls the view's handler, the double hit's
+		/// cannon indicator, hidden until the powerup starts, and the bottle that PowerupFxManager flies for each bought powerup,
+		/// whose controller leaves its prep for the wheel.</summary>
+		private static void Powerups(GameObject gameplay)
+		{
+			var doubleHit = Engine.Build("DoubleHitPowerup", gameplay.transform, typeof(DoubleHitPowerupView)).GetComponent<DoubleHitPowerupView>();
+			GameObject watch = Engine.Build("_watchVideoButton", doubleHit.transform);
+			Click(watch.transform, "WatchVideoButton", doubleHit.WatchVideoButtonClicked);
+			Set(doubleHit, "_watchVideoButton", watch);
+			StateMachineBehaviour Phase(PowerupBottleAnimationState state)
+			{
+				var behaviour = ScriptableObject.CreateInstance<PowerupBottleAnimationStateBehaviour>();
+				Set(behaviour, "_state", state);
+				return behaviour;
+			}
+			var controller = new RuntimeAnimatorController { nextStates = { ["GoToWheel"] = "FlyToWheel" } };
+			controller.stateBehaviours["GoToWheel"] = new[] { Phase(PowerupBottleAnimationState.Prep) };
+			controller.stateBehaviours["FlyToWheel"] = new[] { Phase(PowerupBottleAnimationState.GoToWheel) };
+			GameObject bottle = Engine.BuildAsset(() =>
+			{
+				GameObject model = Engine.Build("PowerupBottle", null, typeof(Vector3Tween));
+				Engine.Build("Bottle", model.transform, typeof(MeshRenderer), typeof(Animator)).GetComponent<Animator>().runtimeAnimatorController = controller;
+				return model;
+			});
+			GameObject cannon = Engine.Build("_doubleHitPowerupCannonIndicator", Find("PowerupFxManager").transform);
+			cannon.SetActive(false);
+			Set(Find("PowerupFxManager").GetComponent<PowerupFxManager>(), "_doubleHitPowerupCannonIndicator", cannon);
+			Set(Find("PowerupFxManager").GetComponent<PowerupFxManager>(), "_powerupTypeToModel", Enum.GetValues(typeof(PowerupType)).Cast<PowerupType>()
+				.Select(type => new PowerupTypeToModel { Type = type, Model = bottle }).ToArray());
+		}
+
+		/// <summary>A slot machine coin: its model plays the coin's drop.</summary>
+		private static GameObject Coin(string name, Transform parent)
+		{
+			GameObject coin = Engine.Build(name, parent, typeof(Coin), typeof(BoxCollider));
+			GameObject model = Engine.Build("Model", coin.transform, typeof(Animation));
+			model.GetComponent<Animation>().clip = new AnimationClip { name = "Coin", length = 0.8f };
+			coin.GetComponent<Coin>().Model = model;
+			return coin;
 		}
 
 		/// <summary>The islands that the scene file places in IslandManager's containers, each of its type.</summary>
@@ -267,7 +575,7 @@ namespace Host
 			Island Build(string name, string container, Island.IslandType type)
 			{
 				Transform parent = manager.transform.Find(container) ?? Engine.Build(container, manager.transform).transform;
-				var island = Engine.Build(name, parent, typeof(Island)).GetComponent<Island>();
+				var island = Engine.Build(name, parent, typeof(Island), typeof(BoxCollider)).GetComponent<Island>();
 				island.Type = type;
 				return island;
 			}
@@ -323,13 +631,17 @@ namespace Host
 			GameObject popups = Engine.Build("PopupContext", null, typeof(PopupContextView));
 			GameObject manager = Engine.Build("PopupManager", popups.transform, typeof(PopupManagerView));
 			PopupPrefabs(manager);
+			PromotionPopups(manager);
 			// The text message shows as its animator fades it in from clear.
 			Part<Text>(manager.GetComponent<PopupManagerView>(), "_textMessageText", "TextMessage", true).color = new Color(1f, 1f, 1f, 0f);
-			GameObject indicators = Engine.Build("GameIndicatorsContext", null, typeof(GameIndicatorsContextView));
-			Engine.Build("GameIndicators", indicators.transform, typeof(GameIndicatorsView));
+			Engine.Build("GameIndicatorsContext", null, typeof(GameIndicatorsContextView));
+			// The gameplay context mediates the indicators' view: it stands outside the indicators' context.
+			Engine.Build("GameIndicators", null, typeof(GameIndicatorsView));
 			Engine.Build("PowerupContext", null, typeof(PowerupContextView));
 			Engine.Build("ClaimGiftsTopBarContentContext", null, typeof(ClaimGiftsTopBarContentContextView));
 			Engine.Build("PowerupsIndicator", null, typeof(PowerupsIndicatorView));
+			FriendsInterface();
+			PowerupStore();
 		}
 
 		/// <summary>The popup manager's list of popup prefabs: each popup whose prefab ships in Resources/Popups
@@ -358,6 +670,8 @@ namespace Host
 			GameObject camera = Engine.Build("Main Camera", null, typeof(Camera), typeof(tk2dCamera));
 			camera.tag = "MainCamera";
 			Engine.Build("Canvas", null, typeof(Canvas));
+			// The dark background behind the prelogin's popups.
+			Engine.Build("UguiDarkBackgrounds", null, typeof(UguiDarkBackgrounds));
 			// The prelogin context is the scene's own object: it goes, and its context with it, when the game scene loads; the
 			// preloader's object stays (GameMidLoad keeps it) until the game shows.
 			Engine.Build("PreloginContext", null, typeof(PreloginContextView));
@@ -376,6 +690,166 @@ namespace Host
 			button.Target = target;
 			button.FunctionName = function;
 			button.Raycaster = Camera.main ?? UnityEngine.Object.FindObjectOfType<Camera>();
+		}
+
+		/// <summary>The promotion or tournament icon with the prefabs it makes (the tournament counter, the promotional nav
+		/// button), and the tournament effects' animator controllers.</summary>
+		private static void Promotions(GameObject gameplay)
+		{
+			var icon = Engine.Build("PromoOrTournamentIcon", gameplay.transform, typeof(RectTransform), typeof(PromoOrTournamentIconView)).GetComponent<PromoOrTournamentIconView>();
+			Set(icon, "_tournamentCounterPrefab", FilledAsset("TournamentCounter", go =>
+			{
+				var counter = go.GetComponent<TournamentCounterView>();
+				ButtonTo(go, counter.OnCounterClick);
+			}, typeof(TournamentCounterView)));
+			Set(icon, "_promoNavButtonPrefab", FilledAsset("PromotionalNavButton", go =>
+			{
+				var navButton = go.GetComponent<PromotionalNavButtonView>();
+				UnityEventTools.AddPersistentListener(go.transform.Find("_promoIconButton").GetComponent<UnityEngine.UI.Button>().onClick, navButton.ButtonClickedHandler);
+			}, typeof(PromotionalNavButtonView)));
+			Engine.Build("UpdateTournamentCounterFx", Find("TournamentsFxManager").transform, typeof(UpdateTournamentCounterFxController));
+			GameObject claimFx = Engine.Build("ClaimTournamentGiftsFx", Find("TournamentsFxManager").transform, typeof(ClaimTournamentGiftsFxController));
+			Set(claimFx.GetComponent<ClaimTournamentGiftsFxController>(), "_giftsImage", Enumerable.Range(1, 4)
+				.Select(i => Engine.Build("Gift" + i, claimFx.transform, typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>()).ToArray());
+			Animator(Engine.Build("_animator", claimFx.transform), "claim", "claim_animation_end");
+			Set(Find("TournamentsFxManager").GetComponent<TournamentsFxManager>(), "_claimGiftsFxController", claimFx.GetComponent<ClaimTournamentGiftsFxController>());
+			GameObject counterFx = Find("UpdateTournamentCounterFx");
+			Animator(Engine.Build("_animator", counterFx.transform), "play_skull_animation", "skull_reached_counter");
+			Set(Find("TournamentsFxManager").GetComponent<TournamentsFxManager>(), "_counterFxController", counterFx.GetComponent<UpdateTournamentCounterFxController>());
+		}
+
+		/// <summary>The side menu's My Pirates and premium store buttons, the My Pirates page with its avatar categories, icons
+		/// and chest banner, the avatar popups' buttons, the bucket that shows the player's avatar, and the bought chest's animator.</summary>
+		private static void MyPirates(GameObject gameplay, MainMenuController menu)
+		{
+			var handlers = gameplay.transform.Find("SideMenu").GetComponent<MainMenuSideMenuButtonHandlers>();
+			Click(handlers, "MyPiratesButton", handlers.OnMyPiratesButtonClick);
+			Click(handlers, "BuyCashSpinsButton", handlers.OnBuyCashSpinsButtonClick);
+			var page = Part<MainMenuMyPirateAvatarsPage>(menu.transform.Find("SecondPage").GetComponent<MainMenuSecondPageController>(), "_myPirateAvatarsPage", "MyPiratesPage", true,
+				typeof(PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarReceivedSequenceManager), typeof(PirateKings.Framework.Mediators.MyPirateAvatarsView)).gameObject;
+			Click(page.transform, "MyPiratesBackButton", menu.ReturnToSideMenuFromSecondPage);
+			GameObject displayer = Part<PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarInventoryDisplayer>(page.GetComponent<MainMenuMyPirateAvatarsPage>(),
+				"_pirateAvatarsInventoryDisplayer", "Avatars", true).gameObject;
+			GameObject icon = FilledAsset("PirateAvatarIcon", go => ButtonTo(go, go.GetComponent<PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarSelectableIcon>().OnIconClicked),
+				typeof(RectTransform), typeof(PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarSelectableIcon));
+			Set(displayer.GetComponent<PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarInventoryDisplayer>(), "_categoryDisplayers", new[]
+			{
+				PirateKings.Game.MyPirateAvatar.DataTypes.PirateAvatarCategoryType.Common, PirateKings.Game.MyPirateAvatar.DataTypes.PirateAvatarCategoryType.Rare,
+				PirateKings.Game.MyPirateAvatar.DataTypes.PirateAvatarCategoryType.Special, PirateKings.Game.MyPirateAvatar.DataTypes.PirateAvatarCategoryType.Legendary
+			}.Select(category =>
+			{
+				var categoryDisplayer = Engine.Build(category + "Avatars", displayer.transform, typeof(RectTransform), typeof(PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarCategoryDisplayer))
+					.GetComponent<PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarCategoryDisplayer>();
+				Set(categoryDisplayer, "_pirateAvatarCategory", category);
+				Set(categoryDisplayer, "_pirateAvatarIconPrefab", icon);
+				return categoryDisplayer;
+			}).ToArray());
+			var banner = Engine.Build("MoreAvatarsBanner", page.transform, typeof(MoreAvatarsBanner)).GetComponent<MoreAvatarsBanner>();
+			Set(page.GetComponent<MainMenuMyPirateAvatarsPage>(), "_moreAvatarsBanner", banner);
+			Set(banner, "_button", Click(banner, "BuyChestButton", banner.OnBuyChestButtonGUI).GetComponent<UnityEngine.UI.Button>());
+			Set(banner, "_avatarReceivedSequenceManager", page.GetComponent<PirateKings.Game.MyPirateAvatar.VisualBehaviours.PirateAvatarReceivedSequenceManager>());
+			var bucket = Engine.Build("PlayerPirateCharacterBucket", null, typeof(PirateKings.Game.MyPirateAvatar.Controllers.PlayerPirateCharacterBucketAppearanceController));
+			Set(bucket.GetComponent<PirateKings.Game.MyPirateAvatar.Controllers.PlayerPirateCharacterBucketAppearanceController>(), "_characterBucketPrefab",
+				FilledAsset("CharacterBucket", go => { }, typeof(PirateKings.Game.MyPirateAvatar.Controllers.PlayerPirateCharacterBucketController)));
+			Set(Find("GUIManager").GetComponent<GUIManager>(), "_firstTimeAvatarPopupPrefab", FilledAsset("FirstTimeAvatarPopup", go =>
+				Click(go.transform, "FirstAvatarClaimButton", go.GetComponent<PirateKings.GUI.Popups.FirstTimeAvatarPopup>().ButtonGuiClaim), typeof(PirateKings.GUI.Popups.FirstTimeAvatarPopup))
+				.GetComponent<PirateKings.GUI.Popups.FirstTimeAvatarPopup>());
+			Set(Find("GUIManager").GetComponent<GUIManager>(), "_newAvatarPopupPrefab", FilledAsset("NewAvatarPopup", go =>
+			{
+				var popup = go.GetComponent<PirateKings.GUI.Popups.NewAvatarPopup>();
+				Click(go.transform, "UseNowButton", popup.ButtonGuiUseNow);
+				Click(go.transform, "NewAvatarBackButton", popup.ButtonGuiBack);
+			}, typeof(PirateKings.GUI.Popups.NewAvatarPopup)).GetComponent<PirateKings.GUI.Popups.NewAvatarPopup>());
+			GameObject chest = Engine.Build("_avatarBoughtSequence", Find("FXManager").transform, typeof(PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences.AvatarBoughtSequence));
+			Animator(Engine.Build("_magicChestAnimator", chest.transform)).runtimeAnimatorController
+				.stateBehaviours["PearlChestOpen"] = new StateMachineBehaviour[] { ScriptableObject.CreateInstance<PirateKings.Game.MyPirateAvatar.AnimationBehaviours.NewAvatarReveal>() };
+		}
+
+		/// <summary>The premium store that the top wood bar shows, with its items' and special offer's buttons, and the ribbon
+		/// that closes the bar.</summary>
+		private static void PremiumStore(TopWoodBarView bar)
+		{
+			Click(bar.transform, "RibbonButton", bar.OnRibbonClicked);
+			Set(bar, "_premiumStorePrefab", Engine.BuildAsset(() =>
+			{
+				var store = Engine.Build("PremiumStore", null, typeof(PirateKings.Assets.Scripts.Framework.Views.PremiumStore.PremiumStoreView))
+					.GetComponent<PirateKings.Assets.Scripts.Framework.Views.PremiumStore.PremiumStoreView>();
+				Set(store, "_storeItemPrefab", FilledAsset("PremiumStoreItem", item =>
+					ButtonTo(item, item.GetComponent<PirateKings.Assets.Scripts.GUI.Store.PremiumStoreItemNew>().OnItemClicked), typeof(PirateKings.Assets.Scripts.GUI.Store.PremiumStoreItemNew))
+					.GetComponent<PirateKings.Assets.Scripts.GUI.Store.PremiumStoreItemNew>());
+				Engine.Activate(store.gameObject);
+				ButtonTo(store.transform.Find("_purchaseButton").gameObject, store.OnPurchaseSpecialOfferButtonClick);
+				return store;
+			}));
+		}
+
+		/// <summary>The popups of the tournament and the promotions in the popup manager's list, each on the popup layer, with
+		/// their buttons' calls and animator controllers.</summary>
+		private static void PromotionPopups(GameObject popupManager)
+		{
+			var layer = popupManager.transform.Find("PopupLayer").GetComponent<RectTransform>();
+			var popups = (List<PopupNameTypeToPrefab>)Field(typeof(PopupPrefabsHolder), "_popupNameToPrefabs").GetValue(popupManager.GetComponent<PopupPrefabsHolder>());
+			void Popup(PopupNamesType name, GameObject prefab)
+			{
+				var entry = new PopupNameTypeToPrefab();
+				Set(entry, "_popupName", name);
+				Set(entry, "_prefabObject", prefab);
+				Set(entry, "_popupLayer", layer);
+				popups.Add(entry);
+			}
+			Popup(PopupNamesType.Tournament, FilledAsset("TournamentPopup", go =>
+			{
+				var view = go.GetComponent<TournamentPopupView>();
+				Animator(go.transform.Find("_animator").gameObject, "OpenPopup", "TournamentPopupOpen", "ClosePopup", "TournamentPopupClose");
+				Click(go.transform, "CloseButton", view.Close);
+				Click(go.transform.Find("_contentView"), "InfoButton", view.OnExplanationButtonClicked);
+				Click(go.transform.Find("_tournamentExplanationView"), "CloseExplanationButton", view.OnExplanationViewCloseButtonClicked);
+				Transform claimView = go.transform.Find("_claimPrizeView");
+				Click(claimView, "ClaimPrizeButton", claimView.GetComponent<TournamentClaimPrizeView>().OnClaimPrizeButtonClicked);
+				claimView.gameObject.SetActive(false);
+				go.transform.Find("_tournamentExplanationView").gameObject.SetActive(false);
+				Transform row = go.transform.Find("_tournamentLeaderboardListView/_rowPrefab");
+				var item = Engine.Activate(Engine.Build("LeaderboardItem", row, typeof(TournamentLeaderboardItemView))).GetComponent<TournamentLeaderboardItemView>();
+				Set(item, "_tiersViewData", Enumerable.Range(0, 3).Select(tier => new TierViewData { TierId = tier, ShowCup = tier == 0 }).ToArray());
+				typeof(PirateKings.Assets.Scripts.GUI.VirtualItemList.VirtualListItemRowView<TournamentViewData>).GetField("_itemViews", BindingFlags.Instance | BindingFlags.NonPublic)
+					.SetValue(row.GetComponent<PirateKings.Framework.Views.FriendsConnect.TournamentListRowView>(), new List<PirateKings.Assets.Scripts.GUI.VirtualItemList.VirtualListItemView<TournamentViewData>> { item });
+				row.gameObject.SetActive(false);
+			}, typeof(TournamentPopupView)));
+			Popup(PopupNamesType.Promo, FilledAsset("PromoPopup", go =>
+			{
+				var view = go.GetComponent<PromoPopupView>();
+				Animator animator = Animator(go);
+				animator.runtimeAnimatorController.entryState = "FadeIn";
+				animator.enabled = false;
+				UnityEventTools.AddPersistentListener(go.transform.Find("_closeButton").GetComponent<UnityEngine.UI.Button>().onClick, view.CloseClickHandler);
+				UnityEventTools.AddPersistentListener(go.transform.Find("_button").GetComponent<UnityEngine.UI.Button>().onClick, view.ButtonClickHandler);
+			}, typeof(Animator), typeof(PromoPopupView)));
+			Popup(PopupNamesType.TriggeredPromotion, FilledAsset("TriggeredPromoPopup", go =>
+			{
+				var view = go.GetComponent<TriggeredPromoPopupView>();
+				Click(go.transform, "CloseButton", view.OnCloseButton);
+				Click(go.transform, "PurchaseButton", view.OnPurchaseButton);
+			}, typeof(TriggeredPromoPopupView)));
+		}
+
+		/// <summary>Gives the object a button whose click makes the call, as the scene or prefab file holds it.</summary>
+		private static void ButtonTo(GameObject go, UnityAction call)
+		{
+			if (go.GetComponent<UnityEngine.UI.Graphic>() == null)
+				go.AddComponent<UnityEngine.UI.Image>();
+			UnityEventTools.AddPersistentListener((go.GetComponent<UnityEngine.UI.Button>() ?? go.AddComponent<UnityEngine.UI.Button>()).onClick, call);
+		}
+
+		/// <summary>A prefab asset with its components, its references that the file doesn't hold given placeholders, and what
+		/// the file holds besides set by 'hold'.</summary>
+		private static GameObject FilledAsset(string name, Action<GameObject> hold, params Type[] components)
+		{
+			return Engine.BuildAsset(() =>
+			{
+				GameObject go = Engine.Activate(Engine.Build(name, null, components));
+				hold(go);
+				return go;
+			});
 		}
 
 		/// <summary>A prefab asset with its components, as the project's prefab file would hold it.</summary>

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: RuntimeAnimatorController, the state machine asset that an Animator runs. Its plainest
 // form here is its transitions: the state that a trigger (or a Play of a state) leads to; with none, a trigger enters the
 // state of its own name; with them, as the scene's controller asset holds them, the clips of its states, each named after
-// its state, with their events, the behaviours that stand on a state and the state that follows a state when its clip ends.
+// its state, with their events, the behaviours that stand on a state, the state that follows a state when its clip ends,
+// and its entry state, which the animator plays when it starts running.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,5 +16,7 @@ namespace UnityEngine
 		public Dictionary<string, StateMachineBehaviour[]> stateBehaviours { get; } = new Dictionary<string, StateMachineBehaviour[]>();
 
 		public Dictionary<string, string> nextStates { get; } = new Dictionary<string, string>();
+
+		public string entryState { get; set; }
 	}
 }

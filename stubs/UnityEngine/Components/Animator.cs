@@ -2,8 +2,10 @@
 // (RuntimeAnimatorController.transitions): Play(name) or a trigger (one a frame) makes the state it leads to current at
 // the next animator update; each state plays the controller's clip of its name (sending the clip's events to the GameObject
 // as it passes them), else a clip of one second of Time.deltaTime at speed 1, then the animator goes to the controller's
-// next state, or back to rest. The behaviours that the code asks for stand on the layer, as on Unity's state machine: each
-// hears every state's enter and exit, with the state's info; those that the controller holds on a state hear its own.
+// next state, or back to rest; an animator that starts running (enabled and active) plays the controller's entry state, if
+// it names one. The behaviours that the code asks for stand on the layer, as on Unity's state machine: each hears every
+// state's enter and exit, with the state's info; those that the controller holds on a state hear its own, and the code
+// finds them there.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Experimental.Director;
@@ -20,6 +22,7 @@ namespace UnityEngine
 		private string _state;
 		private string _nextState;
 		private float _normalizedTime;
+		private int _runningFrame = -1;
 
 		[field: SerializeField]
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -93,7 +96,8 @@ namespace UnityEngine
 
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
 		{
-			T found = _behaviours.OfType<T>().FirstOrDefault();
+			T found = _behaviours.OfType<T>().FirstOrDefault()
+				?? runtimeAnimatorController?.stateBehaviours.Values.SelectMany(held => held).OfType<T>().FirstOrDefault();
 			if (found == null)
 			{
 				found = ScriptableObject.CreateInstance<T>();
@@ -141,7 +145,11 @@ namespace UnityEngine
 
 		internal void Advance(float deltaTime)
 		{
-			if (_nextState != null)
+			bool starting = _runningFrame != Time.frameCount - 1;
+			_runningFrame = Time.frameCount;
+			if (starting && _nextState == null && runtimeAnimatorController != null && runtimeAnimatorController.entryState != null)
+				Enter(runtimeAnimatorController.entryState, 0f);
+			else if (_nextState != null)
 			{
 				string next = _nextState;
 				_nextState = null;
