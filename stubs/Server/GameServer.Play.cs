@@ -266,12 +266,12 @@ namespace PirateKings.StandIn.Server
 				Require(me.SlotTokens > 0);
 				me.SlotTokens--;
 			}
-			int win = _random.Next(-4, 9);
-			long amount = Math.Max(0, win) * 10000L * me.Level;
+			int win = _random.Next(1, 9);
+			long amount = win * 10000L * me.Level;
 			me.Earn(amount);
 			me.Count("TotalSlotSpins");
 			me.Count("CashFromSlotSum", amount);
-			return new JObject { ["Result"] = win > 0 ? "Win" + win : "None", ["WonAmount"] = amount, ["FreeSlotSpinsCount"] = me.FreeSlotSpins };
+			return new JObject { ["Result"] = "Win" + win, ["WonAmount"] = amount, ["FreeSlotSpinsCount"] = me.FreeSlotSpins };
 		}
 
 		private JObject OpenChest(Pirate me, JObject q)
@@ -300,9 +300,9 @@ namespace PirateKings.StandIn.Server
 			Require(VideosLeft(me) > 0);
 			me.Videos++;
 			JToken placement = q["PlacementType"] ?? 0;
-			bool outOfSpins = placement.Type == JTokenType.Integer ? (int)placement == 3 : (string)placement == "OutOfSpinsRV";
+			string placed = placement.Type == JTokenType.Integer ? new[] { "MainscreenRV", "BottleRV", "DailyBonusRV", "OutOfSpinsRV" }.ElementAtOrDefault((int)placement) : (string)placement;
 			int[] prizes = me.Shields < Economy.MaxShields ? new[] { 1, 2, 4, 5 } : new[] { 1, 2, 5 };
-			int prize = outOfSpins ? 2 : prizes[_random.Next(prizes.Length)];
+			int prize = placed == "OutOfSpinsRV" ? 2 : placed == "DailyBonusRV" ? 5 : prizes[_random.Next(prizes.Length)];
 			long amount = prize == 1 ? 50000L * me.Level : prize == 2 ? Economy.SpinTick : 1;
 			if (prize == 1)
 			{
@@ -335,7 +335,7 @@ namespace PirateKings.StandIn.Server
 				["MinersSpeedPowerup"] = Economy.Powerup("MinersSpeed", 1, 3600, 0, "Multiplier", 2f),
 				["SpinBarCapPowerup"] = Economy.Powerup("SpinCap", 2, 3600, 0, "Cap", Economy.MaxSpins * 2),
 				["SpinsRegenerationPowerup"] = Economy.Powerup("SpinRegeneration", 3, 3600, 0, "SpinsToAdd", Economy.SpinTick),
-				["DoubleHitPowerup"] = Economy.Powerup("DoubleHit", 4, 600, doubleHit, "DoubleCashOnAttack", true)
+				["DoubleHitPowerup"] = Economy.Powerup("DoubleHit", 4, 600, doubleHit, "DoubleCashOnAttack", doubleHit > 0)
 			};
 		}
 

@@ -336,7 +336,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 
 	public void ShowIncentiveChestPopup(VideoBonusClaimResponse response)
 	{
-		ShowSimpleTextPopup(SimpleTextPopup.MessageTextType.GotIncentiveReward, false, 3f, response.Prize.Amount, response.Prize.PrizeType);
+		JellyServiceLocator.StrangePopupManager.ShowPopup(PopupNamesType.FreeChest, new VideoBonusClaimResponseData(response));
 	}
 
 	public void ShowMessagePopup(MessagePopup.PopupType popupType, bool disableInput, PopupTrigger trigger = PopupTrigger.None, params object[] parameters)
@@ -355,6 +355,10 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 		if (_queuedPopups.Count > 0 && !MessagePopup.IsOpen)
 		{
 			_queuedPopups.Dequeue()();
+		}
+		else if (_queuedPopups.Count == 0 && !MessagePopup.IsOpen)
+		{
+			JellyServiceLocator.PromoService.TriggerPopupsQueue();
 		}
 	}
 
@@ -402,7 +406,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 
 	public void ShowStatistics()
 	{
-		JellySingletonHolder<StatisticsManager, StatisticsManager>.Instance.Show();
+		JellyServiceLocator.StrangePopupManager.ShowPopup(PopupNamesType.Statistics, new GameStatisticsData(JellySingletonHolder<StatisticsManager, StatisticsManager>.Instance.StatisticsData));
 	}
 
 	public void OpenPaytable()

@@ -1,8 +1,11 @@
 // Stand-in for the Unity engine: Animator. It keeps its parameters and runs the states of its controller's plainest form
 // (RuntimeAnimatorController.transitions): Play(name) or a trigger (one a frame) makes the state it leads to current at
-// the next animator update; each state's clip lasts one second of Time.deltaTime at speed 1, then the animator goes back
-// to rest. The behaviours that the code asks for stand on the layer, as on Unity's state machine: each hears every
-// state's enter and exit, with the state's info.
+// the next animator update; each state plays the controller's clip of its name (sending the clip's events to the GameObject
+// as it passes them), else a clip of one second of Time.deltaTime at speed 1, then the animator goes to the controller's
+// next state, or back to rest; an animator that starts running (enabled and active) plays the controller's entry state, if
+// it names one. The behaviours that the code asks for stand on the layer, as on Unity's state machine: each hears every
+// state's enter and exit, with the state's info; those that the controller holds on a state hear its own, and the code
+// finds them there.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Experimental.Director;
@@ -19,6 +22,7 @@ namespace UnityEngine
 		private string _state;
 		private string _nextState;
 		private float _normalizedTime;
+		private int _runningFrame = -1;
 
 		[field: SerializeField]
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -92,7 +96,8 @@ namespace UnityEngine
 
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
 		{
-			T found = _behaviours.OfType<T>().FirstOrDefault();
+			T found = _behaviours.OfType<T>().FirstOrDefault()
+				?? runtimeAnimatorController?.stateBehaviours.Values.SelectMany(held => held).OfType<T>().FirstOrDefault();
 			if (found == null)
 			{
 				found = ScriptableObject.CreateInstance<T>();
@@ -112,7 +117,7 @@ namespace UnityEngine
 			Exit();
 			_state = state;
 			_normalizedTime = normalizedTime;
-			foreach (StateMachineBehaviour behaviour in _behaviours.ToArray())
+			foreach (StateMachineBehaviour behaviour in StateBehaviours())
 				behaviour.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
 		}
 
@@ -121,17 +126,30 @@ namespace UnityEngine
 			if (_state == null)
 				return;
 			AnimatorStateInfo exited = GetCurrentAnimatorStateInfo(0);
+			StateMachineBehaviour[] behaviours = StateBehaviours();
 			_state = null;
-			foreach (StateMachineBehaviour behaviour in _behaviours.ToArray())
+			foreach (StateMachineBehaviour behaviour in behaviours)
 			{
 				behaviour.OnStateExit(this, exited, 0);
 				behaviour.OnStateExit(this, exited, 0, default(AnimatorControllerPlayable));
 			}
 		}
 
+		/// <summary>The behaviours that the code asked for, then those that the controller holds on the current state.</summary>
+		private StateMachineBehaviour[] StateBehaviours()
+		{
+			StateMachineBehaviour[] held = null;
+			runtimeAnimatorController?.stateBehaviours.TryGetValue(_state, out held);
+			return _behaviours.Concat(held ?? new StateMachineBehaviour[0]).ToArray();
+		}
+
 		internal void Advance(float deltaTime)
 		{
-			if (_nextState != null)
+			bool starting = _runningFrame != Time.frameCount - 1;
+			_runningFrame = Time.frameCount;
+			if (starting && _nextState == null && runtimeAnimatorController != null && runtimeAnimatorController.entryState != null)
+				Enter(runtimeAnimatorController.entryState, 0f);
+			else if (_nextState != null)
 			{
 				string next = _nextState;
 				_nextState = null;
@@ -143,9 +161,23 @@ namespace UnityEngine
 				_triggers.RemoveAt(0);
 				Enter(StateFor(trigger), 0f);
 			}
-			else if (_state != null && (_normalizedTime += deltaTime * speed / ClipLength) >= 1f)
+			else if (_state != null)
 			{
-				Exit();
+				AnimationClip clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == _state);
+				float length = clip != null ? clip.length : ClipLength;
+				float was = _normalizedTime * length;
+				_normalizedTime += deltaTime * speed / length;
+				foreach (AnimationEvent e in clip?.events ?? new AnimationEvent[0])
+					if (e.time > was && e.time <= _normalizedTime * length)
+						gameObject.SendMessage(e.functionName, null, SendMessageOptions.DontRequireReceiver);
+				if (_normalizedTime >= 1f)
+				{
+					string next = null;
+					runtimeAnimatorController?.nextStates.TryGetValue(_state, out next);
+					Exit();
+					if (next != null)
+						Play(next);
+				}
 			}
 		}
 
