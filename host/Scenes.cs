@@ -37,6 +37,9 @@ using PirateKings.Debug.AdminPanel.Common;
 using PirateKings.Debug.AdminPanel.MainScene;
 using PirateKings.Debug.AdminPanel.PreloginScene;
 using MideRel.Misc;
+using PirateKings.World;
+using PirateKings.Game.MyPirateAvatar.Controllers;
+using PirateKings.GUI.Popups;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine;
@@ -66,6 +69,7 @@ namespace Host
 			Engine.RegisterScene(3, "Game", BuildGame);
 			Engine.ShownOnDemand.Add(typeof(Popup));
 			Engine.ShownOnDemand.Add(typeof(PirateKings.GUI.Popups.Base.AbstractPopup));
+			Engine.NeverShared.AddRange(new[] { typeof(GUIFader), typeof(UIButton) });
 			Engine.ExecutionOrder[typeof(PirateKingWheelView)] = 50;
 			Engine.ExecutionOrder[typeof(GameplayContextView)] = 100;
 		}
@@ -103,9 +107,11 @@ namespace Host
 			Islands(Find("IslandManager").GetComponent<IslandManager>());
 			AvatarPopupPrefabs(Find("GUIManager").GetComponent<GUIManager>());
 			MessagePopups(Find("GUIManager").GetComponent<GUIManager>());
+			IslandParts(Find("IslandManager").GetComponent<IslandManager>(), Find("GUIManager").GetComponent<GUIManager>());
 			GameObject mapPopup = Engine.Build("IslandMapPopup", Find("GUIManager").transform, typeof(IslandMapPopup));
 			mapPopup.SetActive(false);
 			mapPopup.GetComponent<IslandMapPopup>().IslandMap = Engine.Build("IslandMap", mapPopup.transform, typeof(IslandMap)).GetComponent<IslandMap>();
+			IslandMapParts(mapPopup.GetComponent<IslandMapPopup>().IslandMap);
 			// The top bar's shield icons: one shows for each shield the player holds.
 			Transform shieldDisplay = Engine.Build("ShieldDisplay", Find("TopRightMenu").transform).transform;
 			Find("GUIManager").GetComponent<GUIManager>().Shields = Enumerable.Range(1, 3).Select(i => Engine.Build("Shield" + i, shieldDisplay)).ToArray();
@@ -134,6 +140,8 @@ namespace Host
 				Engine.Build(manager.Name, gameplay.transform, manager);
 			Promotions(gameplay);
 			PremiumStore(Find("TopWoodBarView").GetComponent<TopWoodBarView>());
+			IslandButtons(Find("IslandShop").GetComponent<IslandShop>(), Find("OtherPlayerIslandManager"));
+			CompletedIslandsButtons(gameplay);
 			DevelopmentObjects();
 			MainMenu(gameplay, Find("MainMenuController").GetComponent<MainMenuController>());
 			MyPirates(gameplay, Find("MainMenuController").GetComponent<MainMenuController>());
@@ -597,6 +605,103 @@ namespace Host
 			Set(gui, "_newAvatarPopupPrefab", Prefab("NewAvatarPopup", typeof(PirateKings.GUI.Popups.NewAvatarPopup)).GetComponent<PirateKings.GUI.Popups.NewAvatarPopup>());
 			Set(gui, "_duplicateAvatarPopupPrefab", Prefab("DuplicateAvatarPopup", typeof(DuplicateAvatarPopup)).GetComponent<DuplicateAvatarPopup>());
 			Set(gui, "_firstTimeAvatarPopupPrefab", Prefab("FirstTimeAvatarPopup", typeof(PirateKings.GUI.Popups.FirstTimeAvatarPopup)).GetComponent<PirateKings.GUI.Popups.FirstTimeAvatarPopup>());
+		}
+
+		/// <summary>The islands' parts as the scene file holds them: each island's five item containers of their types (the
+		/// player's own constructable, with its repair button) with the builders' animation, the GUI camera, the player's island that a touch views,
+		/// the finished-island message that a touch sails on, and the next island's map that the sailing shows.</summary>
+		private static void IslandParts(IslandManager manager, GUIManager gui)
+		{
+			GameObject building = Engine.Build("BuildingAnimationPrefab", manager.transform, typeof(BuildingAnimation));
+			building.SetActive(false);
+			var builders = Engine.Build("BuildersAnimation", building.transform, typeof(BuildersAnimationNew)).GetComponent<BuildersAnimationNew>();
+			Set(builders, "_animationNames", new[] { "Hammer", "Saw", "Carry" });
+			building.GetComponent<BuildingAnimation>().BuildersAnimation = builders;
+			foreach (Island island in new[] { manager.PlayerIsland, manager.AttackIsland }.Concat(manager.StealIslands))
+				foreach (IslandItemType type in Enum.GetValues(typeof(IslandItemType)))
+				{
+					string field = type.ToString().TrimEnd('s');
+					var container = Engine.Build(field, island.transform, typeof(ItemContainer)).GetComponent<ItemContainer>();
+					container.ItemType = type;
+					container.Constructable = island == manager.PlayerIsland;
+					container.BuildingAnimationPrefab = building.GetComponent<BuildingAnimation>();
+					if (container.Constructable)
+					{
+						container.RepairButton = Engine.Build("RepairButton", container.transform, typeof(RepairButton), typeof(BoxCollider)).GetComponent<RepairButton>();
+						container.RepairButton.gameObject.SetActive(false);
+					}
+					typeof(Island).GetField(field).SetValue(island, container);
+				}
+			gui.gameObject.AddComponent<Camera>();
+			manager.PlayerIsland.gameObject.AddComponent<BoxCollider>();
+			manager.PlayerIsland.gameObject.AddComponent<PlayerIslandTransition>();
+			GameObject finished = Engine.Build("FinishedIsland", gui.transform, typeof(GUIFader), typeof(SideMenuButton), typeof(BoxCollider));
+			finished.SetActive(false);
+			finished.GetComponent<SideMenuButton>().Receiver = gui.gameObject;
+			finished.GetComponent<SideMenuButton>().Function = "CompleteIsland";
+			gui.FinishedIsland = finished.GetComponent<GUIFader>();
+			GameObject nextIsland = Engine.Build("_nextIslandPopupPrefab", gui.transform, typeof(NextIslandMapPopup));
+			nextIsland.SetActive(false);
+			var map = Engine.Build("NextIslandMap", nextIsland.transform, typeof(NextIslandMap)).GetComponent<NextIslandMap>();
+			nextIsland.GetComponent<NextIslandMapPopup>().NextIslandMap = map;
+			map.Ship = Engine.Build("Ship", map.transform, typeof(Animation)).GetComponent<Animation>();
+			map.Ship.clip = new AnimationClip { name = "Sail", length = 3f };
+			Set(gui, "_nextIslandPopupPrefab", nextIsland.GetComponent<NextIslandMapPopup>());
+		}
+
+		/// <summary>The islands' buttons: the shop's tab opens and closes it, each shop item's button buys (or repairs) it, the island name's
+		/// back button leaves another player's island, and the news entry (a prefab) shows the island of who did the news.</summary>
+		private static void IslandButtons(IslandShop shop, GameObject otherIslands)
+		{
+			Engine.Build("ShopTab", shop.transform, typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(shop.OnTabClicked);
+			foreach (IslandShopItem item in shop.GetComponentsInChildren<IslandShopItem>(true))
+				item.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(item.OnRelease);
+			var nameView = Find("IslandNameView").GetComponent<IslandNameView>();
+			nameView.BackButton = Engine.Build("BackButton", nameView.transform, typeof(SideMenuButton), typeof(BoxCollider));
+			nameView.BackButton.GetComponent<SideMenuButton>().Receiver = otherIslands;
+			nameView.BackButton.GetComponent<SideMenuButton>().Function = "ReturnToWheel";
+			Find("NewsMenu").GetComponent<NewsMenu>().NewsItemPrefab = Prefab("NewsItem", typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
+		}
+
+		/// <summary>The islands map's parts for the completed islands: its close button, the islands' container that its scroll
+		/// moves, its island (with its pirates' places) and path line that it copies for each island, the pirate bar, the pirate shop's five pirates, each a button that buys it, and the claim bar
+		/// with its button that claims the gold bucket.</summary>
+		private static void IslandMapParts(IslandMap map)
+		{
+			map.ScrollContent = Engine.Build("ScrollContent", map.transform, typeof(ValueToTween)).transform;
+			map.IslandContainer = Engine.Build("IslandContainer", map.ScrollContent, typeof(ValueToTween)).transform;
+			GameObject island = Engine.Build("IslandMapScrollableItem", map.transform, typeof(IslandMapScrollableItem));
+			island.SetActive(false);
+			island.GetComponent<IslandMapScrollableItem>().PiratePositions = Enumerable.Range(1, 5).Select(i => Engine.Build("PiratePosition" + i, island.transform).transform).ToArray();
+			map.IslandMapScrollableItem = island.GetComponent<IslandMapScrollableItem>();
+			GameObject line = Engine.Build("MapLine", map.transform, typeof(MapLine));
+			line.SetActive(false);
+			map.MapLinePrefabs = new[] { line.GetComponent<MapLine>() };
+			map.CloseButtonRibbon = Engine.Build("CloseButtonRibbon", map.transform).transform;
+			map.CloseButton = Engine.Build("MapCloseButton", map.CloseButtonRibbon, typeof(tk2dSprite), typeof(UIButton), typeof(SideMenuButton), typeof(BoxCollider)).GetComponent<tk2dSprite>();
+			map.CloseButton.GetComponent<SideMenuButton>().Receiver = map.gameObject;
+			map.CloseButton.GetComponent<SideMenuButton>().Function = "Close";
+			map.PirateBar = Engine.Build("PirateBar", map.transform, typeof(PirateBar), typeof(BoxCollider)).GetComponent<PirateBar>();
+			map.PirateBar.gameObject.SetActive(false);
+			map.PirateShop = Engine.Build("PirateShop", map.transform, typeof(PirateShop)).GetComponent<PirateShop>();
+			map.PirateShop.gameObject.SetActive(false);
+			map.PirateShop.Buttons = Enumerable.Range(1, 5).Select(i =>
+			{
+				GameObject pirate = Engine.Build("Pirate" + i, map.PirateShop.transform, typeof(PirateShopItem), typeof(SideMenuButton), typeof(BoxCollider));
+				pirate.GetComponent<SideMenuButton>().Receiver = pirate;
+				pirate.GetComponent<SideMenuButton>().Function = "OnPressed";
+				return pirate.GetComponent<PirateShopItem>();
+			}).ToList();
+			var claimBar = Engine.Build("ClaimProgressBar", map.transform, typeof(ClaimProgressBarView)).GetComponent<ClaimProgressBarView>();
+			GameObject claim = Engine.Build("ClaimBucketButton", claimBar.transform, typeof(UnityEngine.UI.Button));
+			claim.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(claimBar.OnClaimButtonPressed);
+			Set(claimBar, "_claimButton", claim.GetComponent<UnityEngine.UI.Button>());
+		}
+
+		/// <summary>The player's pirate character, that a touch opens the islands map with.</summary>
+		private static void CompletedIslandsButtons(GameObject gameplay)
+		{
+			Engine.Build("PlayerPirateCharacter", gameplay.transform, typeof(PirateCharacterClickOpenMyIslandsController), typeof(PirateCharacterMyIslandsTutorialController));
 		}
 
 		/// <summary>The wheel's twelve segments, each a view of its segment and of its bet, held by the wheel and its view.</summary>

@@ -1,5 +1,4 @@
 using MideRel;
-using PirateKings.Framework.Signals.Tutorial;
 using PirateKings.Input;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -18,22 +17,10 @@ namespace Tests.Game
 			_session = session;
 		}
 
-		/// <summary>Claims the tutorial's end, as the tutorial-end popup's button does, so that the player moves freely.</summary>
-		internal static void EndTutorial()
-		{
-			GameSession.WaitForWheel();
-			if (TutorialManager.Instance.InTutorial)
-			{
-				JellyServiceLocator.GetSignal<ClaimEndTutorialRewardSignal>().Dispatch();
-				Assert.True(Engine.RunUntil(() => !TutorialManager.Instance.InTutorial, 20f), "the tutorial never ended");
-				GameSession.WaitForWheel();
-			}
-		}
-
 		[Fact]
 		public void ASwipeUpOpensTheDailySpinWhereATapDropsTheFreeCoinTheHudFollowsThePrizeAndTheSeventhFreeSpinOpensTheChest()
 		{
-			EndTutorial();
+			PromotionTests.EndTutorial(_session);
 			CKMClient client = JellyServiceLocator.CkmClient;
 			var me = _session.Server.Find(p => p.Key == client.SecretKey);
 			me.FreeSlotSpins = LoginResponseContainer.LoginResponse.Variables.slot_treasure_open_free_spin_amount - 1;

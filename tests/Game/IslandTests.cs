@@ -3,7 +3,6 @@ using Assets.Scripts.Web_Service;
 using MideRel;
 using Newtonsoft.Json.Linq;
 using PirateKings.Assets.Scripts.GUI.IslandShop;
-using PirateKings.Framework.Signals.Tutorial;
 using PirateKings.StandIn.Server;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -26,24 +25,11 @@ namespace Tests.Game
 
 		private static CKMClient Client => JellyServiceLocator.CkmClient;
 
-		/// <summary>Ends the wheel's tutorial: its last spin, then the claim that its end popup's button sends.</summary>
-		private void EndTutorial()
-		{
-			if (TutorialManager.Instance.InTutorial)
-			{
-				GameSession.WaitForWheel();
-				Me.Spins = JellyServiceLocator.WheelBetsController.CurrentWheelBetMultiplier.SpinsCost;
-				GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
-				JellyServiceLocator.GetSignal<ClaimEndTutorialRewardSignal>().Dispatch();
-				Assert.True(Engine.RunUntil(() => !TutorialManager.Instance.InTutorial, 20f), "the tutorial never ended");
-			}
-		}
-
 		/// <summary>Touches the player's island to view it and opens the island shop, which asks the server for its sale and
 		/// gets the island with it.</summary>
 		private void OpenIslandShop()
 		{
-			EndTutorial();
+			PromotionTests.EndTutorial(_session);
 			if (TransitionManager.Instance.CurrentState != TransitionManager.TransitionState.MyIslandView)
 			{
 				GameSession.WaitForWheel();
@@ -171,7 +157,7 @@ namespace Tests.Game
 		{
 			Pirate attacker = _session.Server.Find(p => p.Key != Me.Key && p.Level > 0);
 			Me.AddNews(new JObject { ["Type"] = "Attack", ["ByWhom"] = attacker.Simple("News"), ["AttackData"] = new JObject { ["Result"] = "DamagedItem", ["AttackedItem"] = "Ships" } });
-			EndTutorial();
+			PromotionTests.EndTutorial(_session);
 			GameSession.WaitForWheel();
 			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
 			// The side menu's news button shows the news menu.
@@ -207,7 +193,7 @@ namespace Tests.Game
 			Assert.True(Engine.RunUntil(() => claimBar.IsVisible && !map.PirateShop.IsVisible && GoldBucket.Instance.GoldFill.localScale.y > 0f, 10f), "the gold bucket never filled");
 
 			long cash = Me.Cash;
-			Assert.True(GameSession.Tap("ClaimButton", () => Me.Cash > cash), "the claim never came");
+			Assert.True(GameSession.Tap("ClaimBucketButton", () => Me.Cash > cash), "the claim never came");
 			Assert.InRange(Me.Cash - cash, 50000, 51000);
 			Assert.Equal(0, Me.Bucket);
 			Assert.True(Engine.RunUntil(() => Client.LatestPlayerImage.Cash == Me.Cash && GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text == Me.Cash.ToString("N0"), 10f));

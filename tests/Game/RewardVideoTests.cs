@@ -20,7 +20,7 @@ namespace Tests.Game
 		[Fact]
 		public void TheWheelsFreeChestButtonPlaysAVideoToItsEndAndTheChestPaysTheServersPrize()
 		{
-			DailySpinTests.EndTutorial();
+			PromotionTests.EndTutorial(_session);
 			CKMClient client = JellyServiceLocator.CkmClient;
 			_session.Server.Find(p => p.Key == client.SecretKey).Spins = 3;
 			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
