@@ -104,8 +104,6 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 		JellySingletonHolder<AtlasManager, AtlasManager>.Instance.Initialize();
 		JellySingletonHolder<GUIManager, GUIManager>.Instance.LoadProfileSettings();
 		JellySingletonHolder<SlotMachine, SlotMachine>.Instance.OnLoggedIn(loginResponse);
-		JellyServiceLocator.AutoSpinController.SetupController(loginResponse);
-		JellyServiceLocator.FastSpinController.SetupController(loginResponse);
 		JellySingletonHolder<IWheel, Wheel>.Instance.OnFinishSpin += OnFinishSpin;
 
 		SetLanguage();
