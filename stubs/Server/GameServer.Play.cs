@@ -45,7 +45,7 @@ namespace PirateKings.StandIn.Server
 					}
 					break;
 				case "Attack":
-					Pirate target = Others(me).OrderBy(p => _random.Next()).First();
+					Pirate target = Others(me).Where(p => p.Items.Any(level => level > 0)).OrderBy(p => _random.Next()).First();
 					me.PendingTarget = target.Id;
 					answer["RandomAttackTarget"] = target.Simple("Random");
 					answer["RandomAttackIsland"] = target.Island();
@@ -57,6 +57,7 @@ namespace PirateKings.StandIn.Server
 					me.StealKing = _random.Next(3);
 					islands.Insert(me.StealKing, king);
 					me.StealIslands = islands.Select(p => p.Id).ToArray();
+					answer["StealIslands"] = new JArray(islands.Select(p => p.Island()));
 					break;
 			}
 			me.PendingSpin = me.PendingAction == "Attack" || me.PendingAction == "Steal" ? (JObject)answer.DeepClone() : null;
@@ -109,7 +110,7 @@ namespace PirateKings.StandIn.Server
 			Score(me, result == "Shield" ? "AttackShield" : "AttackDamage", result == "Shield" ? 5 : 10);
 			var answer = new JObject
 			{
-				["GoldGained"] = gold, ["Result"] = result, ["UpdatedVictimIsland"] = target.Island(), ["PublicID"] = target.Id,
+				["GoldGained"] = gold, ["Result"] = result, ["PublicID"] = target.Id,
 				["Multiplier"] = me.PendingBet, ["GoldGainedMultiplied"] = multiplied
 			};
 			me.PendingAction = null;
@@ -152,7 +153,7 @@ namespace PirateKings.StandIn.Server
 		{
 			Require(me.PendingAction == "Steal" && me.StealHints < Economy.StealHintCap);
 			me.StealHints++;
-			return new JObject { ["StealHint"] = new JObject { ["IslandIndex"] = me.StealKing }, ["RemainingStealHintRVCap"] = Economy.StealHintCap - me.StealHints, ["AdProvider"] = "StandIn" };
+			return new JObject { ["StealHint"] = new JObject { ["IslandIndex"] = (me.StealKing + 1 + _random.Next(2)) % 3 }, ["RemainingStealHintRVCap"] = Economy.StealHintCap - me.StealHints, ["AdProvider"] = "StandIn" };
 		}
 
 		private JObject Build(Pirate me, JObject q, bool repair)
@@ -334,7 +335,7 @@ namespace PirateKings.StandIn.Server
 				["MinersSpeedPowerup"] = Economy.Powerup("MinersSpeed", 1, 3600, 0, "Multiplier", 2f),
 				["SpinBarCapPowerup"] = Economy.Powerup("SpinCap", 2, 3600, 0, "Cap", Economy.MaxSpins * 2),
 				["SpinsRegenerationPowerup"] = Economy.Powerup("SpinRegeneration", 3, 3600, 0, "SpinsToAdd", Economy.SpinTick),
-				["DoubleHitPowerup"] = Economy.Powerup("DoubleHit", 4, 600, doubleHit, "DoubleCashOnAttack", true)
+				["DoubleHitPowerup"] = Economy.Powerup("DoubleHit", 4, 600, doubleHit, "DoubleCashOnAttack", doubleHit > 0)
 			};
 		}
 

@@ -80,6 +80,7 @@ public class ActionPopupManager : MonoBehaviour, IActionPopupManager
         }
 
         _currentPopup.Show(GetMessage(data));
+        ShowResult(data);
 
         if (data.AutoHideTimeout > 0)
         {
@@ -106,6 +107,34 @@ public class ActionPopupManager : MonoBehaviour, IActionPopupManager
             default:
                 return _friendRequestSentPopup;
         }
+    }
+
+    private void ShowResult(BaseActionPopupData data)
+    {
+        var attackDonePopup = _currentPopup as AttackDoneActionPopup;
+        var attackData = data as AttackActionPopupData;
+        if (attackDonePopup != null && attackData != null)
+        {
+            attackDonePopup.SetAttackData(attackData.Player.Name, GetAttackResult(attackData), (int)attackData.CashAmount);
+        }
+
+        var iconPopup = _currentPopup as IconActionPopup;
+        var attackedByData = data as AttackedByActionPopupData;
+        if (iconPopup != null && attackedByData != null)
+        {
+            AttackResult result = attackedByData.AttackNewsData.Result;
+            iconPopup.SetIcon(result == AttackResult.Shield ? IconActionPopup.ActionPopupIconType.Shiled
+                : result == AttackResult.DestroyedItem ? IconActionPopup.ActionPopupIconType.Skull : IconActionPopup.ActionPopupIconType.Cannon);
+        }
+    }
+
+    private static string GetAttackResult(AttackActionPopupData data)
+    {
+        if (data.IsBlocked)
+        {
+            return PirateKingStrings.ActionPopup.AttackBlocked;
+        }
+        return string.Format(data.IsDestroyed ? PirateKingStrings.ActionPopup.AttackDestroyedFormat : PirateKingStrings.ActionPopup.AttackDamagedFormat, data.AttackedItem);
     }
 
     private static string GetMessage(BaseActionPopupData data)

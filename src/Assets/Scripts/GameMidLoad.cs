@@ -57,11 +57,12 @@ public class GameMidLoad : MonoBehaviour
 		ShowLoginControlButtons();
 	}
 
-	/// <summary>The game is ready: the loading screen goes and the game's input takes the player's touches.</summary>
+	/// <summary>The game is ready: the loading screen goes and the game's input takes the player's touches. The prelogin
+	/// context it holds stays: removed, it would dispose the CKMClient's listeners that the game has added.</summary>
 	public void Show()
 	{
 		PirateKings.Input.ILegacyInputManager input = JellyServiceLocator.InputManager;
 		input.UnlockInput(input.LockInput(new PirateKings.Input.InputLockRequest(PirateKings.Input.InputMode.All, name, "Game shown")));
-		Destroy(gameObject);
+		gameObject.SetActive(false);
 	}
 }

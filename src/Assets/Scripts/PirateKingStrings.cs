@@ -11,6 +11,13 @@ public static class PirateKingStrings
     public const string TopFriends = "Top Friends";
     public const string YouGotPirateFormat = "You got a {0} pirate!";
 
+    public static class ActionPopup
+    {
+        public const string AttackBlocked = "Blocked by a shield!";
+        public const string AttackDamagedFormat = "{0} damaged!";
+        public const string AttackDestroyedFormat = "{0} destroyed!";
+    }
+
     public static class BragManager
     {
         public const string ShieldBragTemplateBlock1 = "My shield blocked an attack!";

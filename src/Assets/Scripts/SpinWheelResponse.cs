@@ -5,5 +5,6 @@ public class SpinWheelResponse : BaseServerResponse
     public SimplePlayer RandomAttackTarget;
     public PlayerIsland RandomAttackIsland;
     public SimplePlayer[] RevengeList;
+    public PlayerIsland[] StealIslands;
     public bool DidReceiveFBBonus;
 }

@@ -1,10 +1,13 @@
 using UnityEngine;
+using UnityEngine.Events;
 
 public class UIButton : MonoBehaviour, ITouchable
 {
     private const float PRESSED_SCALE = 0.9f;
 
     private Vector3 _releasedScale = Vector3.one;
+
+    public UnityEvent OnClick = new UnityEvent();
 
     public bool Disabled { get; set; }
 
@@ -41,5 +44,6 @@ public class UIButton : MonoBehaviour, ITouchable
 
         IsPressed = false;
         transform.localScale = _releasedScale;
+        OnClick.Invoke();
     }
 }

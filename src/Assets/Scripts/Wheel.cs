@@ -118,6 +118,8 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 		WheelSegmentEconomy economy = Array.Find(economies, e => e.SlotId == result.SlotId);
 		SetAngle(-360f * Array.IndexOf(economies, economy) / economies.Length);
 		AudioManager.Instance.PlayFX(AudioManager.SoundFXType.WheelSpinEnd);
+		// The spin button held the touch alone while the wheel spun.
+		JellyServiceLocator.InputManager.ClearModal();
 
 		OnResultFxStarted.SafeInvoke(economy);
 		yield return StartCoroutine(PlayResult(economy, result));
@@ -151,7 +153,9 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 				break;
 			case WheelEconomyType.Steal:
 				AudioManager.Instance.PlayFX(AudioManager.SoundFXType.WheelWinSteal);
+				StartCoroutine(IslandManager.Instance.SetStealIslands(result.StealIslands));
 				yield return StartCoroutine(PlayAnimation(WheelAnimationType.Steal));
+				StartCoroutine(StealMenu.Instance.Show());
 				GameManager.Instance.BeginStealSequence(false);
 				break;
 			default:
