@@ -30,7 +30,7 @@ namespace Tests.Game
 		public void ATapOnAnItemOfTheTargetsIslandDamagesItAndThePopupAndCashFollowTheServersAnswer()
 		{
 			Pirate target = SpinToAttack(0);
-			int item = Enumerable.Range(0, Buttons.Length).First(i => Host.Scenes.Find(Buttons[i] + "AttackButton") != null && !target.Damaged[i]);
+			int item = Enumerable.Range(0, Buttons.Length).First(i => Shown(Buttons[i]) && !target.Damaged[i]);
 			Pirate me = Me();
 			long cash = me.Cash;
 
@@ -49,7 +49,7 @@ namespace Tests.Game
 		public void AnAttackOnAShieldedTargetIsBlockedAndTakesItsShield()
 		{
 			Pirate target = SpinToAttack(1);
-			int item = Enumerable.Range(0, Buttons.Length).First(i => Host.Scenes.Find(Buttons[i] + "AttackButton") != null);
+			int item = Enumerable.Range(0, Buttons.Length).First(i => Shown(Buttons[i]));
 			bool damaged = target.Damaged[item];
 
 			GameObject popup = TapAndWaitForTheResult(item);
@@ -123,10 +123,17 @@ namespace Tests.Game
 			WaitForWheel();
 			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), AttackSlot);
 			Assert.True(Engine.RunUntil(() => JellyServiceLocator.InputManager.CurrentInputMode == InputMode.GuiOnly && TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Attack
-				&& Buttons.Any(button => Host.Scenes.Find(button + "AttackButton") != null), 30f), "no attack buttons");
+				&& Buttons.Any(Shown) && Buttons.All(button => Shown(button) || Host.Scenes.Find(button + "AttackButton") == null), 30f), "no attack buttons");
 			Pirate target = _session.Server.Find(p => p.Id == AttackManager.Instance.CurrentTarget.SecretKey);
 			target.Shields = shields;
 			return target;
+		}
+
+		/// <summary>The item's attack button has grown to its size: the player sees it.</summary>
+		private static bool Shown(string button)
+		{
+			GameObject attackButton = Host.Scenes.Find(button + "AttackButton");
+			return attackButton != null && attackButton.transform.localScale == Vector3.one;
 		}
 
 		private static GameObject TapAndWaitForTheResult(int item)

@@ -7,6 +7,8 @@ public class UIButton : MonoBehaviour, ITouchable
 
     private Vector3 _releasedScale = Vector3.one;
 
+    private bool _initialized;
+
     public UnityEvent OnClick = new UnityEvent();
 
     public bool Disabled { get; set; }
@@ -15,11 +17,16 @@ public class UIButton : MonoBehaviour, ITouchable
 
     protected virtual void Awake()
     {
-        Initialize();
+        // An owner that initialized the button first (AttackButtons) may have hidden it at a zero scale since.
+        if (!_initialized)
+        {
+            Initialize();
+        }
     }
 
     public void Initialize()
     {
+        _initialized = true;
         _releasedScale = transform.localScale;
         IsPressed = false;
     }
