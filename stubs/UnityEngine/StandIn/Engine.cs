@@ -134,6 +134,26 @@ namespace UnityEngine.StandIn
 			QuitRequested = false;
 		}
 
+		/// <summary>The application goes to the background (true) or comes back (false): OnApplicationPause on every script.</summary>
+		public static void Pause(bool paused)
+		{
+			foreach (MonoBehaviour mb in LiveBehaviours())
+				if (mb.isActiveAndEnabled)
+					Call(mb, "OnApplicationPause", paused);
+		}
+
+		/// <summary>The application ends as Android ends it: it pauses, every script gets OnApplicationQuit, and the frames stop.</summary>
+		public static void Quit()
+		{
+			if (QuitRequested)
+				return;
+			Pause(true);
+			foreach (MonoBehaviour mb in LiveBehaviours())
+				if (mb.isActiveAndEnabled)
+					Call(mb, "OnApplicationQuit");
+			QuitRequested = true;
+		}
+
 		/// <summary>Runs frames for the given seconds of real time, at about sixty frames a second.</summary>
 		public static void Run(float seconds)
 		{
@@ -219,9 +239,7 @@ namespace UnityEngine.StandIn
 				}
 				if (!load.additive)
 				{
-					foreach (GameObject go in SceneObjects.ToArray())
-						if (go.transform.parent == null && !go.dontDestroyOnLoad && !go.destroyed)
-							DestroyNow(go);
+					UnloadScenes();
 					ActiveScene = load.index;
 					Time.LevelLoaded();
 				}
@@ -351,10 +369,23 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		private static void DestroyHierarchy(GameObject go)
+		private static void DestroyHierarchy(GameObject go, bool told = false)
+		{
+			if (!told)
+				TellDestroyed(go);
+			foreach (Transform child in go.transform.children.ToArray())
+				DestroyHierarchy(child.gameObject, true);
+			foreach (Component c in go.components.ToArray())
+				c.destroyed = true;
+			go.destroyed = true;
+			SceneObjects.Remove(go);
+		}
+
+		/// <summary>Stops the hierarchy's coroutines and invokes and calls its OnDestroy messages.</summary>
+		private static void TellDestroyed(GameObject go)
 		{
 			foreach (Transform child in go.transform.children.ToArray())
-				DestroyHierarchy(child.gameObject);
+				TellDestroyed(child.gameObject);
 			foreach (Component c in go.components.ToArray())
 			{
 				if (c is MonoBehaviour mb)
@@ -364,10 +395,28 @@ namespace UnityEngine.StandIn
 					if (mb.awoken && !go.isAsset)
 						Call(mb, "OnDestroy");
 				}
-				c.destroyed = true;
 			}
-			go.destroyed = true;
-			SceneObjects.Remove(go);
+		}
+
+		/// <summary>Unloads the loaded scenes' objects as Unity does: all are disabled, then told they are destroyed while the
+		/// others still stand, then all go, with what an OnDestroy made meanwhile.</summary>
+		private static void UnloadScenes()
+		{
+			var standing = new HashSet<GameObject>(SceneObjects);
+			GameObject[] roots = SceneObjects.Where(go => go.transform.parent == null && !go.dontDestroyOnLoad && !go.destroyed).ToArray();
+			foreach (GameObject root in roots)
+				if (root.activeInHierarchy)
+					ActivationChanged(root, false);
+			foreach (GameObject root in roots)
+				TellDestroyed(root);
+			foreach (GameObject root in roots)
+			{
+				DestroyHierarchy(root, true);
+				root.transform.parent?.children.Remove(root.transform);
+			}
+			foreach (GameObject made in SceneObjects.Where(go => !standing.Contains(go)).ToArray())
+				if (made.transform.parent == null && !made.dontDestroyOnLoad && !made.destroyed)
+					DestroyNow(made);
 		}
 
 		#endregion
@@ -479,6 +528,8 @@ namespace UnityEngine.StandIn
 		private static void Step(Coroutine co)
 		{
 			co.stepFrame = FrameCount;
+			// A nested routine that ends in the step that started it resumes its parent on the next frame, as Unity does.
+			int startedBefore = co.stack.Count;
 			while (!co.done)
 			{
 				IEnumerator top = co.stack.Peek();
@@ -497,12 +548,19 @@ namespace UnityEngine.StandIn
 					return;
 				if (!moved)
 				{
+					bool endedAtOnce = co.stack.Count > startedBefore;
 					co.stack.Pop();
 					if (co.stack.Count == 0)
 					{
 						Finish(co);
 						return;
 					}
+					if (endedAtOnce)
+					{
+						co.waitingOn = null;
+						return;
+					}
+					startedBefore = co.stack.Count;
 					continue;
 				}
 				object current = top.Current;

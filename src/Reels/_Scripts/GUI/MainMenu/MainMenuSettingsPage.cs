@@ -130,7 +130,7 @@ namespace PirateKings.GUI.MainMenu
         //Button actions
         public void OnSettingsPageBackButtonClick()
         {
-            _mainMenuController.CloseSecondPage();
+            _mainMenuController.ReturnToSideMenuFromSecondPage();
         }
 
         public void OnSupportButtonClick()
@@ -143,6 +143,12 @@ namespace PirateKings.GUI.MainMenu
             AchievementManager.OnWatchCredits();
             PirateKings.Framework.Services.IPopupManager popupManager = MideRel.JellyServiceLocator.GameplayContext.GetInstance<PirateKings.Framework.Services.IPopupManager>();
             popupManager.ShowPopup(Framework.DataTypes.PopupNamesType.Credits);
+        }
+
+        public void OnDisconnectButtonClick()
+        {
+            PirateKings.Framework.Services.IPopupManager popupManager = MideRel.JellyServiceLocator.GameplayContext.GetInstance<PirateKings.Framework.Services.IPopupManager>();
+            popupManager.ShowPopup(Framework.DataTypes.PopupNamesType.FacebookDisconnect);
         }
 
         public void OnHelpButtonClick()

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MideRel;
+using PirateKings.Framework.Mediators;
+using PirateKings.Input;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Game
+{
+	/// <summary>Job 26, the popups: the popup context opens and closes them from their prefabs; Android's back key closes
+	/// the open one and, on the main screen, offers the exit.</summary>
+	[Collection("Game")]
+	public class PopupTests
+	{
+		/// <summary>The path of the layer that the popup context opens its popups on.</summary>
+		internal const string Layer = "PopupContext/PopupManager/PopupLayer/";
+
+		private const string ExitPopup = "ExitApplicationPopup(Clone)";
+
+		private readonly GameSession _session;
+
+		public PopupTests(GameSession session)
+		{
+			_session = session;
+		}
+
+		[Fact]
+		public void TheBackKeyOpensTheExitPopupOnTheMainScreenClosesItAndTheExitButtonQuits()
+		{
+			GameSession.WaitForWheel();
+			Assert.True(Back(() => Opened<ExitApplicationPopupMediator>(ExitPopup)), "the back key offered no exit");
+			Assert.True(Back(() => Host.Scenes.Find(ExitPopup) == null), "the back key left the exit popup open");
+			Assert.True(Back(() => Opened<ExitApplicationPopupMediator>(ExitPopup)));
+			Pointer.Tap(Host.Scenes.Find(Layer + ExitPopup + "/ExitButton"));
+			Engine.Run(5f);
+			Assert.True(Engine.QuitRequested, "the exit button didn't quit");
+			Restart();
+		}
+
+		[Fact]
+		public void AnExpiredSessionOffersTheMessagePopupWhoseButtonLogsInAgain()
+		{
+			GameSession.WaitForWheel();
+			CKMClient client = JellyServiceLocator.CkmClient;
+			string key = client.SecretKey;
+			// The player logged in on another device: this one's session token is no longer the server's.
+			_session.Server.Find(p => p.Key == key).Session = "another device";
+			client.SetPushNotifications(true);
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("SessionExpiredPopup") != null, 10f), "no session-expired popup");
+			Assert.True(GameSession.Tap("ReloginButton", () => Engine.ActiveScene == 1, 10f), "the popup didn't log in again");
+			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == 3 && Host.Scenes.Find("MainMenuView") != null
+				&& JellyServiceLocator.CkmClient.SessionToken == _session.Server.Find(p => p.Key == key).Session, 60f), "the game never came back");
+			Engine.Run(2f);
+		}
+
+		[Fact]
+		public void BuildingWithoutTheCashOffersTheOutOfCashPopupWithTheStoresPackage()
+		{
+			GameSession.WaitForWheel();
+			CKMClient client = JellyServiceLocator.CkmClient;
+			var pirate = _session.Server.Find(p => p.Key == client.SecretKey);
+			long cash = pirate.Cash;
+			pirate.Cash = 0;
+			try
+			{
+				// The island's building answer goes where ItemContainer sends it.
+				client.UpgradeIslandItem(IslandItemType.Building, answer => ShopManager.Instance.CheckPurchaseResponse(answer, answer.CashSpent, PopupTrigger.IslandStore));
+				Assert.True(Engine.RunUntil(() => Host.Scenes.Find("OutOfCashPopup") != null, 10f), "no out-of-cash popup");
+				Assert.EndsWith(ShopManager.Instance.GetCurrencyCode(ShopManager.Instance.OutOfCashProduct.ID), GameSession.Find("Price").GetComponent<UnityEngine.UI.Text>().text);
+				Engine.Run(1f);
+				Assert.True(GameSession.Tap("OutOfCashCloseButton", () => !GameSession.Find("MessagePopup").GetComponent<MessagePopup>().IsOpen, 10f), "the popup never closed");
+			}
+			finally
+			{
+				pirate.Cash = cash;
+			}
+		}
+
+		/// <summary>Whether the popup is on screen with its mediator.</summary>
+		internal static bool Opened<TMediator>(string popup) where TMediator : Component
+		{
+			return Host.Scenes.Find(popup)?.GetComponent<TMediator>() != null;
+		}
+
+		/// <summary>Presses Android's back key and runs frames until the condition holds.</summary>
+		internal static bool Back(Func<bool> until)
+		{
+			UnityEngine.Input.PressKey(KeyCode.Escape);
+			return Engine.RunUntil(until, 10f);
+		}
+
+		/// <summary>The player comes back after the quit: the exit's input lock goes with the old run, and the exit popup closes.</summary>
+		private static void Restart()
+		{
+			Engine.QuitRequested = false;
+			var input = (LegacyInputManager)JellyServiceLocator.InputManager;
+			var locks = (List<InputLockObject>)typeof(LegacyInputManager).GetField("_lockingQueue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(input);
+			foreach (InputLockObject exitLock in locks.Where(l => l.InputLockRequest.RequesterName == "ExitAppLock").ToList())
+				input.UnlockInput(exitLock);
+			Engine.Pause(false);
+			Assert.True(Back(() => Host.Scenes.Find(ExitPopup) == null));
+		}
+	}
+}
