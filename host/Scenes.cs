@@ -8,6 +8,7 @@ using PirateKings.Assets.Scripts.Framework.Contexts.Views;
 using PirateKings.Assets.Scripts.Framework.Services;
 using PirateKings.Assets.Scripts.Framework.Views.TopWoodBar;
 using PirateKings.Assets.Scripts.GUI.IslandShop;
+using PirateKings.Assets.Scripts.GUI.Popups;
 using PirateKings.Assets.Scripts.Managers;
 using PirateKings.Framework;
 using PirateKings.Framework.Behaviours;
@@ -45,6 +46,7 @@ namespace Host
 			Engine.RegisterScene(3, "Game", BuildGame);
 			Engine.ShownOnDemand.Add(typeof(Popup));
 			Engine.ShownOnDemand.Add(typeof(PirateKings.GUI.Popups.Base.AbstractPopup));
+			Engine.ShownOnDemand.Add(typeof(AbstractActionPopup));
 			Engine.ExecutionOrder[typeof(PirateKingWheelView)] = 50;
 			Engine.ExecutionOrder[typeof(GameplayContextView)] = 100;
 		}
@@ -80,6 +82,7 @@ namespace Host
 			foreach (Type singleton in Singletons)
 				Engine.Build(singleton.Name, null, singleton);
 			Islands(Find("IslandManager").GetComponent<IslandManager>());
+			AttackAndSteal();
 			AvatarPopupPrefabs(Find("GUIManager").GetComponent<GUIManager>());
 			MessagePopups(Find("GUIManager").GetComponent<GUIManager>());
 			GameObject mapPopup = Engine.Build("IslandMapPopup", Find("GUIManager").transform, typeof(IslandMapPopup));
@@ -261,13 +264,26 @@ namespace Host
 			return button.gameObject;
 		}
 
+		/// <summary>What the attack and the steal reach in the scene: the camera's zoom on each steal island, the attack buttons with
+		/// their sprites and the item that a tap on each attacks, and the steal buttons, hidden until a steal.</summary>
+		private static void AttackAndSteal()
+		{
+			Find("CameraManager").GetComponent<CameraManager>().EnemyIslandZoomPositions = new Vector3[3];
+			var attackButtons = Find("AttackButtons").GetComponent<AttackButtons>();
+			foreach (var (button, item) in new[] { ("Animal", "Animals"), ("Building", "Building"), ("Nature", "Nature"), ("Ship", "Ships"), ("Treasure", "Artifacts") })
+				UnityEditor.Events.UnityEventTools.AddStringPersistentListener(Part<UIButton>(attackButtons, button + "AttackButton", button + "AttackButton", true,
+					typeof(tk2dSprite), typeof(BoxCollider)).OnClick, attackButtons.AttackClicked, item);
+			var gui = Find("GUIManager").GetComponent<GUIManager>();
+			gui.StealButtons = Enumerable.Range(1, 3).Select(i => Part<StealButton>(gui, null, "StealButton" + i, false, typeof(BoxCollider))).ToArray();
+		}
+
 		/// <summary>The islands that the scene file places in IslandManager's containers, each of its type.</summary>
 		private static void Islands(IslandManager manager)
 		{
 			Island Build(string name, string container, Island.IslandType type)
 			{
 				Transform parent = manager.transform.Find(container) ?? Engine.Build(container, manager.transform).transform;
-				var island = Engine.Build(name, parent, typeof(Island)).GetComponent<Island>();
+				var island = Engine.Build(name, parent, typeof(Island), typeof(BoxCollider)).GetComponent<Island>();
 				island.Type = type;
 				return island;
 			}
@@ -321,6 +337,7 @@ namespace Host
 		private static void BuildGameInterface()
 		{
 			GameObject popups = Engine.Build("PopupContext", null, typeof(PopupContextView));
+			ActionPopups(popups.GetComponent<PopupContextView>());
 			GameObject manager = Engine.Build("PopupManager", popups.transform, typeof(PopupManagerView));
 			PopupPrefabs(manager);
 			// The text message shows as its animator fades it in from clear.
@@ -330,6 +347,17 @@ namespace Host
 			Engine.Build("PowerupContext", null, typeof(PowerupContextView));
 			Engine.Build("ClaimGiftsTopBarContentContext", null, typeof(ClaimGiftsTopBarContentContextView));
 			Engine.Build("PowerupsIndicator", null, typeof(PowerupsIndicatorView));
+		}
+
+		/// <summary>The action popups of the popup scene: the attack's result shows in its AttackDoneActionPopup, the steal's in its
+		/// own; the steal hint offer's button plays the video.</summary>
+		private static void ActionPopups(PopupContextView popups)
+		{
+			popups.ActionPopupManager = Engine.Build("ActionPopupManager", popups.transform, typeof(ActionPopupManager)).GetComponent<ActionPopupManager>();
+			Part<AttackDoneActionPopup>(popups.ActionPopupManager, "_attackPopup", "AttackDoneActionPopup", false);
+			Part<ButtonActionPopup>(popups.ActionPopupManager, "_stealPopup", "StealActionPopup", false);
+			var rvStealPopup = Part<RvStealPopup>(popups.ActionPopupManager, "_rvStealPopup", "RvStealPopup", false);
+			Click(rvStealPopup, "WatchVideoButton", rvStealPopup.PlayVideo);
 		}
 
 		/// <summary>The popup manager's list of popup prefabs: each popup whose prefab ships in Resources/Popups

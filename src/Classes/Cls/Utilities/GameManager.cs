@@ -104,7 +104,6 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 		JellySingletonHolder<AtlasManager, AtlasManager>.Instance.Initialize();
 		JellySingletonHolder<GUIManager, GUIManager>.Instance.LoadProfileSettings();
 		JellySingletonHolder<SlotMachine, SlotMachine>.Instance.OnLoggedIn(loginResponse);
-		JellyServiceLocator.AutoSpinController.SetupController(loginResponse);
 		JellySingletonHolder<IWheel, Wheel>.Instance.OnFinishSpin += OnFinishSpin;
 
 		SetLanguage();
