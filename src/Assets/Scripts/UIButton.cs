@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Events;
 
 public class UIButton : MonoBehaviour, ITouchable
 {
@@ -6,17 +7,26 @@ public class UIButton : MonoBehaviour, ITouchable
 
     private Vector3 _releasedScale = Vector3.one;
 
+    private bool _initialized;
+
+    public UnityEvent OnClick = new UnityEvent();
+
     public bool Disabled { get; set; }
 
     public bool IsPressed { get; private set; }
 
     protected virtual void Awake()
     {
-        Initialize();
+        // An owner that initialized the button first (AttackButtons) may have hidden it at a zero scale since.
+        if (!_initialized)
+        {
+            Initialize();
+        }
     }
 
     public void Initialize()
     {
+        _initialized = true;
         _releasedScale = transform.localScale;
         IsPressed = false;
     }
@@ -41,5 +51,6 @@ public class UIButton : MonoBehaviour, ITouchable
 
         IsPressed = false;
         transform.localScale = _releasedScale;
+        OnClick.Invoke();
     }
 }

@@ -1,8 +1,9 @@
+using System;
 using System.Collections.Generic;
 
 namespace Web_Service.ServerObjects.DataObjects
 {
-    public class GiftData
+    public class GiftData : IComparable<GiftData>
     {
         public enum SourceType
         {
@@ -27,6 +28,12 @@ namespace Web_Service.ServerObjects.DataObjects
         public bool IsValid
         {
             get { return !string.IsNullOrEmpty(GiftId) && Valuables != null && Valuables.Count > 0; }
+        }
+
+        /// <summary>The claim list's order (ClaimGiftsMediator sorts the gifts): the new gifts first.</summary>
+        public int CompareTo(GiftData other)
+        {
+            return Status.CompareTo(other.Status);
         }
 
         public override string ToString()
