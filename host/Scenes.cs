@@ -403,14 +403,21 @@ namespace Host
 			// The popups, on the UI canvas, wake with the scene; the message popup hides them as it initializes.
 			var message = Part<MessagePopup>(Find("UI Canvas").transform, null, "MessagePopup", true);
 			gui.MessagePopup = message;
-			Part<PirateKings.GUI.Side_Menu.MessagePopups.OutOfSpinsMessagePopup>(message, "_outOfSpinsMessagePopup", "OutOfSpinsPopup", true);
+			var outOfSpins = Part<PirateKings.GUI.Side_Menu.MessagePopups.OutOfSpinsMessagePopup>(message, "_outOfSpinsMessagePopup", "OutOfSpinsPopup", true);
+			Part<Text>(outOfSpins, "_NoSpinsTitle", "NoSpinsTitle", true).text = "Out of spins!";
+			Part<Text>(outOfSpins, "_NotEnoughSpinsTitle", "NotEnoughSpinsTitle", true).text = "Not enough spins!";
+			// The message popup's buttons call the message popup (its ConfirmAction, and CloseClicked as its modal's close).
+			var closeClicked = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), message,
+				typeof(MessagePopup).GetMethod("CloseClicked", BindingFlags.Instance | BindingFlags.NonPublic));
+			Set(outOfSpins, "_buttonText", Part<Text>(Click(outOfSpins, "BuySpinsButton", message.ConfirmAction).transform, null, "Price", true));
+			Click(outOfSpins, "OutOfSpinsCloseButton", closeClicked);
 			var outOfCash = Part<PirateKings.GUI.Side_Menu.MessagePopups.OutOfCashMessagePopup>(message, "_outOfCashMessagePopup", "OutOfCashPopup", true);
 			Part<Text>(outOfCash, null, "Title", true).text = "Out of cash!";
-			Set(outOfCash, "_buttonText", Part<Text>(Click(outOfCash, "BuyCashButton", outOfCash.ConfirmAction).transform, null, "Price", true));
-			Click(outOfCash, "OutOfCashCloseButton", outOfCash.CloseClicked);
+			Set(outOfCash, "_buttonText", Part<Text>(Click(outOfCash, "BuyCashButton", message.ConfirmAction).transform, null, "Price", true));
+			Click(outOfCash, "OutOfCashCloseButton", closeClicked);
 			var expired = Part<PirateKings.GUI.Side_Menu.MessagePopups.SessionExpiredMessagePopup>(message, "_sessionExpiredMessagePopup", "SessionExpiredPopup", true);
 			Part<Text>(expired, null, "Text", true).text = "Your session has expired. Log in again to keep playing.";
-			Click(expired, "ReloginButton", expired.ConfirmAction);
+			Click(expired, "ReloginButton", message.ConfirmAction);
 			var rating = Part<RatingPopup>(message, "_ratingPopup", "RatingPopup", true);
 			Part<Text>(rating, "TitleText", "Title", true).text = "Enjoying Pirate Kings?";
 			var stars = Part<StarsRating>(Part<RectTransform>(rating, "RatingScreen", "RatingScreen", true), null, "Stars", true);

@@ -30,7 +30,7 @@ namespace Tests.Game
 			Assert.Equal(Enum.GetValues(typeof(PowerupType)).Length, powerups.Powerups.Count);
 			Assert.False(powerups.GetPowerUp(PowerupType.DoubleHit).IsActive);
 			Assert.Null(Host.Scenes.Find("_doubleHitPowerupCannonIndicator"));
-			Assert.True(GameSession.Tap("WatchVideoButton", () => powerups.GetPowerUp(PowerupType.DoubleHit).IsActive, 15f), "the double hit never started");
+			Assert.True(GameSession.Tap("GameplayContext/DoubleHitPowerup/_watchVideoButton/WatchVideoButton", () => powerups.GetPowerUp(PowerupType.DoubleHit).IsActive, 15f), "the double hit never started");
 			Assert.True(_session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey).DoubleHitUntil > DateTime.UtcNow);
 			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("_doubleHitPowerupCannonIndicator") != null, 5f), "the double hit never showed on the cannon");
 		}

@@ -42,26 +42,18 @@ namespace Tests.Game
 		[Fact]
 		public void TheHintVideoTakesAwayASpotThatIsNotTheCashKings()
 		{
-			IronSource.StandInVideoAvailable = true;
-			try
+			Pirate me = SpinToSteal();
+			// A player past the tutorial gets the offer with the spots; a player in it gets it here the same way.
+			if (TutorialManager.Instance.InTutorial)
 			{
-				Pirate me = SpinToSteal();
-				// A player past the tutorial gets the offer with the spots; a player in it gets it here the same way.
-				if (TutorialManager.Instance.InTutorial)
-				{
-					JellyServiceLocator.ActionPopupManager.Show(new BaseActionPopupData(ActionQueueType.RvSteal, null, null, 0L, 0f, 4f));
-				}
+				JellyServiceLocator.ActionPopupManager.Show(new BaseActionPopupData(ActionQueueType.RvSteal, null, null, 0L, 0f, 4f));
+			}
 
-				Assert.True(GameSession.Tap("WatchVideoButton", () => Enumerable.Range(1, 3).Count(i => Host.Scenes.Find("StealButton" + i) != null) == 2, 20f), "no spot was taken away");
-				Assert.NotNull(Host.Scenes.Find("StealButton" + (me.StealKing + 1)));
-				Assert.Equal(1, me.StealHints);
-				GameSession.Tap("StealButton" + (me.StealKing + 1), () => Host.Scenes.Find("StealActionPopup") != null, 30f);
-				GameSession.WaitForWheel();
-			}
-			finally
-			{
-				IronSource.StandInVideoAvailable = false;
-			}
+			Assert.True(GameSession.Tap("PopupContext/ActionPopupManager/RvStealPopup/WatchVideoButton", () => Enumerable.Range(1, 3).Count(i => Host.Scenes.Find("StealButton" + i) != null) == 2, 20f), "no spot was taken away");
+			Assert.NotNull(Host.Scenes.Find("StealButton" + (me.StealKing + 1)));
+			Assert.Equal(1, me.StealHints);
+			GameSession.Tap("StealButton" + (me.StealKing + 1), () => Host.Scenes.Find("StealActionPopup") != null, 30f);
+			GameSession.WaitForWheel();
 		}
 
 		/// <summary>Spins until the steal and waits for its spots.</summary>
