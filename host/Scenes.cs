@@ -547,8 +547,8 @@ namespace Host
 		}
 
 		/// <summary>Powerups in the game scene: the double hit's view, whose watch button calls the view's handler, the double hit's
-		/// cannon indicator, hidden until the powerup starts, and the bottle that PowerupFxManager flies for each bought powerup,
-		/// whose controller leaves its prep for the wheel.</summary>
+		/// cannon indicator, hidden until the powerup starts, the bottle that PowerupFxManager flies for each bought powerup,
+		/// whose controller leaves its prep for the wheel, and its bonus cash text.</summary>
 		private static void Powerups(GameObject gameplay)
 		{
 			var doubleHit = Engine.Build("DoubleHitPowerup", gameplay.transform, typeof(DoubleHitPowerupView)).GetComponent<DoubleHitPowerupView>();
@@ -575,6 +575,8 @@ namespace Host
 			Set(Find("PowerupFxManager").GetComponent<PowerupFxManager>(), "_doubleHitPowerupCannonIndicator", cannon);
 			Set(Find("PowerupFxManager").GetComponent<PowerupFxManager>(), "_powerupTypeToModel", Enum.GetValues(typeof(PowerupType)).Cast<PowerupType>()
 				.Select(type => new PowerupTypeToModel { Type = type, Model = bottle }).ToArray());
+			// The bonus cash that a cash multiplier or a double hit brings shows as the multiplier's text.
+			Set(Find("PowerupFxManager").GetComponent<PowerupFxManager>(), "_cashMultiplierTextPrefab", Prefab("CashMultiplierText", typeof(TMPro.TextMeshProUGUI)));
 		}
 
 		/// <summary>A slot machine coin: its model plays the coin's drop.</summary>

@@ -73,6 +73,9 @@ namespace Tests.Game
 				Assert.Equal(3, JellyServiceLocator.CkmClient.LatestPlayerImage.Shields);
 				Assert.Equal(new[] { true, true, true }, new[] { "Shield1", "Shield2", "Shield3" }.Select(name => Host.Scenes.Find(name) != null));
 			}
+			// The shield won beyond the limit is a fourth, offered to a mate: the player passes it by.
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("ShieldTabBackground") != null, 20f), "no fourth shield tab");
+			Assert.True(GameSession.Tap("ShieldTabBackground", () => Host.Scenes.Find("ShieldTabBackground") == null), "the fourth shield tab stayed");
 		}
 
 		[Fact]

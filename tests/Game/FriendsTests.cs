@@ -71,7 +71,9 @@ namespace Tests.Game
 
 		private static void CloseWoodBar()
 		{
-			Assert.True(Tap("WoodBarRibbonButton", () => !JellyServiceLocator.TopWoodBar.IsOpen && JellyServiceLocator.TopWoodBar.ViewState == PirateKings.Assets.Scripts.GUI.TopWoodBar.TopWoodBarViewState.Closed), "the top wood bar never closed");
+			// On a page under another (the mates to send a gift to, with mates left), the ribbon goes back a page first.
+			Func<bool> closed = () => !JellyServiceLocator.TopWoodBar.IsOpen && JellyServiceLocator.TopWoodBar.ViewState == PirateKings.Assets.Scripts.GUI.TopWoodBar.TopWoodBarViewState.Closed;
+			Assert.True(Tap("WoodBarRibbonButton", closed, 5f) || Tap("WoodBarRibbonButton", closed), "the top wood bar never closed");
 		}
 
 		private static void Type(string field, string text)
@@ -213,7 +215,7 @@ namespace Tests.Game
 			long cash = JellyServiceLocator.CkmClient.LatestPlayerImage.Cash;
 			JellyServiceLocator.GameplayContext.GetInstance<OpenGiftingViewSignal>().Dispatch("Icon");
 			Assert.True(Engine.RunUntil(() => JellyServiceLocator.TopWoodBar.IsOpen, 20f), "the gifts never opened");
-			Assert.True(Tap("WoodBarRightButton", () => Text("GiftAmount") == "70K"), "the gift was not listed");
+			Assert.True(Tap("WoodBarRightButton", () => Row("GiftAmount", "70K") != null), "the gift was not listed");
 			Assert.True(TapIn(Row("GiftAmount", "70K"), "ClaimGiftButton", () => JellyServiceLocator.CkmClient.LatestPlayerImage.Cash == cash + 70000), "the claimed cash was not added");
 			Assert.True(Me.Gifts.Single(g => g.From == mate.Id).Claimed);
 
@@ -236,6 +238,7 @@ namespace Tests.Game
 			JellyServiceLocator.FriendsManager.LoadFriends();
 			// The player holds the most shields: the first shield won shows them, the next one is a fourth.
 			Me.Shields = 3;
+			Me.Spins = Math.Max(Me.Spins, 2);
 			var wheel = (Wheel)JellySingletonHolder<IWheel, Wheel>.Instance;
 			wheel.Cheat = 3;
 			foreach (int spin in new[] { 1, 2 })

@@ -114,6 +114,8 @@ namespace Tests.Game
 			Assert.Equal(MessagePopup.PopupType.OutOfCash, GUIManager.Instance.MessagePopup.CurrentPopupType);
 			Assert.Equal(0, Me.Items[2]);
 			Assert.Equal(0, Client.LatestPlayerIslandImage.Ship.Level);
+			Engine.Run(1f);
+			Assert.True(GameSession.Tap("OutOfCashCloseButton", () => !GUIManager.Instance.MessagePopup.IsOpen), "the popup never closed");
 			BackToTheWheel();
 		}
 

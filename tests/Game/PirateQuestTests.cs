@@ -1,7 +1,9 @@
+using System;
 using System.Linq;
 using MideRel;
 using Newtonsoft.Json.Linq;
 using PirateKings.Assets.Scripts.Framework.Services;
+using PirateKings.Framework.DataTypes.PirateQuests;
 using PirateKings.Input;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -56,9 +58,12 @@ namespace Tests.Game
 			GameSession.WaitForWheel();
 			IPirateQuestsManager quests = JellyServiceLocator.QuestsManager;
 			Assert.True(Engine.RunUntil(() => quests.IsInitialized, 10f), "no quests");
-			string skipped = quests.RobberQuest.QuestId;
-			Assert.True(GameSession.Tap(Path(GameSession.Find("RobberQuest").transform) + "/SkipButton", () => quests.RobberQuest.QuestId != skipped, 10f), "the quest was never skipped");
-			Assert.Equal(ServerQuest("Robber")["QuestId"].ToString(), quests.RobberQuest.QuestId);
+			// A quest that play has finished offers its claim, not its skip: the player skips one still under way.
+			var types = new (string Type, Func<PirateQuest> Quest)[] { ("Robber", () => quests.RobberQuest), ("Killer", () => quests.KillerQuest), ("Other", () => quests.OtherQuest) };
+			var (type, quest) = types.First(t => Host.Scenes.Find(Path(GameSession.Find(t.Type + "Quest").transform) + "/SkipButton") != null);
+			string skipped = quest().QuestId;
+			Assert.True(GameSession.Tap(Path(GameSession.Find(type + "Quest").transform) + "/SkipButton", () => quest().QuestId != skipped, 10f), "the quest was never skipped");
+			Assert.Equal(ServerQuest(type)["QuestId"].ToString(), quest().QuestId);
 			Assert.False(quests.CanSkipQuest);
 			Assert.True(Engine.RunUntil(() => JellyServiceLocator.InputManager.CurrentInputMode == InputMode.All, 5f), "the skip never gave the input back");
 		}

@@ -31,9 +31,9 @@ namespace Tests.Game
 			GameSession.WaitForWheel();
 			session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey).Spins = JellyServiceLocator.WheelBetsController.CurrentWheelBetMultiplier.SpinsCost;
 			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
-			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("ClaimButton") != null, 10f), "no tutorial end popup");
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find(PopupTests.Layer + "TutorialEndPopup(Clone)/ClaimButton") != null, 10f), "no tutorial end popup");
 			Engine.Run(1f);
-			Assert.True(GameSession.Tap("ClaimButton", () => !TutorialManager.Instance.InTutorial));
+			Assert.True(GameSession.Tap(PopupTests.Layer + "TutorialEndPopup(Clone)/ClaimButton", () => !TutorialManager.Instance.InTutorial));
 		}
 
 		/// <summary>Closes the promotions that show (the queued ones follow each other), as the player touches their close button.</summary>

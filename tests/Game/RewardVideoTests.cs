@@ -17,6 +17,8 @@ namespace Tests.Game
 			_session = session;
 		}
 
+		private const string ChestClaim = PopupTests.Layer + "FreeChestPopup(Clone)/UiElements/ClaimButton";
+
 		[Fact]
 		public void TheWheelsFreeChestButtonPlaysAVideoToItsEndAndTheChestPaysTheServersPrize()
 		{
@@ -26,9 +28,9 @@ namespace Tests.Game
 			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
 			Assert.True(Engine.RunUntil(() => GameSession.Find("NavFreeChestVideoButton").GetComponent<NavFreeChestVideoButtonView>().IsVisable, 5f), "no free chest offered");
 			int videos = _session.Server.Find(p => p.Key == client.SecretKey).Videos;
-			Assert.True(GameSession.Tap("FreeChestButton", () => Host.Scenes.Find("ClaimButton") != null, 20f), "no chest to claim");
+			Assert.True(GameSession.Tap("FreeChestButton", () => Host.Scenes.Find(ChestClaim) != null, 20f), "no chest to claim");
 			Assert.Equal(videos + 1, _session.Server.Find(p => p.Key == client.SecretKey).Videos);
-			Assert.True(GameSession.Tap("ClaimButton", () => Host.Scenes.Find("FreeChestPopup(Clone)") == null, 10f), "the chest never closed");
+			Assert.True(GameSession.Tap(ChestClaim, () => Host.Scenes.Find("FreeChestPopup(Clone)") == null, 10f), "the chest never closed");
 			Engine.Run(2f);
 			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Cash, client.LatestPlayerImage.Cash);
 			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Spins, client.LatestPlayerImage.Spins);
@@ -43,9 +45,9 @@ namespace Tests.Game
 			int spins = _session.Server.Find(p => p.Key == client.SecretKey).Spins;
 			JellyServiceLocator.StrangePopupManager.ShowPopup(PopupNamesType.WatchVideo);
 			Engine.Run(0.5f);
-			Assert.True(GameSession.Tap("WatchButton", () => Host.Scenes.Find("ClaimButton") != null, 20f), "no chest to claim");
+			Assert.True(GameSession.Tap("WatchButton", () => Host.Scenes.Find(ChestClaim) != null, 20f), "no chest to claim");
 			Assert.Null(Host.Scenes.Find("WatchVideoPopup(Clone)"));
-			Assert.True(GameSession.Tap("ClaimButton", () => Host.Scenes.Find("FreeChestPopup(Clone)") == null, 10f), "the chest never closed");
+			Assert.True(GameSession.Tap(ChestClaim, () => Host.Scenes.Find("FreeChestPopup(Clone)") == null, 10f), "the chest never closed");
 			Assert.True(_session.Server.Find(p => p.Key == client.SecretKey).Spins > spins);
 			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Spins, client.LatestPlayerImage.Spins);
 		}
