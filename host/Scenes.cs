@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using PirateKings.Assets.Scripts.Framework.BootStrapper;
