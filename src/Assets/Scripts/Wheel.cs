@@ -119,8 +119,6 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 		WheelSegmentEconomy economy = Array.Find(economies, e => e.SlotId == result.SlotId);
 		SetAngle(-360f * Array.IndexOf(economies, economy) / economies.Length);
 		AudioManager.Instance.PlayFX(AudioManager.SoundFXType.WheelSpinEnd);
-		// The spin button held the touch alone while the wheel spun.
-		JellyServiceLocator.InputManager.ClearModal();
 
 		OnResultFxStarted.SafeInvoke(economy);
 		yield return StartCoroutine(PlayResult(economy, result));
