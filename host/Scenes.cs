@@ -184,10 +184,11 @@ namespace Host
 			var toggles = Engine.Build("WoodBarButtons", woodBar.transform, typeof(ToggleGroup)).GetComponent<ToggleGroup>();
 			foreach (string side in new[] { "Left", "Right" })
 			{
-				Toggle toggle = Part<Toggle>(toggles, null, "WoodBar" + side + "Button", true);
+				// A click on the toggle (after it switched) tells the view; the code's own switches of the toggles do not.
+				Toggle toggle = Part<Toggle>(toggles, null, "WoodBar" + side + "Button", true, typeof(UnityEngine.UI.Button));
 				Set(woodBar, "_" + side.ToLowerInvariant() + "Button", toggle);
 				Set(toggle, "_group", toggles);
-				UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(toggle.onValueChanged, woodBar.OnTopWoodBarButtonClick);
+				UnityEditor.Events.UnityEventTools.AddPersistentListener(toggle.GetComponent<UnityEngine.UI.Button>().onClick, woodBar.OnTopWoodBarButtonClick);
 			}
 			Click(woodBar, "WoodBarRibbonButton", woodBar.OnRibbonClicked);
 			Set(woodBar, "_ribbonIconSettings", Enum.GetValues(typeof(TopWoodBarRibbonState)).Cast<TopWoodBarRibbonState>()
@@ -674,7 +675,8 @@ namespace Host
 		}
 
 		/// <summary>The islands' buttons: the shop's tab opens and closes it, each shop item's button buys (or repairs) it, the island name's
-		/// back button leaves another player's island, and the news entry (a prefab) shows the island of who did the news.</summary>
+		/// back button leaves another player's island, the news entry (a prefab) shows the island of who did the news, and the
+		/// attack menu's target entry (a prefab) aims at another target.</summary>
 		private static void IslandButtons(IslandShop shop, GameObject otherIslands)
 		{
 			Engine.Build("ShopTab", shop.transform, typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(shop.OnTabClicked);
@@ -685,6 +687,7 @@ namespace Host
 			nameView.BackButton.GetComponent<SideMenuButton>().Receiver = otherIslands;
 			nameView.BackButton.GetComponent<SideMenuButton>().Function = "ReturnToWheel";
 			Find("NewsMenu").GetComponent<NewsMenu>().NewsItemPrefab = Prefab("NewsItem", typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
+			Find("AttackMenu").GetComponent<AttackMenu>().TargetItemPrefab = Prefab("TargetItem", typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
 		}
 
 		/// <summary>The islands map's parts for the completed islands: its close button, the islands' container that its scroll

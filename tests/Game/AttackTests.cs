@@ -46,6 +46,26 @@ namespace Tests.Game
 		}
 
 		[Fact]
+		public void TheAttackMenusRevengeTargetLoadsTheAttackersIslandAndTheAttackHitsThem()
+		{
+			Pirate me = Me();
+			Pirate attacker = _session.Server.Find(p => p.IsRival && p.Items.Any(level => level > 0));
+			me.Revenge.Clear();
+			me.Revenge.Add(attacker.Id);
+			SpinToAttack(0);
+			attacker.Shields = 0;
+
+			Assert.True(GameSession.Tap("RevengeTarget1", () => AttackManager.Instance.CurrentTarget.SecretKey == attacker.Id && Buttons.Any(Shown)
+				&& JellyServiceLocator.InputManager.CurrentInputMode == InputMode.GuiOnly), "the attacker's island never loaded");
+			int item = Enumerable.Range(0, Buttons.Length).First(i => Shown(Buttons[i]) && !attacker.Damaged[i]);
+			GameObject popup = TapAndWaitForTheResult(item);
+
+			Assert.True(attacker.Damaged[item]);
+			Assert.Equal(attacker.Name, Text(popup, "_messageText"));
+			WaitForWheel();
+		}
+
+		[Fact]
 		public void AnAttackOnAShieldedTargetIsBlockedAndTakesItsShield()
 		{
 			Pirate target = SpinToAttack(1);

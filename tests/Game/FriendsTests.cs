@@ -278,6 +278,8 @@ namespace Tests.Game
 		[Fact]
 		public void TheLeaderboardShowsTheMatesBoardThenTheGlobalBoardWithThePlayersPlace()
 		{
+			PromotionTests.EndTutorial(_session);
+			PromotionTests.ClosePromotions();
 			OpenSideMenu();
 			Assert.True(Tap("LeaderboardsButton", () => Text("LeaderboardTitle") == "Top Friends" && Shown("AddMatiesButton")), "no mates board");
 			Assert.True(Tap("WoodBarLeftButton", () => Text("LeaderboardTitle") == "Top Pirates"), "no global board");
@@ -285,6 +287,12 @@ namespace Tests.Game
 				.Select(item => (name: item.transform.Find("_playerName").GetComponent<TextMeshProUGUI>().text, place: item.transform.Find("_indexText").GetComponent<TextMeshProUGUI>().text)).ToList();
 			Assert.Contains(rows, row => row.name == "Blackbeard");
 			Assert.Contains(rows, row => row.name == Me.Name && row.place == (rows.FindIndex(r => r.name == Me.Name) + 1).ToString());
+			// A row shows that player's island (ViewPlayerIslandRequest); the island name's back button returns to the wheel.
+			Pirate blackbeard = Rival("Blackbeard");
+			Assert.True(TapIn(Row("_playerName", "Blackbeard"), "LeaderboardItemButton", () => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.ViewIsland && IslandNameView.Instance.IsOpen), "Blackbeard's island never showed");
+			Assert.Equal(blackbeard.Level, IslandManager.Instance.AttackIsland.IslandObject.Level);
+			Assert.Equal("Blackbeard", IslandNameView.Instance.NameText.text);
+			Assert.True(GameSession.Tap("BackButton", () => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Wheel), "back never returned");
 			CloseWoodBar();
 		}
 	}

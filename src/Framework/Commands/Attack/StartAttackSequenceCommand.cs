@@ -134,6 +134,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Attack
                 _spinWheelResponseResult.RandomAttackTarget,
                 _spinWheelResponseResult.RevengeList
             );
+            CoroutineService.StartCoroutine(AttackMenu.Instance.Show());
             
             Wheel.Instance.SetButtonVisibility(false);
             
