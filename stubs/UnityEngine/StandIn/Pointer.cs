@@ -11,7 +11,7 @@ namespace UnityEngine.StandIn
 		private static int _releaseFrame = int.MaxValue;
 
 		/// <summary>The object the host touched, while the touch lasts: from the frame it goes down to the frame after it goes up.</summary>
-		public static GameObject Target => _target != null && Time.frameCount <= _releaseFrame + 2 ? _target : null;
+		public static GameObject Target => _target != null && Time.frameCount - 2 <= _releaseFrame ? _target : null;
 
 		/// <summary>Taps the object: the touch goes down and up (see Press and Release).</summary>
 		public static void Tap(GameObject target)
