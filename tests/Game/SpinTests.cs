@@ -2,13 +2,15 @@ using System.Linq;
 using MideRel;
 using PirateKings.Assets.Scripts.Framework.Mediators.Popups;
 using PirateKings.Framework.Services;
+using PirateKings.GUI.MainMenu;
+using PirateKings.StandIn.Server;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 5, the spin, and job 28, the HUD that follows it.</summary>
+	/// <summary>Job 5, the spin and its auto spin, and job 28, the HUD that follows it.</summary>
 	[Collection("Game")]
 	public class SpinTests
 	{
@@ -69,6 +71,53 @@ namespace Tests.Game
 			Engine.Run(1f);
 			Input.PressKey(KeyCode.Escape);
 			Assert.True(Engine.RunUntil(() => JellyServiceLocator.AndroidInput.IsExitPopupEnabled, 10f), "the out-of-spins funnel never ended");
+		}
+
+		[Fact]
+		public void AHeldSpinButtonStartsAutoSpinWhichSpinsOnUntilATouchOnItsVignette()
+		{
+			PromotionTests.EndTutorial(_session);
+			PromotionTests.ClosePromotions();
+			GameSession.WaitForWheel();
+			CKMClient client = JellyServiceLocator.CkmClient;
+			Pirate pirate = _session.Server.Find(p => p.Key == client.SecretKey);
+			var autoSpin = JellyServiceLocator.AutoSpinController;
+			if (pirate.Level < autoSpin.AutospinMinIsland)
+			{
+				// Auto spin opens on the second island: the player comes back there (the session ends, its popup logs in again).
+				pirate.Level = autoSpin.AutospinMinIsland;
+				pirate.Session = "another device";
+				client.SetPushNotifications(true);
+				Assert.True(Engine.RunUntil(() => Host.Scenes.Find("SessionExpiredPopup") != null, 10f), "no session-expired popup");
+				GameSession.WaitForWheel();
+			}
+
+			// The player switches auto spin on in the settings.
+			var menu = GameSession.Find("MainMenuController").GetComponent<MainMenuController>();
+			Assert.True(GameSession.Tap("SideMenuTab", () => menu.CurrentState == MainMenuState.SideMenuOpened), "the side menu never opened");
+			Assert.True(GameSession.Tap("SettingsButton", () => menu.CurrentState == MainMenuState.SettingsOpened), "the settings never opened");
+			if (!autoSpin.IsAutoSpinActive)
+				Assert.True(GameSession.Tap("AutoSpinToggle", () => autoSpin.IsAutoSpinActive));
+			Assert.True(GameSession.Tap("SettingsBackButton", () => menu.CurrentState == MainMenuState.SideMenuOpened));
+			Assert.True(GameSession.Tap("SideMenuTab", () => menu.CurrentState == MainMenuState.Closed));
+			GameSession.WaitForWheel();
+
+			// Held past its ignition, the button spins on with no other touch until the vignette is touched.
+			pirate.Spins = 50;
+			var wheel = (Wheel)JellySingletonHolder<IWheel, Wheel>.Instance;
+			wheel.Cheat = GameSession.CashSlot;
+			int totalSpins = pirate.TotalSpins;
+			Pointer.Press(Host.Scenes.Find("GameplayContext/Button"));
+			Engine.Run(autoSpin.FullIgnitionTimeSecs + 0.5f);
+			Pointer.Release();
+			Assert.True(Engine.RunUntil(() => pirate.TotalSpins >= totalSpins + 3, 20f), "the spins stopped");
+			Assert.True(GameSession.Tap("AutoSpinVignette", () => !autoSpin.IsAutoSpinRunning));
+			GameSession.WaitForWheel();
+			totalSpins = pirate.TotalSpins;
+			Engine.Run(3f);
+			wheel.Cheat = -1;
+			Assert.Equal(totalSpins, pirate.TotalSpins);
+			pirate.Spins = 50;
 		}
 	}
 }
