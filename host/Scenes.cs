@@ -69,7 +69,7 @@ namespace Host
 			Engine.RegisterScene(3, "Game", BuildGame);
 			Engine.ShownOnDemand.Add(typeof(Popup));
 			Engine.ShownOnDemand.Add(typeof(PirateKings.GUI.Popups.Base.AbstractPopup));
-			Engine.NeverShared.AddRange(new[] { typeof(GUIFader), typeof(UIButton) });
+			Engine.NeverShared.AddRange(new[] { typeof(GUIFader), typeof(UIButton), typeof(PirateKings.UGUi.ToggleOnOff) });
 			Engine.ShownOnDemand.Add(typeof(AbstractActionPopup));
 			Engine.ExecutionOrder[typeof(PirateKingWheelView)] = 50;
 			Engine.ExecutionOrder[typeof(GameplayContextView)] = 100;
@@ -129,10 +129,14 @@ namespace Host
 				Engine.Build(view.Name, gameplay.transform, view);
 			Set(Find("IslandShop").GetComponent<IslandShop>(), "_items", Enum.GetValues(typeof(IslandItemType)).Cast<IslandItemType>()
 				.Select(type => Engine.Build(type + "ShopItem", Find("IslandShop").transform, typeof(IslandShopItem)).GetComponent<IslandShopItem>()).ToArray());
-			// The spin button's release animation sends the spin at its end.
-			var release = new AnimationClip { name = "ButtonRelease", length = 0.3f };
-			release.AddEvent(new AnimationEvent { functionName = "OnAnimationButtonPress", time = 0.3f });
-			Find("Button").GetComponent<Animation>().AddClip(release, release.name);
+			// The spin button's press animation sends the spin (held on, the button spins again as each spin ends); the event comes
+			// before the clip's last frame, which the release animation would cut.
+			var press = new AnimationClip { name = "ButtonClick", length = 0.3f };
+			press.AddEvent(new AnimationEvent { functionName = "OnAnimationButtonPress", time = 0.2f });
+			Find("Button").GetComponent<Animation>().AddClip(press, press.name);
+			// The auto spin's vignette: a touch on it is a touch on the dark background.
+			var backgrounds = Find("UguiDarkBackgrounds").GetComponent<UguiDarkBackgrounds>();
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<UnityEngine.UI.Button>(backgrounds, "_autoSpinVignette", "AutoSpinVignette", false, typeof(Image), typeof(Animator)).onClick, backgrounds.OnBackgroundClicked);
 			Set(Find("Wheel").GetComponent<Wheel>(), "_button", Find("Button").GetComponent<Button>());
 			Set(Find("Button").GetComponent<Button>(), "_buttonAnimator", Animator(Find("Button"), "Show", "show_button_end", "Hide", "hide_button_end"));
 			BetButtons(Find("PirateKingsSpinBetControlsView").transform);
@@ -177,6 +181,11 @@ namespace Host
 			Click(Part<RectTransform>(settings, "_fbDisconnectedContainer", "FacebookDisconnected", false), "ConnectFacebookButton", settings.ConnectToFacebook);
 			var connected = Part<RectTransform>(settings, "_fbConnectedContainer", "FacebookConnected", false);
 			Set(settings, "_disconnectButton", Click(connected, "DisconnectFacebookButton", settings.OnDisconnectButtonClick));
+			var autoSpin = Part<PirateKings.Game.AutoSpin.AutoSpinGuiController>(settings, null, "AutoSpinSetting", true);
+			var autoSpinToggle = Part<PirateKings.UGUi.ToggleOnOff>(autoSpin, "_autoSpinToggleButton", "AutoSpinToggle", true, typeof(Toggle), typeof(CanvasGroup));
+			Set(autoSpinToggle, "_toggle", autoSpinToggle.GetComponent<Toggle>());
+			Set(autoSpinToggle, "_canvasGroup", autoSpinToggle.GetComponent<CanvasGroup>());
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(autoSpinToggle.GetComponent<Toggle>().onValueChanged, autoSpin.OnSwitchToggle);
 			var fourthShield = Part<SendFourthShieldGuiController>(settings, null, "FourthShieldSetting", true);
 			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<Toggle>(fourthShield, "_toggle", "FourthShieldToggle", true).onValueChanged, fourthShield.OnSwitchToggle);
 

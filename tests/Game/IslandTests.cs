@@ -48,7 +48,7 @@ namespace Tests.Game
 		}
 
 		/// <summary>Closes the shop and swipes from the player's island back to the wheel, where the other tests start.</summary>
-		private static void BackToTheWheel()
+		internal static void BackToTheWheel()
 		{
 			Assert.True(Engine.RunUntil(() => !TransitionManager.Instance.IsTransitioning && !Client.IsCallingWebService, 10f));
 			if (JellyServiceLocator.IslandShop.IsOpen)
@@ -61,7 +61,7 @@ namespace Tests.Game
 		}
 
 		/// <summary>Builds the player's last item and sails to the next island.</summary>
-		private void CompleteIsland()
+		internal void CompleteIsland()
 		{
 			SetIsland(new[] { 5, 5, 5, 5, 4 });
 			OpenIslandShop();

@@ -84,12 +84,9 @@ namespace Tests.Game
 			var autoSpin = JellyServiceLocator.AutoSpinController;
 			if (pirate.Level < autoSpin.AutospinMinIsland)
 			{
-				// Auto spin opens on the second island: the player comes back there (the session ends, its popup logs in again).
-				pirate.Level = autoSpin.AutospinMinIsland;
-				pirate.Session = "another device";
-				client.SetPushNotifications(true);
-				Assert.True(Engine.RunUntil(() => Host.Scenes.Find("SessionExpiredPopup") != null, 10f), "no session-expired popup");
-				GameSession.WaitForWheel();
+				// Auto spin opens on the second island: the player completes the first.
+				new IslandTests(_session).CompleteIsland();
+				IslandTests.BackToTheWheel();
 			}
 
 			// The player switches auto spin on in the settings.
