@@ -43,6 +43,7 @@ namespace Tests.Game
 		[Fact]
 		public void AnExpiredSessionOffersTheMessagePopupWhoseButtonLogsInAgain()
 		{
+			PromotionTests.EndTutorial(_session);
 			GameSession.WaitForWheel();
 			CKMClient client = JellyServiceLocator.CkmClient;
 			string key = client.SecretKey;
@@ -55,6 +56,17 @@ namespace Tests.Game
 				&& JellyServiceLocator.CkmClient.SessionToken == _session.Server.Find(p => p.Key == key).Session, 60f), "the game never came back");
 			Engine.Run(2f);
 			PromotionTests.ClosePromotions();
+
+			// The game scene's context bound its signals anew: a video watched now is claimed once, not once per login.
+			GameSession.WaitForWheel();
+			_session.Server.Find(p => p.Key == key).Spins = 3;
+			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
+			Assert.True(Engine.RunUntil(() => GameSession.Find("NavFreeChestVideoButton").GetComponent<NavFreeChestVideoButtonView>().IsVisable, 5f), "no free chest offered");
+			int videos = _session.Server.Find(p => p.Key == key).Videos;
+			Assert.True(GameSession.Tap("FreeChestButton", () => Host.Scenes.Find(RewardVideoTests.ChestClaim) != null, 20f), "no chest to claim");
+			Engine.Run(1f);
+			Assert.Equal(videos + 1, _session.Server.Find(p => p.Key == key).Videos);
+			Assert.True(GameSession.Tap(RewardVideoTests.ChestClaim, () => Host.Scenes.Find("FreeChestPopup(Clone)") == null, 10f), "the chest never closed");
 		}
 
 		[Fact]

@@ -17,7 +17,7 @@ namespace Tests.Game
 			_session = session;
 		}
 
-		private const string ChestClaim = PopupTests.Layer + "FreeChestPopup(Clone)/UiElements/ClaimButton";
+		internal const string ChestClaim = PopupTests.Layer + "FreeChestPopup(Clone)/UiElements/ClaimButton";
 
 		[Fact]
 		public void TheWheelsFreeChestButtonPlaysAVideoToItsEndAndTheChestPaysTheServersPrize()

@@ -13,6 +13,8 @@ namespace strange.extensions.command.impl
 		private readonly Dictionary<Type, CommandBinding> _bindings = new Dictionary<Type, CommandBinding>();
 		private readonly Dictionary<BaseSignal, Type> _signals = new Dictionary<BaseSignal, Type>();
 		private readonly HashSet<Command> _running = new HashSet<Command>();
+		private static readonly Dictionary<BaseSignal, SignalCommandBinder> Latest = new Dictionary<BaseSignal, SignalCommandBinder>();
+		private bool _removed;
 
 		[Inject]
 		public IInjectionBinder injectionBinder { get; set; }
@@ -31,12 +33,20 @@ namespace strange.extensions.command.impl
 				_signals[signal] = typeof(T);
 				signal.BaseListener += OnDispatch;
 			}
+			// A context that binds the signal again (the game scene loaded anew) takes it over from a removed one.
+			if (Latest.TryGetValue(signal, out SignalCommandBinder previous) && previous != this && previous._removed)
+			{
+				signal.BaseListener -= previous.OnDispatch;
+				previous._signals.Remove(signal);
+			}
+			Latest[signal] = this;
 			return binding;
 		}
 
-		/// <summary>The context goes: its running commands end; its signals keep their commands, as in StrangeIoC.</summary>
+		/// <summary>The context goes: its running commands end; its signals keep their commands until another context binds them.</summary>
 		public void OnRemove()
 		{
+			_removed = true;
 			_running.Clear();
 		}
 
