@@ -54,7 +54,9 @@ namespace PirateKings.StandIn.Server
 
 		public string Url { get; }
 
-		public int MinimumClientVersion { get; set; }
+		/// <summary>The oldest client version that may log in (an older one is answered OldGameClient): any, or the version that
+		/// PK_MIN_CLIENT_VERSION names.</summary>
+		public int MinimumClientVersion { get; set; } = int.TryParse(Environment.GetEnvironmentVariable("PK_MIN_CLIENT_VERSION"), out int version) ? version : 0;
 
 		/// <summary>How long each tournament runs, one after the other from the server's start: a day, or the seconds that
 		/// PK_TOURNAMENT_SECONDS names.</summary>

@@ -112,33 +112,44 @@ namespace Tests.Game
 		}
 
 		[Fact]
-		public void FacebookConnectFromTheSettingsIsOfferedAgainWhenCancelledPaysTheBonusWhenSignedInAndDisconnectReturnsToTheDeviceLogin()
+		public void FacebookConnectCancelledPlaysOnWithoutItSignedInPaysTheBonusAndIsKeptForTheNextStartAndDisconnectReturnsToTheDeviceLogin()
 		{
 			Pirate me = Me;
 			long cash = me.Cash;
 			try
 			{
-				// Cancelled: the prelogin offers the connect again; the player has not changed.
+				// Cancelled: the prelogin offers the connect again; the player cancels and plays on as the same device player.
 				OpenSideMenu();
 				Assert.True(Tap("SettingsButton", () => Shown("ConnectFacebookButton")));
 				Assert.True(Tap("ConnectFacebookButton", () => Shown("PopupFbConnectFailMobile(Clone)"), 60f), "no connect-failed popup");
 				Assert.Null(me.FbId);
 				Assert.Equal(cash, me.Cash);
+				Assert.True(Tap("CancelButton", () => Shown("PlayButton")));
+				Assert.True(Tap("PlayButton", () => Engine.ActiveScene == 3, 60f), "play did not log in without Facebook");
+				Relogin(() => !LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+				Assert.Equal(me.Key, JellyServiceLocator.CkmClient.SecretKey);
 
 				// Signed in: the same player logs in with the Facebook id and gets the connect bonus.
 				FB.StandInUserId = "1001";
-				Pointer.Tap(Host.Scenes.Find("ConnectButton"));
+				cash = me.Cash;
+				OpenSideMenu();
+				Assert.True(Tap("SettingsButton", () => Shown("ConnectFacebookButton")));
+				Pointer.Tap(Host.Scenes.Find("ConnectFacebookButton"));
 				Relogin(() => LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
 				Assert.Equal(me.Key, JellyServiceLocator.CkmClient.SecretKey);
 				Assert.Equal("1001", me.FbId);
 				Assert.Equal(cash + LoginResponseContainer.LoginResponse.Variables.fb_connect_cash_bonus, JellyServiceLocator.CkmClient.LatestPlayerImage.Cash);
 
 				// Disconnect: the popup confirms, Facebook signs out and the device login is offered again.
-				OpenSideMenu();
-				Assert.True(Tap("SettingsButton", () => Shown("DisconnectFacebookButton")));
-				Assert.True(Tap("DisconnectFacebookButton", () => Shown("ConfirmDisconnectButton")));
-				Assert.True(Tap("ConfirmDisconnectButton", () => Shown("PlayButton"), 30f), "the device login was not offered");
-				Assert.False(FB.IsLoggedIn);
+				Disconnect();
+
+				// Connected at the prelogin: the prelogin, when it comes again, logs in with Facebook without a touch.
+				Assert.True(Tap("FacebookButton", () => Engine.ActiveScene == 3, 60f), "the prelogin's Facebook sign-in did not log in");
+				Relogin(() => LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+				Application.LoadLevel(1);
+				Assert.True(Engine.RunUntil(() => Engine.ActiveScene == 1, 10f));
+				Relogin(() => LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+				Disconnect();
 			}
 			finally
 			{
@@ -148,6 +159,15 @@ namespace Tests.Game
 			me.FbId = null;
 			Assert.True(Tap("PlayButton", () => Engine.ActiveScene == 3));
 			Relogin(() => !LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+		}
+
+		private static void Disconnect()
+		{
+			OpenSideMenu();
+			Assert.True(Tap("SettingsButton", () => Shown("DisconnectFacebookButton")));
+			Assert.True(Tap("DisconnectFacebookButton", () => Shown("ConfirmDisconnectButton")));
+			Assert.True(Tap("ConfirmDisconnectButton", () => Shown("PlayButton"), 30f), "the device login was not offered");
+			Assert.False(FB.IsLoggedIn);
 		}
 
 		[Fact]

@@ -31,6 +31,7 @@ public class GameMidLoad : MonoBehaviour
 	{
 		_loginControlButtons.SetActive(false);
 		DidConnectToFacebook = true;
+		SaveManager.IsConnectedToFacebook = true;
 		_preloader.ConnectToFacebook();
 	}
 
@@ -38,6 +39,7 @@ public class GameMidLoad : MonoBehaviour
 	{
 		_loginControlButtons.SetActive(false);
 		DidConnectToFacebook = false;
+		SaveManager.IsConnectedToFacebook = false;
 		_preloader.ContinueLoading();
 	}
 
