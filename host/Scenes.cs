@@ -161,7 +161,8 @@ namespace Host
 
 		/// <summary>The friends' parts as the scene and prefab files hold them: the side menu's leaderboard, invite, share and name
 		/// buttons, the settings page's Facebook buttons and fourth shield setting, the enter-name popup, and the top wood bar's
-		/// toggles with its leaderboard, mates and gifts views (Facebook, name, gifts, mates, share, leaderboard).</summary>
+		/// toggles with its leaderboard, mates and gifts views, and the HUD's gifts and mates indicators (Facebook, name, gifts, mates,
+		/// share, leaderboard).</summary>
 		private static void Friends(GameObject gameplay)
 		{
 			var menu = Find("SideMenu").GetComponent<MainMenuSideMenuButtonHandlers>();
@@ -214,10 +215,21 @@ namespace Host
 				Set(each, "_trophyTextures", new Sprite[3]);
 			AddMaties(leaderboard);
 
+			// The HUD's gifts and mates indicators (their prefabs), each in its own place: the gameplay context mediates them (its
+			// top wood bar opens their views); an indicator whose feature is off has its place switched off.
+			var indicators = Engine.Build("GameIndicators", gameplay.transform, typeof(GameIndicatorsView)).GetComponent<GameIndicatorsView>();
+			foreach (string place in new[] { "First", "Second", "Third" })
+				Part<RectTransform>(indicators, "_" + place.ToLower() + "IconPlaceholder", place + "IconPlaceholder", true);
+			Set(indicators, "_giftingIndicatorPrefab", Asset("GiftingIndicator", go => Click(go.AddComponent<GiftingIndicatorView>(), "GiftsButton", go.GetComponent<GiftingIndicatorView>().HandleIndicatorClicked), typeof(RectTransform)));
+			Set(indicators, "_friendsConnectorIndicatorPrefab", Asset("FriendsConnectorIndicator", go => Click(go.AddComponent<FriendsConnectorIndicatorView>(), "MatesButton", go.GetComponent<FriendsConnectorIndicatorView>().HandleIndicatorClicked), typeof(RectTransform)));
+
 			var friendsConnect = Part<FriendsConnectView>(woodBar, "_friendsConnectPrefab", "FriendsConnect", false);
 			var myMaties = Part<MyMatiesView>(friendsConnect, "_myMatiesPrefab", "MyMaties", false, typeof(Animator));
 			Click(myMaties, "AddNewMateButton", myMaties.OnAddNewBtn);
-			Rows(Part<MyMatiesListView>(myMaties, "_myMatiesListView", "MyMatiesList", true), typeof(MyMatiesListRowView), typeof(MyMatiesListItemView), row =>
+			var myMatiesList = Part<MyMatiesListView>(myMaties, "_myMatiesListView", "MyMatiesList", true);
+			// The list is what the view switches off when the last mate is removed.
+			Set(myMaties, "_friendsListGameObject", myMatiesList.gameObject);
+			Rows(myMatiesList, typeof(MyMatiesListRowView), typeof(MyMatiesListItemView), row =>
 			{
 				Part<TextMeshProUGUI>(row, "_playerNameText", "MateName", true);
 				Click(row, "RemoveMateButton", ((MyMatiesListItemView)row).OnDeleteBtn);
@@ -259,7 +271,7 @@ namespace Host
 			}, typeof(RectTransform)));
 		}
 
-		/// <summary>Scene 2's friends parts: the fourth shield tab and the HUD's gifts and mates indicators (their prefabs).</summary>
+		/// <summary>Scene 2's friends parts: the fourth shield tab.</summary>
 		private static void FriendsInterface()
 		{
 			var tab = Engine.Build("SendFourthShieldTab", null, typeof(SendFourthShieldTabView), typeof(Animator)).GetComponent<SendFourthShieldTabView>();
@@ -267,9 +279,6 @@ namespace Host
 			GameObject background = Click(tab, "ShieldTabBackground", tab.OnBackgroundClick);
 			background.SetActive(false);
 			Set(tab, "_backgroundClickHandler", background);
-			var indicators = Find("GameIndicators").GetComponent<GameIndicatorsView>();
-			Set(indicators, "_giftingIndicatorPrefab", Asset("GiftingIndicator", go => Click(go.AddComponent<GiftingIndicatorView>(), "GiftsButton", go.GetComponent<GiftingIndicatorView>().HandleIndicatorClicked), typeof(RectTransform)));
-			Set(indicators, "_friendsConnectorIndicatorPrefab", Asset("FriendsConnectorIndicator", go => Click(go.AddComponent<FriendsConnectorIndicatorView>(), "MatesButton", go.GetComponent<FriendsConnectorIndicatorView>().HandleIndicatorClicked), typeof(RectTransform)));
 		}
 
 		/// <summary>The add-mates part of a view with no mates: its button, and the Facebook no-friends message with its invite.</summary>
@@ -777,8 +786,6 @@ namespace Host
 			// The text message shows as its animator fades it in from clear.
 			Part<Text>(manager.GetComponent<PopupManagerView>(), "_textMessageText", "TextMessage", true).color = new Color(1f, 1f, 1f, 0f);
 			Engine.Build("GameIndicatorsContext", null, typeof(GameIndicatorsContextView));
-			// The gameplay context mediates the indicators' view: it stands outside the indicators' context.
-			Engine.Build("GameIndicators", null, typeof(GameIndicatorsView));
 			Engine.Build("PowerupContext", null, typeof(PowerupContextView));
 			Engine.Build("ClaimGiftsTopBarContentContext", null, typeof(ClaimGiftsTopBarContentContextView));
 			Engine.Build("PowerupsIndicator", null, typeof(PowerupsIndicatorView));

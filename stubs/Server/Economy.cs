@@ -33,7 +33,7 @@ namespace PirateKings.StandIn.Server
 			("Spins", 5), ("Cash", 10000), ("Attack", 0), ("Cash", 100000), ("Shield", 0), ("Golden", 250000)
 		};
 
-		public static JObject Variables()
+		public static JObject Variables(string shareGameLink)
 		{
 			return new JObject
 			{
@@ -46,7 +46,7 @@ namespace PirateKings.StandIn.Server
 				["is_out_of_spins_funnel_enabled"] = true, ["jdp_featureflag"] = true, ["is_wooden_chest_enabled_v277"] = true, ["loading_popup_timeout_ms"] = 10000,
 				["localization_enabled"] = true, ["max_spins"] = MaxSpins, ["min_spins_for_wooden_chest"] = 5,
 				["powerups_enabled"] = true, ["premium_slot_tokens_amount"] = 5, ["quests_enabled"] = true, ["rate_us_popup_level"] = 3,
-				["rewarded_videos_limit"] = VideoLimit, ["share_game_dismiss_action_popup_sec"] = 5f, ["share_game_enabled"] = true,
+				["rewarded_videos_limit"] = VideoLimit, ["share_game_dismiss_action_popup_sec"] = 5f, ["share_game_enabled"] = true, ["share_game_link"] = shareGameLink,
 				["slot_treasure_open_free_spin_amount"] = ChestFreeSpins, ["spin_tick_amount"] = SpinTick,
 				["spin_tick_duration_seconds"] = SpinTickSeconds, ["out_of_store_msg"] = "Leaving already? Take these spins with you!",
 				["out_of_native_store_msg"] = "Changed your mind? Here is a bigger chest of gold!", ["upsale_msg"] = ""

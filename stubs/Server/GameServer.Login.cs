@@ -114,7 +114,7 @@ namespace PirateKings.StandIn.Server
 			int videosLeft = VideosLeft(me);
 			var answer = new JObject
 			{
-				["Key"] = me.Key, ["SessionToken"] = me.Session, ["PlayerMetaData"] = me.Simple("Me"), ["Variables"] = Economy.Variables(),
+				["Key"] = me.Key, ["SessionToken"] = me.Session, ["PlayerMetaData"] = me.Simple("Me"), ["Variables"] = Economy.Variables(Url + "invite/" + me.Code),
 				["DynamicParameters"] = new JArray(new JObject { ["Name"] = "is_completed_islands_enabled", ["Value"] = "1" }, new JObject { ["Name"] = "sqs_tracking_url", ["Value"] = Url + TrackingQueue }), ["AttributionData"] = me.AppsFlyerId == null ? null : new JArray(new JObject { ["Name"] = "AppsFlyerID", ["Value"] = me.AppsFlyerId }),
 				["Statistics"] = me.Stats, ["WorldVersions"] = new JArray(Enumerable.Repeat(1, Economy.Islands - Economy.BuiltInIslands)),
 				["BetWheelsData"] = Economy.BetWheels(me.Level), ["WheelTutorial"] = me.TutorialClaimed ? null : new JObject { ["WheelTutorialEndSpins"] = Economy.TutorialSpins },

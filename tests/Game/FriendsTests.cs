@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
 using MideRel;
-using PirateKings.Assets.Scripts.Framework.Signals.FriendsConnect;
-using PirateKings.Framework.Signals.Gifting;
 using PirateKings.GUI.MainMenu;
 using PirateKings.StandIn.Server;
 using TMPro;
@@ -184,9 +182,10 @@ namespace Tests.Game
 			Me.Requests[approved.Id] = DateTime.UtcNow;
 			Me.Requests[declined.Id] = DateTime.UtcNow;
 			Me.NewRequests = true;
+			PromotionTests.EndTutorial(_session);
+			PromotionTests.ClosePromotions();
 			GameSession.WaitForWheel();
-			JellyServiceLocator.GameplayContext.GetInstance<OpenFriendsConnectSignal>().Dispatch("Icon");
-			Assert.True(Engine.RunUntil(() => JellyServiceLocator.TopWoodBar.IsOpen, 20f), "the mates never opened");
+			Assert.True(Tap("MatesButton", () => JellyServiceLocator.TopWoodBar.IsOpen), "the mates never opened");
 			Assert.True(Tap("WoodBarRightButton", () => Text("RequestName") != null), "no requests listed");
 			Assert.True(TapIn(Row("RequestName", approved.Name), "AnswerButtons/AyeButton", () => Me.Friends.Contains(approved.Id)), "the approval never reached the server");
 			Assert.True(TapIn(Row("RequestName", declined.Name), "AnswerButtons/NayButton", () => Me.Requests.Count == 0), "the decline never reached the server");
@@ -195,7 +194,7 @@ namespace Tests.Game
 			// The mates list holds the approved mate, who is removed.
 			Assert.True(Tap("WoodBarLeftButton", () => Row("MateName", approved.Name) != null), "the mate is not listed");
 			Assert.True(TapIn(Row("MateName", approved.Name), "RemoveMateButton", () => Shown("RemoveYesButton")));
-			Assert.True(Tap("RemoveYesButton", () => Me.Friends.Count == mates && JellyServiceLocator.FriendsManager.GetFriendBySecretKey(approved.Id) == null), "the mate was not removed");
+			Assert.True(Tap("RemoveYesButton", () => Me.Friends.Count == mates && JellyServiceLocator.FriendsManager.GetFriendBySecretKey(approved.Id) == null && Row("MateName", approved.Name) == null), "the mate was not removed");
 			CloseWoodBar();
 		}
 
@@ -207,15 +206,22 @@ namespace Tests.Game
 			mate.Friends.Add(Me.Id);
 			Me.FriendsStamp = mate.FriendsStamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			Me.Gifts.Add(new Gift { From = mate.Id, Valuables = new Newtonsoft.Json.Linq.JArray(new Newtonsoft.Json.Linq.JObject { ["Valuable"] = "Cash", ["Amount"] = 70000 }) });
+			PromotionTests.EndTutorial(_session);
+			PromotionTests.ClosePromotions();
+			// The gift came while the player was away: the next login (this session ended) tells of a new gift.
+			GameSession.WaitForWheel();
+			Me.Session = "another device";
 			JellyServiceLocator.FriendsManager.LoadFriends();
+			Assert.True(Engine.RunUntil(() => Shown("SessionExpiredPopup"), 10f), "no session-expired popup");
 			GameSession.WaitForWheel();
 			Assert.True(Engine.RunUntil(() => JellyServiceLocator.FriendsManager.GetFriendBySecretKey(mate.Id) != null, 10f), "the mate never loaded");
 
-			// Claim: the mate's gift is listed; its claim adds its cash.
+			// Claim: the gifts open on the new gift, listed once; its claim adds its cash.
 			long cash = JellyServiceLocator.CkmClient.LatestPlayerImage.Cash;
-			JellyServiceLocator.GameplayContext.GetInstance<OpenGiftingViewSignal>().Dispatch("Icon");
-			Assert.True(Engine.RunUntil(() => JellyServiceLocator.TopWoodBar.IsOpen, 20f), "the gifts never opened");
+			Assert.True(Tap("GiftsButton", () => JellyServiceLocator.TopWoodBar.IsOpen), "the gifts never opened");
 			Assert.True(Tap("WoodBarRightButton", () => Row("GiftAmount", "70K") != null), "the gift was not listed");
+			Engine.Run(1f);
+			Assert.Single(Engine.Objects, go => go.activeInHierarchy && go.name == "GiftAmount");
 			Assert.True(TapIn(Row("GiftAmount", "70K"), "ClaimGiftButton", () => JellyServiceLocator.CkmClient.LatestPlayerImage.Cash == cash + 70000), "the claimed cash was not added");
 			Assert.True(Me.Gifts.Single(g => g.From == mate.Id).Claimed);
 
@@ -268,7 +274,7 @@ namespace Tests.Game
 		{
 			GameSession.WaitForWheel();
 			string title = JellyServiceLocator.LanguageManager.ShareGameLocalizedData.PromoPopupTitle;
-			Assert.Contains(Shared(() => Tap("ShareGameButton", () => false, 2f)), m => m.Contains("[" + title + "]"));
+			Assert.Contains(Shared(() => Tap("ShareGameButton", () => false, 2f)), m => m.Contains("[" + title + "]") && m.EndsWith("/invite/" + Me.Code));
 			OpenSideMenu();
 			Assert.True(Tap("InviteFriendsButton", () => Shown("ShareMyCodeButton")), "no invite popup");
 			Assert.Contains(Shared(() => Tap("ShareMyCodeButton", () => false, 2f)), m => m.Contains("invite/" + Me.Code));

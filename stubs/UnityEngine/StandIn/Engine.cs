@@ -301,6 +301,8 @@ namespace UnityEngine.StandIn
 		{
 			if (go.isAsset || _sceneLoading)
 				return;
+			// The children as they were: one that a component's OnEnable adds or activates has had its own OnEnable (a view's content).
+			Transform[] children = go.transform.children.Where(child => child.gameObject.activeSelf).ToArray();
 			foreach (Component c in go.components.ToArray())
 			{
 				if (!(c is MonoBehaviour mb) || mb.destroyed)
@@ -319,7 +321,7 @@ namespace UnityEngine.StandIn
 						Call(mb, "OnDisable");
 				}
 			}
-			foreach (Transform child in go.transform.children.ToArray())
+			foreach (Transform child in children)
 				if (child.gameObject.activeSelf && !child.destroyed)
 					ActivationChanged(child.gameObject, active);
 		}
