@@ -918,8 +918,9 @@ namespace Host
 				.stateBehaviours["PearlChestOpen"] = new StateMachineBehaviour[] { ScriptableObject.CreateInstance<PirateKings.Game.MyPirateAvatar.AnimationBehaviours.NewAvatarReveal>() };
 		}
 
-		/// <summary>The premium store that the top wood bar shows, with its items' and special offer's buttons, and the ribbon
-		/// that closes the bar.</summary>
+		/// <summary>The premium store that the top wood bar shows, with its items' and special offer's buttons (the purchase
+		/// button and the store's status bar show), the ribbon that closes the bar, and the chest that PremiumStoreFxManager
+		/// opens for a bought special offer.</summary>
 		private static void PremiumStore(TopWoodBarView bar)
 		{
 			Click(bar.transform, "RibbonButton", bar.OnRibbonClicked);
@@ -931,9 +932,13 @@ namespace Host
 					ButtonTo(item, item.GetComponent<PirateKings.Assets.Scripts.GUI.Store.PremiumStoreItemNew>().OnItemClicked), typeof(PirateKings.Assets.Scripts.GUI.Store.PremiumStoreItemNew))
 					.GetComponent<PirateKings.Assets.Scripts.GUI.Store.PremiumStoreItemNew>());
 				Engine.Activate(store.gameObject);
+				foreach (string shown in new[] { "_purchaseButton", "_playerResourcesStatusBar" })
+					store.transform.Find(shown).gameObject.SetActive(true);
 				ButtonTo(store.transform.Find("_purchaseButton").gameObject, store.OnPurchaseSpecialOfferButtonClick);
 				return store;
 			}));
+			Set(Find("PremiumStoreFxManager").GetComponent<PremiumStoreFxManager>(), "_specialOfferBundleAnimationPrefab", FilledAsset("SpecialOfferBundleAnimation", go => { },
+				typeof(RectTransform), typeof(PirateKings.Framework.Controllers.Store.BundlePurchasedAnimationController)));
 		}
 
 		/// <summary>The popups of the tournament and the promotions in the popup manager's list, each on the popup layer, with

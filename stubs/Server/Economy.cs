@@ -116,7 +116,7 @@ namespace PirateKings.StandIn.Server
 			return new JObject
 			{
 				["ID"] = id, ["BestValueIndex"] = amounts.Length - 1, ["BestSellerIndex"] = amounts.Length / 2,
-				["Items"] = new JArray(amounts.Select((a, i) => new JObject { ["ID"] = string.Format("pk_{0}_{1}", type.ToLowerInvariant(), i + 1), ["Amount"] = a, ["Type"] = type, ["PriceTier"] = i + 1 }))
+				["Items"] = new JArray(amounts.Select((a, i) => new JObject { ["ID"] = string.Format("pk_{0}_{1}", id, i + 1), ["Amount"] = a, ["Type"] = type, ["PriceTier"] = i + 1 }))
 			};
 		}
 
@@ -124,7 +124,7 @@ namespace PirateKings.StandIn.Server
 		{
 			return new JObject
 			{
-				["PowerupName"] = name, ["Description"] = name, ["PremiumItemID"] = "pk_powerup_" + name.ToLowerInvariant(), ["IndexAtStore"] = index,
+				["PowerupName"] = name, ["Description"] = name, ["PremiumItemID"] = "pk_powerups_" + (index + 1), ["IndexAtStore"] = index,
 				["DurationInSeconds"] = duration, ["RemainingSeconds"] = remaining, [field] = value
 			};
 		}

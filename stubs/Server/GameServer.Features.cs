@@ -258,6 +258,10 @@ namespace PirateKings.StandIn.Server
 					case "Shield":
 						me.Shields = Math.Min(Economy.MaxShields, me.Shields + (int)amount);
 						break;
+					case "Powerup":
+						JObject powerup = Powerups(me).Properties().Select(p => (JObject)p.Value).First(p => (string)p["PremiumItemID"] == id);
+						me.PowerupsUntil[(string)powerup["PowerupName"]] = DateTime.UtcNow.AddSeconds((int)powerup["DurationInSeconds"]);
+						break;
 					default:
 						throw new Refusal("InvalidRequest");
 				}

@@ -330,12 +330,14 @@ namespace PirateKings.StandIn.Server
 		private JObject Powerups(Pirate me)
 		{
 			int doubleHit = Math.Max(0, (int)(me.DoubleHitUntil - DateTime.UtcNow).TotalSeconds);
+			int Remaining(string name) => me.PowerupsUntil.TryGetValue(name, out DateTime until) ? Math.Max(0, (int)(until - DateTime.UtcNow).TotalSeconds) : 0;
 			return new JObject
 			{
-				["CashMultiplierPowerup"] = Economy.Powerup("CashMultiplier", 0, 3600, 0, "Multiplier", 2),
-				["MinersSpeedPowerup"] = Economy.Powerup("MinersSpeed", 1, 3600, 0, "Multiplier", 2f),
-				["SpinBarCapPowerup"] = Economy.Powerup("SpinCap", 2, 3600, 0, "Cap", Economy.MaxSpins * 2),
-				["SpinsRegenerationPowerup"] = Economy.Powerup("SpinRegeneration", 3, 3600, 0, "SpinsToAdd", Economy.SpinTick),
+				["CashMultiplierPowerup"] = Economy.Powerup("CashMultiplier", 0, 3600, Remaining("CashMultiplier"), "Multiplier", 2),
+				// Faster miners, once bought, stay.
+				["MinersSpeedPowerup"] = new JObject(Economy.Powerup("MinersSpeed", 1, 3600, 0, "Multiplier", 2f)) { ["IsActive"] = me.PowerupsUntil.ContainsKey("MinersSpeed") },
+				["SpinBarCapPowerup"] = Economy.Powerup("SpinCap", 2, 3600, Remaining("SpinCap"), "Cap", Economy.MaxSpins * 2),
+				["SpinsRegenerationPowerup"] = Economy.Powerup("SpinRegeneration", 3, 3600, Remaining("SpinRegeneration"), "SpinsToAdd", Economy.SpinTick),
 				["DoubleHitPowerup"] = Economy.Powerup("DoubleHit", 4, 600, doubleHit, "DoubleCashOnAttack", doubleHit > 0)
 			};
 		}

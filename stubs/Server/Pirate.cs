@@ -55,6 +55,7 @@ namespace PirateKings.StandIn.Server
 		public DateTime VideoDay;
 		public DateTime GiftDay;
 		public DateTime DoubleHitUntil;
+		public readonly Dictionary<string, DateTime> PowerupsUntil = new Dictionary<string, DateTime>();
 
 		public string SentIsland;
 		public string PendingAction;

@@ -36,7 +36,7 @@ namespace Tests.Game
 		}
 
 		[Fact]
-		public void TheStoreListsTheTimedPowerupsAndAnUnpaidPurchaseGrantsNothing()
+		public void TheStoreListsTheTimedPowerupsAnUnpaidPurchaseGrantsNothingAndAPaidOneRuns()
 		{
 			GameSession.WaitForWheel();
 			IPowerupManager powerups = JellyServiceLocator.PowerupManager;
@@ -46,7 +46,21 @@ namespace Tests.Game
 			PowerupType? failed = null;
 			JellyServiceLocator.GameplayContext.GetInstance<IPowerupsEventBus>().PowerupPurchaseFailed += type => failed = type;
 			Assert.True(GameSession.Tap("BuyButton", () => failed != null, 10f), "the purchase never ended");
-			Assert.False(powerups.GetPowerUp(failed.Value).IsActive);
+			var powerup = (TimedPowerup)powerups.GetPowerUp(failed.Value);
+			Assert.False(powerup.IsActive);
+
+			// Paid, the powerup runs on the server and in the client, and the indicator shows its time.
+			GoogleIAB.StandInPaid = true;
+			try
+			{
+				Assert.True(GameSession.Tap("BuyButton", () => powerup.IsActive, 20f), "the bought powerup never ran");
+			}
+			finally
+			{
+				GoogleIAB.StandInPaid = false;
+			}
+			Assert.True(_session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey).PowerupsUntil[powerup.Name] > DateTime.UtcNow.AddSeconds(powerup.DurationInSeconds - 60));
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("PowerupsIndicator/_activePowerupStopWatch/_text")?.GetComponent<TMPro.TextMeshProUGUI>().text.Length > 0, 10f), "the indicator never showed the powerup's time");
 			Input.PressKey(KeyCode.Escape);
 			Assert.True(Engine.RunUntil(() => GameSession.Find("PowerupStorePopup(Clone)") == null, 5f), "the store never closed");
 		}

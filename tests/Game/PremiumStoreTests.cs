@@ -12,7 +12,8 @@ namespace Tests.Game
 	[Collection("Game")]
 	public class PremiumStoreTests
 	{
-		private const string CashItem = "GameplayContext/TopWoodBarView/_contentContainer/PremiumStore(Clone)/_cashItemsContainer/PremiumStoreItem(Clone)";
+		private const string Store = "GameplayContext/TopWoodBarView/_contentContainer/PremiumStore(Clone)";
+		private const string CashItem = Store + "/_cashItemsContainer/PremiumStoreItem(Clone)";
 		private const string TriggeredPromotion = "PopupContext/PopupManager/PopupLayer/TriggeredPromoPopup(Clone)";
 
 		private readonly GameSession _session;
@@ -23,14 +24,12 @@ namespace Tests.Game
 		}
 
 		[Fact]
-		public void AnUnpaidPurchaseGrantsNothingAndOffersTheSaleAPaidOnesReceiptReachesTheServerAndAddsTheCash()
+		public void AnUnpaidPurchaseGrantsNothingAndOffersTheSalePaidTheSaleTheItemAndTheSpecialOfferGrantTheirOwnGoods()
 		{
 			PromotionTests.EndTutorial(_session);
 			PromotionTests.ClosePromotions();
 			GameSession.WaitForWheel();
-			Assert.True(GameSession.Tap("SideMenuTab", () => JellyServiceLocator.MainMenuInterface.IsMenuOpened));
-			Assert.True(GameSession.Tap("BuyCashSpinsButton", () => Host.Scenes.Find(CashItem) != null));
-			Engine.Run(2f);
+			OpenStore();
 			Assert.Equal(new[] { "1,000,000", "5,000,000", "20,000,000" }, Host.Scenes.Find(CashItem).transform.parent.GetComponentsInChildren<PremiumStoreItemNew>()
 				.Select(item => item.transform.Find("_amountText").GetComponent<TextMeshProUGUI>().text));
 
@@ -39,18 +38,40 @@ namespace Tests.Game
 			Assert.True(GameSession.Tap(CashItem, () => Host.Scenes.Find(TriggeredPromotion) != null));
 			Assert.Equal(cash, pirate.Cash);
 			Engine.Run(1f);
-			Assert.True(GameSession.Tap(TriggeredPromotion + "/CloseButton", () => Host.Scenes.Find(TriggeredPromotion) == null));
 
 			GoogleIAB.StandInPaid = true;
 			try
 			{
-				Assert.True(GameSession.Tap(CashItem, () => pirate.Cash == cash + 1000000 && JellyServiceLocator.CkmClient.LatestPlayerImage.Cash == pirate.Cash));
+				// The sale offered after the cancelled purchase grants its own amount.
+				Assert.True(GameSession.Tap(TriggeredPromotion + "/PurchaseButton", () => pirate.Cash == cash + 5000000 && JellyServiceLocator.CkmClient.LatestPlayerImage.Cash == pirate.Cash));
+				Assert.True(Engine.RunUntil(() => Host.Scenes.Find(CashItem) == null, 10f), "the store stayed open");
+				OpenStore();
+				Assert.True(GameSession.Tap(CashItem, () => pirate.Cash == cash + 6000000 && JellyServiceLocator.CkmClient.LatestPlayerImage.Cash == pirate.Cash));
+				Assert.True(Engine.RunUntil(() => Host.Scenes.Find(CashItem) == null, 10f), "the store stayed open");
+
+				// The special offer's purchase button buys its bundle.
+				OpenStore();
+				int spins = pirate.Spins;
+				Assert.True(GameSession.Tap("_purchaseButton", () => pirate.Cash == cash + 6000000 + 1000000L * pirate.Level && pirate.Spins == spins + 100));
+				Assert.True(Engine.RunUntil(() => Host.Scenes.Find(Store + "/_playerResourcesStatusBar/_cashAmountClaimText")?.GetComponent<TextMeshProUGUI>().text
+					== string.Format("+{0:N0}", 1000000L * pirate.Level), 10f), "the store never showed the bundle's cash");
 			}
 			finally
 			{
 				GoogleIAB.StandInPaid = false;
 			}
-			Assert.True(Engine.RunUntil(() => Host.Scenes.Find(CashItem) == null, 10f), "the store stayed open");
+			Engine.Run(10f);
+			Assert.True(GameSession.Tap("RibbonButton", () => Host.Scenes.Find(CashItem) == null && Host.Scenes.Find(TriggeredPromotion) != null));
+			Engine.Run(1f);
+			Assert.True(GameSession.Tap(TriggeredPromotion + "/CloseButton", () => Host.Scenes.Find(TriggeredPromotion) == null));
+		}
+
+		private static void OpenStore()
+		{
+			Engine.Run(2f);
+			Assert.True(GameSession.Tap("SideMenuTab", () => JellyServiceLocator.MainMenuInterface.IsMenuOpened));
+			Assert.True(GameSession.Tap("BuyCashSpinsButton", () => Host.Scenes.Find(CashItem) != null));
+			Engine.Run(2f);
 		}
 	}
 }
