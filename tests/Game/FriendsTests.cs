@@ -241,7 +241,8 @@ namespace Tests.Game
 			Assert.True(Tap("GiftsButton", () => JellyServiceLocator.TopWoodBar.IsOpen), "the gifts never opened");
 			Assert.True(Tap("WoodBarRightButton", () => Row("GiftAmount", "70K") != null), "the gift was not listed");
 			Engine.Run(1f);
-			Assert.Single(Engine.Objects, go => go.activeInHierarchy && go.name == "GiftAmount");
+			Assert.Single(Engine.Objects, go => go.activeInHierarchy && go.name == "GiftAmount"
+				&& (go.GetComponent<TextMeshProUGUI>()?.text ?? go.GetComponent<UnityEngine.UI.Text>()?.text) == "70K");
 			Assert.True(TapIn(Row("GiftAmount", "70K"), "ClaimGiftButton", () => JellyServiceLocator.CkmClient.LatestPlayerImage.Cash == cash + 70000), "the claimed cash was not added");
 			Assert.True(Me.Gifts.Single(g => g.From == mate.Id).Claimed);
 

@@ -53,8 +53,11 @@ namespace Tests.Game
 				OpenStore();
 				int spins = pirate.Spins;
 				Assert.True(GameSession.Tap("_purchaseButton", () => pirate.Cash == cash + 6000000 + 1000000L * pirate.Level && pirate.Spins == spins + 100));
+				// The store shows the bundle's cash as the login's offer holds it.
+				long bundleCash = JellyServiceLocator.GetBootstrappedService<PirateKings.Assets.Scripts.Managers.ISpecialOfferBundleDataManager>().BundleItems
+					.Single(item => item.Valuable == PirateKings.Framework.DataTypes.Store.PlayerResourceType.Cash).Amount;
 				Assert.True(Engine.RunUntil(() => Host.Scenes.Find(Store + "/_playerResourcesStatusBar/_cashAmountClaimText")?.GetComponent<TextMeshProUGUI>().text
-					== string.Format("+{0:N0}", 1000000L * pirate.Level), 10f), "the store never showed the bundle's cash");
+					== string.Format("+{0:N0}", bundleCash), 10f), "the store never showed the bundle's cash");
 			}
 			finally
 			{
