@@ -11,7 +11,7 @@ using UnityEngine.StandIn;
 namespace Host
 {
 	/// <summary>Plays Unity's part: registers the scenes, loads scene 0 and runs frames, reading the player's input
-	/// (tap NAME, hold NAME SECONDS, type TEXT, swipe X0 Y0 X1 Y1, key KEYCODE, wait SECONDS, pause SECONDS, push ID, show, quit) from standard input.</summary>
+	/// (tap NAME, hold NAME SECONDS, type TEXT, swipe X0 Y0 X1 Y1 [NAME], key KEYCODE, wait SECONDS, pause SECONDS, push ID, show, quit) from standard input.</summary>
 	public static class Program
 	{
 		public static int Main(string[] args)
@@ -93,12 +93,17 @@ namespace Host
 					Pointer.Type(argument);
 					break;
 				case "swipe":
-					float[] points = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries)
+					string[] swipe = argument.Split(' ', 5, StringSplitOptions.RemoveEmptyEntries);
+					float[] points = swipe.Take(4)
 						.Select(p => float.TryParse(p, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : float.NaN).ToArray();
-					if (points.Length == 4 && !points.Any(float.IsNaN))
-						Pointer.Swipe(new Vector2(points[0], points[1]), new Vector2(points[2], points[3]));
+					// The drag starts on the object named after the points, if any: there is no geometry to find it under the point.
+					GameObject dragged = swipe.Length == 5 ? Scenes.Find(swipe[4].Trim()) : null;
+					if (points.Length != 4 || points.Any(float.IsNaN))
+						Console.WriteLine("[Host] swipe X0 Y0 X1 Y1 [NAME] (screen fractions from the bottom left; NAME: the object the drag starts on)");
+					else if (swipe.Length == 5 && dragged == null)
+						Console.WriteLine("[Host] nothing active is named " + swipe[4].Trim());
 					else
-						Console.WriteLine("[Host] swipe X0 Y0 X1 Y1 (screen fractions from the bottom left)");
+						Pointer.Swipe(new Vector2(points[0], points[1]), new Vector2(points[2], points[3]), dragged);
 					break;
 				case "key":
 					if (Enum.TryParse(argument, true, out KeyCode key))
@@ -127,7 +132,7 @@ namespace Host
 					Engine.Quit();
 					break;
 				default:
-					Console.WriteLine("[Host] commands: tap NAME | hold NAME SECONDS | type TEXT | swipe X0 Y0 X1 Y1 | key KEYCODE | wait SECONDS | pause SECONDS | push ID | show | quit");
+					Console.WriteLine("[Host] commands: tap NAME | hold NAME SECONDS | type TEXT | swipe X0 Y0 X1 Y1 [NAME] | key KEYCODE | wait SECONDS | pause SECONDS | push ID | show | quit");
 					break;
 			}
 			return 0f;

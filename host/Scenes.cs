@@ -381,13 +381,14 @@ namespace Host
 			AdminButton("DevelopmentFacebookId", facebook.transform, facebook.OnDevelopmentFacebookId);
 		}
 
-		/// <summary>The side menu as the scene file holds it: its tab and settings buttons, and the settings page with its back,
+		/// <summary>The side menu as the scene file holds it: its tab, settings and news buttons, and the settings page with its back,
 		/// credits and language buttons, the sound buttons and sliders and the notification toggles.</summary>
 		private static void MainMenu(GameObject gameplay, MainMenuController controller)
 		{
 			var menu = Engine.Build("SideMenu", gameplay.transform, typeof(MainMenuSideMenuButtonHandlers)).GetComponent<MainMenuSideMenuButtonHandlers>();
 			Click(menu, "SideMenuTab", menu.OnSlideRightSideMenuClick);
 			Click(menu, "SettingsButton", menu.OnSettingsButtonClick);
+			Click(menu, "NewsButton", menu.OnNewsButtonClick);
 			var second = Part<MainMenuSecondPageController>(controller, "_secondPageController", "SecondPage", true);
 			var settings = Part<MainMenuSettingsPage>(second, "_settingsPage", "SettingsPage", true);
 			Click(settings, "SettingsBackButton", settings.OnSettingsPageBackButtonClick);

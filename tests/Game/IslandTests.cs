@@ -163,8 +163,8 @@ namespace Tests.Game
 			GameSession.WaitForWheel();
 			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
 			// The side menu's news button shows the news menu.
-			JellyServiceLocator.CoroutineService.StartCoroutine(JellySingletonHolder<NewsMenu, NewsMenu>.Instance.Show());
-			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("News1") != null && TopMenu.Instance.IsContentOpen, 10f), "no news entry");
+			Assert.True(GameSession.Tap("SideMenuTab", () => JellyServiceLocator.MainMenuInterface.IsMenuOpened), "the side menu never opened");
+			Assert.True(GameSession.Tap("NewsButton", () => Host.Scenes.Find("News1") != null && TopMenu.Instance.IsContentOpen), "no news entry");
 			Assert.Equal(attacker.Name + " attacked your Ships: DamagedItem", GameSession.Find("News1").GetComponent<UnityEngine.UI.Text>().text);
 
 			Assert.True(GameSession.Tap("News1", () => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.ViewIsland && IslandNameView.Instance.IsOpen), "the attacker's island never showed");
@@ -199,6 +199,16 @@ namespace Tests.Game
 			Assert.InRange(Me.Cash - cash, 50000, 51000);
 			Assert.Equal(0, Me.Bucket);
 			Assert.True(Engine.RunUntil(() => Client.LatestPlayerImage.Cash == Me.Cash && GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text == Me.Cash.ToString("N0"), 10f));
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("MapCloseButton") != null, 10f), "the map's close button never came back");
+
+			// A drag across the map (an island's width to the left) brings Island 2, whose pirate costs: the top bar's cash follows it.
+			Me.Cash += 10000000;
+			Assert.True(Engine.RunUntil(() => map.IslandMapItems[0].PiratePositions[0].childCount == 1, 10f), "the bought pirate never reached its island");
+			Pointer.Swipe(new Vector2(0.6f, 0.5f), new Vector2(0.377f, 0.5f), map.gameObject);
+			Assert.True(Engine.RunUntil(() => map.SelectedIslandLevel == 2 && !map.IsScrolling && Host.Scenes.Find("PirateBar") != null, 10f), "the map never reached Island 2");
+			Assert.True(GameSession.Tap("PirateBar", () => map.PirateShop.IsVisible && !map.PirateShop.IsFading), "the pirate shop never showed");
+			Assert.True(GameSession.Tap("Pirate1", () => Me.Pirates[1] == 1), "the pirate was never bought");
+			Assert.True(Engine.RunUntil(() => GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text == Me.Cash.ToString("N0"), 10f), "the top bar's cash never followed the pirate");
 			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("MapCloseButton") != null, 10f), "the map's close button never came back");
 			Assert.True(GameSession.Tap("MapCloseButton", () => !GUIManager.Instance.IslandMapPopup.IsOpen), "the map never closed");
 			GameSession.WaitForWheel();

@@ -66,13 +66,13 @@ namespace UnityEngine
 			_next.Add(() => _buttonsUp.Add(0));
 		}
 
-		/// <summary>The host: the touch moves to a screen point and goes up there the next frame.</summary>
+		/// <summary>The host: the touch moves to a screen point the next frame, rests there the frame after and goes up then (a drag).</summary>
 		public static void Release(Vector3 position)
 		{
 			_next.Add(() =>
 			{
 				mousePosition = position;
-				_buttonsUp.Add(0);
+				_next.Add(Release);
 			});
 		}
 
@@ -82,9 +82,10 @@ namespace UnityEngine
 			_keysUp.Clear();
 			_buttonsDown.Clear();
 			_buttonsUp.Clear();
-			foreach (System.Action action in _next.ToArray())
-				action();
+			System.Action[] actions = _next.ToArray();
 			_next.Clear();
+			foreach (System.Action action in actions)
+				action();
 		}
 	}
 }

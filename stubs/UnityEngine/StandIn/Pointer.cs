@@ -68,11 +68,13 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		/// <summary>A swipe that touches nothing: the touch goes down at one point and up at the other the next frame, each given in
-		/// fractions of the screen's width and height from its bottom left, as Unity's screen points are.</summary>
-		public static void Swipe(Vector2 from, Vector2 to)
+		/// <summary>A swipe: the touch goes down at one point (on the target, if any), moves to the other the next frame and goes up
+		/// there once it rests, each point given in fractions of the screen's width and height from its bottom left, as Unity's
+		/// screen points are.</summary>
+		public static void Swipe(Vector2 from, Vector2 to, GameObject target = null)
 		{
-			_target = null;
+			_target = target;
+			_releaseFrame = Time.frameCount + 2;
 			Input.Press(new Vector3(from.x * Screen.width, from.y * Screen.height, 0f));
 			Input.Release(new Vector3(to.x * Screen.width, to.y * Screen.height, 0f));
 		}

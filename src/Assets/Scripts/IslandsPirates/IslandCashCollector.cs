@@ -122,6 +122,7 @@ public class IslandCashCollector : JellySingleton<IslandCashCollector, IslandCas
 		{
 			CompletedIslandsDataManager.UpdateServerCashBucketAmount(upgradeCompleteIslandResponse.CurrentBucketCashAmount);
 			CompletedIslandsDataManager.RegisterCompletedIslandLevelUp((byte) _islandLevel);
+			GUIManager.Instance.UpdateCash(upgradeCompleteIslandResponse.PlayerState.Cash);
 			UserTrackingManager userTracking = JellyServiceLocator.UserTrackingManager;
 			userTracking.ReportPirateBought();
 
