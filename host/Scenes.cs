@@ -749,11 +749,12 @@ namespace Host
 			Set(wheel, "_segmentObjects", segments);
 		}
 
-		/// <summary>The bet controls' plus and minus buttons, touched through the project's input.</summary>
+		/// <summary>The bet controls' plus and minus buttons, each held by its field, touched through the project's input.</summary>
 		private static void BetButtons(Transform controls)
 		{
 			foreach (string button in new[] { "_increaseBetButton", "_decreaseBetButton" })
-				Animator(Engine.Build(button, controls, typeof(PirateKingsSpinBetButton), typeof(BoxCollider)), "PressButton", "ButtonPressed", "UnlockButton", "ButtonUnlocked");
+				Set(controls.GetComponent<PirateKingsSpinBetControlsView>(), button, Animator(Engine.Build(button, controls, typeof(PirateKingsSpinBetButton), typeof(BoxCollider)),
+					"PressButton", "ButtonPressed", "UnlockButton", "ButtonUnlocked").GetComponent<PirateKingsSpinBetButton>());
 		}
 
 		/// <summary>An Animator with the plainest form of its controller: the state that each trigger leads to.</summary>

@@ -66,6 +66,32 @@ namespace Tests.Game
 		}
 
 		[Fact]
+		public void TheAttackMenuListsAMateLoadedInPlayWhoseIslandTheAttackHits()
+		{
+			Pirate me = Me();
+			Pirate mate = _session.Server.Find(p => p.IsRival && p.Name == "Anne Bonny");
+			me.Friends.Add(mate.Id);
+			mate.Friends.Add(me.Id);
+			me.FriendsStamp = mate.FriendsStamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			JellyServiceLocator.FriendsManager.LoadFriends();
+			Assert.True(Engine.RunUntil(() => JellyServiceLocator.FriendsManager.GetFriendBySecretKey(mate.Id) != null, 10f), "the mate never loaded");
+			SpinToAttack(0);
+			mate.Shields = 0;
+
+			GameObject target = Engine.Objects.FirstOrDefault(go => go.activeInHierarchy && go.name.StartsWith("FriendTarget") && go.GetComponent<UnityEngine.UI.Text>().text == mate.Name);
+			Assert.True(target != null, "the mate is not in the attack menu");
+			Pointer.Tap(target);
+			// The random target may be the mate too: the mate's own target comes once the island is loaded.
+			Assert.True(Engine.RunUntil(() => AttackManager.Instance.CurrentTarget.PlayerType == SimplePlayer.SimplePlayerType.Friend
+				&& AttackManager.Instance.CurrentTarget.SecretKey == mate.Id && Buttons.Any(Shown) && JellyServiceLocator.InputManager.CurrentInputMode == InputMode.GuiOnly, 30f), "the mate's island never loaded");
+			int item = Enumerable.Range(0, Buttons.Length).First(i => Shown(Buttons[i]) && !mate.Damaged[i]);
+			TapAndWaitForTheResult(item);
+
+			Assert.True(mate.Damaged[item]);
+			WaitForWheel();
+		}
+
+		[Fact]
 		public void AnAttackOnAShieldedTargetIsBlockedAndTakesItsShield()
 		{
 			Pirate target = SpinToAttack(1);

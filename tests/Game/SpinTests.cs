@@ -73,21 +73,45 @@ namespace Tests.Game
 			Assert.True(Engine.RunUntil(() => JellyServiceLocator.AndroidInput.IsExitPopupEnabled, 10f), "the out-of-spins funnel never ended");
 		}
 
-		[Fact]
-		public void AHeldSpinButtonStartsAutoSpinWhichSpinsOnUntilATouchOnItsVignette()
+		/// <summary>Ends the tutorial and brings the player to the second island, where bets and auto spin open.</summary>
+		private Pirate OnTheSecondIsland()
 		{
 			PromotionTests.EndTutorial(_session);
 			PromotionTests.ClosePromotions();
 			GameSession.WaitForWheel();
-			CKMClient client = JellyServiceLocator.CkmClient;
-			Pirate pirate = _session.Server.Find(p => p.Key == client.SecretKey);
-			var autoSpin = JellyServiceLocator.AutoSpinController;
-			if (pirate.Level < autoSpin.AutospinMinIsland)
+			Pirate pirate = _session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey);
+			if (pirate.Level < 2)
 			{
-				// Auto spin opens on the second island: the player completes the first.
+				// The player still on the first island sees the bets locked, and completes it.
+				Assert.Null(Host.Scenes.Find("_decreaseBetButton"));
 				new IslandTests(_session).CompleteIsland();
 				IslandTests.BackToTheWheel();
 			}
+			return pirate;
+		}
+
+		[Fact]
+		public void OnTheSecondIslandTheBetButtonsRaiseAndLowerTheBetThatTheSpinSpends()
+		{
+			Pirate pirate = OnTheSecondIsland();
+			var bets = JellyServiceLocator.WheelBetsController;
+			int bet = bets.CurrentBetMultiplier;
+			Assert.True(GameSession.Tap("_increaseBetButton", () => bets.CurrentBetMultiplier != bet), "the bet never changed");
+			int raised = bets.CurrentBetMultiplier;
+			Assert.Equal(raised.ToString(), GameSession.Find("_betValueLabel").GetComponent<TMPro.TextMeshPro>().text);
+			pirate.Spins = 50;
+			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
+			Assert.Equal(50 - raised, pirate.Spins);
+			GameSession.WaitForWheel();
+			Assert.True(GameSession.Tap("_decreaseBetButton", () => bets.CurrentBetMultiplier == bet), "the bet never went back");
+			Assert.Equal(bet.ToString(), GameSession.Find("_betValueLabel").GetComponent<TMPro.TextMeshPro>().text);
+		}
+
+		[Fact]
+		public void AHeldSpinButtonStartsAutoSpinWhichSpinsOnUntilATouchOnItsVignette()
+		{
+			Pirate pirate = OnTheSecondIsland();
+			var autoSpin = JellyServiceLocator.AutoSpinController;
 
 			// The player switches auto spin on in the settings.
 			var menu = GameSession.Find("MainMenuController").GetComponent<MainMenuController>();
@@ -99,15 +123,20 @@ namespace Tests.Game
 			Assert.True(GameSession.Tap("SideMenuTab", () => menu.CurrentState == MainMenuState.Closed));
 			GameSession.WaitForWheel();
 
-			// Held past its ignition, the button spins on with no other touch until the vignette is touched.
+			// Held past its ignition, the button spins on with no other touch: the steal that it lands is played first, then it
+			// spins on until the vignette is touched.
 			pirate.Spins = 50;
 			var wheel = (Wheel)JellySingletonHolder<IWheel, Wheel>.Instance;
-			wheel.Cheat = GameSession.CashSlot;
-			int totalSpins = pirate.TotalSpins;
+			wheel.Cheat = StealTests.StealSlot;
 			Pointer.Press(Host.Scenes.Find("GameplayContext/Button"));
 			Engine.Run(autoSpin.FullIgnitionTimeSecs + 0.5f);
 			Pointer.Release();
-			Assert.True(Engine.RunUntil(() => pirate.TotalSpins >= totalSpins + 3, 20f), "the spins stopped");
+			Assert.True(Engine.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Steal && Host.Scenes.Find("StealButton1") != null, 30f), "no spots to dig");
+			wheel.Cheat = GameSession.CashSlot;
+			int totalSpins = pirate.TotalSpins;
+			Engine.Run(3f);
+			Assert.Equal(totalSpins, pirate.TotalSpins);
+			Assert.True(GameSession.Tap("StealButton1", () => pirate.TotalSpins >= totalSpins + 2, 60f), "the spins never went on after the steal");
 			Assert.True(GameSession.Tap("AutoSpinVignette", () => !autoSpin.IsAutoSpinRunning));
 			GameSession.WaitForWheel();
 			totalSpins = pirate.TotalSpins;

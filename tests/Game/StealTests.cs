@@ -12,7 +12,7 @@ namespace Tests.Game
 	[Collection("Game")]
 	public class StealTests
 	{
-		private const int StealSlot = 5;
+		internal const int StealSlot = 5;
 		private readonly GameSession _session;
 
 		public StealTests(GameSession session)

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 
@@ -27,10 +28,11 @@ public class AttackMenu : JellySingleton<AttackMenu, AttackMenu>, ITopMenuConten
 
     /// <summary>Pins the attack's top bar, as the steal's menu does, with the targets that the player may aim at instead: the
     /// random target, the mates, and who attacked the player (revenge, by its index in the revenge list). A touch on one
-    /// loads that target's island.</summary>
+    /// loads that target's island. The mates are those known now: the prelogin's list may come after the game's start.</summary>
     public IEnumerator Show()
     {
         gameObject.SetActive(true);
+        UpdateFriendsList(MideRel.JellyServiceLocator.FriendsManager.Friends.ToArray(), true);
         _targetItems.ForEach(Destroy);
         _targetItems.Clear();
         AddTarget("RandomTarget", _randomTarget, -1);

@@ -122,6 +122,23 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 
 		OnResultFxStarted.SafeInvoke(economy);
 		yield return StartCoroutine(PlayResult(economy, result));
+		if (economy.EconomyType == WheelEconomyType.Attack || economy.EconomyType == WheelEconomyType.Steal)
+		{
+			// The attack or the steal plays out away from the wheel; back there, a spin that auto spin has begun finishes in its place.
+			TransitionManager transitions = JellySingletonHolder<TransitionManager, TransitionManager>.Instance;
+			while (!transitions.IsOnMingleScreen)
+			{
+				yield return null;
+			}
+			while (transitions.CurrentState != TransitionManager.TransitionState.Wheel || transitions.IsTransitioning)
+			{
+				yield return null;
+			}
+			if (IsSpinning)
+			{
+				yield break;
+			}
+		}
 
 		OnFinishSpin.SafeInvoke(economy);
 		JellyServiceLocator.GameplayContext.GetInstance<WheelSpinEndSignal>().Dispatch(economy);
