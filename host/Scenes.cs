@@ -155,7 +155,7 @@ namespace Host
 			DailySpin(slotMachine.GetComponent<SlotMachine>(), Find("SlotMachineButton").GetComponent<SlotMachineButton>(), gameplay);
 			FreeChest(gameplay);
 			Progress();
-			Quests(gameplay);
+			Quests(gameplay, Find("MainMenuController").GetComponent<MainMenuController>());
 			Powerups(gameplay);
 		}
 
@@ -515,12 +515,16 @@ namespace Host
 			Click(settings, "GameServicesButton", settings.OnGameServicesClick);
 		}
 
-		/// <summary>The quests menu with its three quest items, killer, robber and other, each with its skip button and its claim
-		/// button, the project's pirate button, holding the uGUI button that calls the view's handler; and the HUD's quest progress
-		/// tab. They follow the spin button among the gameplay context's views.</summary>
-		private static void Quests(GameObject gameplay)
+		/// <summary>The quests menu, a side menu of the main menu's that its tab opens and closes, with its three quest items, killer,
+		/// robber and other, each with its skip button and its claim button, the project's pirate button, holding the uGUI button
+		/// that calls the view's handler; and the HUD's quest progress tab: its "QuestProgress" clip fills the bar (the clip's event),
+		/// and its claim button's state opens the quests menu as it ends. They follow the spin button among the gameplay context's views.</summary>
+		private static void Quests(GameObject gameplay, MainMenuController controller)
 		{
-			var menu = Engine.Build("QuestsMenu", gameplay.transform, typeof(QuestsMenuController)).GetComponent<QuestsMenuController>();
+			var menu = Engine.Build("QuestsMenu", gameplay.transform, typeof(RectTransform), typeof(Animator), typeof(QuestsMenuController)).GetComponent<QuestsMenuController>();
+			Set(controller, "_questsMenuAnimator", menu.GetComponent<Animator>());
+			Set(controller, "_questsMenuRectTransform", menu.GetComponent<RectTransform>());
+			Click(menu, "QuestsTab", controller.OpenQuestsMenu);
 			Set(menu, "_questItemsGameObjects", new[] { "KillerQuest", "RobberQuest", "OtherQuest" }.Select(name =>
 			{
 				var item = Engine.Build(name, menu.transform, typeof(QuestItemView)).GetComponent<QuestItemView>();
@@ -530,7 +534,18 @@ namespace Host
 				Set(item, "_claimButton", claim.GetComponent<Button>());
 				return item.gameObject;
 			}).ToArray());
-			Engine.Build("QuestProgressTab", gameplay.transform, typeof(QuestProgressTab));
+			var tab = Engine.Build("QuestProgressTab", gameplay.transform, typeof(QuestProgressTab)).GetComponent<QuestProgressTab>();
+			Animator animator = Animator(tab.gameObject);
+			var progress = new AnimationClip { name = "QuestProgress" };
+			progress.AddEvent(new AnimationEvent { functionName = "PlayProgressBarAnimation", time = 0.1f });
+			animator.runtimeAnimatorController.animationClips = new[] { progress };
+			var end = ScriptableObject.CreateInstance<QuestProgressEndStateBehaviour>();
+			animator.runtimeAnimatorController.stateBehaviours["QuestProgress"] = new StateMachineBehaviour[] { ScriptableObject.CreateInstance<QuestProgressStateBehaviour>(), end };
+			animator.runtimeAnimatorController.stateBehaviours["QuestRewardClaimed"] = new StateMachineBehaviour[] { end };
+			Set(tab, "_animator", animator);
+			GameObject claimQuest = Click(tab, "ClaimQuestButton", tab.OnClaimButtonClicked);
+			claimQuest.SetActive(false);
+			Set(tab, "_claimButton", claimQuest);
 		}
 
 		/// <summary>The powerup store: the powerups indicator's button opens it on the gameplay context's layer, with an item for

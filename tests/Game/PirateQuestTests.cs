@@ -4,6 +4,7 @@ using MideRel;
 using Newtonsoft.Json.Linq;
 using PirateKings.Assets.Scripts.Framework.Services;
 using PirateKings.Framework.DataTypes.PirateQuests;
+using PirateKings.GUI.MainMenu;
 using PirateKings.Input;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -44,11 +45,15 @@ namespace Tests.Game
 			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
 			Assert.True(Engine.RunUntil(() => quests.OtherQuest.IsCompleted, 5f), "the quest never followed the spin");
 			Assert.Equal(other["QuestGoal"] + "/" + other["QuestGoal"], Text("OtherQuest", "_fillBarTextOverlay"));
+			// The progress tab's claim button, shown once its bar is full, opens the quests menu, where the quest is claimed.
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("ClaimQuestButton") != null, 5f), "the progress tab offered no claim");
+			Assert.True(GameSession.Tap("ClaimQuestButton", () => Menu.IsMenuOpened, 10f), "the quests menu never opened");
 			int coins = SlotMachine.Instance.CoinCount;
 			Assert.True(GameSession.Tap(Path(GameSession.Find("OtherQuest").transform) + "/_claimButton/ClaimButton",
 				() => quests.OtherQuest.QuestId != (string)other["QuestId"], 10f), "the quest was never claimed");
 			Assert.Equal(coins + (long)other["QuestReward"]["Amount"], SlotMachine.Instance.CoinCount);
 			Assert.Equal(0, quests.OtherQuest.QuestProgress);
+			Assert.True(GameSession.Tap("QuestsTab", () => !Menu.IsMenuOpened), "the quests menu never closed");
 			Assert.True(Engine.RunUntil(() => JellyServiceLocator.InputManager.CurrentInputMode == InputMode.All, 5f), "the claim never gave the input back");
 		}
 
@@ -62,11 +67,15 @@ namespace Tests.Game
 			var types = new (string Type, Func<PirateQuest> Quest)[] { ("Robber", () => quests.RobberQuest), ("Killer", () => quests.KillerQuest), ("Other", () => quests.OtherQuest) };
 			var (type, quest) = types.First(t => Host.Scenes.Find(Path(GameSession.Find(t.Type + "Quest").transform) + "/SkipButton") != null);
 			string skipped = quest().QuestId;
+			Assert.True(GameSession.Tap("QuestsTab", () => Menu.IsMenuOpened), "the quests menu never opened");
 			Assert.True(GameSession.Tap(Path(GameSession.Find(type + "Quest").transform) + "/SkipButton", () => quest().QuestId != skipped, 10f), "the quest was never skipped");
 			Assert.Equal(ServerQuest(type)["QuestId"].ToString(), quest().QuestId);
 			Assert.False(quests.CanSkipQuest);
+			Assert.True(GameSession.Tap("QuestsTab", () => !Menu.IsMenuOpened), "the quests menu never closed");
 			Assert.True(Engine.RunUntil(() => JellyServiceLocator.InputManager.CurrentInputMode == InputMode.All, 5f), "the skip never gave the input back");
 		}
+
+		private static MainMenuController Menu => GameSession.Find("MainMenuController").GetComponent<MainMenuController>();
 
 		private static string Path(Transform t)
 		{
