@@ -797,6 +797,9 @@ namespace Host
 			Engine.Build("PowerupContext", null, typeof(PowerupContextView));
 			Engine.Build("ClaimGiftsTopBarContentContext", null, typeof(ClaimGiftsTopBarContentContextView));
 			Engine.Build("PowerupsIndicator", null, typeof(PowerupsIndicatorView));
+			// The side menu's free chest video button: the gameplay context mediates it once the popup manager it opens is bound.
+			var menuFreeChest = Engine.Build("MenuFreeChestVideoButton", null, typeof(MenuFreeChestVideoButtonView)).GetComponent<MenuFreeChestVideoButtonView>();
+			Set(menuFreeChest, "_buttonImage", Click(menuFreeChest, "MenuFreeChestButton", menuFreeChest.ButtonClickedHandler).GetComponent<Image>());
 			FriendsInterface();
 			PowerupStore();
 		}

@@ -1,6 +1,8 @@
 using MideRel;
 using PirateKings.Framework.DataTypes;
+using PirateKings.GUI.MainMenu;
 using PirateKings.Input;
+using PirateKings.StandIn.Server;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -35,6 +37,23 @@ namespace Tests.Game
 			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Cash, client.LatestPlayerImage.Cash);
 			Assert.Equal(_session.Server.Find(p => p.Key == client.SecretKey).Spins, client.LatestPlayerImage.Spins);
 			Assert.Equal(client.LatestPlayerImage.Cash.ToString("N0"), GameSession.Find("TopMenuCash").GetComponent<exSpriteFont>().text);
+		}
+
+		[Fact]
+		public void TheSideMenusFreeChestButtonPlaysAVideoWhoseChestIsClaimedOnce()
+		{
+			GameSession.WaitForWheel();
+			CKMClient client = JellyServiceLocator.CkmClient;
+			Pirate pirate = _session.Server.Find(p => p.Key == client.SecretKey);
+			int videos = pirate.Videos;
+			var menu = GameSession.Find("MainMenuController").GetComponent<MainMenuController>();
+			Assert.True(GameSession.Tap("SideMenuTab", () => menu.CurrentState == MainMenuState.SideMenuOpened), "the side menu never opened");
+			Assert.True(GameSession.Tap("MenuFreeChestButton", () => Host.Scenes.Find(ChestClaim) != null, 20f), "no chest to claim");
+			Assert.True(GameSession.Tap(ChestClaim, () => Host.Scenes.Find("FreeChestPopup(Clone)") == null, 10f), "the chest never closed");
+			Engine.Run(2f);
+			Assert.Equal(videos + 1, pirate.Videos);
+			Assert.Equal(pirate.Cash, client.LatestPlayerImage.Cash);
+			Assert.True(GameSession.Tap("SideMenuTab", () => menu.CurrentState == MainMenuState.Closed), "the side menu never closed");
 		}
 
 		[Fact]
