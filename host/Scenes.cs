@@ -431,7 +431,14 @@ namespace Host
 			Part<Text>(rating, "TitleText", "Title", true).text = "Enjoying Pirate Kings?";
 			var stars = Part<StarsRating>(Part<RectTransform>(rating, "RatingScreen", "RatingScreen", true), null, "Stars", true);
 			Set(rating, "_ratingStars", stars);
-			stars.Stars = Enumerable.Range(1, 5).Select(i => Engine.Build("Filled", Engine.Build("Star" + i, stars.transform).transform).transform.parent).ToArray();
+			// Each star's button rates with its number, as the scene's listener gives it.
+			stars.Stars = Enumerable.Range(1, 5).Select(i =>
+			{
+				GameObject star = Engine.Build("Star" + i, stars.transform, typeof(Image), typeof(UnityEngine.UI.Button));
+				Engine.Build("Filled", star.transform);
+				star.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => stars.Rate(i));
+				return star.transform;
+			}).ToArray();
 			stars.OKButton = Click(stars, "RateButton", stars.OK);
 			Part<RectTransform>(stars, "DisabledButton", "RateButtonDisabled", true);
 			Click(Part<RectTransform>(rating, "BadRatingScreen", "BadRatingScreen", false), "SupportButton", rating.Support);
