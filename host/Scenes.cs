@@ -427,6 +427,11 @@ namespace Host
 			var expired = Part<PirateKings.GUI.Side_Menu.MessagePopups.SessionExpiredMessagePopup>(message, "_sessionExpiredMessagePopup", "SessionExpiredPopup", true);
 			Part<Text>(expired, null, "Text", true).text = "Your session has expired. Log in again to keep playing.";
 			Click(expired, "ReloginButton", message.ConfirmAction);
+			// The Facebook connect popup that the out-of-spins funnel ends with: its close button closes it; its bottle is a part of its own.
+			var facebook = Part<FacebookConnect>(gui, "_facebookConnect", "_facebookConnect", false);
+			facebook.PirateBottleImage = Part<tk2dSprite>(facebook, null, "PirateBottleImage", true);
+			facebook.CloseButton = Part<UIButton>(facebook, null, "CloseButton", true, typeof(BoxCollider));
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(facebook.CloseButton.OnClick, facebook.CloseClicked);
 			var rating = Part<RatingPopup>(message, "_ratingPopup", "RatingPopup", true);
 			Part<Text>(rating, "TitleText", "Title", true).text = "Enjoying Pirate Kings?";
 			var stars = Part<StarsRating>(Part<RectTransform>(rating, "RatingScreen", "RatingScreen", true), null, "Stars", true);

@@ -66,10 +66,11 @@ namespace Tests.Game
 			Assert.True(Engine.RunUntil(() => PopupTests.Opened<WatchVideoPopupMediator>("WatchVideoPopup(Clone)"), 10f), "no video offer");
 			Assert.True(GameSession.Tap(PopupTests.Layer + "WatchVideoPopup(Clone)/CloseButton", () => Host.Scenes.Find("WatchVideoPopup(Clone)") == null));
 
-			// The funnel goes on to the Facebook connect offer; the player declines with the back key and the funnel ends.
+			// The funnel goes on to the Facebook connect offer; the player declines with its close button and the funnel ends.
 			Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<FacebookConnect>()?.IsOpen == true, 10f), "no Facebook connect offer");
 			Engine.Run(1f);
-			Input.PressKey(KeyCode.Escape);
+			Assert.True(GameSession.Tap("GUIManager/_facebookConnect/CloseButton", () => !UnityEngine.Object.FindObjectOfType<FacebookConnect>().IsOpen), "the Facebook connect offer never closed");
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("_facebookConnect") == null, 5f), "the Facebook connect offer stayed on screen");
 			Assert.True(Engine.RunUntil(() => JellyServiceLocator.AndroidInput.IsExitPopupEnabled, 10f), "the out-of-spins funnel never ended");
 		}
 

@@ -210,7 +210,7 @@ public class FacebookConnect : FadingPopup
 
     protected override void SetModals()
     {
-        JellyServiceLocator.InputManager.SetModal(FacebookButton.gameObject, PlayButton.gameObject);
+        JellyServiceLocator.InputManager.SetModal(FacebookButton.gameObject, PlayButton.gameObject, CloseButton.gameObject);
     }
 
     private void CallBaseShow()
