@@ -398,8 +398,12 @@ namespace Host
 			Part<RectTransform>(sound, "_sfxMuted", "EffectsMuted", false);
 			Click(sound, "MusicButton", sound.OnMusicButtonClicked);
 			Click(sound, "EffectsButton", sound.OnEffectsButtonClicked);
-			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<UnityEngine.UI.Slider>(sound, "_musicVolumeSlider", "MusicSlider", true).onValueChanged, sound.OnMusicVolumeSliderValueChanged);
-			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<UnityEngine.UI.Slider>(sound, "_effectsVolumeSlider", "EffectsSlider", true).onValueChanged, sound.OnEfectsVolumeSliderValueChanged);
+			// The sliders start at full volume, as the scene file holds them; the sound controller sets them to the saved volumes.
+			var musicSlider = Part<UnityEngine.UI.Slider>(sound, "_musicVolumeSlider", "MusicSlider", true);
+			var effectsSlider = Part<UnityEngine.UI.Slider>(sound, "_effectsVolumeSlider", "EffectsSlider", true);
+			musicSlider.value = effectsSlider.value = 1f;
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(musicSlider.onValueChanged, sound.OnMusicVolumeSliderValueChanged);
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(effectsSlider.onValueChanged, sound.OnEfectsVolumeSliderValueChanged);
 			var notifications = Part<NotificationsGuiController>(Part<RectTransform>(settings, "_notificationsContainer", "Notifications", true), null, "NotificationToggles", true);
 			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<Toggle>(notifications, "_attackStealNotificationsToggle", "AttackStealNotificationsToggle", true).onValueChanged, notifications.OnAttackStealToggle);
 			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<Toggle>(notifications, "_generalNotificationsToggle", "GeneralNotificationsToggle", true).onValueChanged, notifications.OnGeneralNotificationsToggle);

@@ -1,3 +1,4 @@
+using System.Reflection;
 using I2.Loc;
 using MideRel;
 using MideRel.SaveManger;
@@ -30,12 +31,31 @@ namespace Tests.Game
 			Assert.True(GameSession.Tap("MusicButton", () => Host.Scenes.Find("MusicMuted") != null));
 			Assert.Equal(0f, JellySingletonHolder<AudioManager, AudioManager>.Instance.MusicVolume);
 			Assert.Equal(0f, JellySaveManager.Load("MusicVolume", 1f));
-			Assert.True(GameSession.Tap("MusicButton", () => Host.Scenes.Find("MusicMuted") == null));
+			Assert.True(GameSession.Tap("EffectsButton", () => Host.Scenes.Find("EffectsMuted") != null));
 
 			string key = JellyServiceLocator.CkmClient.SecretKey;
 			Assert.True(GameSession.Tap("LanguageButton", () => _session.Server.Find(p => p.Key == key).Language == "es"), "the server never heard of the language");
 			Assert.Equal("Spanish", LocalizationManager.CurrentLanguage);
-			Assert.True(GameSession.Tap("LanguageButton", () => _session.Server.Find(p => p.Key == key).Language == "en"));
+
+			// The game starts again, a new process: the I2 plug-in has its language to load, and the settings page shows the saved
+			// sound muted; a tap restores each sound, and one tap on the language gives English.
+			typeof(LocalizationManager).GetField("_currentLanguage", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Engine.Reset();
+			Host.Scenes.Register();
+			Engine.LoadScene(0, false);
+			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == 3 && Host.Scenes.Find("MainMenuView") != null, 60f), "the game never started again");
+			Engine.Run(2f);
+			PromotionTests.ClosePromotions();
+			GameSession.WaitForWheel();
+			menu = GameSession.Find("MainMenuController").GetComponent<MainMenuController>();
+			Assert.True(GameSession.Tap("SideMenuTab", () => menu.CurrentState == MainMenuState.SideMenuOpened), "the side menu never opened");
+			Assert.True(GameSession.Tap("SettingsButton", () => menu.CurrentState == MainMenuState.SettingsOpened), "the settings never opened");
+			Assert.NotNull(Host.Scenes.Find("MusicMuted"));
+			Assert.NotNull(Host.Scenes.Find("EffectsMuted"));
+			Assert.True(GameSession.Tap("MusicButton", () => Host.Scenes.Find("MusicMuted") == null), "the music was never restored");
+			Assert.True(JellySingletonHolder<AudioManager, AudioManager>.Instance.MusicVolume > 0f);
+			Assert.True(GameSession.Tap("EffectsButton", () => Host.Scenes.Find("EffectsMuted") == null), "the effects were never restored");
+			Assert.True(GameSession.Tap("LanguageButton", () => _session.Server.Find(p => p.Key == key).Language == "en"), "one tap didn't give English");
 
 			Assert.True(GameSession.Tap("CreditsButton", () => PopupTests.Opened<CreditsPopupMediator>("CreditsPopup(Clone)")), "no credits");
 			Assert.Equal(key, GameSession.Find("PlayerSecretKey").GetComponent<UnityEngine.UI.InputField>().text);

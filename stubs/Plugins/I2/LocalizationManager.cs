@@ -1,6 +1,7 @@
 // Stand-in for I2 Localization: LocalizationManager, the languages and terms of the project's language source (the text
 // resource I2Languages: a header "Term,English [en],Spanish [es]…" and a line a term, if the project ships one) and those
-// it is given with SetLanguageAndCode; English at first. It raises OnLocalizeEvent when the language changes.
+// it is given with SetLanguageAndCode; English at first. It raises OnLocalizeEvent when the language changes, and keeps the
+// chosen language in PlayerPrefs, as the plug-in does, for the next start.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +35,14 @@ namespace I2.Loc
 
 		public static event OnLocalizeCallback OnLocalizeEvent;
 
-		public static string CurrentLanguage { get; private set; } = "English";
+		private const string LanguageKey = "I2Language";
+		private static string _currentLanguage;
+
+		public static string CurrentLanguage
+		{
+			get { return _currentLanguage ?? (_currentLanguage = PlayerPrefs.GetString(LanguageKey, "English")); }
+			private set { PlayerPrefs.SetString(LanguageKey, _currentLanguage = value); }
+		}
 
 		public static bool IsRight2Left => _rightToLeftCodes.Contains(GetLanguageCode(CurrentLanguage).Split('-')[0]);
 
