@@ -103,7 +103,7 @@ namespace Tests.Game
 			Assert.Null(Host.Scenes.Find("RateButton"));
 			Assert.True(GameSession.Tap("Star4", () => Host.Scenes.Find("RateButton") != null), "the star offered no rate button");
 			Assert.True(GameSession.Tap("RateButton", () => Host.Scenes.Find("GoodRatingScreen") != null), "the rating was never taken");
-			Assert.True(GameSession.Tap("RateUsButton", () => !GUIManager.Instance.MessagePopup.IsOpen), "the rating popup never closed");
+			Assert.True(GameSession.Tap("RateUsButton", () => Host.Scenes.Find("RatingPopup") == null), "the rating popup never closed");
 		}
 
 		/// <summary>Whether the popup is on screen with its mediator.</summary>

@@ -106,13 +106,13 @@ public class RatingPopup : MonoBehaviour
     public void Support()
     {
         Application.OpenURL("https://support.example/help/Support.aspx");
-        JellySingletonHolder<GUIManager, GUIManager>.Instance.MessagePopup.Close();
+        JellySingletonHolder<GUIManager, GUIManager>.Instance.MessagePopup.Close(AnalyticsManager.ExtraData.PopupClosed);
     }
 
     public void AppStore()
     {
 
         ExternalLinkManager.OpenAppInStore();
-        JellySingletonHolder<GUIManager, GUIManager>.Instance.MessagePopup.Close();
+        JellySingletonHolder<GUIManager, GUIManager>.Instance.MessagePopup.Close(AnalyticsManager.ExtraData.PopupClosed);
     }
 }
