@@ -155,7 +155,7 @@ namespace Host
 			DailySpin(slotMachine.GetComponent<SlotMachine>(), Find("SlotMachineButton").GetComponent<SlotMachineButton>(), gameplay);
 			FreeChest(gameplay);
 			Progress();
-			Quests(gameplay);
+			Quests(gameplay, Find("MainMenuController").GetComponent<MainMenuController>());
 			Powerups(gameplay);
 		}
 
@@ -408,8 +408,12 @@ namespace Host
 			Part<RectTransform>(sound, "_sfxMuted", "EffectsMuted", false);
 			Click(sound, "MusicButton", sound.OnMusicButtonClicked);
 			Click(sound, "EffectsButton", sound.OnEffectsButtonClicked);
-			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<UnityEngine.UI.Slider>(sound, "_musicVolumeSlider", "MusicSlider", true).onValueChanged, sound.OnMusicVolumeSliderValueChanged);
-			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<UnityEngine.UI.Slider>(sound, "_effectsVolumeSlider", "EffectsSlider", true).onValueChanged, sound.OnEfectsVolumeSliderValueChanged);
+			// The sliders start at full volume, as the scene file holds them; the sound controller sets them to the saved volumes.
+			var musicSlider = Part<UnityEngine.UI.Slider>(sound, "_musicVolumeSlider", "MusicSlider", true);
+			var effectsSlider = Part<UnityEngine.UI.Slider>(sound, "_effectsVolumeSlider", "EffectsSlider", true);
+			musicSlider.value = effectsSlider.value = 1f;
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(musicSlider.onValueChanged, sound.OnMusicVolumeSliderValueChanged);
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(effectsSlider.onValueChanged, sound.OnEfectsVolumeSliderValueChanged);
 			var notifications = Part<NotificationsGuiController>(Part<RectTransform>(settings, "_notificationsContainer", "Notifications", true), null, "NotificationToggles", true);
 			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<Toggle>(notifications, "_attackStealNotificationsToggle", "AttackStealNotificationsToggle", true).onValueChanged, notifications.OnAttackStealToggle);
 			UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<Toggle>(notifications, "_generalNotificationsToggle", "GeneralNotificationsToggle", true).onValueChanged, notifications.OnGeneralNotificationsToggle);
@@ -437,11 +441,23 @@ namespace Host
 			var expired = Part<PirateKings.GUI.Side_Menu.MessagePopups.SessionExpiredMessagePopup>(message, "_sessionExpiredMessagePopup", "SessionExpiredPopup", true);
 			Part<Text>(expired, null, "Text", true).text = "Your session has expired. Log in again to keep playing.";
 			Click(expired, "ReloginButton", message.ConfirmAction);
+			// The Facebook connect popup that the out-of-spins funnel ends with: its close button closes it; its bottle is a part of its own.
+			var facebook = Part<FacebookConnect>(gui, "_facebookConnect", "_facebookConnect", false);
+			facebook.PirateBottleImage = Part<tk2dSprite>(facebook, null, "PirateBottleImage", true);
+			facebook.CloseButton = Part<UIButton>(facebook, null, "CloseButton", true, typeof(BoxCollider));
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(facebook.CloseButton.OnClick, facebook.CloseClicked);
 			var rating = Part<RatingPopup>(message, "_ratingPopup", "RatingPopup", true);
 			Part<Text>(rating, "TitleText", "Title", true).text = "Enjoying Pirate Kings?";
 			var stars = Part<StarsRating>(Part<RectTransform>(rating, "RatingScreen", "RatingScreen", true), null, "Stars", true);
 			Set(rating, "_ratingStars", stars);
-			stars.Stars = Enumerable.Range(1, 5).Select(i => Engine.Build("Filled", Engine.Build("Star" + i, stars.transform).transform).transform.parent).ToArray();
+			// Each star's button rates with its number, as the scene's listener gives it.
+			stars.Stars = Enumerable.Range(1, 5).Select(i =>
+			{
+				GameObject star = Engine.Build("Star" + i, stars.transform, typeof(Image), typeof(UnityEngine.UI.Button));
+				Engine.Build("Filled", star.transform);
+				star.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => stars.Rate(i));
+				return star.transform;
+			}).ToArray();
 			stars.OKButton = Click(stars, "RateButton", stars.OK);
 			Part<RectTransform>(stars, "DisabledButton", "RateButtonDisabled", true);
 			Click(Part<RectTransform>(rating, "BadRatingScreen", "BadRatingScreen", false), "SupportButton", rating.Support);
@@ -525,12 +541,16 @@ namespace Host
 			Click(settings, "GameServicesButton", settings.OnGameServicesClick);
 		}
 
-		/// <summary>The quests menu with its three quest items, killer, robber and other, each with its skip button and its claim
-		/// button, the project's pirate button, holding the uGUI button that calls the view's handler; and the HUD's quest progress
-		/// tab. They follow the spin button among the gameplay context's views.</summary>
-		private static void Quests(GameObject gameplay)
+		/// <summary>The quests menu, a side menu of the main menu's that its tab opens and closes, with its three quest items, killer,
+		/// robber and other, each with its skip button and its claim button, the project's pirate button, holding the uGUI button
+		/// that calls the view's handler; and the HUD's quest progress tab: its "QuestProgress" clip fills the bar (the clip's event),
+		/// and its claim button's state opens the quests menu as it ends. They follow the spin button among the gameplay context's views.</summary>
+		private static void Quests(GameObject gameplay, MainMenuController controller)
 		{
-			var menu = Engine.Build("QuestsMenu", gameplay.transform, typeof(QuestsMenuController)).GetComponent<QuestsMenuController>();
+			var menu = Engine.Build("QuestsMenu", gameplay.transform, typeof(RectTransform), typeof(Animator), typeof(QuestsMenuController)).GetComponent<QuestsMenuController>();
+			Set(controller, "_questsMenuAnimator", menu.GetComponent<Animator>());
+			Set(controller, "_questsMenuRectTransform", menu.GetComponent<RectTransform>());
+			Click(menu, "QuestsTab", controller.OpenQuestsMenu);
 			Set(menu, "_questItemsGameObjects", new[] { "KillerQuest", "RobberQuest", "OtherQuest" }.Select(name =>
 			{
 				var item = Engine.Build(name, menu.transform, typeof(QuestItemView)).GetComponent<QuestItemView>();
@@ -540,7 +560,18 @@ namespace Host
 				Set(item, "_claimButton", claim.GetComponent<Button>());
 				return item.gameObject;
 			}).ToArray());
-			Engine.Build("QuestProgressTab", gameplay.transform, typeof(QuestProgressTab));
+			var tab = Engine.Build("QuestProgressTab", gameplay.transform, typeof(QuestProgressTab)).GetComponent<QuestProgressTab>();
+			Animator animator = Animator(tab.gameObject);
+			var progress = new AnimationClip { name = "QuestProgress" };
+			progress.AddEvent(new AnimationEvent { functionName = "PlayProgressBarAnimation", time = 0.1f });
+			animator.runtimeAnimatorController.animationClips = new[] { progress };
+			var end = ScriptableObject.CreateInstance<QuestProgressEndStateBehaviour>();
+			animator.runtimeAnimatorController.stateBehaviours["QuestProgress"] = new StateMachineBehaviour[] { ScriptableObject.CreateInstance<QuestProgressStateBehaviour>(), end };
+			animator.runtimeAnimatorController.stateBehaviours["QuestRewardClaimed"] = new StateMachineBehaviour[] { end };
+			Set(tab, "_animator", animator);
+			GameObject claimQuest = Click(tab, "ClaimQuestButton", tab.OnClaimButtonClicked);
+			claimQuest.SetActive(false);
+			Set(tab, "_claimButton", claimQuest);
 		}
 
 		/// <summary>The powerup store: the powerups indicator's button opens it on the gameplay context's layer, with an item for
@@ -791,6 +822,9 @@ namespace Host
 			Engine.Build("PowerupContext", null, typeof(PowerupContextView));
 			Engine.Build("ClaimGiftsTopBarContentContext", null, typeof(ClaimGiftsTopBarContentContextView));
 			Engine.Build("PowerupsIndicator", null, typeof(PowerupsIndicatorView));
+			// The side menu's free chest video button: the gameplay context mediates it once the popup manager it opens is bound.
+			var menuFreeChest = Engine.Build("MenuFreeChestVideoButton", null, typeof(MenuFreeChestVideoButtonView)).GetComponent<MenuFreeChestVideoButtonView>();
+			Set(menuFreeChest, "_buttonImage", Click(menuFreeChest, "MenuFreeChestButton", menuFreeChest.ButtonClickedHandler).GetComponent<Image>());
 			FriendsInterface();
 			PowerupStore();
 		}
