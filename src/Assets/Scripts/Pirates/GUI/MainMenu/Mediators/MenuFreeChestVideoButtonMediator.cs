@@ -147,7 +147,7 @@ public class MenuFreeChestVideoButtonMediator : strange.extensions.mediation.imp
 
     private void ShowNoVideoPopupWhenReady()
     {
-        if (MainMenuController.IsMenuOpened)
+        if (JellySingletonHolder<TransitionManager, TransitionManager>.Instance.CurrentState == TransitionManager.TransitionState.Closed)
         {
             _isSubscribedToMenuClose = true;
         }
