@@ -124,9 +124,11 @@ namespace UnityEngine.StandIn
 		/// <summary>Resets the engine to no objects and no scenes (for tests).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in SceneObjects.ToArray())
-				if (go.transform.parent == null)
-					DestroyNow(go);
+			// An object that a script makes as it is destroyed (a helper it asks for) goes too, else it would outlive the reset.
+			for (int pass = 0; pass < 3 && SceneObjects.Any(go => !go.destroyed && go.transform.parent == null); pass++)
+				foreach (GameObject go in SceneObjects.ToArray())
+					if (go.transform.parent == null)
+						DestroyNow(go);
 			SceneObjects.Clear();
 			_coroutines.Clear();
 			_invocations.Clear();
