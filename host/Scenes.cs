@@ -226,6 +226,8 @@ namespace Host
 			var friendsConnect = Part<FriendsConnectView>(woodBar, "_friendsConnectPrefab", "FriendsConnect", false);
 			var myMaties = Part<MyMatiesView>(friendsConnect, "_myMatiesPrefab", "MyMaties", false, typeof(Animator));
 			Click(myMaties, "AddNewMateButton", myMaties.OnAddNewBtn);
+			// The search field: each change of its text filters the mates by name.
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(Input(myMaties, "_inputField", "SearchMatesInput").onValueChanged, myMaties.OnSearchFriendsTextChange);
 			var myMatiesList = Part<MyMatiesListView>(myMaties, "_myMatiesListView", "MyMatiesList", true);
 			// The list is what the view switches off when the last mate is removed.
 			Set(myMaties, "_friendsListGameObject", myMatiesList.gameObject);
@@ -736,6 +738,11 @@ namespace Host
 			nameView.BackButton = Engine.Build("BackButton", nameView.transform, typeof(SideMenuButton), typeof(BoxCollider));
 			nameView.BackButton.GetComponent<SideMenuButton>().Receiver = otherIslands;
 			nameView.BackButton.GetComponent<SideMenuButton>().Function = "ReturnToWheel";
+			// The top bar's close tab closes the bar, or shows its closed content again (TopMenu.OnCloseButton).
+			var topMenu = Find("TopMenu").GetComponent<TopMenu>();
+			topMenu.CloseTab = Engine.Build("CloseTab", topMenu.transform, typeof(SideMenuButton), typeof(BoxCollider)).transform;
+			topMenu.CloseTab.GetComponent<SideMenuButton>().Receiver = topMenu.gameObject;
+			topMenu.CloseTab.GetComponent<SideMenuButton>().Function = "OnCloseButton";
 			Find("NewsMenu").GetComponent<NewsMenu>().NewsItemPrefab = Prefab("NewsItem", typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
 			Find("AttackMenu").GetComponent<AttackMenu>().TargetItemPrefab = Prefab("TargetItem", typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
 		}
@@ -1071,10 +1078,16 @@ namespace Host
 			return type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) ?? Field(type.BaseType, field);
 		}
 
-		/// <summary>The first active object with that name, or that path from a root ("Root/Child").</summary>
+		/// <summary>The first active object with that name, or that path from a root ("Root/Child"); "NAME#N" is the Nth of them
+		/// (a list's rows share their names).</summary>
 		public static GameObject Find(string nameOrPath)
 		{
-			return Engine.Objects.FirstOrDefault(go => go.activeInHierarchy && (go.name == nameOrPath || Path(go.transform) == nameOrPath));
+			int mark = nameOrPath.LastIndexOf('#');
+			if (mark > 0 && int.TryParse(nameOrPath.Substring(mark + 1), out int nth))
+				nameOrPath = nameOrPath.Substring(0, mark);
+			else
+				nth = 1;
+			return Engine.Objects.Where(go => go.activeInHierarchy && (go.name == nameOrPath || Path(go.transform) == nameOrPath)).Skip(nth - 1).FirstOrDefault();
 		}
 
 		/// <summary>Writes the active objects of the loaded scenes as a tree, each with its text.</summary>

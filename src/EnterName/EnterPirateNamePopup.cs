@@ -291,6 +291,7 @@ public class EnterPirateNamePopup : MonoBehaviour
         JellySingletonHolder<GUIManager, GUIManager>.Instance.UpdatePlayerName(_newPlayersName);
         
         _fader.Hide();
+        _isSendingName = false;
 
         gameObject.SetActive(false);
         JellyServiceLocator.InputManager.UnlockInput(_inputLock);

@@ -93,6 +93,7 @@ namespace PirateKings.StandIn.Server
 			}
 			long gold = Economy.AttackGold(me.Level) / (result == "Shield" || result == "HitCoinStash" ? 2 : 1);
 			long multiplied = gold * me.PendingBet * (me.DoubleHitUntil > DateTime.UtcNow ? 2 : 1);
+			me.DoubleHitUntil = DateTime.MinValue;
 			me.Earn(multiplied);
 			string kind = result == "Shield" ? "Blocked" : result == "DestroyedItem" ? "Destroyed" : "Damaged";
 			me.Count("Attacks." + kind);
@@ -319,10 +320,10 @@ namespace PirateKings.StandIn.Server
 			};
 		}
 
+		/// <summary>The double hit's video is not held to the day's video limit (the client plays it whatever the cap); the double
+		/// hit lasts until the next attack uses it up.</summary>
 		private JObject DoubleHit(Pirate me, JObject q)
 		{
-			Require(VideosLeft(me) > 0);
-			me.Videos++;
 			me.DoubleHitUntil = DateTime.UtcNow.AddMinutes(10);
 			return new JObject();
 		}

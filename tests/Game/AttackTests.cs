@@ -18,7 +18,7 @@ namespace Tests.Game
 	{
 		private const int AttackSlot = 1;
 		private const int ShieldSlot = 3;
-		private static readonly string[] Buttons = { "Building", "Animal", "Ship", "Nature", "Treasure" };
+		internal static readonly string[] Buttons = { "Building", "Animal", "Ship", "Nature", "Treasure" };
 		private readonly GameSession _session;
 
 		public AttackTests(GameSession session)
@@ -167,7 +167,7 @@ namespace Tests.Game
 		}
 
 		/// <summary>Spins until the attack and waits for its buttons, the target's shields set as the test needs.</summary>
-		private Pirate SpinToAttack(int shields)
+		internal Pirate SpinToAttack(int shields)
 		{
 			WaitForWheel();
 			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), AttackSlot);
@@ -185,7 +185,7 @@ namespace Tests.Game
 			return attackButton != null && attackButton.transform.localScale == Vector3.one;
 		}
 
-		private static GameObject TapAndWaitForTheResult(int item)
+		internal static GameObject TapAndWaitForTheResult(int item)
 		{
 			Assert.True(GameSession.Tap(Buttons[item] + "AttackButton", () => Host.Scenes.Find("AttackDoneActionPopup") != null, 30f), "no attack result");
 			return Host.Scenes.Find("AttackDoneActionPopup");

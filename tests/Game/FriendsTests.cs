@@ -29,6 +29,15 @@ namespace Tests.Game
 
 		private Pirate Rival(string name) => _session.Server.Find(p => p.IsRival && p.Name == name);
 
+		/// <summary>Makes the rival the player's mate on the server and loads the mates in play.</summary>
+		private void Befriend(Pirate mate)
+		{
+			Me.Friends.Add(mate.Id);
+			mate.Friends.Add(Me.Id);
+			Me.FriendsStamp = mate.FriendsStamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			JellyServiceLocator.FriendsManager.LoadFriends();
+		}
+
 		private static bool Shown(string name) => Host.Scenes.Find(name) != null;
 
 		private static string Text(string name) => Host.Scenes.Find(name)?.GetComponent<TextMeshProUGUI>()?.text;
@@ -169,7 +178,7 @@ namespace Tests.Game
 		}
 
 		[Fact]
-		public void TheEnteredNameIsStoredAndShownAndATooShortOneCannotBeSaved()
+		public void TheEnteredNamesAreStoredAndShownAndATooShortOneCannotBeSaved()
 		{
 			GameSession.WaitForWheel();
 			Assert.True(Tap("EditNameButton", () => Shown("NameInput")));
@@ -178,12 +187,18 @@ namespace Tests.Game
 			Type("NameInput", "ice");
 			Assert.True(Tap("SaveNameButton", () => Me.Name == "Alice" && !Shown("NameInput")), "the name was not stored");
 			Assert.Equal("Alice", GameSession.Find("MainMenuController").transform.Find("_firstPageController/_playerNameText").GetComponent<TextMeshProUGUI>().text);
+			// A second name in the same session is saved too.
+			Assert.True(Tap("EditNameButton", () => Shown("NameInput")));
+			Type("NameInput", "Bo");
+			Assert.True(Tap("SaveNameButton", () => Me.Name == "AliceBo" && !Shown("NameInput")), "the second name was not stored");
 		}
 
 		[Fact]
-		public void AMateIsFoundByCodeAskedApprovedAndRemovedAndAWrongCodeSaysSo()
+		public void AMateIsFoundByCodeAskedApprovedSearchedAndRemovedAndAWrongCodeSaysSo()
 		{
-			Pirate asked = Rival("Calico Jack"), approved = Rival("Red Legs"), declined = Rival("Long Ben");
+			Pirate asked = Rival("Calico Jack"), approved = Rival("Red Legs"), declined = Rival("Long Ben"), other = Rival("Anne Bonny");
+			Befriend(other);
+			Assert.True(Engine.RunUntil(() => JellyServiceLocator.FriendsManager.GetFriendBySecretKey(other.Id) != null, 10f), "the mate never loaded");
 			int mates = Me.Friends.Count;
 			OpenSideMenu();
 			Assert.True(Tap("InviteFriendsButton", () => Shown("AddFriendByCodeButton")), "no invite popup");
@@ -211,8 +226,11 @@ namespace Tests.Game
 			Assert.True(TapIn(Row("RequestName", declined.Name), "AnswerButtons/NayButton", () => Me.Requests.Count == 0), "the decline never reached the server");
 			Assert.DoesNotContain(declined.Id, Me.Friends);
 
-			// The mates list holds the approved mate, who is removed.
-			Assert.True(Tap("WoodBarLeftButton", () => Row("MateName", approved.Name) != null), "the mate is not listed");
+			// The mates list holds the approved mate; part of the name typed into the search lists that mate alone, who is removed.
+			Assert.True(Tap("WoodBarLeftButton", () => Row("MateName", approved.Name) != null && Row("MateName", other.Name) != null), "the mates are not listed");
+			Type("SearchMatesInput", approved.Name.Substring(0, 3).ToLowerInvariant());
+			Assert.True(Engine.RunUntil(() => Engine.Objects.Where(go => go.activeInHierarchy && go.name == "MateName").Select(go => go.GetComponent<TextMeshProUGUI>().text)
+				.SequenceEqual(new[] { approved.Name }), 5f), "the search did not list the mate alone");
 			Assert.True(TapIn(Row("MateName", approved.Name), "RemoveMateButton", () => Shown("RemoveYesButton")));
 			Assert.True(Tap("RemoveYesButton", () => Me.Friends.Count == mates && JellyServiceLocator.FriendsManager.GetFriendBySecretKey(approved.Id) == null && Row("MateName", approved.Name) == null), "the mate was not removed");
 			CloseWoodBar();
@@ -259,10 +277,7 @@ namespace Tests.Game
 		public void AShieldWonAtTheMostShieldsIsSentToAMate()
 		{
 			Pirate mate = Rival("Blackbeard");
-			Me.Friends.Add(mate.Id);
-			mate.Friends.Add(Me.Id);
-			Me.FriendsStamp = mate.FriendsStamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-			JellyServiceLocator.FriendsManager.LoadFriends();
+			Befriend(mate);
 			// The player holds the most shields: the first shield won shows them, the next one is a fourth.
 			Me.Shields = 3;
 			Me.Spins = Math.Max(Me.Spins, 2);

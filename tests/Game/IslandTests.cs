@@ -160,6 +160,7 @@ namespace Tests.Game
 			Pirate attacker = _session.Server.Find(p => p.Key != Me.Key && p.Level > 0);
 			Me.AddNews(new JObject { ["Type"] = "Attack", ["ByWhom"] = attacker.Simple("News"), ["AttackData"] = new JObject { ["Result"] = "DamagedItem", ["AttackedItem"] = "Ships" } });
 			PromotionTests.EndTutorial(_session);
+			PromotionTests.ClosePromotions();
 			GameSession.WaitForWheel();
 			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
 			// The side menu's news button shows the news menu.
@@ -174,6 +175,13 @@ namespace Tests.Game
 			Assert.Equal(attacker.Name, IslandNameView.Instance.NameText.text);
 
 			Assert.True(GameSession.Tap("BackButton", () => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Wheel), "back never returned");
+
+			// The top bar's close tab closes the bar left by the news island: the top-right menu and the nav buttons show again.
+			Assert.True(GameSession.Tap("CloseTab", () => !TopMenu.Instance.IsOpen && Host.Scenes.Find("TopRightMenu") != null && Host.Scenes.Find("_slotNavButton") != null), "the news bar never closed");
+			// The news list opens again, and its close tab closes it and gives the touches back.
+			Assert.True(GameSession.Tap("SideMenuTab", () => JellyServiceLocator.MainMenuInterface.IsMenuOpened), "the side menu never opened");
+			Assert.True(GameSession.Tap("NewsButton", () => Host.Scenes.Find("News1") != null && TopMenu.Instance.IsContentOpen), "the news list never opened again");
+			Assert.True(GameSession.Tap("CloseTab", () => !TopMenu.Instance.IsOpen && JellyServiceLocator.InputManager.CurrentInputMode == PirateKings.Input.InputMode.All), "the news list never closed");
 		}
 
 		[Fact]

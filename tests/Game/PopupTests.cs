@@ -93,17 +93,21 @@ namespace Tests.Game
 		}
 
 		[Fact]
-		public void ATouchedStarOffersTheRateButtonAndRatingClosesTheRatingPopup()
+		public void TheBackKeyClosesTheRatingPopupAndATouchedStarOffersTheRateButtonWhoseRatingClosesIt()
 		{
 			GameSession.WaitForWheel();
 			// The second island's first sight opens it (FinishIslandTreasure).
 			GUIManager.Instance.ShowMessagePopup(MessagePopup.PopupType.Rating, false, PopupTrigger.Island2Reached);
 			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("RatingPopup") != null, 10f), "no rating popup");
 			Engine.Run(1f);
+			Assert.True(Back(() => Host.Scenes.Find("RatingPopup") == null && Host.Scenes.Find("MessagePopup") == null), "the back key left the rating popup on screen");
+			GUIManager.Instance.ShowMessagePopup(MessagePopup.PopupType.Rating, false, PopupTrigger.Island2Reached);
+			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("RatingPopup") != null, 10f), "no rating popup");
+			Engine.Run(1f);
 			Assert.Null(Host.Scenes.Find("RateButton"));
 			Assert.True(GameSession.Tap("Star4", () => Host.Scenes.Find("RateButton") != null), "the star offered no rate button");
 			Assert.True(GameSession.Tap("RateButton", () => Host.Scenes.Find("GoodRatingScreen") != null), "the rating was never taken");
-			Assert.True(GameSession.Tap("RateUsButton", () => Host.Scenes.Find("RatingPopup") == null), "the rating popup never closed");
+			Assert.True(GameSession.Tap("RateUsButton", () => Host.Scenes.Find("RatingPopup") == null && Host.Scenes.Find("MessagePopup") == null), "the rating popup never closed");
 		}
 
 		/// <summary>Whether the popup is on screen with its mediator.</summary>

@@ -23,16 +23,41 @@ namespace Tests.Game
 		}
 
 		[Fact]
-		public void TheDoubleHitVideoActivatesThePowerupOnTheServerAndTheCannonShowsIt()
+		public void TheDoubleHitVideoAtTheDaysVideoLimitDoublesTheNextAttacksCashAndTheCannonShowsIt()
 		{
 			GameSession.WaitForWheel();
 			IPowerupManager powerups = JellyServiceLocator.PowerupManager;
 			Assert.Equal(Enum.GetValues(typeof(PowerupType)).Length, powerups.Powerups.Count);
 			Assert.False(powerups.GetPowerUp(PowerupType.DoubleHit).IsActive);
 			Assert.Null(Host.Scenes.Find("_doubleHitPowerupCannonIndicator"));
-			Assert.True(GameSession.Tap("GameplayContext/DoubleHitPowerup/_watchVideoButton/WatchVideoButton", () => powerups.GetPowerUp(PowerupType.DoubleHit).IsActive, 15f), "the double hit never started");
-			Assert.True(_session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey).DoubleHitUntil > DateTime.UtcNow);
-			Assert.True(Engine.RunUntil(() => Host.Scenes.Find("_doubleHitPowerupCannonIndicator") != null, 5f), "the double hit never showed on the cannon");
+			// The day's videos are used: the double hit's video is played all the same.
+			PirateKings.StandIn.Server.Pirate me = _session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey);
+			int videos = me.Videos;
+			me.VideoDay = DateTime.UtcNow.Date;
+			me.Videos = 10;
+			try
+			{
+				Assert.True(GameSession.Tap("GameplayContext/DoubleHitPowerup/_watchVideoButton/WatchVideoButton", () => powerups.GetPowerUp(PowerupType.DoubleHit).IsActive, 15f), "the double hit never started");
+				Assert.True(me.DoubleHitUntil > DateTime.UtcNow);
+				Assert.True(Engine.RunUntil(() => Host.Scenes.Find("_doubleHitPowerupCannonIndicator") != null, 5f), "the double hit never showed on the cannon");
+			}
+			finally
+			{
+				me.Videos = videos;
+			}
+
+			// The next attack's cash is doubled, the one after it is not (each on a shield, for half the attack's cash).
+			var attacks = new AttackTests(_session);
+			long[] gained = new long[2];
+			for (int i = 0; i < gained.Length; i++)
+			{
+				attacks.SpinToAttack(1);
+				long cash = me.Cash;
+				AttackTests.TapAndWaitForTheResult(Enumerable.Range(0, AttackTests.Buttons.Length).First(item => Host.Scenes.Find(AttackTests.Buttons[item] + "AttackButton") != null));
+				gained[i] = me.Cash - cash;
+			}
+			Assert.Equal(2 * gained[1], gained[0]);
+			Assert.False(powerups.GetPowerUp(PowerupType.DoubleHit).IsActive);
 		}
 
 		[Fact]

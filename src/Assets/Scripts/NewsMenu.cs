@@ -16,6 +16,7 @@ public class NewsMenu : JellySingleton<NewsMenu, NewsMenu>, ITopMenuContentLegac
     /// that player's island.</summary>
     public IEnumerator Show()
     {
+        gameObject.SetActive(true);
         Reset();
         INewsItem[] news = NewsManager.Instance.SortedNews ?? new INewsItem[0];
         for (int i = 0; i < news.Length; i++)

@@ -226,6 +226,7 @@ public class TopMenu : JellySingleton<TopMenu, TopMenu>, ITouchable {
             }
         }
 
+        yield return crt;
         MideRel.JellyServiceLocator.InputManager.UnlockInput(_inputLockContentShowing);
 
         IsVisible = false;

@@ -61,7 +61,7 @@ public class RatingPopup : MonoBehaviour
 
     private bool AndroidInputOnOnClosePopup()
     {
-        JellySingletonHolder<GUIManager, GUIManager>.Instance.MessagePopup.Close();
+        JellySingletonHolder<GUIManager, GUIManager>.Instance.MessagePopup.Close(AnalyticsManager.ExtraData.PopupClosed);
         return true;
     }
 
