@@ -245,6 +245,10 @@ namespace PirateKings.Game.MyPirateAvatar.Controllers
 
     private void OnMyPiratesMenuPageBeginClose()
     {
+      if (!_isPirateAvatarCreated)
+      {
+        return;
+      }
       if (JellyServiceLocator.MainMenuInterface.SelectedAvatarId.Equals(_playerAvatarIdBeforeMenuOpened))
       {
         return;
@@ -365,6 +369,7 @@ namespace PirateKings.Game.MyPirateAvatar.Controllers
         PutBucketNearTheWheelInstantly();
         _bucketGameObject.SetActive(true);
         _isPirateAvatarCreated = true;
+        _playerAvatarIdBeforeMenuOpened = avatar.Id;
         SubscribeOnMainCameraEvents();
         SubscribeOnPlayerBucketAnimationEvents();
         IsAvatarReady = true;
