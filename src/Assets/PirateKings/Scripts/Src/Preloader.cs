@@ -700,6 +700,8 @@ public class Preloader : MonoBehaviour
             if (loginResponse.ErrorCode == ErrorCodeType.AttemptToFBConnectOnNewUser)
             {
                 JellyServiceLocator.PirateKingsFacebook.Logout(result => SaveManager.SaveFacebookLoginState());
+                SetLoadingBarVisibility(false);
+                _gameMidLoad.ShowLoginControlButtons();
             }
             else if (loginResponse.ErrorCode == ErrorCodeType.OldGameClient)
             {
