@@ -315,9 +315,12 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 			_filterSectionContainer.SetActive(true);
 			if (!_isPopulated)
 			{
-				_list = _content.gameObject.AddComponent<ListItemContainer2>();
-				_listFilter = _list.gameObject.AddComponent<ItemListFilter>();
-				_listFilter.OnListPopulate += OnFilterListPopulate;
+				if (_list == null)
+				{
+					_list = _content.gameObject.AddComponent<ListItemContainer2>();
+					_listFilter = _list.gameObject.AddComponent<ItemListFilter>();
+					_listFilter.OnListPopulate += OnFilterListPopulate;
+				}
 				_list.Init(70f, ContentSprite.GetBounds().size.y);
 				_filteredNonPlayingFriends.Sort(CompareFriends);
 				_listFilter.Initialize(_list, InviteItemPrefab, _filteredNonPlayingFriends.ToArray(), _listFilterTextInput, null, null, _visibleInputText);
