@@ -57,7 +57,10 @@ public class ActionPopupManager : MonoBehaviour, IActionPopupManager
         var callback = _current.CallbackAction;
         _current = null;
         callback.SafeInvoke();
-        ShowNext();
+        if (_current == null)
+        {
+            ShowNext();
+        }
     }
 
     private void ShowNext()
