@@ -68,7 +68,7 @@ public class BuildersAnimation : MonoBehaviour
 
 		int randomPirateID = this.ReturnRandomPirateID();
 
-		while (randomPirateID == this._currentPirateID)
+		while (this.NumberOfAnimations > 1 && randomPirateID == this._currentPirateID)
 		{
 			randomPirateID = this.ReturnRandomPirateID();
 		}

@@ -47,7 +47,7 @@ namespace PirateKings.World
             for (int i = 0; i < _numberOfLoops; ++i)
             {
                 string animName = GetRandomAnimName();
-                while (animName.Equals(_currentAnimName, System.StringComparison.OrdinalIgnoreCase))
+                while (_animationNames.Length > 1 && animName.Equals(_currentAnimName, System.StringComparison.OrdinalIgnoreCase))
                 {
                     animName = GetRandomAnimName();
                 }
