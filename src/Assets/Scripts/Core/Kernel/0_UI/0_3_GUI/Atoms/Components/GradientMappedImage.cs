@@ -96,7 +96,10 @@ namespace PirateKings.Components.UI
             Settings = newSettings;
             SubscribeToSettingsChange();
 
-            SetSettings();
+            if (Settings != null)
+            {
+                SetSettings();
+            }
         }
 
         private void SetSettings()
