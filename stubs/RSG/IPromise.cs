@@ -16,5 +16,7 @@ namespace RSG
 		void Done(Action onResolved);
 
 		void Done();
+
+		void Done(Action onResolved, Action<Exception> onRejected);
 	}
 }

@@ -113,6 +113,12 @@ namespace RSG
 			Catch(ex => PropagateUnhandledException(this, ex));
 		}
 
+		public void Done(Action onResolved, Action<Exception> onRejected)
+		{
+			Listen(() => Guard(ex => PropagateUnhandledException(this, ex), onResolved),
+				ex => Guard(handlerEx => PropagateUnhandledException(this, handlerEx), () => onRejected(ex)));
+		}
+
 		internal static void PropagateUnhandledException(object sender, Exception ex)
 		{
 			if (UnhandledException != null)

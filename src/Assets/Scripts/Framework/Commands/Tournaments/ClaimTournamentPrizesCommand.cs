@@ -30,23 +30,21 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Tournaments
 		public override void Execute()
 		{
 			TournamentService.GetTournament(_tournamentId)
-				.Catch(e => {
-					Debugger.Log(e.Message, Debugger.LogLevelType.Error);
-					Fail();
-				})
-				.Then(t => ClaimTournamentRequest(_tournamentId))
-				.Catch(e => {
-					Debugger.Log(e.Message, Debugger.LogLevelType.Error);
-					Fail();
-				})
-				.Then(() => TournamentService.Claim(_tournamentId))
-				.Catch(e => DoneFail(e, "Can't claim tournament"))
-				.Then(TransitionToWheelIfNeeded)
-				.Then(() => TournamentFxManager.PlayClaimTournamentPrizeEffect(_giftsList))
-				.Catch(e => DoneFail(e, "Claim effect playback error"))
-				.Then(() => TournamentService.EraseTournament(_tournamentId))
-				.Catch(e => DoneFail(e, "Cant erase tournament"))
-				.Done(DoneSuccess);
+				.Catch(e => LogFail(e))
+				.Then(t => ClaimTournamentRequest(_tournamentId).Catch(e => LogFail(e)))
+				.Then(() => TournamentService.Claim(_tournamentId).Catch(e => DoneFail(e, "Can't claim tournament")))
+				.Then(() => TransitionToWheelIfNeeded()
+					.Then(() => TournamentFxManager.PlayClaimTournamentPrizeEffect(_giftsList))
+					.Catch(e => DoneFail(e, "Claim effect playback error")))
+				.Then(() => TournamentService.EraseTournament(_tournamentId).Catch(e => DoneFail(e, "Cant erase tournament")))
+				.Done(DoneSuccess, e => { });
+		}
+
+		private void LogFail(Exception e)
+		{
+			Debugger.Log(e.Message, Debugger.LogLevelType.Error);
+			Fail();
+			throw e;
 		}
 		
 		private void DoneFail(Exception e, string logMessage)
@@ -54,6 +52,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Tournaments
 			CrashlyticsCustomLogsManager.LogFail(CrashlyticsCustomExceptionType.TournamentService, logMessage, e.Message);
 			JellyServiceLocator.TraceLogManager.WriteEntry("Can't claim tournament gifts. Error: " + logMessage, "Main");
 			Fail();
+			throw e;
 		}
 		
 		private void DoneSuccess()
