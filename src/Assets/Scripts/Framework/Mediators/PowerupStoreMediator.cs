@@ -33,6 +33,11 @@ namespace PirateKings.Framework.Mediators
 
             JellyServiceLocator.TraceLogManager.WriteEntry("Power Up Store Opened", "Main");
 
+            if (this._inputLock != null)
+            {
+                this.InputManager.UnlockInput(this._inputLock);
+            }
+
             this._inputLock = this.InputManager.LockInput(new InputLockRequest(InputMode.UGuiOnly, "Powerup Store", "Powerup Store Show", false));
             this.View.CloseClicked += this.OnViewCloseClicked;
             this.View.SetPowerups(JellyServiceLocator.PowerupManager.Powerups);
