@@ -58,6 +58,18 @@ namespace PirateKings.Assets.Scripts.Framework.Mediators.Powerups
             View.BuyButtonClicked += OnBuyPowerupClicked;
         }
         
+        public override void OnEnabled()
+        {
+            base.OnEnabled();
+            if (_powerup == null)
+            {
+                return;
+            }
+            UnsubscribeFromEvents();
+            SubscribeToEvents();
+            SetView();
+        }
+
         public override void OnDisabled()
         {
             base.OnDisabled();
