@@ -82,6 +82,13 @@ namespace PirateKings.Framework.Mediators
             foreach (PowerupBase powerup in this.PowerupsManager.Powerups)
             {
                 powerup.Activated -= this.OnPowerupsActivated;
+
+                TimedPowerup timedPowerup = powerup as TimedPowerup;
+
+                if (timedPowerup != null)
+                {
+                    timedPowerup.Stopped -= this.OnPowerupStopped;
+                }
             }
         }
        
