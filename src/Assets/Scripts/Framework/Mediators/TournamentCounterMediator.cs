@@ -40,6 +40,7 @@ namespace PirateKings.Framework.Mediators
         {
             View.Click -= OnViewClick;
             UnsubscribeFromGameEvents();
+            UnsubscribeFromTournamentEvents();
             SkullReachedCounterSignal.RemoveListener(OnSkullReachedCounter);
             base.OnRemove();
         }
