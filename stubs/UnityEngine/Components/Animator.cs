@@ -91,7 +91,23 @@ namespace UnityEngine
 
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
 		{
-			return new AnimatorClipInfo[_state != null ? 1 : 0];
+			return _state != null ? new[] { new AnimatorClipInfo(Clip(_state) ?? new AnimationClip { length = ClipLength }) } : new AnimatorClipInfo[0];
+		}
+
+		/// <summary>The stand-in's states change at once: no transition blends one state into the next.</summary>
+		public bool IsInTransition(int layerIndex)
+		{
+			return false;
+		}
+
+		public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex)
+		{
+			return new AnimatorClipInfo[0];
+		}
+
+		private AnimationClip Clip(string state)
+		{
+			return runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == state);
 		}
 
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
@@ -163,7 +179,7 @@ namespace UnityEngine
 			}
 			else if (_state != null)
 			{
-				AnimationClip clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == _state);
+				AnimationClip clip = Clip(_state);
 				float length = clip != null ? clip.length : ClipLength;
 				float was = _normalizedTime * length;
 				_normalizedTime += deltaTime * speed / length;

@@ -3,5 +3,11 @@ namespace UnityEngine
 {
 	public struct AnimatorClipInfo
 	{
+		public AnimatorClipInfo(AnimationClip clip)
+		{
+			this.clip = clip;
+		}
+
+		public AnimationClip clip { get; }
 	}
 }

@@ -147,8 +147,15 @@ public class QuestItemView : View
         Animator.SetTrigger(COMPLETE_QUEST_TRIGGER);
         PlaySoundForClaimReward(type);
 
-        int clipLength = Animator.GetCurrentAnimatorClipInfo(0).Length;
-        CoroutineService.StartCoroutine(UpdateBurnValue(clipLength));
+        CoroutineService.StartCoroutine(UpdateBurnValueAfterTrigger());
+    }
+
+    private IEnumerator UpdateBurnValueAfterTrigger()
+    {
+        yield return null;
+        AnimatorClipInfo[] clips = Animator.IsInTransition(0) ? Animator.GetNextAnimatorClipInfo(0) : Animator.GetCurrentAnimatorClipInfo(0);
+        float clipLength = clips.Length > 0 ? clips[0].clip.length : 0f;
+        yield return UpdateBurnValue(clipLength);
     }
 
     private void PlaySoundForClaimReward(RewardType type)
