@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MideRel;
+using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Mediators;
 using PirateKings.Input;
 using UnityEngine;
@@ -19,6 +20,10 @@ namespace Tests.Game
 		internal const string Layer = "PopupContext/PopupManager/PopupLayer/";
 
 		private const string ExitPopup = "ExitApplicationPopup(Clone)";
+
+		private const string CreditsPopup = "CreditsPopup(Clone)";
+
+		private const string NoVideoPopup = "NoFreeChestVideoPopup(Clone)";
 
 		private readonly GameSession _session;
 
@@ -38,6 +43,19 @@ namespace Tests.Game
 			Engine.Run(5f);
 			Assert.True(Engine.QuitRequested, "the exit button didn't quit");
 			Restart();
+		}
+
+		[Fact]
+		public void TheBackKeyClosesTheTopPopupThenTheOneUnderIt()
+		{
+			GameSession.WaitForWheel();
+			JellyServiceLocator.StrangePopupManager.ShowPopup(PopupNamesType.Credits);
+			Assert.True(Engine.RunUntil(() => Opened<CreditsPopupMediator>(CreditsPopup), 10f));
+			JellyServiceLocator.StrangePopupManager.ShowPopup(PopupNamesType.NoFreeChestVideo);
+			Assert.True(Engine.RunUntil(() => Opened<NoFreeChestVideoPopupMediator>(NoVideoPopup), 10f));
+			Assert.True(Back(() => Host.Scenes.Find(NoVideoPopup) == null), "the back key left the top popup open");
+			Assert.NotNull(Host.Scenes.Find(CreditsPopup));
+			Assert.True(Back(() => Host.Scenes.Find(CreditsPopup) == null), "the back key left the popup under it open");
 		}
 
 		[Fact]

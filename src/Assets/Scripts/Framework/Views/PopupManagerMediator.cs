@@ -85,6 +85,7 @@ namespace PirateKings.Framework.Views
             if (this._layeredPopupsStack.Count > 0)
             {
                 var topShownPopup = this._layeredPopupsStack.Peek();
+                AndroidInputManager.OnClosePopup += AndroidInputManagerOnClosePopup;
                 PopupData dataToRestore = topShownPopup.SourceRequest.PopupData;
                 this.View.DisplayBackground(dataToRestore.RequestedBackground, dataToRestore.DontWaitForPreviousBackgroundHide, dataToRestore.IsFxPopup, true);
             }
