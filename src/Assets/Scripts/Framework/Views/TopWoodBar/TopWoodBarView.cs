@@ -80,7 +80,8 @@ namespace PirateKings.Assets.Scripts.Framework.Views.TopWoodBar
 
             yield return new WaitForSeconds(clipLength);
             
-            _content.gameObject.SetActive(false);
+            if (_content != null)
+                _content.gameObject.SetActive(false);
             _isOpen = false;
         }
 
@@ -132,8 +133,10 @@ namespace PirateKings.Assets.Scripts.Framework.Views.TopWoodBar
                     _content = _friendsConnectView;
                     break;
                 case TopWoodBarContentType.Attack:
+                    _content = null;
                     break;
                 case TopWoodBarContentType.Steal:
+                    _content = null;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("contentType", contentType, null);
@@ -144,6 +147,10 @@ namespace PirateKings.Assets.Scripts.Framework.Views.TopWoodBar
                 _content.transform.SetParent(_contentContainer, false);
                 _content.gameObject.SetActive(true);
                 SetContent(_content as ITopWoodBarContent);
+            }
+            else
+            {
+                SetContent(null);
             }
         }
 
