@@ -145,6 +145,14 @@ public class GoldBucket : JellySingleton<GoldBucket, GoldBucket> {
             tweenTime,
             Easing.EaseType.Linear,
             0.0f);
+        if (callback != null) {
+            StartCoroutine(InvokeAfterTween(tweenTime, callback));
+        }
+    }
+
+    private IEnumerator InvokeAfterTween(float tweenTime, System.Action callback) {
+        yield return new WaitForSeconds(tweenTime);
+        callback();
     }
     #endregion
 
