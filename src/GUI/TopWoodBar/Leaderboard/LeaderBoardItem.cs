@@ -103,7 +103,8 @@ namespace PirateKings.Assets.Scripts.GUI.TopWoodBar.Leaderboard
         }
 
         private void SetPlayerAvatar() {
-            ProfileImageHelper.GetPlayerAvatar(_player.PirateAvatar, OnPlayerAvatarReceived);
+            SimplePlayer player = _player;
+            ProfileImageHelper.GetPlayerAvatar(_player.PirateAvatar, avatar => { if (_player == player) OnPlayerAvatarReceived(avatar); });
         }
 
         private void OnPlayerAvatarReceived(Sprite avatar) {

@@ -53,13 +53,26 @@ namespace PirateKings.GUI.SendShield
       }
       else
       {
-        ProfileImageHelper.GetFacebookProfileImage(friend.FBID, OnFacebookImageReceived);
+        ProfileImageHelper.GetFacebookProfileImage(friend.FBID, (sprite, scopeId) =>
+        {
+          if (Data == friend)
+          {
+            OnFacebookImageReceived(sprite, scopeId);
+          }
+        });
       }
     }
 
     private void SetPlayerAvatar(string pirateAvatarId)
     {
-      ProfileImageHelper.GetPlayerAvatar(pirateAvatarId, sprite => { _friendProfileRawImage.sprite = sprite; });
+      var friend = Data;
+      ProfileImageHelper.GetPlayerAvatar(pirateAvatarId, sprite =>
+      {
+        if (Data == friend)
+        {
+          _friendProfileRawImage.sprite = sprite;
+        }
+      });
     }
 
     private void OnFacebookImageReceived(Sprite sprite, string scopeId)

@@ -24,10 +24,10 @@ namespace PirateKings.Framework.Views.FriendsConnect
             _answerButtons.SetActive(!data.IsAnswered);
             _profileImage.sprite = null;
             if (friend.FBID == 0L) {
-                ProfileImageHelper.GetPlayerAvatar(friend.PirateAvatar, sprite => { _profileImage.sprite = sprite; });
+                ProfileImageHelper.GetPlayerAvatar(friend.PirateAvatar, sprite => { if (Data == data) _profileImage.sprite = sprite; });
             }
             else {
-                ProfileImageHelper.GetFacebookProfileImage(friend.FBID.ToString(), (sprite, scopeId) => { _profileImage.sprite = sprite; });
+                ProfileImageHelper.GetFacebookProfileImage(friend.FBID.ToString(), (sprite, scopeId) => { if (Data == data) _profileImage.sprite = sprite; });
             }
         }
 

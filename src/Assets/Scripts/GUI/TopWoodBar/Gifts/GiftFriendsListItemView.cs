@@ -70,13 +70,16 @@ namespace PirateKings.Assets.Scripts.GUI.TopWoodBar.Gifts {
             if (friend.PlayerData.FBID == 0) {
                 SetPlayerAvatar(friend.PlayerData.PirateAvatar);
             } else {
-                ProfileImageHelper.GetFacebookProfileImage(friend.PlayerData.FBID.ToString(), OnFacebookImageReceived);
+                ProfileImageHelper.GetFacebookProfileImage(friend.PlayerData.FBID.ToString(), (sprite, scopeId) => {
+                    if (Data == friend) OnFacebookImageReceived(sprite, scopeId);
+                });
             }
         }
 
         private void SetPlayerAvatar(string pirateAvatarId) {
+            GiftFriend friend = Data;
             ProfileImageHelper.GetPlayerAvatar(pirateAvatarId, sprite => {
-                _profileImage.sprite = sprite;
+                if (Data == friend) _profileImage.sprite = sprite;
             });
         }
 

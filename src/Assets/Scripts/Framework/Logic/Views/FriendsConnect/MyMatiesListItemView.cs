@@ -36,12 +36,13 @@ namespace PirateKings.Framework.Views.FriendsConnect
                 SetPlayerAvatar(friend.SimplePlayer.PirateAvatar);
             }
             else {
-                ProfileImageHelper.GetFacebookProfileImage(friend.SimplePlayer.FBID.ToString(), OnFacebookImageReceived);
+                ProfileImageHelper.GetFacebookProfileImage(friend.SimplePlayer.FBID.ToString(), (sprite, scopeId) => { if (Data == friend) OnFacebookImageReceived(sprite, scopeId); });
             }
         }
 
         private void SetPlayerAvatar(string pirateAvatarId) {
-            ProfileImageHelper.GetPlayerAvatar(pirateAvatarId, sprite => { _profileImage.sprite = sprite; });
+            MyMatiesViewData friend = Data;
+            ProfileImageHelper.GetPlayerAvatar(pirateAvatarId, sprite => { if (Data == friend) _profileImage.sprite = sprite; });
         }
 
         void OnFacebookImageReceived(Sprite sprite, string scopeId) {

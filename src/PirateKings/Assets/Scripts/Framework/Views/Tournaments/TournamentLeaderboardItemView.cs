@@ -244,7 +244,8 @@ namespace PirateKings.Framework.Views
 
         private void SetPlayerAvatar(string pirateAvatarId)
         {
-            ProfileImageHelper.GetPlayerAvatar(pirateAvatarId, UpdatePlayerProfileImage);
+            TournamentViewData data = Data;
+            ProfileImageHelper.GetPlayerAvatar(pirateAvatarId, sprite => { if (Data == data) UpdatePlayerProfileImage(sprite); });
         }
 
         private void OnFacebookImageReceived(Sprite sprite, string scopeId)
