@@ -61,6 +61,12 @@ namespace PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences
             JellyServiceLocator.AnimationsEventBus.NewPirateAvatarBoughtHideAnimationFinished += OnNewPirateAvatarBoughtHideAnimationFinished;
         }
 
+        protected void OnDestroy()
+        {
+            JellyServiceLocator.AnimationsEventBus.AvatarRevealAnimationFinished -= OnRevealedAnimFinished;
+            JellyServiceLocator.AnimationsEventBus.NewPirateAvatarBoughtHideAnimationFinished -= OnNewPirateAvatarBoughtHideAnimationFinished;
+        }
+
         private void OnRevealedAnimFinished()
         {
             RevealedAnimFinished.SafeInvoke();
