@@ -206,10 +206,16 @@ namespace PirateKings.Game.MyPirateAvatar.DataTypes
             }
             else
             {
+                var standPoseCallback = _standPoseLoadedCallback;
                 var defaultAvatar = JellyServiceLocator.PirateAvatarsInventory.DefaultPirateAvatar;
+                if (defaultAvatar == this)
+                {
+                    standPoseCallback.SafeInvoke(PirateAvatarsInventoryCallResultType.ErrorDownloadingBundle, (Sprite)null);
+                    return;
+                }
                 defaultAvatar.GetStandPoseSprite((callResult, sprite) =>
                 {
-                    _standPoseLoadedCallback.SafeInvoke(PirateAvatarsInventoryCallResultType.ErrorDownloadingBundle, sprite);
+                    standPoseCallback.SafeInvoke(PirateAvatarsInventoryCallResultType.ErrorDownloadingBundle, sprite);
                 });
             }
         }
@@ -224,10 +230,16 @@ namespace PirateKings.Game.MyPirateAvatar.DataTypes
             }
             else
             {
+                var characterPrefabCallback = _characterPrefabLoadedCallback;
                 var defaultAvatar = JellyServiceLocator.PirateAvatarsInventory.DefaultPirateAvatar;
+                if (defaultAvatar == this)
+                {
+                    characterPrefabCallback.SafeInvoke(PirateAvatarsInventoryCallResultType.ErrorDownloadingBundle, (UnityEngine.Object)null);
+                    return;
+                }
                 defaultAvatar.GetCharacterPrefabRef((callResult, prefabRef) =>
                 {
-                    _characterPrefabLoadedCallback.SafeInvoke(PirateAvatarsInventoryCallResultType.ErrorDownloadingBundle, prefabRef);
+                    characterPrefabCallback.SafeInvoke(PirateAvatarsInventoryCallResultType.ErrorDownloadingBundle, prefabRef);
                 });
             }
         }
