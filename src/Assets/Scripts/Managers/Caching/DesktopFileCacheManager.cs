@@ -41,8 +41,6 @@ namespace PirateKings.Assets.Scripts.Managers.Caching
                 return;
             }
 
-            resultCallback.SafeInvoke(0);
-
             if (TimeSpan.Zero == timeSpanToLeave)
             {
                 resultCallback.SafeInvoke(0);
@@ -191,8 +189,15 @@ namespace PirateKings.Assets.Scripts.Managers.Caching
 
                 if (fileInfo.LastAccessTime < dateToDelete)
                 {
-                    removedCount ++;
-                    File.Delete(path);
+                    try
+                    {
+                        File.Delete(path);
+                        removedCount ++;
+                    }
+                    catch (Exception e)
+                    {
+                        LogException(string.Format("Can't delete cached file: {0}", path), e);
+                    }
                 }
             }
 
@@ -251,8 +256,11 @@ namespace PirateKings.Assets.Scripts.Managers.Caching
                 resultTexture = t;
                 wasTextureLoaded = l;
 
-                StoreTextureInLocalCache(
-                    resultTexture, localFilePath);
+                if (wasTextureLoaded)
+                {
+                    StoreTextureInLocalCache(
+                        resultTexture, localFilePath);
+                }
                 
                 LogTrace(string.Format("DesktopFileCacheManager:: Texture {0} loaded from remote source", textureRemoteUrl));
             }, timeoutSeconds, fallbackTexture));
