@@ -243,6 +243,7 @@ namespace PirateKings.Game.MyPirateAvatar.Inventory
     void UpdateExistingAvatar( string avatarId, PirateAvatarCategoryType category, bool isOwned, int position )
     {
       var avatar = GetAvatarById( avatarId );
+      _pirateAvatarsByCategoryDatabase[ avatar.Category ].Remove( avatar.Id );
       avatar.UpdateCategory( category );
       avatar.UpdateBelongsToUser( isOwned );
       avatar.UpdatePositionWithinCategory( position );
@@ -255,6 +256,7 @@ namespace PirateKings.Game.MyPirateAvatar.Inventory
     {
       var avatar = GetAvatarById( respondedAvatar.Id );
       var avatarCategory = ConvertStringCategoryToEnum( respondedAvatar.Level );
+      _pirateAvatarsByCategoryDatabase[ avatar.Category ].Remove( avatar.Id );
       avatar.UpdateCategory( avatarCategory );
       avatar.UpdateBundleVersion( respondedAvatar.Version );
       avatar.UpdateBelongsToUser( respondedAvatar.IsOwned );
@@ -451,7 +453,7 @@ namespace PirateKings.Game.MyPirateAvatar.Inventory
       bundleVersion = Math.Max( 1, bundleVersion );
       if( _pirateAvatarsDatabase.ContainsKey( avatarId ) )
       {
-        UpdateExistingAvatar( avatarId, avatarCategory, true, maxPosition );
+        UpdateExistingAvatar( avatarId, avatarCategory, belongsToUser, maxPosition );
         var ub = _pirateAvatarsDatabase[ avatarId ];
         JellyServiceLocator.GameplayEventBus.ReportPirateAvatarAddedToCategory( avatarCategory, ub );
         return;
