@@ -35,6 +35,14 @@ namespace Tests.Game
 
 			Assert.True(TreasureChest.Instance.IsReady);
 			Assert.True(Engine.RunUntil(() => JellyServiceLocator.InputManager.CurrentInputMode == InputMode.All, 10f), "the slot machine never gave the input back");
+			// The server refuses the chest (it no longer counts the free spins): the chest zooms back out, still locked.
+			me.FreeSlotSpins = 0;
+			Assert.True(GameSession.Tap("TreasureChest", () => TreasureChest.Instance.CurrentState == TreasureChest.ChestState.BreakingLock, 10f), "the chest never zoomed in");
+			for (int hit = 0; hit < 3; hit++)
+				GameSession.Tap("Lock", () => false, 0.3f);
+			Assert.True(Engine.RunUntil(() => TreasureChest.Instance.CurrentState == TreasureChest.ChestState.NoInteraction && !TreasureChest.Instance.IsZoomedIn
+				&& JellyServiceLocator.InputManager.CurrentInputMode == InputMode.All, 10f), "the refused chest stayed zoomed in");
+			me.FreeSlotSpins = LoginResponseContainer.LoginResponse.Variables.slot_treasure_open_free_spin_amount;
 			Assert.True(GameSession.Tap("TreasureChest", () => TreasureChest.Instance.CurrentState == TreasureChest.ChestState.BreakingLock, 10f), "the chest never zoomed in");
 			for (int hit = 0; hit < 3; hit++)
 				GameSession.Tap("Lock", () => false, 0.3f);

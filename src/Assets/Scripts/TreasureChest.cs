@@ -245,6 +245,7 @@ public class TreasureChest : JellySingleton<TreasureChest, TreasureChest>, ITouc
         if (!_isCheating && !openChestResponse.IsValid)
         {
             Debug.LogError(string.Format("An error occured: {0}", openChestResponse.ErrorCode));
+            StartCoroutine(ReturnFromConnectionFailure());
             return;
         }
 
