@@ -120,6 +120,26 @@ namespace Tests.Game
 		}
 
 		[Fact]
+		public void AnItemRefusedForWantOfCashStillTakesTheNewsOfTheAttackThatDestroysIt()
+		{
+			SetIsland(new[] { 1, 2, 1, 0, 0 });
+			OpenIslandShop();
+			Me.Cash = 0;
+			Me.Spins += JellyServiceLocator.WheelBetsController.CurrentWheelBetMultiplier.SpinsCost;
+			Assert.True(GameSession.Tap("ShipsShopItem", () => GUIManager.Instance.MessagePopup.IsOpen), "no out-of-cash answer");
+			Engine.Run(1f);
+			Assert.True(GameSession.Tap("OutOfCashCloseButton", () => !GUIManager.Instance.MessagePopup.IsOpen), "the popup never closed");
+			BackToTheWheel();
+
+			// Two attacks of another pirate destroy the refused ship: the news of the next spin take it off the island.
+			Me.Items[2] = 0;
+			foreach (string result in new[] { "DamagedItem", "DestroyedItem" })
+				Me.AddNews(new JObject { ["Type"] = "Attack", ["ByWhom"] = _session.Server.Find(p => p.Key != Me.Key).Simple("News"), ["AttackData"] = new JObject { ["Result"] = result, ["AttackedItem"] = "Ships" } });
+			GameSession.Spin(Host.Scenes.Find("GameplayContext/Button"), GameSession.CashSlot);
+			Assert.True(Engine.RunUntil(() => IslandManager.Instance.PlayerIsland.Ship.Level == 0, 10f), "the destroyed ship never went");
+		}
+
+		[Fact]
 		public void ADamagedItemsRepairButtonRepairsItForItsRepairPrice()
 		{
 			SetIsland(new[] { 1, 3, 0, 0, 0 }, 1);

@@ -299,13 +299,13 @@ public class ItemContainer : ItemContainerBase
         TransitionManager.TransitionState state = TransitionManager.Instance.CurrentState;
         if (state == TransitionManager.TransitionState.MyIslandView)
         {
-            if (CurrentState == ItemState.Damaged && Constructable)
+            if (CurrentState == ItemState.Damaged && Constructable && RepairButton != null)
             {
                 PlaceRepairButton();
                 RepairButton.gameObject.SetActive(true);
             }
         }
-        else
+        else if (RepairButton != null)
         {
             RepairButton.gameObject.SetActive(false);
         }
@@ -357,6 +357,7 @@ public class ItemContainer : ItemContainerBase
         if (!Constructable)
         {
             Debug.LogError("Item cannot be built; item not constructable.");
+            _isBuy = false;
             return;
         }
 
@@ -404,6 +405,10 @@ public class ItemContainer : ItemContainerBase
             }
 
             StartCoroutine(Build(false, buildResponse));
+        }
+        else
+        {
+            _isBuy = false;
         }
 
         string monologue = _isRepair ? "Repaired" : "Upgraded";
