@@ -134,6 +134,11 @@ namespace MideRel.Textures {
             yield return coroutine;
 
 
+            if (coroutine.Exception != null || coroutine.Value == null) {
+                yield return new TextureLoadDataWithIdentifier(identifier, false, fallbackTexture);
+                yield break;
+            }
+
             yield return new TextureLoadDataWithIdentifier(identifier, coroutine.Value.DidLoad, coroutine.Value.Texture);
         }
 
