@@ -4,6 +4,8 @@ public static class MouseHelper
 {
     private static int _lastFrame;
     private static Vector3 _lastRaycast;
+    private static Camera _lastCamera;
+    private static int _lastMask;
 
     public static Vector3 GetMouseRaycastPoint(int specificMask, out GameObject collidedObject, bool getWorldPoint = true)
     {
@@ -58,7 +60,7 @@ public static class MouseHelper
 
     public static Vector3 GetMouseRaycastPoint(Camera camera, int specificMask = -1)
     {
-        if (_lastFrame == Time.frameCount)
+        if (_lastFrame == Time.frameCount && _lastCamera == camera && _lastMask == specificMask)
         {
             return _lastRaycast;
         }
@@ -77,6 +79,8 @@ public static class MouseHelper
                 return Vector3.zero;
         }
         _lastFrame = Time.frameCount;
+        _lastCamera = camera;
+        _lastMask = specificMask;
         _lastRaycast = hit.point;
         return hit.point;
     }
