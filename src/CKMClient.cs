@@ -1151,7 +1151,7 @@ public class CKMClient : IDisposable
     {
         string rawRequest = JsonConvert.SerializeObject(request);
         Debugger.Log("Sending request:\n" + rawRequest, Debugger.LogLevelType.Log);
-        return Encoding.ASCII.GetBytes(rawRequest);
+        return Encoding.UTF8.GetBytes(rawRequest);
     }
 
     public void FakeResponse<T>(T response) where T : BaseServerResponse
