@@ -457,6 +457,8 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 				_nextSpinReceiveTime = _nextSpinReceiveTime.AddSeconds(JellySingletonHolder<SpinBar, SpinBar>.Instance.NextSpinSeconds);
 				timeToSpin = _nextSpinReceiveTime - now;
 			}
+			else
+				break;
 		}
 
 		NextSpinTime = timeToSpin; 
