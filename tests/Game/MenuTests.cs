@@ -64,5 +64,18 @@ namespace Tests.Game
 			Assert.True(GameSession.Tap("SettingsBackButton", () => menu.CurrentState == MainMenuState.SideMenuOpened));
 			Assert.True(GameSession.Tap("SideMenuTab", () => menu.CurrentState == MainMenuState.Closed));
 		}
+
+		[Fact]
+		public void ATransitionWhileTheSideMenuSlidesOpenWaitsForItAndClosesIt()
+		{
+			PromotionTests.EndTutorial(_session);
+			GameSession.WaitForWheel();
+			var menu = GameSession.Find("MainMenuController").GetComponent<MainMenuController>();
+			UnityEngine.StandIn.Pointer.Tap(Host.Scenes.Find("SideMenuTab"));
+			Engine.Run(0.1f);
+			bool transitioned = false;
+			JellyServiceLocator.CoroutineService.StartCoroutine(TransitionManager.Instance.TransitionTo(TransitionManager.TransitionState.Wheel, TransitionManager.TransitionTrigger.None, () => transitioned = true));
+			Assert.True(Engine.RunUntil(() => transitioned && menu.CurrentState == MainMenuState.Closed, 10f), "the transition never ended");
+		}
 	}
 }

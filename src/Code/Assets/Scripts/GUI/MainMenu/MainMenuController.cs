@@ -116,7 +116,13 @@ namespace PirateKings.GUI.MainMenu
             }
 
             _isClosingOnTransition = onTransition;
-            JellyServiceLocator.CoroutineService.StartCoroutine(_isQuestsMenuOpen ? ShowHideQuestsMenu() : CloseSideMenuInternal(closeEndCallback));
+            JellyServiceLocator.CoroutineService.StartCoroutine(_isQuestsMenuOpen ? CloseQuestsMenuWithCallback(closeEndCallback) : CloseSideMenuInternal(closeEndCallback));
+        }
+
+        private IEnumerator CloseQuestsMenuWithCallback(Action closeEndCallback)
+        {
+            yield return ShowHideQuestsMenu();
+            closeEndCallback?.SafeInvoke();
         }
         
         public void OpenSettingsMenu()
@@ -587,9 +593,13 @@ namespace PirateKings.GUI.MainMenu
         {
             if (_isAnimating)
             {
-                while (IsDraggableUiOpen)
+                while (_isAnimating)
                 {
                     yield return null;
+                }
+                if (IsDraggableUiOpen)
+                {
+                    yield return StartCoroutine(CloseSideMenuInternal());
                 }
             }
             else
