@@ -31,6 +31,11 @@ namespace PirateKings.Framework.Views
         {
             public int Compare(TournamentViewData left, TournamentViewData right)
             {
+                if (ReferenceEquals(left, right))
+                {
+                    return 0;
+                }
+
                 if (left == null)
                 {
                     return 1;
@@ -41,12 +46,17 @@ namespace PirateKings.Framework.Views
                     return -1;
                 }
 
-                if (left.LeaderboardPositionData.Score >= right.LeaderboardPositionData.Score)
+                if (left.LeaderboardPositionData.Score > right.LeaderboardPositionData.Score)
                 {
                     return 1;
                 }
 
-                return -1;
+                if (left.LeaderboardPositionData.Score < right.LeaderboardPositionData.Score)
+                {
+                    return -1;
+                }
+
+                return 0;
             }
         }
     }

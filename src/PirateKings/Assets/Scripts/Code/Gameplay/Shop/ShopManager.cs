@@ -333,12 +333,12 @@ public class ShopManager : JellySingleton<ShopManager, ShopManager>
     {
         public int Compare(PremiumItem x, PremiumItem y)
         {
-            if (x.Amount >= y.Amount)
+            if (x.Amount > y.Amount)
             {
                 return 1;
             }
 
-            return -1;
+            return x.Amount < y.Amount ? -1 : 0;
         }
     }
 }
