@@ -35,6 +35,7 @@ namespace PirateKings.GUI.Popups
         this._powerupClaimBarDecorator.Dispose();
       this.UnsubscribeFromCompletedIslandsTutorialEvents();
       this.UnsubscribeFromViewEvents();
+      this.UnsubscribeFromGameEvents();
       base.OnRemove();
     }
 
