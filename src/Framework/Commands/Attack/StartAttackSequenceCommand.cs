@@ -49,8 +49,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Attack
                 .Then(() => CannonAnimations.Instance.PlayCannonLoad())
                 .Then(() => TransitionManager.Instance.TransitionPromised(TransitionManager.TransitionState.Attack))
                 .Then(OnReachedEnemyIsland)
-                .Catch(DoneFail)
-                .Done(DoneSuccess);
+                .Done(DoneSuccess, DoneFail);
         }
         
 
@@ -95,7 +94,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Attack
             {
                 UnityEngine.Debug.LogError("Island is null");
                 GUIManager.Instance.ShowSimpleTextPopup(SimpleTextPopup.MessageTextType.ServerError);
-                return Promise.Resolved();
+                return Promise.Rejected(new Exception("Island is null"));
             }
 
             IslandManager.Instance.AttackIsland.Type = Island.IslandType.AttackIsland;
