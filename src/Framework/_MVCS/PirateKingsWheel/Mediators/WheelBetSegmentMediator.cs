@@ -202,6 +202,7 @@ namespace PirateKings.Framework.Mediators
             View.PlayLabelEffect(playForward);
             View.PlayShieldIconEffect();
             _cashShieldIsVisible = true;
+            View.SetActiveLabel(true);
             View.SetGoldenWedge(false);
         }
 
@@ -216,6 +217,7 @@ namespace PirateKings.Framework.Mediators
             {
                 View.HideCashShieldIcon();
             }
+            View.SetActiveLabel(true);
             View.SetGoldenWedge(false);
             View.SetCash(cashAmount);
             View.HideSegementMainIcon();
