@@ -108,8 +108,8 @@ namespace PirateKings.Assets.Scripts.GUI.TopWoodBar.Leaderboard
                 _items[i].Index = i;
             }
 
-            LeaderBoardItem topOverlayItem = _topOverlay.GetComponentInChildren<LeaderBoardItem>();
-            LeaderBoardItem bottomOverlayItem = _bottomOverlay.GetComponentInChildren<LeaderBoardItem>();
+            LeaderBoardItem topOverlayItem = _topOverlay.GetComponentInChildren<LeaderBoardItem>(true);
+            LeaderBoardItem bottomOverlayItem = _bottomOverlay.GetComponentInChildren<LeaderBoardItem>(true);
             topOverlayItem.Clicked += ItemClicked;
             bottomOverlayItem.Clicked += ItemClicked;
         }
