@@ -121,6 +121,12 @@ namespace PirateKings.Framework.Commands.IncentiveReward
 		    
 		    bool isWoodenChestEventActive = LoginResponseContainer.LoginResponse.Variables.is_wooden_chest_enabled_v277;
 	        
+	        if (!isWoodenChestEventActive)
+	        {
+		        Release();
+		        return;
+	        }
+
 	        if (isWoodenChestEventActive)
 	        {
 		        if (SourceSignal.MakeRealRequest)
