@@ -371,6 +371,8 @@ namespace PirateKings.Framework.Commands.IncentiveReward
 		{
 			if (!response.IsValid)
 			{
+				GameplayEventBus.ReportDoubleHitPowerupRvWatched(false);
+				Fail();
 				return;
 			}
 			
