@@ -46,6 +46,8 @@ namespace Tests.Game
 				return JObject.Parse(answer.Result);
 			}
 
+			// A client that leaves without asking stops no later answer.
+			new TcpClient("127.0.0.1", port).Close();
 			JToken coinStack = Ask("{\"QueryType\":\"Extended\",\"QueryString\":\"CoinStack\"}")["Results"][0];
 			Assert.Equal("SlotMachine/CoinStack", (string)coinStack["FullName"]);
 			Assert.Equal(GameSession.Find("CoinStack").GetComponentsInChildren<Coin>().Length.ToString(), (string)coinStack["Members"]["CoinStackSize"]);

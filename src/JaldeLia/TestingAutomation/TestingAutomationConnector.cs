@@ -44,14 +44,21 @@ namespace JaldeLia.TestingAutomation
             {
                 while (_listener.Pending())
                 {
-                    using (var client = _listener.AcceptTcpClient())
+                    try
                     {
-                        client.ReceiveTimeout = READ_TIMEOUT_MS;
-                        var stream = client.GetStream();
-                        var reader = new StreamReader(stream);
-                        var writer = new StreamWriter(stream) { AutoFlush = true };
-                        var request = JsonConvert.DeserializeObject<QueryRequest>(reader.ReadLine());
-                        writer.WriteLine(JsonConvert.SerializeObject(_queryEngine.Query(request)));
+                        using (var client = _listener.AcceptTcpClient())
+                        {
+                            client.ReceiveTimeout = READ_TIMEOUT_MS;
+                            var stream = client.GetStream();
+                            var reader = new StreamReader(stream);
+                            var writer = new StreamWriter(stream) { AutoFlush = true };
+                            var request = JsonConvert.DeserializeObject<QueryRequest>(reader.ReadLine());
+                            writer.WriteLine(JsonConvert.SerializeObject(_queryEngine.Query(request)));
+                        }
+                    }
+                    catch (System.Exception e)
+                    {
+                        Debug.LogWarning(e);
                     }
                 }
 
