@@ -89,6 +89,7 @@ namespace MideRel.DownloadableContent
                 float deadline = Time.realtimeSinceStartup + timeout;
                 while (!www.isDone && Time.realtimeSinceStartup < deadline)
                 {
+                    _progressByRequestId[requestId] = www.progress;
                     yield return null;
                 }
 

@@ -82,6 +82,9 @@ namespace UnityEngine
 		/// <summary>As in Unity, a request is done at the earliest on the frame after it was made.</summary>
 		public bool isDone => _task.IsCompleted && Time.frameCount > _frame;
 
+		/// <summary>The stand-in reads a response whole, so a request is not done until all of it has come.</summary>
+		public float progress => isDone ? 1f : 0f;
+
 		public string error { get; private set; }
 
 		public byte[] bytes => isDone ? _bytes : new byte[0];
