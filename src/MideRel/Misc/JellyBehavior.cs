@@ -25,7 +25,7 @@ namespace MideRel.Misc
 
             for (var i = 0; i < monoBehaviours.Length; i++)
             {
-                var behaviour = ((MonoBehaviour)monoBehaviours[i]).GetComponent(typeof(TInterface)) as TInterface;
+                var behaviour = monoBehaviours[i] as TInterface;
 
                 if (behaviour != null)
                 {
