@@ -318,8 +318,19 @@ public class TransitionManager : JellySingleton<TransitionManager, TransitionMan
     public IPromise TransitionPromised(TransitionState newState, TransitionTrigger trigger = TransitionTrigger.None)
     {
         Promise promise = new Promise();
-        StartCoroutine(TransitionTo(newState, trigger, promise.Resolve));
+        StartCoroutine(TransitionPromisedRoutine(promise, newState, trigger));
         return promise;
+    }
+
+    private IEnumerator TransitionPromisedRoutine(Promise promise, TransitionState newState, TransitionTrigger trigger)
+    {
+        bool done = false;
+        Action onDone = () => { done = true; promise.Resolve(); };
+        yield return StartCoroutine(TransitionTo(newState, trigger, onDone));
+        if (!done && _transitionFinishCallback != onDone)
+        {
+            promise.Reject(new InvalidOperationException("Transition to " + newState + " was not started"));
+        }
     }
 
     private void OnCameraAnimationComplete()
