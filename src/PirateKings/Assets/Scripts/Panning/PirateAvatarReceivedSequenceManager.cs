@@ -78,6 +78,9 @@ namespace PirateKings.Game.MyPirateAvatar.VisualBehaviours
                 }
                 else
                 {
+                    JellyServiceLocator.InputManager.UnlockInput(_lockBackButtonInput);
+                    JellyServiceLocator.AnimationsEventBus.AvatarRevealAnimationFinished 
+                        -= OnAvatarRevealAnimationFinished;
                     HandleErroneousAvatarLoad();
                 }
             });
