@@ -78,6 +78,7 @@ public class ByGuidQuery : ByGuidQueryHandler
     /// <returns></returns>
     private ExtendedQueryResult[] GetExtraDataFromMultipleSources(GameObject[] targetedGameObjects)
     {
+        _results.Clear();
         foreach (var targetedGameObject in targetedGameObjects)
         {
             GetExtraData(targetedGameObject);
