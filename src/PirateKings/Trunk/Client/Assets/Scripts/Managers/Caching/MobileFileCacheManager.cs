@@ -30,7 +30,6 @@ namespace PirateKings.Managers.Caching
                 resultCallback.SafeInvoke(0);
                 return;
             }
-            resultCallback.SafeInvoke(0);
             // make sure we aren't removing any data
             if (System.TimeSpan.Zero == time)
             {
@@ -161,8 +160,15 @@ namespace PirateKings.Managers.Caching
                     }
                     if (fileInfo.LastAccessTime < dateToDelete)
                     {
-                        numberOfDeletedFiles += 1;
-                        System.IO.File.Delete(filePath);
+                        try
+                        {
+                            System.IO.File.Delete(filePath);
+                            numberOfDeletedFiles += 1;
+                        }
+                        catch (System.Exception exception)
+                        {
+                            LogException(string.Format("Can't delete cached file: {0}", filePath), exception);
+                        }
                     }
                 }
                 if (_clearCachedFilesResultCallback != null)
@@ -209,7 +215,10 @@ namespace PirateKings.Managers.Caching
             {
                 resultTexture = t;
                 wasTextureLoaded = l;
-                StoreTextureInLocalCache(resultTexture, localFilePath);
+                if (wasTextureLoaded)
+                {
+                    StoreTextureInLocalCache(resultTexture, localFilePath);
+                }
                 LogTrace(string.Format("MobileFileCacheManager:: Texture {0} loaded from remote source", textureRemoteUrl));
             }, timeoutSeconds, fallbackTexture));
             resultCallback(resultTexture, wasTextureLoaded);
