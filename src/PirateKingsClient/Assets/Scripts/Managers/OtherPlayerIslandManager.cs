@@ -381,6 +381,10 @@ namespace PirateKings.Assets.Scripts.Managers
 				{
 					CkmClient.ViewPlayerIsland(toLoad.SecretKey, OnReceiveViewIsland);
 				}
+				else
+				{
+					_viewIslandResponse = new ViewIslandResponse();
+				}
 			}
 
 			while (_viewIslandResponse == null)
@@ -469,7 +473,7 @@ namespace PirateKings.Assets.Scripts.Managers
 
 			if (newIsland == null)
 			{
-				if (_viewIslandResponse.IsConnectionFailure)
+				if (_viewIslandResponse.IsConnectionFailure || _viewIslandResponse.WantedIsland == null)
 				{
 					CurrentPlayer = oldPlayer;
 					yield return CoroutineService.StartCoroutine(Reset(isAttack, oldPlayer));
