@@ -225,6 +225,8 @@ namespace PirateKings.Framework.Views.Player
 
         public void PlaySpinsClaimed(int claimedSpins)
         {
+            IsPlayingSpinsAanimation = true;
+
             _spinsAmountClaimText.text = string.Format("+{0}", claimedSpins);
 
             _spinsTweener.Play(_currentSpinsAmount, (_currentSpinsAmount + claimedSpins), _spinsTweenTime,
@@ -343,6 +345,8 @@ namespace PirateKings.Framework.Views.Player
 
         public void PlayDailyCoinClaimed(int claimedCoins)
         {
+            IsPlayingDailyCoinAnimation = true;
+
             _dailyCoinsAmountClaimText.text = string.Format("+{0}", claimedCoins);
             _animator.SetTrigger(PLAY_DAILY_COIN_CLAIMED_EFFECT_TEIGGER_NAME);
 
