@@ -17,9 +17,8 @@ public class TemplatePopupElement : MonoBehaviour, IPointerClickHandler {
 
     public void OnPointerClick(PointerEventData e)
     {
-        while (_onClickCallbackQueue.Count > 0)
+        foreach (Action a in _onClickCallbackQueue.ToArray())
         {
-            Action a = _onClickCallbackQueue.Dequeue();
             a();
         }
     }
