@@ -18,5 +18,7 @@ namespace RSG
 		void Done(Action<PromisedT> onResolved);
 
 		void Done();
+
+		void Done(Action<PromisedT> onResolved, Action<Exception> onRejected);
 	}
 }

@@ -90,6 +90,12 @@ namespace RSG
 			Catch(ex => Promise.PropagateUnhandledException(this, ex));
 		}
 
+		public void Done(Action<PromisedT> onResolved, Action<Exception> onRejected)
+		{
+			Listen(value => Promise.Guard(ex => Promise.PropagateUnhandledException(this, ex), () => onResolved(value)),
+				ex => Promise.Guard(handlerEx => Promise.PropagateUnhandledException(this, handlerEx), () => onRejected(ex)));
+		}
+
 		private void Settle(PromiseState state, PromisedT value, Exception rejection)
 		{
 			if (CurState != PromiseState.Pending)

@@ -63,17 +63,14 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.Gameplay
             CkmClient
                 .CompleteIslandRequest(friendIdList)
                 .Then(ProcceedCompleteIslandResponse)
-                .Catch(DoneFail)
                 .Then(UpdateGameData)
                 .Then(UpdateBetWheelsData)
-                .Catch(DoneFail)
                 .Then(AdjustToNewIsland)
                 .Then(BeginGoToNextIslandSequence)
-                .Catch(DoneFail)
                 .Then(FinishGoToNextIslandSequence)
                 .Then(response => FinalizeWheelSwitch())
                 .Then(CheckForNewMultiplier)
-                .Done(DoneSuccess);
+                .Done(DoneSuccess, DoneFail);
         }
 
         private string[] GetFriendIds()
