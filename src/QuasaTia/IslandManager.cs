@@ -530,6 +530,7 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
 		else if (stealResponse.IsValid == false)
 		{
 			Debugger.Log("Invalid steal request", Debugger.LogLevelType.Error);
+			JellyServiceLocator.InputManager.UnlockInput(this._inputLock);
 		}
 		else
 		{
