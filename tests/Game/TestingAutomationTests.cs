@@ -52,6 +52,7 @@ namespace Tests.Game
 			Assert.Equal("SlotMachine/CoinStack", (string)coinStack["FullName"]);
 			Assert.Equal(GameSession.Find("CoinStack").GetComponentsInChildren<Coin>().Length.ToString(), (string)coinStack["Members"]["CoinStackSize"]);
 			Assert.Empty(Ask("{\"QueryType\":\"ByType\",\"QueryString\":\"NoSuchType\"}")["Results"]);
+			Assert.Empty(Ask("{\"QueryType\":\"ByShorName\",\"QueryString\":\"NoSuchObject\"}")["Results"]);
 			Object.Destroy(connector);
 		}
 	}

@@ -15,7 +15,7 @@ namespace JaldeLia.TestingAutomation.Queries
     /// </summary>
     public class QueryEngine
     {
-        private AutomationLog _log;
+        private AutomationLog _log = new AutomationLog();
         public readonly ComponentPropertyGetter _propertyGetter = new ComponentPropertyGetter();
         private readonly Dictionary<string, ExtendedQueryHandler> _extendedQueryHandlers =
                 new Dictionary<string, ExtendedQueryHandler>();
@@ -26,7 +26,6 @@ namespace JaldeLia.TestingAutomation.Queries
         /// <param name="handler">A new handler.</param>
         public void RegisterExtendedQueryHandler(ExtendedQueryHandler handler)
         {
-            _log = new AutomationLog();
             _extendedQueryHandlers[handler.Name] = handler;
         }
 
@@ -468,7 +467,8 @@ namespace JaldeLia.TestingAutomation.Queries
         /// <returns></returns>
         private GameObject[] QueryObjectsByName(string name)
         {
-            return new[] { GameObject.Find(name) };
+            var found = GameObject.Find(name);
+            return found == null ? new GameObject[0] : new[] { found };
         }
 
         /// <summary>
