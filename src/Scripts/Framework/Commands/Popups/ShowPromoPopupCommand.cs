@@ -178,6 +178,10 @@ namespace PirateKings.Framework.Commands.Popups
             AnalyticsManager.LogPromoPopupFailed(PromoData.PromotionId, PromoData.PromotionalPopupType, ShowPromoPopupSignal.Trigger, PROMO_POPUP_DISMISSED_BY_USER, PromoData.ExtraData, PopupGroupType);
 
             JellyServiceLocator.TraceLogManager.WriteEntry(PROMO_POPUP_CLOSED_BY_USER_BEFOR_LOADING, "Main");
+            if (PromoData.PromotionalPopupType == PromotionalPopupType.RebuildIsland)
+            {
+                RebuildIsland();
+            }
 
             GeneralFailed();
         }
