@@ -115,8 +115,12 @@ namespace PirateKings.Framework.DataTypes.Tournaments
 
         public void SyncTimer(long remainingSeconds)
         {
-            RemainingSeconds = remainingSeconds;
-            UpdateRunningTournament();
+            RemainingSeconds = Math.Max(0L, remainingSeconds);
+            TimerUpdate.SafeInvoke(RemainingSeconds);
+            if(RemainingSeconds <= 0 && State == TournamentStateType.Running)
+            {
+                SetIntoState(TournamentStateType.FinishedNotClaimed);
+            }
         }
 
         public void UpdateLeaderboardId(string serverLeaderboardId)
