@@ -122,7 +122,6 @@ namespace Assets.Scripts.Web_Service
             if (!string.IsNullOrEmpty(communicator.Error))
             {
                 Debugger.Log("WWW error - retrying: " + communicator.Error, Debugger.LogLevelType.Error);
-                EndWebServiceCall();
                 CoroutineService.StartCoroutine(RequestRetry<T>(retryCount + 1));
                 yield break;
             }

@@ -132,7 +132,6 @@ public class WebPlayerServerCommunicator
         if (!string.IsNullOrEmpty(www.Error)) //Retry only in case of error - no action taken in case of timeout 
         {
             Debugger.Log("WWW error - retrying: " + www.Error, Debugger.LogLevelType.Error); // message may have a lot of JS in it.
-            EndWebServiceCall();
             CoroutineService.StartCoroutine(RequestRetry<T>(retryCount + 1));
             yield break;
         }
