@@ -84,6 +84,7 @@ namespace PirateKings.Managers.Language
                     break;
             }
             LocalizationManager.SetLanguageAndCode(cultureInfo.EnglishName, cultureInfo.Name);
+            SetupLanguageIndex();
 
             if (isToSaveLanguage)
             {
