@@ -130,12 +130,11 @@ public static class AchievementManager
     {
         foreach (var achievement in achievements)
         {
-            if (Enum.IsDefined(typeof (AchievementType), achievement.id))
+            foreach (var entry in _achievements)
             {
-                var achievementEnum = (AchievementType) Enum.Parse(typeof (AchievementType), achievement.id);
-                if (_achievements.ContainsKey(achievementEnum))
+                if (entry.Value.Id == achievement.id)
                 {
-                    _achievements[achievementEnum].RefreshData(achievement);
+                    entry.Value.RefreshData(achievement);
                 }
             }
         }
@@ -202,6 +201,6 @@ public class IncrementalAchievement : Achievement
     {
         _currValue += _lastValueAddition;
         PercentCompleted = (double) _currValue/_targetValue * 100;
-        Completed = Math.Abs(PercentCompleted - 100) < 0.01f;
+        Completed = PercentCompleted > 100 - 0.01f;
     }
 }
