@@ -484,6 +484,7 @@ public class NavFreeChestVideoButtonMediator : Mediator
     }
 
     private void UnsubscribeFromMainMenuEvents() {
+        JellyServiceLocator.MainMenuInterface.SideMenuStateChanged -= OnSideMenuStateChanged;
         SideMenuOpenStartSignal.RemoveListener(OnSideMenuOpened);
         SideMenuClosedSignal.RemoveListener(OnSideMenuClosed);
     }
