@@ -179,20 +179,17 @@ namespace PirateKings.Framework.Mediators
                         View.StartCalculatingResultsAnimation();
 
                         var leaderboardItems = GetLeaderboardItems(leaderboardResponse.Leaderboard);
-                        if (leaderboardItems.Count == 0)
+                        if (leaderboardItems.Count != 0)
                         {
-                            return;
+                            _leaderboardItems.Clear();
+                            _leaderboardItems.AddRange(leaderboardItems);
+                            ShowLeaderboardView(leaderboardItems, false);
                         }
-
-                        _leaderboardItems.Clear();
-                        _leaderboardItems.AddRange(leaderboardItems);  
-                        ShowLeaderboardView(leaderboardItems, false);  
                     }
 
                     var leaderboardPlayers = ConvertToLeaderboardPlayers(leaderboard.Positions);
-                    var currentPlayer = leaderboardPlayers.Single(player => player.IsCurrentPlayer);
-
-                    var playerPosition = currentPlayer.PlayerPosition;
+                    var playerPosition = leaderboardPlayers.Where(player => player.IsCurrentPlayer)
+                        .Select(player => player.PlayerPosition).SingleOrDefault();
                     var giftInformation = leaderboardResponse.GiftInformation;
 
                     SetClaimPrizeView(currentTournament.Id, finalPlayerScore, playerPosition, giftInformation);
@@ -258,6 +255,8 @@ namespace PirateKings.Framework.Mediators
                     var leaderboardItems = GetLeaderboardItems(leaderboardResponse.Leaderboard);
                     if (leaderboardItems.Count == 0)
                     {
+                        ShowLoaderSignal.Dispatch(false);
+                        View.ShowContentView(showExplanationOnStart);
                         return;
                     }
 
@@ -400,6 +399,8 @@ namespace PirateKings.Framework.Mediators
             CrashlyticsCustomLogsManager.LogFail(CrashlyticsCustomExceptionType.TournamentPopup,
                 "FailedToLoadPopup",
                 exception.Message);
+            ShowLoaderSignal.Dispatch(false);
+            View.ShowContentView(false);
         }
 
         private IList<TournamentActionViewData> ConvertToActionViewData(

@@ -77,6 +77,12 @@ namespace Tests.Game
 			{
 				_session.Server.TournamentLength = length;
 			}
+
+			// No tournament is left: the popup opened again drops its loader and shows its content.
+			ShowPopup();
+			Assert.Null(Host.Scenes.Find("PopupContext/PopupManager/_loader"));
+			Assert.NotNull(Host.Scenes.Find(PromotionTests.TournamentPopup + "/_contentView"));
+			ClosePopup();
 		}
 	}
 }
