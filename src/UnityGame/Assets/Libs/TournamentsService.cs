@@ -147,7 +147,7 @@ namespace PirateKings.Framework.Services
                 return Promise<TournamentVisualData>.Resolved(TournamentBundleLoader.VisualData);
             }
 
-            if (!forceRetry && wasRequested) return Promise<TournamentVisualData>.Resolved(null);
+            if (!forceRetry && wasRequested) return _loadVisualDataPromise;
 
             _loadVisualDataPromise = TournamentBundleLoader.LoadTournamentAssets(tournament.AssetBundleId,
                 tournament.AssetBundleVersion);
