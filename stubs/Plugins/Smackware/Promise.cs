@@ -19,7 +19,7 @@ namespace Smackware.Promises
 			return this;
 		}
 
-		internal void Resolve()
+		public void Resolve()
 		{
 			if (_resolved)
 				return;

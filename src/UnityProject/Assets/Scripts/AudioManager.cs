@@ -263,8 +263,8 @@ public class AudioManager : JellySingleton<AudioManager, AudioManager>
 			musicVol = DefaultMusicVolume;
 		}
 
-		AudioVolume = audioVol;
-		MusicVolume = musicVol;
+		SetAudioVolume(audioVol);
+		SetMusicVolume(musicVol);
 	}
 
 	public void PlayFX(SoundFXType toPlay, bool isLoop = false, float delay = 0f, float pitch = 1f)
@@ -372,5 +372,7 @@ public class AudioManager : JellySingleton<AudioManager, AudioManager>
 
 
 		SetVolumes(sfxVol, musicVol);
+
+		promise.Resolve();
 	}
 }
