@@ -82,7 +82,7 @@ namespace PirateKings.Inky
             {
                 return;
             }
-            float index = Mathf.Floor(_currentIndex % _availableObjects.Length);
+            float index = Mathf.Floor(Mathf.Repeat(_currentIndex, _availableObjects.Length));
             for (int objectIndex = 0; objectIndex < _availableObjects.Length; objectIndex++)
             {
                 bool shouldActivate = objectIndex == index;
