@@ -46,10 +46,13 @@ namespace Tests.Game
 				return JObject.Parse(answer.Result);
 			}
 
+			// A client that leaves without asking stops no later answer.
+			new TcpClient("127.0.0.1", port).Close();
 			JToken coinStack = Ask("{\"QueryType\":\"Extended\",\"QueryString\":\"CoinStack\"}")["Results"][0];
 			Assert.Equal("SlotMachine/CoinStack", (string)coinStack["FullName"]);
 			Assert.Equal(GameSession.Find("CoinStack").GetComponentsInChildren<Coin>().Length.ToString(), (string)coinStack["Members"]["CoinStackSize"]);
 			Assert.Empty(Ask("{\"QueryType\":\"ByType\",\"QueryString\":\"NoSuchType\"}")["Results"]);
+			Assert.Empty(Ask("{\"QueryType\":\"ByShorName\",\"QueryString\":\"NoSuchObject\"}")["Results"]);
 			Object.Destroy(connector);
 		}
 	}
