@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 32: the admin panels, there in a development build only.</summary>
+	/// <summary>The admin panels, there in a development build only.</summary>
 	[Collection("Game")]
 	public class AdminPanelTests
 	{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 30, analytics and tracking: what play raises reaches the analytics services with its values, and the
+	/// <summary>Analytics and tracking: what play raises reaches the analytics services with its values, and the
 	/// install's attribution reaches the game server.</summary>
 	[Collection("Game")]
 	public class AnalyticsTests

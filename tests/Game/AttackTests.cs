@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 6, the attack, and the shields: the wheel's shield and a shield that blocks an attack, the player's or another's.</summary>
+	/// <summary>The attack, and the shields: the wheel's shield and a shield that blocks an attack, the player's or another's.</summary>
 	[Collection("Game")]
 	public class AttackTests
 	{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 12, the daily spin.</summary>
+	/// <summary>The daily spin.</summary>
 	[Collection("Game")]
 	public class DailySpinTests
 	{

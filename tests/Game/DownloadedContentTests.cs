@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 31: downloaded content and the file caches keep what they download on disk and read it back.</summary>
+	/// <summary>Downloaded content and the file caches keep what they download on disk and read it back.</summary>
 	[Collection("Game")]
 	public class DownloadedContentTests
 	{

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Jobs 3, 4 and 14-18: Facebook connect and disconnect, the pirate name, gifts, the fourth shield, mates, share and
+	/// <summary>Facebook connect and disconnect, the pirate name, gifts, the fourth shield, mates, share and
 	/// the leaderboard, tapped as the host taps them. The other players are the ones the server keeps; what they do (a request,
 	/// a gift) is set on the server.</summary>
 	[Collection("Game")]

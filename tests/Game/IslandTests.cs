@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 8, building, repairing and completing the player's island, and job 11, the island shop's sale.</summary>
+	/// <summary>Building, repairing and completing the player's island, and the island shop's sale.</summary>
 	[Collection("Game")]
 	public class IslandTests
 	{

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 27, the main menu and its settings: sound, language and credits.</summary>
+	/// <summary>The main menu and its settings: sound, language and credits.</summary>
 	[Collection("Game")]
 	public class MenuTests
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 29, the notifications: the local ones scheduled when the game pauses, the push setting and a push's deep link.</summary>
+	/// <summary>The notifications: the local ones scheduled when the game pauses, the push setting and a push's deep link.</summary>
 	[Collection("Game")]
 	public class NotificationTests
 	{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 21, the pirate avatars: the My Pirates page, the chest bought with cash, and the avatar put to use.</summary>
+	/// <summary>The pirate avatars: the My Pirates page, the chest bought with cash, and the avatar put to use.</summary>
 	[Collection("Game")]
 	public class PirateAvatarTests
 	{

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 22, pirate quests.</summary>
+	/// <summary>Pirate quests.</summary>
 	[Collection("Game")]
 	public class PirateQuestTests
 	{

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 26, the popups: the popup context opens and closes them from their prefabs; Android's back key closes
+	/// <summary>The popups: the popup context opens and closes them from their prefabs; Android's back key closes
 	/// the open one and, on the main screen, offers the exit.</summary>
 	[Collection("Game")]
 	public class PopupTests

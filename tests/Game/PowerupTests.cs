@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 20, powerups.</summary>
+	/// <summary>Powerups.</summary>
 	[Collection("Game")]
 	public class PowerupTests
 	{

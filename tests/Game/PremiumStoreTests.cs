@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 23, the premium store and purchases through the billing stand-in.</summary>
+	/// <summary>The premium store and purchases through the billing stand-in.</summary>
 	[Collection("Game")]
 	public class PremiumStoreTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 24, the promotions: the popups that the server gives at login and the promotional nav button.</summary>
+	/// <summary>The promotions: the popups that the server gives at login and the promotional nav button.</summary>
 	[Collection("Game")]
 	public class PromotionTests
 	{

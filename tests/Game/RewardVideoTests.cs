@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 13, reward videos and free chests.</summary>
+	/// <summary>Reward videos and free chests.</summary>
 	[Collection("Game")]
 	public class RewardVideoTests
 	{

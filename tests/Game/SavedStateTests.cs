@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 34: saved state and checks: the server keeps its players, a returning player finds their state; the
+	/// <summary>Saved state and checks: the server keeps its players, a returning player finds their state; the
 	/// speed hack check and the time counter.</summary>
 	[Collection("Game")]
 	public class SavedStateTests

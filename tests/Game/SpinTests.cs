@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 5, the spin and its auto spin, and job 28, the HUD that follows it.</summary>
+	/// <summary>The spin and its auto spin, and the HUD that follows it.</summary>
 	[Collection("Game")]
 	public class SpinTests
 	{

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 25, statistics and achievements.</summary>
+	/// <summary>Statistics and achievements.</summary>
 	[Collection("Game")]
 	public class StatisticsTests
 	{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 7, the steal: the wheel's steal segment, the spots to dig, the cash found and the hint video.</summary>
+	/// <summary>The steal: the wheel's steal segment, the spots to dig, the cash found and the hint video.</summary>
 	[Collection("Game")]
 	public class StealTests
 	{

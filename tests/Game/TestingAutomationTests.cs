@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 33: the testing automation connector answers the testing tool's queries with what is on screen.</summary>
+	/// <summary>The testing automation connector answers the testing tool's queries with what is on screen.</summary>
 	[Collection("Game")]
 	public class TestingAutomationTests
 	{

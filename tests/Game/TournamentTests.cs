@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-	/// <summary>Job 19, the tournaments: points from play, the popup with the places, and the finished tournament's prize.</summary>
+	/// <summary>The tournaments: points from play, the popup with the places, and the finished tournament's prize.</summary>
 	[Collection("Game")]
 	public class TournamentTests
 	{
