@@ -310,7 +310,7 @@ public class IslandMap : Scrollable
 
         _leftScrollRenderer = LeftScroll.GetComponent<Renderer>();
 
-        _closeButton = CloseButton.gameObject.GetComponent<UIButton>() as UIButton;
+        _closeButton = CloseButton.gameObject.GetComponent<UIButton>();
 
         _mapMoveTween = GetComponent<MoveTween>();
         _rightScrollTween = RightScroll.GetComponent<MoveTween>();

@@ -125,7 +125,7 @@ namespace PirateKings.GUI.Popups
 
     private void UpdateGoldAmount(long goldAmount)
     {
-      string goldAmountString = string.Format("${0:n0}", (object) goldAmount.ToString("N0"));
+      string goldAmountString = string.Format("${0:n0}", goldAmount.ToString("N0"));
       this.View.SetCurrentGoldAmount(goldAmountString);
     }
 

@@ -133,7 +133,7 @@ namespace PirateKings.Game.AutoSpin
         public void ShowAutoSpinTutorialPopup(bool isLocked, Action onClose = null)
         {
             var unlockLevelText = string.Format(PirateKingStrings.SimpleTextPopup.UnlockLevelFormat, AutospinMinIsland);
-            var ignitionTimeSecs = (int)UnityEngine.Mathf.CeilToInt(FullIgnitionTimeSecs);
+            var ignitionTimeSecs = UnityEngine.Mathf.CeilToInt(FullIgnitionTimeSecs);
             var popupData = new AutoSpinTutorialPopupData(isLocked, unlockLevelText, ignitionTimeSecs, onClose);
             MideRel.JellyServiceLocator.StrangePopupManager.ShowPopup(PopupNamesType.AutoSpinTutorial, popupData);
         }

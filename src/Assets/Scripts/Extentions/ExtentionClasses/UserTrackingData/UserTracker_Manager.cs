@@ -9,7 +9,7 @@ public class UserTrackingManager
 
   public UserTrackingManager()
   {
-    this._userTracker = (UserTrackerBase) new PirateKings.Framework.Services.AppsFlyerTracker();
+    this._userTracker = new PirateKings.Framework.Services.AppsFlyerTracker();
   }
 
 

@@ -135,7 +135,7 @@ public class MessagePopup : Popup
     _transform = transform;
     _currentScale = _transform.localScale;
 
-    _scalingTween = GetComponent<ValueToTween>() as ValueToTween;
+    _scalingTween = GetComponent<ValueToTween>();
     _scalingTween.OnValueChanged = OnScaleTweenValueChanged;
 
     _beamsTranform = Beams.transform;

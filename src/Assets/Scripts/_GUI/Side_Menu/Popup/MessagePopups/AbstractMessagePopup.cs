@@ -30,7 +30,7 @@ namespace PirateKings.GUI.Side_Menu.MessagePopups
     {
       base.Awake();
 
-      _scalingTween = GetComponent<ValueToTween>() as ValueToTween;
+      _scalingTween = GetComponent<ValueToTween>();
       _scalingTween.OnValueChanged = OnScaleTweenValueChanged;
 
       _transform = transform;

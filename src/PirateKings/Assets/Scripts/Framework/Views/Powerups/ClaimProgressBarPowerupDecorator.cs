@@ -104,11 +104,11 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Powerups
       this.HidePurchaseButton();
     }
 
-    private void HidePurchaseButton() => this.View.HidePurchaseButtonWithAnimation((System.Action) (() =>
+    private void HidePurchaseButton() => this.View.HidePurchaseButtonWithAnimation(() =>
     {
       this.View.TurnOffPurchaseButton();
       this.View.SetClaimButtonInterractable(true);
-    }));
+    });
 
     private void OnPurchaseFasterMinersPowerupClicked()
     {
