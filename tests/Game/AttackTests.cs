@@ -17,7 +17,7 @@ namespace Tests.Game
 	public class AttackTests
 	{
 		private const int AttackSlot = 1;
-		private const int ShieldSlot = 3;
+		internal const int ShieldSlot = 3;
 		internal static readonly string[] Buttons = { "Building", "Animal", "Ship", "Nature", "Treasure" };
 		private readonly GameSession _session;
 

@@ -279,10 +279,10 @@ namespace Tests.Game
 			Pirate mate = Rival("Blackbeard");
 			Befriend(mate);
 			// The player holds the most shields: the first shield won shows them, the next one is a fourth.
-			Me.Shields = 3;
+			Me.Shields = Economy.MaxShields;
 			Me.Spins = Math.Max(Me.Spins, 2);
 			var wheel = (Wheel)JellySingletonHolder<IWheel, Wheel>.Instance;
-			wheel.Cheat = 3;
+			wheel.Cheat = AttackTests.ShieldSlot;
 			foreach (int spin in new[] { 1, 2 })
 			{
 				int spins = Me.TotalSpins;

@@ -34,7 +34,7 @@ namespace Tests.Game
 			PirateKings.StandIn.Server.Pirate me = _session.Server.Find(p => p.Key == JellyServiceLocator.CkmClient.SecretKey);
 			int videos = me.Videos;
 			me.VideoDay = DateTime.UtcNow.Date;
-			me.Videos = 10;
+			me.Videos = PirateKings.StandIn.Server.Economy.VideoLimit;
 			try
 			{
 				Assert.True(GameSession.Tap("GameplayContext/DoubleHitPowerup/_watchVideoButton/WatchVideoButton", () => powerups.GetPowerUp(PowerupType.DoubleHit).IsActive, 15f), "the double hit never started");

@@ -117,7 +117,7 @@ namespace PirateKings.Game.MyPirateAvatar.VisualBehaviours
 
             this.SetNewAvatarState(avatarSequenceData);
 
-            this.Invoke(this.FinalEffectUnlockInput, 2f);
+            this.Invoke(this.FinalEffectUnlockInput, FINAL_EFFECT_LENGTH);
         }
 
         private void FinalEffectUnlockInput()
@@ -133,7 +133,7 @@ namespace PirateKings.Game.MyPirateAvatar.VisualBehaviours
 
             JellySingletonHolder<GUIManager, GUIManager>.Instance.AvatarMenuFlyingStar.Play(effectStartPosition, this._starFinalPosition.position, STAR_EFFECT_LENGTH);
 
-            this.Invoke(this.FinalStarEffect, STAR_EFFECT_LENGTH + 0.85f);
+            this.Invoke(this.FinalStarEffect, STAR_EFFECT_LENGTH + STAR_FINALIZE_EFFECT_LENGTH);
         }
 
         private void FinalStarEffect()

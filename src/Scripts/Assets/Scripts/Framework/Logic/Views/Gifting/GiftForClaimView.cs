@@ -36,7 +36,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Gifting
         [SerializeField]
         private Color _claimedTextColor;
         [SerializeField]
-        private int _secondsToForWaningLevel = 86400;
+        private int _secondsToForWaningLevel = DEFAULT_REMAINING_SECONDS_TO_WARNING;
         [SerializeField]
         private Color _expirationTimerBackgroundColor;
         [SerializeField]
