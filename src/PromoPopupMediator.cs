@@ -80,9 +80,9 @@ namespace PirateKings.Framework.Mediators
 
         private void ButtonClicked()
         {
-            var keepOpen = ShouldPopupBeClosed(PopupData.PopupType);
+            var shouldBeClosed = ShouldPopupBeClosed(PopupData.PopupType);
             
-            if (keepOpen)
+            if (shouldBeClosed)
             {
                 ClosePromoPopup(true);
             }

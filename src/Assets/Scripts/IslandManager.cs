@@ -663,9 +663,9 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
 		var index = (int)type;
 
 		long baseItemPrice = _islandShopPrices.BasePrices[index];
-		float stepInner = _islandShopPrices.PriceSteps[index];
+		float priceStep = _islandShopPrices.PriceSteps[index];
 
-		var price = (long)Math.Round(baseItemPrice * (1 + stepInner * (itemLevel - 1)));
+		var price = (long)Math.Round(baseItemPrice * (1 + priceStep * (itemLevel - 1)));
 
 		return RoundLong(price);
 	}

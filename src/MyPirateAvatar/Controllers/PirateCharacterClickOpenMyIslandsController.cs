@@ -23,7 +23,7 @@ namespace PirateKings.Game.MyPirateAvatar.Controllers {
             _isSpinning = false;
         }
 
-        private void OnSpinStarterd(bool bla) {
+        private void OnSpinStarterd(bool isFastSpin) {
             _isSpinning = true;
         }
 

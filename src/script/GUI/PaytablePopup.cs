@@ -229,7 +229,7 @@ public class PaytablePopup : FadingPopup
         IsOpen = true;
         if (_disableInput)
         {
-            bdl = JellyServiceLocator.InputManager.LockInput(new InputLockRequest(InputMode.None, name, "Show popup", false));
+            _inputLock = JellyServiceLocator.InputManager.LockInput(new InputLockRequest(InputMode.None, name, "Show popup", false));
         }
 
         if (AffectsGUIBackground)

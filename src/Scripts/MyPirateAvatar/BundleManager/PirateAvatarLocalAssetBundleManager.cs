@@ -52,9 +52,9 @@ namespace PirateKings.Game.MyPirateAvatar.BundleManager
         {
             LocalPirateAvatarBundleDescriptor descriptor = LoadAvatarDescriptor(avatarId);
 
-            PirateAvatarStandPosePackage signature = CreateStandPosePackageFromDescriptor(descriptor);
+            PirateAvatarStandPosePackage package = CreateStandPosePackageFromDescriptor(descriptor);
 
-            callback.SafeInvoke(signature);
+            callback.SafeInvoke(package);
 
             return LOCAL_ASSET_BUNDLE_LOADING_REQUEST_ID;
         }

@@ -108,9 +108,9 @@ namespace PirateKings.Assets.Scripts.Managers.Caching
         public string GetLocalPathForFile(string fileName)
         {
             string cacheDirectoryPath = GetCacheDirectoryPath();
-            string routerPath = Path.Combine(cacheDirectoryPath, fileName);
+            string localFilePath = Path.Combine(cacheDirectoryPath, fileName);
             
-            return routerPath;
+            return localFilePath;
         }
         
         public void StoreTextureInLocalCache(Texture2D texture2D, string localTexturePath)

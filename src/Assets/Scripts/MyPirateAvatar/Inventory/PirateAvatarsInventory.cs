@@ -188,10 +188,10 @@ namespace PirateKings.Game.MyPirateAvatar.Inventory
 
     PirateAvatar GetAvatarById( string id )
     {
-      PirateAvatar tutResult;
-      _pirateAvatarsDatabase.TryGetValue( id, out tutResult );
+      PirateAvatar avatar;
+      _pirateAvatarsDatabase.TryGetValue( id, out avatar );
 
-      return tutResult;
+      return avatar;
     }
 
     IDictionary<string, PirateAvatar> GetAvatarsByCategory( PirateAvatarCategoryType category )
@@ -454,8 +454,8 @@ namespace PirateKings.Game.MyPirateAvatar.Inventory
       if( _pirateAvatarsDatabase.ContainsKey( avatarId ) )
       {
         UpdateExistingAvatar( avatarId, avatarCategory, belongsToUser, maxPosition );
-        var ub = _pirateAvatarsDatabase[ avatarId ];
-        JellyServiceLocator.GameplayEventBus.ReportPirateAvatarAddedToCategory( avatarCategory, ub );
+        var existingAvatar = _pirateAvatarsDatabase[ avatarId ];
+        JellyServiceLocator.GameplayEventBus.ReportPirateAvatarAddedToCategory( avatarCategory, existingAvatar );
         return;
       }
 

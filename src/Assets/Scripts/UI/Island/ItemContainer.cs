@@ -371,10 +371,10 @@ public class ItemContainer : ItemContainerBase
             client.UpgradeIslandItem(ItemType, OnBuildResponse);
         }
 
-        string monologue = _isRepair ? "repair" : "upgrade";
+        string actionName = _isRepair ? "repair" : "upgrade";
 
         MideRel.JellyServiceLocator.TraceLogManager.WriteEntry(
-            "Asking to " + monologue + " item: " + ItemType +
+            "Asking to " + actionName + " item: " + ItemType +
             ", Level before: " + Item.Level +
             ", Gold before: " + client.LatestPlayerImage.Cash);
     }
@@ -411,17 +411,17 @@ public class ItemContainer : ItemContainerBase
             _isBuy = false;
         }
 
-        string monologue = _isRepair ? "Repaired" : "Upgraded";
+        string actionName = _isRepair ? "Repaired" : "Upgraded";
         if (buildResponse.ErrorCode == ErrorCodeType.OK)
         {
             MideRel.JellyServiceLocator.TraceLogManager.WriteEntry(
-            monologue + " item: " + ItemType +
+            actionName + " item: " + ItemType +
             " To Level: " + buildResponse.Island[ItemType].Level +
             ", Gold after: " + buildResponse.PlayerState.Cash);
         }
         else
         {
-            MideRel.JellyServiceLocator.TraceLogManager.WriteEntry(monologue + " item: " + ItemType + ": Upgrade failed: " + buildResponse.ErrorCode);
+            MideRel.JellyServiceLocator.TraceLogManager.WriteEntry(actionName + " item: " + ItemType + ": Upgrade failed: " + buildResponse.ErrorCode);
         }
     }
 

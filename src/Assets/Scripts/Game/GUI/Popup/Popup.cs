@@ -18,7 +18,7 @@ public abstract class Popup : MonoBehaviour
     [SerializeField]
     private int _backgroundSortingLayer = 0;
 
-    protected InputLockObject bdl;
+    protected InputLockObject _inputLock;
     
     public bool AffectsGUIBackground = true;
     
@@ -51,7 +51,7 @@ public abstract class Popup : MonoBehaviour
 
         if (_disableInput)
         {
-            bdl = JellyServiceLocator.InputManager.LockInput(new InputLockRequest(InputMode.None, name, "Show popup"));
+            _inputLock = JellyServiceLocator.InputManager.LockInput(new InputLockRequest(InputMode.None, name, "Show popup"));
         }
 
         if (AffectsGUIBackground)
@@ -85,7 +85,7 @@ public abstract class Popup : MonoBehaviour
         
         if (_disableInput)
         {
-            JellyServiceLocator.InputManager.UnlockInput(bdl);
+            JellyServiceLocator.InputManager.UnlockInput(_inputLock);
         }
     }
 

@@ -76,8 +76,8 @@ public class MenuFreeChestVideoButtonMediator : strange.extensions.mediation.imp
         SetNotification();
 
         bool isVideosAvailable = IncentiveManager.IsVideosAvailable;
-        bool isUnderMaxCap = IncentiveManager.ReachedMainscreenRVMaxCap;
-        if (!isVideosAvailable || isUnderMaxCap)
+        bool reachedMaxCap = IncentiveManager.ReachedMainscreenRVMaxCap;
+        if (!isVideosAvailable || reachedMaxCap)
         {
             View.SetButtonActiveState(false);
         }

@@ -93,12 +93,12 @@ public class ClientSideNotifications : IClientSideNotifications, System.IDisposa
         var bucket = JellySingletonHolder<IslandCashCollector, IslandCashCollector>.Instance;
         if (bucket.IsEnabled && !bucket.IsLocked)
         {
-            var peso = Assets.Scripts.Web_Service.CompletedIslandsDataManager.GetAbsoluteMaxBucketCap();
+            var maxBucketCap = Assets.Scripts.Web_Service.CompletedIslandsDataManager.GetAbsoluteMaxBucketCap();
             var cashMachinCashRateForBucketCap = Assets.Scripts.Web_Service.CompletedIslandsDataManager.GetTotalCashRate();
             var bucketCurrentCash = Assets.Scripts.Web_Service.CompletedIslandsDataManager.GetCurrentBucketCashAmount();
-            if (cashMachinCashRateForBucketCap > 0 && peso > 0 && bucketCurrentCash < peso)
+            if (cashMachinCashRateForBucketCap > 0 && maxBucketCap > 0 && bucketCurrentCash < maxBucketCap)
             {
-                float remainingAmount = peso - bucketCurrentCash;
+                float remainingAmount = maxBucketCap - bucketCurrentCash;
                 float hoursFromNow = remainingAmount / cashMachinCashRateForBucketCap;
                 this.RegisterNotification(PirateKingStrings.LocalNotifications.LocalBucketFull, "LocalBucket_Full", System.DateTime.Now.AddHours(hoursFromNow), false);
                 this.RegisterNotification(PirateKingStrings.LocalNotifications.LocalBucketFullSleep, "LocalBucket_FullSleep", System.DateTime.Now.AddHours( hoursFromNow + 24) , false);
