@@ -166,13 +166,12 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 	{
 		get
 		{
-			int num = 0;
+			int nonPlayingFriendCount = 0;
 			if (_filteredNonPlayingFriends != null)
 			{
-				num = _filteredNonPlayingFriends.Count;
+				nonPlayingFriendCount = _filteredNonPlayingFriends.Count;
 			}
-			bool flag = LoginResponseContainer.LoginResponse.DidReceiveInviteBonus || num == 0;
-			return flag;
+			return LoginResponseContainer.LoginResponse.DidReceiveInviteBonus || nonPlayingFriendCount == 0;
 		}
 	}
 
@@ -415,8 +414,7 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 		for (int i = 0; i < _filteredNonPlayingFriends.Count && TotalMarkedFriendCount < MAX_SELECTED_FRIENDS; i++)
 		{
 			InviteDataObject inviteDataObject = _filteredNonPlayingFriends[i];
-			bool flag = _listFilter.CurrentFilterResults.Contains(inviteDataObject);
-			if (flag && !inviteDataObject.isMarked)
+			if (_listFilter.CurrentFilterResults.Contains(inviteDataObject) && !inviteDataObject.isMarked)
 			{
 				return false;
 			}
@@ -438,8 +436,7 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 
 	private void ManageSelectButtonDisplay()
 	{
-		bool flag = AreAllVisibileFriendsMarkedAsSelected();
-		if (flag)
+		if (AreAllVisibileFriendsMarkedAsSelected())
 		{
 			SelectButtonShowAsSelectNone();
 		}
@@ -459,8 +456,7 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 		for (int i = 0; i < _filteredNonPlayingFriends.Count; i++)
 		{
 			InviteDataObject inviteDataObject = _filteredNonPlayingFriends[i];
-			bool flag = _listFilter.CurrentFilterResults.Contains(inviteDataObject);
-			if (flag && !inviteDataObject.isMarked)
+			if (_listFilter.CurrentFilterResults.Contains(inviteDataObject) && !inviteDataObject.isMarked)
 			{
 				inviteDataObject.isMarked = true;
 				TotalMarkedFriendCount++;
@@ -475,8 +471,7 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 		for (int i = 0; i < _filteredNonPlayingFriends.Count && TotalMarkedFriendCount < MAX_SELECTED_FRIENDS; i++)
 		{
 			InviteDataObject inviteDataObject = _filteredNonPlayingFriends[i];
-			bool flag = _listFilter.CurrentFilterResults.Contains(inviteDataObject);
-			if (flag && inviteDataObject.isMarked)
+			if (_listFilter.CurrentFilterResults.Contains(inviteDataObject) && inviteDataObject.isMarked)
 			{
 				inviteDataObject.isMarked = false;
 				TotalMarkedFriendCount--;
@@ -549,8 +544,8 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 		}
 		JellyServiceLocator.InputManager.UnlockInput(_inputLock);
 		base.gameObject.SetActive(false);
-		PirateKings.Assets.Scripts.GUI.TopWoodBar.ITopWoodBar instance = JellyServiceLocator.GameplayContext.GetInstance<PirateKings.Assets.Scripts.GUI.TopWoodBar.ITopWoodBar>();
-		if (!JellySingletonHolder<TopMenu, TopMenu>.Instance.IsOpen && !instance.IsOpen)
+		PirateKings.Assets.Scripts.GUI.TopWoodBar.ITopWoodBar topWoodBar = JellyServiceLocator.GameplayContext.GetInstance<PirateKings.Assets.Scripts.GUI.TopWoodBar.ITopWoodBar>();
+		if (!JellySingletonHolder<TopMenu, TopMenu>.Instance.IsOpen && !topWoodBar.IsOpen)
 		{
 			JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowSideMenu();
 			JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowTopRightMenu();
@@ -611,14 +606,14 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 	private void UpdateFriendDisplay()
 	{
 		_selectedFriendsText.text = string.Format(PirateKingStrings.Formats.InvitedFriendsFormat, _invitedFriends, _originalFriendAmount);
-		float num = (!Present.activeSelf) ? MaxFillerScaleWithoutPresent : MaxFillerScaleWithPresent;
-		float num2 = 0f;
+		float maxFillerScale = (!Present.activeSelf) ? MaxFillerScaleWithoutPresent : MaxFillerScaleWithPresent;
+		float fillerScale = 0f;
 		if (_invitedFriends > 0)
 		{
-			num2 = (float)_invitedFriends / (float)_originalFriendAmount * num;
-			num2 = Mathf.Max(num2, 1f);
+			fillerScale = (float)_invitedFriends / (float)_originalFriendAmount * maxFillerScale;
+			fillerScale = Mathf.Max(fillerScale, 1f);
 		}
-		ProgressFiller.scale = new Vector3(num2, 1f, 1f);
+		ProgressFiller.scale = new Vector3(fillerScale, 1f, 1f);
 	}
 
 	public void SendClicked()
@@ -639,12 +634,12 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 			_inviteButton.enabled = true;
 			return;
 		}
-		string[] array = new string[_usersToInvite.Count];
+		string[] scopedIds = new string[_usersToInvite.Count];
 		for (int j = 0; j < _usersToInvite.Count; j++)
 		{
-			array[j] = _usersToInvite[j].facebookUser.ScopedId;
+			scopedIds[j] = _usersToInvite[j].facebookUser.ScopedId;
 		}
-		JellyServiceLocator.PirateKingsFacebook.SendInviteToFriends(array, InviteCallback);
+		JellyServiceLocator.PirateKingsFacebook.SendInviteToFriends(scopedIds, InviteCallback);
 		AnalyticsManager.LogInviteFbAction(AnalyticsManager.ComplexEventType.Invite_Show_FB_Popup, _usersToInvite.Count, _buttonUsedToOpenPopup);
 	}
 
@@ -659,7 +654,7 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 				AnalyticsManager.LogInviteFbAction(AnalyticsManager.ComplexEventType.Invite_FB_Invites_Canceled, _usersToInvite.Count, _buttonUsedToOpenPopup);
 				return;
 			}
-			List<InviteDataObject> list = new List<InviteDataObject>();
+			List<InviteDataObject> rejectedUsers = new List<InviteDataObject>();
 			if (rejectedIds != null)
 			{
 				foreach (InviteDataObject _user in _usersToInvite)
@@ -668,45 +663,44 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 					{
 						if (_user.facebookUser.ScopedId == rejectedIds[i])
 						{
-							list.Add(_user);
+							rejectedUsers.Add(_user);
 						}
 					}
 				}
 			}
-			foreach (InviteDataObject item in list)
+			foreach (InviteDataObject rejectedUser in rejectedUsers)
 			{
-				_usersToInvite.Remove(item);
+				_usersToInvite.Remove(rejectedUser);
 			}
 		}
 		UserTrackingManager userTrackingManager = JellyServiceLocator.UserTrackingManager;
 		userTrackingManager.ReportInviteSent(_usersToInvite.Count);
-		string[] array = InvitedFriends();
-		List<string> collection = new List<string>(array);
+		List<string> invitedFriendNames = new List<string>(InvitedFriends());
 		if (_usersToInvite != null)
 		{
 			foreach (InviteDataObject _user2 in _usersToInvite)
 			{
-				collection.Add(_user2.facebookUser.Name);
-				int num = 0;
-				bool flag = false;
+				invitedFriendNames.Add(_user2.facebookUser.Name);
+				int index = 0;
+				bool found = false;
 				foreach (InviteDataObject nonPlayingFriend in _filteredNonPlayingFriends)
 				{
 					if (nonPlayingFriend.facebookUser.Name == _user2.facebookUser.Name)
 					{
-						flag = true;
+						found = true;
 						break;
 					}
-					num++;
+					index++;
 				}
-				if (flag)
+				if (found)
 				{
-					_filteredNonPlayingFriends.RemoveAt(num);
+					_filteredNonPlayingFriends.RemoveAt(index);
 				}
 			}
 		}
 		_filteredNonPlayingFriends.Sort(CompareFriends);
 		_listFilter.Initialize(_list, InviteItemPrefab, _filteredNonPlayingFriends.ToArray(), _listFilterTextInput, null, null, _visibleInputText);
-		SaveManager.InvitedFriends = collection.ToArray();
+		SaveManager.InvitedFriends = invitedFriendNames.ToArray();
 		TotalMarkedFriendCount -= _usersToInvite.Count;
 		_invitedFriends += _usersToInvite.Count;
 		AnalyticsManager.LogInviteFbAction(AnalyticsManager.ComplexEventType.Invite_FB_Invites_Sent, _usersToInvite.Count, _buttonUsedToOpenPopup);
@@ -730,8 +724,7 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 
 	public void ClickSelectAllNone()
 	{
-		bool flag = AreAllVisibileFriendsMarkedAsSelected();
-		if (flag)
+		if (AreAllVisibileFriendsMarkedAsSelected())
 		{
 			UnmarkAllFilteredFriendsAsSelected();
 		}
@@ -759,8 +752,7 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 
 	private void InitContentPivot()
 	{
-		GameObject gameObject = new GameObject("Content Holder");
-		_content = gameObject.transform;
+		_content = new GameObject("Content Holder").transform;
 		_content.parent = _contentPivot.transform;
 		_content.localPosition = Vector3.zero + Vector3.back * 4f;
 	}
@@ -792,17 +784,16 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 		{
 			foreach (FacebookFriend item in invitableFriends)
 			{
-				bool flag = false;
-				string[] array = invitedFriends;
-				foreach (string text in array)
+				bool alreadyInvited = false;
+				foreach (string invitedFriend in invitedFriends)
 				{
-					if (text.Equals(item.Name))
+					if (invitedFriend.Equals(item.Name))
 					{
-						flag = true;
+						alreadyInvited = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!alreadyInvited)
 				{
 					_filteredNonPlayingFriends.Add(new InviteDataObject(item));
 				}
@@ -818,33 +809,33 @@ public class InvitePopup : JellySingleton<InvitePopup, InvitePopup>
 
 	private string[] InvitedFriends()
 	{
-		List<string> list = new List<string>(SaveManager.InvitedFriends);
-		List<string> list2 = new List<string>();
+		List<string> invitedFriends = new List<string>(SaveManager.InvitedFriends);
+		List<string> notInvitableFriends = new List<string>();
 		System.Collections.ObjectModel.ReadOnlyCollection<FacebookFriend> invitableFriends = JellyServiceLocator.PirateKingsFacebook.InvitableFriends;
 		if (invitableFriends != null)
 		{
-			foreach (string item in list)
+			foreach (string invitedFriend in invitedFriends)
 			{
-				bool flag = false;
-				foreach (FacebookFriend item2 in invitableFriends)
+				bool isInvitable = false;
+				foreach (FacebookFriend invitableFriend in invitableFriends)
 				{
-					if (item.Equals(item2.Name))
+					if (invitedFriend.Equals(invitableFriend.Name))
 					{
-						flag = true;
+						isInvitable = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!isInvitable)
 				{
-					list2.Add(item);
+					notInvitableFriends.Add(invitedFriend);
 				}
 			}
-			foreach (string item3 in list2)
+			foreach (string notInvitableFriend in notInvitableFriends)
 			{
-				list.Remove(item3);
+				invitedFriends.Remove(notInvitableFriend);
 			}
 		}
-		return list.ToArray();
+		return invitedFriends.ToArray();
 	}
 
 	private CKMClient CkmClient => JellyServiceLocator.CkmClient;
