@@ -59,6 +59,15 @@ namespace Tests.Game
 			Assert.True(Load(_session.Server.Url + "textures/player.png").DidLoad[0]);
 			Assert.True(JellyServiceLocator.FileCacheManager.IsFileCached("player-picture.png"));
 			Assert.True(Load("http://127.0.0.1:9/unreachable.png").DidLoad[0]);
+
+			// A picture kept from one address is not the one of another address whose file has the same name.
+			bool? loaded = null;
+			JellyServiceLocator.CoroutineService.StartCoroutine(JellyServiceLocator.FileCacheManager.GetTexture(_session.Server.Url + "textures/gifts/box.png", (t, l) => loaded = l));
+			Assert.True(Engine.RunUntil(() => loaded == true, 20f));
+			loaded = null;
+			JellyServiceLocator.CoroutineService.StartCoroutine(JellyServiceLocator.FileCacheManager.GetTexture("http://127.0.0.1:9/promos/box.png", (t, l) => loaded = l));
+			Assert.True(Engine.RunUntil(() => loaded != null, 20f));
+			Assert.False(loaded);
 		}
 	}
 }

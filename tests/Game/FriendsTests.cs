@@ -262,7 +262,8 @@ namespace Tests.Game
 			Assert.Single(Engine.Objects, go => go.activeInHierarchy && go.name == "GiftAmount"
 				&& (go.GetComponent<TextMeshProUGUI>()?.text ?? go.GetComponent<UnityEngine.UI.Text>()?.text) == "70K");
 			Assert.True(TapIn(Row("GiftAmount", "70K"), "ClaimGiftButton", () => JellyServiceLocator.CkmClient.LatestPlayerImage.Cash == cash + 70000), "the claimed cash was not added");
-			Assert.True(Me.Gifts.Single(g => g.From == mate.Id).Claimed);
+			Gift claimed = Me.Gifts.Single(g => g.From == mate.Id);
+			Assert.True(claimed.Claimed);
 
 			// Send: a gift box to the mate, who receives it.
 			Assert.True(Tap("WoodBarLeftButton", () => Shown("GiftBox1")));
@@ -271,6 +272,15 @@ namespace Tests.Game
 			Assert.True(Tap("SendGiftsButton", () => mate.Gifts.Any(g => g.From == Me.Id && (string)g.Valuables[0]["Valuable"] == "Spins")), "the mate never received the gift");
 			Engine.Run(2f);
 			CloseWoodBar();
+
+			// Every gift claimed (the rest on another device), the next list is empty, and the game holds none of them.
+			Me.Gifts.ForEach(g => g.Claimed = true);
+			List<Web_Service.ServerObjects.DataObjects.GiftData> listed = null;
+			JellyServiceLocator.GiftManager.GetUserGifts(gifts => listed = gifts);
+			Assert.True(Engine.RunUntil(() => listed != null, 10f));
+			Assert.Empty(listed);
+			Assert.False(JellyServiceLocator.GiftManager.TryGetGiftData(claimed.Id, out _));
+			Assert.False(JellyServiceLocator.GiftManager.HasUnclaimedGifts);
 		}
 
 		[Fact]
@@ -298,11 +308,14 @@ namespace Tests.Game
 			wheel.Cheat = -1;
 			int fourthShields = Me.FourthShields;
 			Assert.True(Engine.RunUntil(() => Shown("ShieldTabBackground"), 20f), "no fourth shield tab");
+			// The most shields reported once more while the tab shows: the tab stays one, and so does its hold on the input.
+			JellyServiceLocator.GameplayEventBus.ReportShieldAtMax();
 			Assert.True(Tap("SendShieldTabButton", () => Row("ShieldFriendName", mate.Name) != null), "no mates to send the shield to");
 			Assert.True(TapIn(Row("ShieldFriendName", mate.Name), "ShieldFriendButton", () => Host.Scenes.Find("SendShieldButton").GetComponent<UnityEngine.UI.Button>().interactable));
 			Assert.True(Tap("SendShieldButton", () => mate.Gifts.Any(g => g.From == Me.Id && (string)g.Valuables[0]["Valuable"] == "Shield")), "the shield never reached the mate");
 			Assert.Equal(fourthShields - 1, Me.FourthShields);
 			Assert.True(Engine.RunUntil(() => !Shown("SendShieldButton"), 20f), "the popup stayed open");
+			Assert.True(Engine.RunUntil(() => JellyServiceLocator.InputManager.CurrentInputMode == PirateKings.Input.InputMode.All, 10f), "the input was never given back");
 		}
 
 		[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Assets.Scripts.Web_Service;
 using MideRel;
 using Newtonsoft.Json.Linq;
 using PirateKings.Assets.Scripts.Framework.Services;
@@ -67,6 +68,24 @@ namespace Tests.Game
 			var types = new (string Type, Func<PirateQuest> Quest)[] { ("Robber", () => quests.RobberQuest), ("Killer", () => quests.KillerQuest), ("Other", () => quests.OtherQuest) };
 			var (type, quest) = types.First(t => Host.Scenes.Find(Path(GameSession.Find(t.Type + "Quest").transform) + "/SkipButton") != null);
 			string skipped = quest().QuestId;
+			// With the connection lost, the skip ends unsuccessful and the quest stays.
+			ServerCommunicator communicator = JellyServiceLocator.CkmClient.ServerCommunicator;
+			bool? skippedOffline = null;
+			Action<PirateQuestType, bool> ended = (t, ok) => skippedOffline = ok;
+			quests.EndSkipQuest += ended;
+			JellyServiceLocator.CkmClient.ServerCommunicator = new SimpleRetryCommunicator(2, "http://127.0.0.1:9", 0.1f, 1f) { CoroutineService = communicator.CoroutineService };
+			try
+			{
+				quests.SkipQuest(quest().Type);
+				Assert.True(Engine.RunUntil(() => skippedOffline != null, 20f), "the skip never ended");
+			}
+			finally
+			{
+				JellyServiceLocator.CkmClient.ServerCommunicator = communicator;
+				quests.EndSkipQuest -= ended;
+			}
+			Assert.False(skippedOffline.Value);
+			Assert.Equal(skipped, quest().QuestId);
 			Assert.True(GameSession.Tap("QuestsTab", () => Menu.IsMenuOpened), "the quests menu never opened");
 			Assert.True(GameSession.Tap(Path(GameSession.Find(type + "Quest").transform) + "/SkipButton", () => quest().QuestId != skipped, 10f), "the quest was never skipped");
 			Assert.Equal(ServerQuest(type)["QuestId"].ToString(), quest().QuestId);

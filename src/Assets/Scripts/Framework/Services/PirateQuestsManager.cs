@@ -260,11 +260,6 @@ namespace PirateKings.Assets.Scripts.Framework.Services
 
         private void OnBaseServerResponse(BaseServerResponse response)
         {
-            if (response.PlayerState == null || response.PlayerState.QuestsStatus == null)
-            {
-                return;
-            }
-
             if (response is ClaimPirateQuestResponse)
             {
                 OnClaimPirateQuestResponse((ClaimPirateQuestResponse)response);
@@ -273,6 +268,11 @@ namespace PirateKings.Assets.Scripts.Framework.Services
             if (response is SkipPirateQuestResponse)
             {
                 OnSkipQuestResponse((SkipPirateQuestResponse) response);
+            }
+
+            if (response.PlayerState == null || response.PlayerState.QuestsStatus == null)
+            {
+                return;
             }
             
             foreach (PirateQuestProgressInfo progressInfo in response.PlayerState.QuestsStatus)

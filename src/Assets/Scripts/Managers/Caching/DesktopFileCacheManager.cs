@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 
 using MideRel.Extensions;
@@ -305,7 +307,8 @@ namespace PirateKings.Assets.Scripts.Managers.Caching
             try
             {
                 var uriObj = new Uri(uri);
-                var localFilePath = Path.GetFileName(uriObj.LocalPath);
+                var uriHash = BitConverter.ToString(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(uri))).Replace("-", string.Empty);
+                var localFilePath = uriHash + "_" + Path.GetFileName(uriObj.LocalPath);
                 return localFilePath;
             }
             catch (Exception e)

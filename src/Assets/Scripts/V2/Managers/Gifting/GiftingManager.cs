@@ -153,12 +153,12 @@ namespace PirateKings.Managers.Gifting
 
         private void CreateCachedGiftsDictionary(List<GiftData> gifts)
         {
+            _giftIdToGiftDic = new Dictionary<string, GiftData>();
             if (gifts.IsNullOrEmpty())
             {
                 return;
             }
 
-            _giftIdToGiftDic = new Dictionary<string, GiftData>();
             foreach (GiftData gift in gifts)
             {
                 _giftIdToGiftDic[gift.GiftId] = gift;

@@ -55,7 +55,6 @@ public class SendFourthShieldTabMediator : Mediator
         // This sometimes gets triggered twice - make sure there's no clash with multiple timers.
     
         JellyServiceLocator.GameplayEventBus.ReportForthShieldTabOpenStateChanged(true);
-        LockInput();
 
         TabView.SetBackgroundClickHandler(true);
         TabView.ResetFourthShield();
@@ -66,6 +65,7 @@ public class SendFourthShieldTabMediator : Mediator
         }
         
         _timmerRunning = true;
+        LockInput();
 
         _animator.SetTrigger(SLIDE_IN_TRIGGER);
         _loaderCoroutine = CoroutineService.StartCoroutine(StartLoader());

@@ -255,7 +255,8 @@ namespace PirateKings.Managers.Caching
             try
             {
                 var textureUri = new System.Uri(uri);
-                var imageFileName = System.IO.Path.GetFileName(textureUri.LocalPath);
+                var uriHash = System.BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(uri))).Replace("-", string.Empty);
+                var imageFileName = uriHash + "_" + System.IO.Path.GetFileName(textureUri.LocalPath);
                 return imageFileName;
             }
             catch (System.Exception exception)
